@@ -1,0 +1,8 @@
+/// <summary>
+/// Switches which filter group applies, Item or Food.
+/// </summary>
+public enum FilterChangeMode
+{
+	Item,
+	Food
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None = 0 is the default attribute.
+/// </summary>
+public enum ItemAttribute
+{
+	None,
+	Bag,
+	Enchant
+}
