@@ -311,7 +311,7 @@ public class AbstractController : MonoBehaviour
             }
         }
 
-        ScheduleManager sm = GameSystem.Instance.ScheduleManager;
+        ScheduleSystem sm = GameSystem.Instance.ScheduleManager;
         if (sm.IsSkipTimeEvent)
             return;
 

@@ -36,8 +36,8 @@ public class AccountInputPanel : AbstractPanel {
 	/// </summary>
 	void Update() {
 		if (loadUserData != null) {
-			switch (loadUserData.TestLoading()) {
-			case LoadUserData.Result.Loading:
+			switch (loadUserData.TestLoading(true)) {
+			case LoadUserData.Result.Communication:
 				break;
 			case LoadUserData.Result.Error:
 				loadUserData = null;

@@ -40,8 +40,8 @@ public class AchievementGetPanel : AbstractPanel
             string s = SystemTextExt.GetText(SystemText.ReviewInductionTitle);
             base.Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam[2]
             {
-                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "reviewCloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green),
-                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "reviewInductionButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "reviewCloseButtonClick", isClose: true, AtlasImage.button_foot_green),
+                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "reviewInductionButtonClick", isClose: true, AtlasImage.button_foot_green)
             }, s);
         }
         else

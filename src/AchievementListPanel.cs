@@ -45,7 +45,7 @@ public class AchievementListPanel : AbstractListPanel
 			AchievementData.SortType type = typePullDownValue;
 			// With All every active kind is kept; any other type keeps only kinds whose sort type
 			// matches.
-			all = (type==AchievementData.SortType.All) ? all : all.FindAll( f=>WorldData.Achievement.GetSortType(f)==type );
+			all = (type==AchievementData.SortType.None) ? all : all.FindAll( f=>WorldData.Achievement.GetSortType(f)==type );
 
 			// Quests are grouped four per row; the last row holds the remainder, so 10 quests give
 			// rows of 4, 4 and 2.
@@ -89,7 +89,7 @@ public class AchievementListPanel : AbstractListPanel
 	/// </summary>
 	public void SelectCell( AchievementData.Kind kind )
 	{
-		if( kind != AchievementData.Kind.Null )
+		if( kind != AchievementData.Kind.None )
 		{
 			DetailsDrawer.Initialize( kind );
 			DetailsDrawer.gameObject.SetActive(true);
@@ -114,7 +114,7 @@ public class AchievementListPanel : AbstractListPanel
 			TypePullDown.Clear();
 			foreach( AchievementData.SortType type in Enum.GetValues( typeof(AchievementData.SortType) ) )
 			{
-				string text  = (type == AchievementData.SortType.All) ? SystemTextExt.GetText( SystemText.All ) : AchievementData.GetSortTypeText(type);
+				string text  = (type == AchievementData.SortType.None) ? SystemTextExt.GetText( SystemText.All ) : AchievementData.GetSortTypeText(type);
 				TypePullDown.AddItem(text);
 			}
 			// Setting the value raises the change callback, which the first-call flag swallows;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerEnums;
 
 /// <summary>
 /// エンジェル通信パネル

@@ -108,6 +108,8 @@ public class AnimalData
 		SitDownEat,
 		HugBaby,
 		PickupItem,
+		Check,
+		Notice,
 	}
 
 	[NonSerialized]
@@ -199,6 +201,10 @@ public class AnimalData
 			Exp = _exp;
 			Add = (short)UnityUtility.Range(0, LimitLevel, _add);
 			Timer = _timer;
+		}
+
+		public Param(int _now, int _max) : this(_now, _max, 0, 0, 0)
+		{
 		}
 
 		public Param(Param copy)
@@ -1285,7 +1291,7 @@ public class AnimalData
 				if(priority != 0 && ListFriends[i].Who == priority)	// 新規対象
 					continue;
 				FriendRank rank = ListFriends[i].Rank;
-				if(rank >= FriendRank.GodFriend)
+				if(rank >= FriendRank.FreshLover)
 				{
 					truelove_count++;
 					bestfriend_count++;
@@ -2287,7 +2293,7 @@ public class AnimalData
 			HumanData.CoupleDate couple = human.TodayDate;
 			if(couple != null)
 			{
-				TalkData.ExitDate(human, couple.Data);
+				TalkData.ExitDate(human, couple.Data, false);
 			}
 		}
 		if(IsDungeon)
@@ -2617,7 +2623,7 @@ public class AnimalData
 	protected bool setActionData(AreaName goal)
 	{
 		// NPCs without a licence for the goal are refused before any state changes.
-		if(!IsPlayer && !AreaData.TestDungeonLicense(this, goal))
+		if(!IsPlayer && !AreaData.TestDungeonLicense(this, goal, true))
 			return (false);
 		if(IsHuman && !IsPlayer)
 		{
@@ -2690,6 +2696,8 @@ public class AnimalData
 		"sitdown_eat",
 		"hug_baby",
 		"item_pickup",
+		"check",
+		"notice",
 	};
 
 	public bool IsHugBabyMotion
@@ -3823,7 +3831,7 @@ public class AnimalData
 	public virtual int ActionWaitMin { get { return (1); } }
 	public virtual int ActionWaitMax { get { return (3); } }
 
-	public WorldData.Tag ViewObjectTag { get { return (IsPlayer ? WorldData.Tag.TagPlayer : WorldData.Tag.TagNPC); } }
+	public WorldData.Tag ViewObjectTag { get { return (IsPlayer ? WorldData.Tag.PC : WorldData.Tag.NPC); } }
 
 	public bool IsHuman { get { return (Tribe == TribeCode.Human); } }
 	public HumanData GetHuman { get { return (!IsHuman ? null : (HumanData)this); } }

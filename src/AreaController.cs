@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ScheduleSystem;
+using static ScheduleSystem;
 
 public class AreaController : AbstractController
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Calrelia;
-using TaltetroFramework.Client;
-using TaltetroFramework.Everything;
 
 public static class AreaData
 {
@@ -515,8 +512,8 @@ public static class AreaData
   /// </summary>
   public static bool IsFishingSpot(AreaName area)
   {
-    if (!IsFomosArea(area) && WorldData.SaveData.Today.ValueKoku >= Koyomi.KokuType.Morning &&
-      WorldData.SaveData.Today.ValueKoku <= Koyomi.KokuType.Night && ZoneData.GetFishingHitValue(area, WorldData.SaveData.Today) > 0) {
+    if (!IsFomosArea(area) && WorldData.SaveData.Today.ValueHour >= GameDate.Hour.Morning &&
+      WorldData.SaveData.Today.ValueHour <= GameDate.Hour.Night && ZoneData.GetFishingHitValue(area, WorldData.SaveData.Today) > 0) {
       return true;
     }
     return false;

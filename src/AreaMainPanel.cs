@@ -1067,7 +1067,7 @@ public class AreaMainPanel : AbstractPanel
         if (isEnableButtons)
         {
             // The ranking tab follows the adult flag read at the time of the click.
-            Root.AddKingdomRankingPanel(playerData.IsAdult ? KingdomRankingPanel.Tab.Job : KingdomRankingPanel.Tab.School);
+            Root.AddKingdomRankingPanel(playerData.IsAdult ? KingdomRankingPanel.Tab.JobPoint : KingdomRankingPanel.Tab.SchoolPoint);
             playSE("se_ok");
         }
     }

@@ -10,7 +10,7 @@ public static class AreaNameExt
 	/// </summary>
 	public static bool IsUnknown(this AreaName self)
 	{
-		return (self == AreaName.area_unknown);
+		return (self == AreaName.unknown);
 	}
 
 	/// <summary>
@@ -34,7 +34,7 @@ public static class AreaNameExt
 	/// </summary>
 	public static bool IsEnable(this AreaName self)
 	{
-		// Any value other than area_unknown counts as enabled, including area_yomi.
-		return (self != AreaName.area_unknown);
+		// Any value other than unknown counts as enabled, including area_yomi.
+		return (self != AreaName.unknown);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Error;
 using UnityEngine;
 
 /// <summary>

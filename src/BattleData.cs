@@ -229,7 +229,7 @@ public class BattleData
 		{
 			int count = 0;
 			// Makes one draw plus up to retryCount retries, stopping at the first valid result;
-			// the first success is Double, later ones Tripple. With retryCount 0 there is exactly
+			// the first success is Monster, later ones Imu. With retryCount 0 there is exactly
 			// one draw and the previous reward is kept if it fails.
 			do
 			{
@@ -237,7 +237,7 @@ public class BattleData
 				var recipe = Master.GetRewardLotteryResult(rewardLotteryId, hd, is_tripple);
 				if (recipe != null && recipe.ArticleId > 0)
 				{
-					RewardData.TreasureTypes v = (count == 0 ? RewardData.TreasureTypes.Double : RewardData.TreasureTypes.Tripple);
+					RewardData.TreasureTypes v = (count == 0 ? RewardData.TreasureTypes.Monster : RewardData.TreasureTypes.Imu);
 					this.rewardData = new RewardData(recipe.ArticleType, recipe.ArticleId, recipe.Num, v);
 					changeFlag = true;
 					break;

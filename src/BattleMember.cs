@@ -1,4 +1,3 @@
-using CruFramework;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -502,7 +501,7 @@ public class BattleMember
 	}
 	private void initializeAngle()
 	{
-		var point = this.battleData.GetPoint(this.IsAlly ? BattleData.Location.EnemyFrontCenter : BattleData.Location.AllyMiddleCenter);
+		var point = this.battleData.GetPoint(this.IsAlly ? BattleData.Location.EnemyFrontCenter : BattleData.Location.AllyCenter);
 		if (point != null) this.ViewObject.transform.LookAt(point.Point);
 	}
 	public bool IsAlly { get { return BattleData.IsAllyLocation(this.GetLocation); } }
@@ -1333,7 +1332,7 @@ public class BattleMember
 			while (!this.isIdle) { yield return wait; }
 			string animationName = this.currentCombo.AnimationName;
 			int layer = this.ViewObject.GetAnimationLayer();
-			if (this.currentCombo.CameraType != SkillCameraType.None) this.battlePanel.CreateSkillCamera(this.currentCombo.CameraType, this.ViewObject.CameraTarget);
+			if (this.currentCombo.CameraType != SkillCamera.Types.None) this.battlePanel.CreateSkillCamera(this.currentCombo.CameraType, this.ViewObject.CameraTarget);
 			if (this.prevCombo.IsExist)
 			{
 				// If the same animation plays twice in a row, it restarts at once, because a

@@ -406,9 +406,9 @@ public class BattlePanel : AbstractPanel
 					m.WinBattle();
 				}
 				if (battleData.IsEscapeAllEnemy) {
-					Root.AddSlideInEffectPanel(SlideInEffectType.EnemyEscape, null, new CloseDelegate(resultEffectFinished));
+					Root.AddSlideInEffectPanel(AbstractRoot.SlideInEffectType.EnemyEscape, null, new CloseDelegate(resultEffectFinished));
 				} else {
-					Root.AddSlideInEffectPanel(SlideInEffectType.BattleWin, null, new CloseDelegate(resultEffectFinished));
+					Root.AddSlideInEffectPanel(AbstractRoot.SlideInEffectType.BattleWin, null, new CloseDelegate(resultEffectFinished));
 				}
 				if (battleData.IsBoss) {
 					playSE("se_bosswin");
@@ -419,7 +419,7 @@ public class BattlePanel : AbstractPanel
 				if (battleCamera != null) {
 					battleCamera.SetLose();
 				}
-				Root.AddSlideInEffectPanel(SlideInEffectType.BattleLose, null, new CloseDelegate(resultEffectFinished));
+				Root.AddSlideInEffectPanel(AbstractRoot.SlideInEffectType.BattleLose, null, new CloseDelegate(resultEffectFinished));
 				playSE("se_battlelose");
 			}
 			// The panel stays open until the result effect finishes and closes it. Non-player

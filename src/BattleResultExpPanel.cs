@@ -108,7 +108,7 @@ public class BattleResultExpPanel : AbstractPanel
 		BattleData currentBattleData = controller.CurrentBattleData;
 		if (currentBattleData != null)
 		{
-			BattleMember battleMember = currentBattleData.FindMember(base.WorldData.PlayerData.AnimalId);
+			BattleMember battleMember = currentBattleData.FindMember(WorldData.PlayerData.AnimalId);
 			if (battleMember != null)
 			{
 				for (int i = 0; i < this.ParamDrawers.Length; i++)
@@ -125,7 +125,7 @@ public class BattleResultExpPanel : AbstractPanel
 							// hidden.
 							if (!param.IsLimitLevel)
 							{
-								num = base.WorldData.PlayerData.GetExpBoost3S(paramCode, num);
+								num = WorldData.PlayerData.GetExpBoost3S(paramCode, num);
 								this.ParamDrawers[i].AddExp(num, true);
 							}
 							else

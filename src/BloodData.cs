@@ -196,7 +196,7 @@ public static class BloodData {
 		FamilyData myFamily=pkg.myInfo.prof.CurFamilyData;
 		if(myFamily!=null){
 			if(myFamily.IsChildZone(pkg.youInfo.who)){
-				if(pkg.myInfo.index<FamilyData.FamilyIndex.Sibling){
+				if(pkg.myInfo.index<FamilyData.FamilyIndex.Successor){
 					return switchSexIndex(pkg.youInfo.prof.Sex,Relation.Daughter,Relation.Son);
 				}else{
 					return getBrother(pkg,pkg.youInfo.prof.Sex);
@@ -207,7 +207,7 @@ public static class BloodData {
 		FamilyData youFamily=pkg.youInfo.prof.CurFamilyData;
 		if(youFamily!=null){
 			if(youFamily.IsChildZone(pkg.myInfo.who)){
-				if(pkg.youInfo.index<FamilyData.FamilyIndex.Sibling){
+				if(pkg.youInfo.index<FamilyData.FamilyIndex.Successor){
 					return switchSexIndex(pkg.youInfo.prof.Sex,Relation.Mother,Relation.Father);
 				}else{
 					return getBrother(pkg,pkg.youInfo.prof.Sex);
@@ -254,9 +254,9 @@ public static class BloodData {
 		return package.None;
 	}
 	static List<uint> getChildrenID(familyInfo bas){
-		// Members at Sibling or later slots return null, so they are not treated as having
+		// Members at Successor or later slots return null, so they are not treated as having
 		// children in this family.
-		if(bas.index<FamilyData.FamilyIndex.Sibling){
+		if(bas.index<FamilyData.FamilyIndex.Successor){
 			return bas.prof.Children;
 		}
 		return null;
@@ -476,9 +476,8 @@ public static class BloodData {
 			if(list!=null && list.Count>0){
 				foreach(uint who in list){
 					familyInfo childInfo=new familyInfo(who);
-					// Children whose slot is Grandparent or later are skipped, so only members in
-					// the younger slots of a family are asked.
-					if(childInfo.IsExist && childInfo.index<FamilyData.FamilyIndex.Grandparent){
+					// Children with no slot in a current family (Limit) are skipped.
+					if(childInfo.IsExist && childInfo.index<FamilyData.FamilyIndex.Limit){
 						package childPkg=new package(childInfo,mypkg.youInfo);
 						ret=analyzeBasic(childPkg);
 						if(ret!=Relation.Unknown){
@@ -506,7 +505,7 @@ public static class BloodData {
 			if(brothers!=null && brothers.Count>0){
 				foreach(uint who in brothers){
 					familyInfo childInfo=new familyInfo(who);
-					if(childInfo.IsExist && childInfo.index<FamilyData.FamilyIndex.Grandparent){
+					if(childInfo.IsExist && childInfo.index<FamilyData.FamilyIndex.Limit){
 						package childPkg=new package(childInfo,mypkg.youInfo);
 						ret=analyzeBasic(childPkg);
 						switch(ret){
@@ -717,14 +716,14 @@ public static class BloodData {
 		}
 		public bool IsExist{get{return myInfo.IsExist;}}
 		/// <summary>
-		/// This is true only for two members of the same current family in the Reference and
+		/// This is true only for two members of the same current family in the Leader and
 		/// Partner slots. Both profiles must be non-null.
 		/// </summary>
 		public bool IsHusband{get{
 			if(myInfo.prof.CurrentFamilyId==youInfo.prof.CurrentFamilyId){
 				if(
-					(myInfo.index==FamilyData.FamilyIndex.Reference && youInfo.index==FamilyData.FamilyIndex.Partner) ||
-					(myInfo.index==FamilyData.FamilyIndex.Partner && youInfo.index==FamilyData.FamilyIndex.Reference)
+					(myInfo.index==FamilyData.FamilyIndex.Leader && youInfo.index==FamilyData.FamilyIndex.Partner) ||
+					(myInfo.index==FamilyData.FamilyIndex.Partner && youInfo.index==FamilyData.FamilyIndex.Leader)
 				){
 					return true;
 				}
@@ -912,8 +911,8 @@ public static class BloodData {
 		if(
 			me.Sex==you.Sex ||
 			me.FamilyId==you.FamilyId ||
-			me.Sex==ProfileData.SexCode.None ||
-			you.Sex==ProfileData.SexCode.None ||
+			me.Sex==ProfileData.SexCode.Unknown ||
+			you.Sex==ProfileData.SexCode.Unknown ||
 			me.Tribe!=AnimalData.TribeCode.Human ||
 			you.Tribe!=AnimalData.TribeCode.Human ||
 			me.IsMarriaged ||

@@ -72,7 +72,7 @@ public class CalendarListCell : AbstractListCell
 	{
 		get
 		{
-			return this.year == base.WorldData.SaveData.Today.ValueYear && this.day == base.WorldData.SaveData.Today.ValueDay;
+			return this.year == WorldData.SaveData.Today.ValueYear && this.day == WorldData.SaveData.Today.ValueDay;
 		}
 	}
 
@@ -123,7 +123,7 @@ public class CalendarListCell : AbstractListCell
 			}
 		}
 		// The second argument is the year offset from today: 0 is this year, 1 is next year.
-		string dayTitle = CalendarData.GetDayTitle(day, year - base.WorldData.SaveData.Today.ValueYear);
+		string dayTitle = CalendarData.GetDayTitle(day, year - WorldData.SaveData.Today.ValueYear);
 		if (this.EventObject != null)
 		{
 			this.EventObject.SetActive(dayTitle != null);

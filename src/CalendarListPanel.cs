@@ -22,7 +22,7 @@ public class CalendarListPanel : AbstractListPanel
 	{
 		get
 		{
-			return base.WorldData.SaveData.Today.ValueYear;
+			return WorldData.SaveData.Today.ValueYear;
 		}
 	}
 
@@ -34,11 +34,11 @@ public class CalendarListPanel : AbstractListPanel
 			// tomorrow's entries in the current year.
 			if (this.Mode == CalendarListPanel.Modes.ScheduleToday)
 			{
-				return base.WorldData.SaveData.Today.ValueDay;
+				return WorldData.SaveData.Today.ValueDay;
 			}
 			if (this.Mode == CalendarListPanel.Modes.ScheduleTomorrow)
 			{
-				return base.WorldData.SaveData.Today.ValueDay + 1;
+				return WorldData.SaveData.Today.ValueDay + 1;
 			}
 			return 0;
 		}
@@ -50,11 +50,11 @@ public class CalendarListPanel : AbstractListPanel
 		{
 			if (this.Mode == CalendarListPanel.Modes.ScheduleToday)
 			{
-				return CalendarData.GetDayTitle(base.WorldData.SaveData.Today.ValueDay, 0);
+				return CalendarData.GetDayTitle(WorldData.SaveData.Today.ValueDay, 0);
 			}
 			if (this.Mode == CalendarListPanel.Modes.ScheduleTomorrow)
 			{
-				return CalendarData.GetDayTitle(base.WorldData.SaveData.Today.ValueDay + 1, 0);
+				return CalendarData.GetDayTitle(WorldData.SaveData.Today.ValueDay + 1, 0);
 			}
 			return null;
 		}

@@ -28,7 +28,7 @@ public class CalendarPanel : AbstractPanel
 		base.initialize();
 		// Filled before child list panels build cells, since they read AllCalendars.
 		this.allCalendars = CalendarData.ListCalendars;
-		GameDate today = base.WorldData.SaveData.Today;
+		GameDate today = WorldData.SaveData.Today;
 		if (this.YearDayLabel != null)
 		{
 			// Day values are zero-based, so the display adds 1.
@@ -39,7 +39,7 @@ public class CalendarPanel : AbstractPanel
 		{
 			this.DDCupYearObject.SetActive(today.IsDDCupYear);
 		}
-		string dayTitle = CalendarData.GetDayTitle(base.WorldData.SaveData.Today.ValueDay, 0);
+		string dayTitle = CalendarData.GetDayTitle(WorldData.SaveData.Today.ValueDay, 0);
 		if (this.EventObject != null)
 		{
 			this.EventObject.SetActive(dayTitle != null);
@@ -50,12 +50,12 @@ public class CalendarPanel : AbstractPanel
 		}
 		// Animals are paused while the calendar is open. Close resumes them with the same
 		// PauseMode, so any other closing path must resume them too.
-		base.WorldData.PauseAllAnimals(WorldData.PauseMode.Calendar);
+		WorldData.PauseAllAnimals(WorldData.PauseMode.Calendar);
 	}
 
 	public override void Close()
 	{
-		base.WorldData.ResumeAllAnimals(WorldData.PauseMode.Calendar);
+		WorldData.ResumeAllAnimals(WorldData.PauseMode.Calendar);
 		base.Close();
 	}
 

@@ -122,7 +122,7 @@ public class ChargesShopListPanel : AbstractListPanel
 			{
 				return;
 			}
-			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.CannotAdShow), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), null, null, isEnableClose: true, AtlasImage.button_foot_green), null, true);
+			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.CannotAdShow), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), null, null, isClose: true, AtlasImage.button_foot_green), null, true);
 			playSE("se_cancel");
 		}
 		else if (confirmPanel == null)

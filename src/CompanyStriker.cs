@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CreativeSpore.RpgMapEditor;
 
 // 獵人工會
 [System.Serializable]

@@ -235,7 +235,7 @@ public class CompanyTraveler
             // three or fewer a new traveler is created.
             if (listNeko != null && listNeko.Count > 3)
             {
-                if (sex == ProfileData.SexCode.none)
+                if (sex == ProfileData.SexCode.Unknown)
                 {
                     // A sex of none is resolved here only on the reuse path; CreateTraveler
                     // receives the sex as given.
@@ -395,7 +395,7 @@ public class CompanyTraveler
             if (listWork != null && listWork.Count > 0)
             {
                 // 性別絞込
-                if (sex != ProfileData.SexCode.none && listWork.FindIndex((PackTravel t) =>
+                if (sex != ProfileData.SexCode.Unknown && listWork.FindIndex((PackTravel t) =>
                 {
                     return t.Data.Sex == sex;
                 }) >= 0)
@@ -425,7 +425,7 @@ public class CompanyTraveler
                     if (listWork != null && listWork.Count > 2)
                     {
                         // 性別絞込
-                        if (sex != ProfileData.SexCode.none && listWork.FindIndex((PackTravel t) =>
+                        if (sex != ProfileData.SexCode.Unknown && listWork.FindIndex((PackTravel t) =>
                         {
                             return t.Data.Sex == sex;
                         }) >= 0)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using PlayerEnums;
-using ColorControl;
 
 /// <summary>
 /// Config Panel

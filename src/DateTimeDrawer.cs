@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerEnums;
 using System;
 
 public class DateTimeDrawer : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enterprise;
 using Object = UnityEngine.Object;
 
 public class DebugPanel : AbstractPanel

@@ -209,13 +209,13 @@ public class DoorPlatePanel : AbstractPanel
 		{
 			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam[2]
 			{
-				new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "movingBackButtonClick", played: true, AtlasImage.button_foot_green),
-				new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Moving), base.gameObject, "movingBuyButtonClick", played: true, AtlasImage.button_foot_green)
+				new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "movingBackButtonClick", isClose: true, AtlasImage.button_foot_green),
+				new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Moving), base.gameObject, "movingBuyButtonClick", isClose: true, AtlasImage.button_foot_green)
 			}, areaName);
 		}
 		else
 		{
-			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "movingBackButtonClick", played: true, AtlasImage.button_foot_green), areaName);
+			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "movingBackButtonClick", isClose: true, AtlasImage.button_foot_green), areaName);
 		}
 	}
 
@@ -233,8 +233,8 @@ public class DoorPlatePanel : AbstractPanel
 		string message = string.Format(SystemTextExt.GetText(SystemText.MovingBuyConfirmFormat), homeAreaText, movingAreaText, moneyText, movedMoneyText);
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Quit), base.gameObject, "confirmNoButtonClick", played: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Moving), base.gameObject, "confirmYesButtonClick", played: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Quit), base.gameObject, "confirmNoButtonClick", isClose: true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Moving), base.gameObject, "confirmYesButtonClick", isClose: true, AtlasImage.button_foot_green)
 		}, (string)null);
 		playSE("se_ok");
 	}
@@ -255,7 +255,7 @@ public class DoorPlatePanel : AbstractPanel
 		// Saved before the result alert so the move persists even if the player never presses OK.
 		WorldData.SavePC();
 		// The alert shows the message the move just queued, read back as the last telop message.
-		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, WorldData.TelopMessages.GetLastMessage, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "confirmAlertOKButtonClick", played: true, AtlasImage.button_foot_green));
+		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, WorldData.TelopMessages.GetLastMessage, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "confirmAlertOKButtonClick", isClose: true, AtlasImage.button_foot_green));
 		playSE("se_ok");
 	}
 

@@ -1808,7 +1808,7 @@ public class DungeonController : AbstractController
     void rewindConfirmShopButtonClick()
     {
         this.playSE("se_ok");
-        this.root.AddShopPanel(ShopTabInfo.ID.RewindItem, this.rewindConfirm);
+        this.root.AddShopPanel(ShopData.RewindChargesShopId, this.rewindConfirm);
     }
 
     void rewindConfirmNoButtonClick()

@@ -116,7 +116,7 @@ public class EventActor : MonoBehaviour
     GameObject lookTarget = null;
 
     AnimalData animalData = null;
-    public ProfileData.SexCode Sex = ProfileData.SexCode.None;
+    public ProfileData.SexCode Sex = ProfileData.SexCode.Unknown;
 
     public string InitialPointMarker = null;
 
@@ -236,9 +236,9 @@ public class EventActor : MonoBehaviour
                     HumanData tHuman = animalData.GetHuman;
                     if (tHuman != null)
                     {
-                        // A HumanData whose sex differs from a non-None Sex is rejected even if
+                        // A HumanData whose sex differs from a non-Unknown Sex is rejected even if
                         // another filter would have allowed it.
-                        if (Sex != ProfileData.SexCode.None && tHuman.Sex != Sex)
+                        if (Sex != ProfileData.SexCode.Unknown && tHuman.Sex != Sex)
                         {
                             isEnable = false;
                             return null;
@@ -345,7 +345,7 @@ public class EventActor : MonoBehaviour
                             }
                         }
                     }
-                    else if (Sex != ProfileData.SexCode.None)
+                    else if (Sex != ProfileData.SexCode.Unknown)
                     {
                         isEnable = false;
                         return null;
@@ -1753,7 +1753,7 @@ public class EventActor : MonoBehaviour
             {
                 return child.Profile.Mother.LifeData;
             }
-            else if (Sex == ProfileData.SexCode.None)
+            else if (Sex == ProfileData.SexCode.Unknown)
             {
                 List<HumanData> parents = new List<HumanData>();
                 HumanData human = child.Profile.Father.LifeData;

@@ -3052,9 +3052,9 @@ public partial class EventData : MonoBehaviour
                                 ExEvent.TargetisActor(true);
                                 ExEvent.SetAdjastPositionY(adjasutPositionY);
                             }
-                            Vector3 v3 = target.position;
-                            v3.y += adjasutPositionY;
-                            return v3; 
+                            Vector3 pos = target.position;
+                            pos.y += adjasutPositionY;
+                            return pos; 
                         }
                         else
                         {
@@ -3065,9 +3065,9 @@ public partial class EventData : MonoBehaviour
                                 ExEvent.TargetisActor(true);
                                 ExEvent.SetAdjastPositionY(adjasutPositionY);
                             }
-                            Vector3 v3 = Actor3[no].transform.position;
-                            v3.y += adjasutPositionY;
-                            return v3; 
+                            Vector3 pos = Actor3[no].transform.position;
+                            pos.y += adjasutPositionY;
+                            return pos; 
                         }
                     }
                 }

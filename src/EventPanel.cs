@@ -94,7 +94,7 @@ public class EventPanel : AbstractPanel
 		if (null != FadePanel)
 		{
 			FadePanel.Initialize(Color.clear);
-			FadePanel.SetMaskColliderEnabled(isEnabled: false);
+			FadePanel.SetMaskColliderEnabled(false);
 			FadePanel.gameObject.SetActive(value: false);
 			hideOtherPanel();
 		}

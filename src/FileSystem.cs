@@ -503,7 +503,7 @@ public class FileSystem : MonoBehaviour
                         MasterItem itemData = Master.GetItemRecord(item_id);
                         if (itemData != null)
                         {
-                            if (itemData.Category < MasterItem.ItemCategory.HIGHFORGE)
+                            if (itemData.Category < ArticleCategory.Charges)
                             {
                                 human.AddItem(item_id, item_num);
                             }

@@ -4,5 +4,6 @@
 public enum FilterChangeMode
 {
 	Item,
-	Food
+	Food,
+	LeftAndRight
 }

@@ -67,9 +67,9 @@ public class FishingData
                     int hitAdd = ZoneData.GetFishingHitValue(humanData.NowArea, WorldData.SaveData.Today);
                     bool success = humanData.HitOrMiss(hitAdd);
 
-                    // A successful roll draws from the Best table, a failed one from the Good
+                    // A successful roll draws from the Hit table, a failed one from the Miss
                     // table.
-                    MasterFishLottery.LotteryAttribute attribute = success ? MasterFishLottery.LotteryAttribute.Best : MasterFishLottery.LotteryAttribute.Good;
+                    MasterFishLottery.LotteryAttribute attribute = success ? MasterFishLottery.LotteryAttribute.Hit : MasterFishLottery.LotteryAttribute.Miss;
                     // The bait's effect value is used as the lottery id.
                     uint lotteryId = (uint)use.EffectValue;
                     

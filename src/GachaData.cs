@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using HttpManager;
 
 /// <summary>
 /// ガチャデータ管理クラス

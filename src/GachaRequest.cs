@@ -4,7 +4,6 @@
 /*=========================================================================*/
 using UnityEngine;
 using System.Collections.Generic;
-using HttpManager;
 
 /// <summary>
 /// ガチャ処理を送信するクラス

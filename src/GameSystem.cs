@@ -1524,7 +1524,7 @@ public class GameSystem : MonoBehaviour
 		}
 	}
 	public string GetURLHeader(URLType type = URLType.Regal) {
-		string URLHeader = "http://elnea.game.example/sns04/";
+		string URLHeader = HttpRequest.ServerUrlSetting ?? "http://elnea.game.example/sns04/";
 		URLHeader += "en/";
 		return URLHeader;
 	}
@@ -1766,7 +1766,6 @@ public class GameSystem : MonoBehaviour
 	public void OnPurchaseCancel(string orderId)
 	{
 		StartCoroutine (delayOnPurchase (0.1f, 0, orderId, purchaseSuccessMode.cancel));
-		ValbenixGem.BuyGem (900, orderId);	// guard cancel
 	}
 	private enum purchaseSuccessMode {
 		success,

@@ -44,8 +44,8 @@ public class GemBuyListPanel : AbstractListPanel
 		// those methods breaks the buttons.
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, title, new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "cancelBuyGem", isEnableClose: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "yesBuyGem", isEnableClose: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "cancelBuyGem", isClose: true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "yesBuyGem", isClose: true, AtlasImage.button_foot_green)
 		}, SystemTextExt.GetText(SystemText.GemBuySureTitle), true);
 	}
 

@@ -40,11 +40,11 @@ public class GibbleListCell : AbstractListCell
 			// Losers are greyed out; the champion is red; a loser is never also marked red.
 			if (data.IsMatchLoser)
 			{
-				NGUIUtility.UIButtonChangeColor(base.gameObject, Color.gray, excludeLabel: false);
+				NGUIUtility.UIButtonChangeColor(base.gameObject, Color.gray, isChangePressed: false);
 			}
 			else if (data.MatchPointLocal.Result == WinLossRecord.ResultCode.Champion)
 			{
-				NGUIUtility.UIButtonChangeColor(base.gameObject, Color.red, excludeLabel: false);
+				NGUIUtility.UIButtonChangeColor(base.gameObject, Color.red, isChangePressed: false);
 			}
 		}
 	}

@@ -144,7 +144,7 @@ public class GibbleListPanel : AbstractListPanel
 				// With nothing to cash, shows the year of the next cup instead.
 				message = string.Format(SystemTextExt.GetText(SystemText.EmptyGibble), WorldData.SaveData.Today.GetNextDDCupYear);
 			}
-			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", played: true, AtlasImage.button_foot_green));
+			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", isClose: true, AtlasImage.button_foot_green));
 			playSE("se_ok");
 			// The panel is disabled under the alert; its close button then closes the whole panel.
 			base.PanelEnabled = false;
@@ -170,7 +170,7 @@ public class GibbleListPanel : AbstractListPanel
 	{
 		playSE("se_winopen");
 		string message = string.Format(SystemTextExt.GetText(SystemText.SalesPeriod), WorldData.SaveData.Today.GetNextDDCupYear);
-		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", played: true, AtlasImage.button_foot_green), SystemTextExt.GetText(SystemText.DormantGibble));
+		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", isClose: true, AtlasImage.button_foot_green), SystemTextExt.GetText(SystemText.DormantGibble));
 		base.PanelEnabled = false;
 	}
 
@@ -184,8 +184,8 @@ public class GibbleListPanel : AbstractListPanel
 		string message = string.Format(SystemTextExt.GetText(SystemText.SellingPriceGibble), arg);
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", played: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Buy), base.gameObject, "BuyButtonClick", played: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "alertCloseButtonClick", isClose: true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Buy), base.gameObject, "BuyButtonClick", isClose: true, AtlasImage.button_foot_green)
 		}, SystemTextExt.GetText(SystemText.SaleGibbleTitle));
 		base.PanelEnabled = false;
 	}

@@ -59,6 +59,9 @@ public abstract class HttpRequest
 	}
 	private static resCacheFlag cacheFlag = resCacheFlag.cacheEnable;
 
+	/** GAME_SERVER_URL (例 http://127.0.0.1:8765/) があればサーバ・リソース・WebのURLを置き換える */
+	public static readonly string ServerUrlSetting = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+
 	private ReqCondition condition;
 
 	//----------------------------------------------------------------
@@ -149,7 +152,7 @@ public abstract class HttpRequest
 	public static string BaseUrl
 	{
 		get{ 
-			return listURL[(int)EnvironmentsURL];
+			return ServerUrlSetting ?? listURL[(int)EnvironmentsURL];
 		}
 	}
 
@@ -157,7 +160,7 @@ public abstract class HttpRequest
 	public static string AssetBundleUrl
 	{
 		get{ 
-			string url = assetBundleURL [(int)cacheFlag];
+			string url = ServerUrlSetting ?? assetBundleURL [(int)cacheFlag];
 			url += "AssetBundle/";
 			url += "Unity5.6/";
 			return url;

@@ -1471,7 +1471,7 @@ public class Human : Animal {
 							uint groupId = record.EnemyGroupId;
 							if (groupId > 0) {
 								// 無駄な処理だが、配置はゾーンの位置から取っている
-								GamePoint[] pointArray = new GamePoint[(int)BattleData.Location.Max];
+								GamePoint[] pointArray = new GamePoint[(int)BattleData.Location.Limit];
 								for (int i = 0; i < pointArray.Length; i++) {
 									BattleData.Location location = (BattleData.Location)i;
 									Transform t = zone.LocationMarker(location);
@@ -2066,7 +2066,7 @@ public class Human : Animal {
 				playAnimalSE("se_wheatput");
 			}
 			else if (IsPlayer) {
-				root.AddItemSelectListPanel(FilterChangeMode.None,  delegate(ItemData item) {
+				root.AddItemSelectListPanel(FilterChangeMode.Item,  delegate(ItemData item) {
 					return item.Id == 960;
 				}, feedItemSelected);
 			}
@@ -2146,7 +2146,7 @@ public class Human : Animal {
 			if (baitItem.IsExist == false) {
 				// プレイヤーならエサ選択
 				if (IsPlayer) {
-					root.AddItemSelectListPanel(FilterChangeMode.None, delegate(ItemData item) {
+					root.AddItemSelectListPanel(FilterChangeMode.Item, delegate(ItemData item) {
 						return item.Type == ItemType.FishingBait;
 					}, fishingItemSelected, true, SystemTextExt.GetText(SystemText.TitleFishingBaitSelect), null, 3);
 					return false;
@@ -2281,7 +2281,7 @@ public class Human : Animal {
 				// A player who is not holding item 940 is asked to choose a basket, and
 				// basketItemSelected restarts the action. An NPC goes ahead whatever it holds.
 				if (humanData.HandItemId != 940) {
-					root.AddItemSelectListPanel(FilterChangeMode.None, delegate(ItemData item) {
+					root.AddItemSelectListPanel(FilterChangeMode.Item, delegate(ItemData item) {
 						return item.Type == ItemType.Basket;
 					}, basketItemSelected);
 					return false;
@@ -2507,7 +2507,7 @@ public class Human : Animal {
 					}
 				}
 				if (isHit == false && IsPlayer) {
-					root.AddItemSelectListPanel(FilterChangeMode.None,  delegate(ItemData item) {
+					root.AddItemSelectListPanel(FilterChangeMode.Item,  delegate(ItemData item) {
 						return item.IsBarley;
 					}, selectedFarmTableItem);
 				}
@@ -2546,7 +2546,7 @@ public class Human : Animal {
 					playAnimalSE("se_pickdung");
 				}
 				else if (IsPlayer) {
-					root.AddItemSelectListPanel(FilterChangeMode.None,  delegate(ItemData item) {
+					root.AddItemSelectListPanel(FilterChangeMode.Item,  delegate(ItemData item) {
 						return item.Id == 100;
 					}, selectedFarmTableItem);
 				}
@@ -2645,7 +2645,7 @@ public class Human : Animal {
 						humanData.SetWorkingMotion (AnimalData.WorkingMotions.WorkMiddle, ActionData.ActionCode.SaleBazaar, ActionData.ActionCode.None);
 						playAnimalSE("se_pickdung");
 					} else if (IsPlayer) {
-						root.AddItemSelectListPanel(FilterChangeMode.None,  delegate(ItemData f) {
+						root.AddItemSelectListPanel(FilterChangeMode.Item,  delegate(ItemData f) {
 							return f.IsStoreBazaar;
 						}, selectedBazaarItem, false);
 					}
@@ -3079,14 +3079,14 @@ public class Human : Animal {
 	}
 
 	private void giveSeedVegetableNPC() {
-		ItemData item = ActionData.ScanMasterSeed(humanData, GardenType.Vegetable);
+		ItemData item = ActionData.ScanMasterSeed(humanData, GardenType.Vegetable, 10);
 		if (item.IsExist) {
 			humanData.AddItem(item);
 		}
 	}
 
 	private void giveSeedFlowerNPC() {
-		ItemData item = ActionData.ScanMasterSeed(humanData, GardenType.Garden);
+		ItemData item = ActionData.ScanMasterSeed(humanData, GardenType.Garden, 10);
 		if (item.IsExist) {
 			humanData.AddItem(item);
 		}
@@ -3122,7 +3122,7 @@ public class Human : Animal {
 					return false;
 				}
 
-			} else if ((stage >= GardenStage.Seed) && (stage <= GardenStage.Before)) {
+			} else if ((stage >= GardenStage.Seed) && (stage <= GardenStage.Growing_2)) {
 				// 世話
 				if (zone.IsCare) {
 					playAnimalSE("se_gardening");
@@ -3134,7 +3134,7 @@ public class Human : Animal {
 					Data.CancelWorkingMotion();
 					return false;
 				}
-			} else if ((stage >= GardenStage.Harvest) && (stage <= GardenStage.Over)) {
+			} else if ((stage >= GardenStage.Harvest) && (stage <= GardenStage.Withered)) {
 				// 収穫
 				if (!zone.IsExistHarvestItem && IsPlayer && skipConfirm == false) {
 					// アイテム未取得でPCなら確認を出す
@@ -3340,7 +3340,7 @@ public class Human : Animal {
 						return true;
 					}
 				}
-			} else if ((stage >= GardenStage.Seed) && (stage <= GardenStage.Before)) {
+			} else if ((stage >= GardenStage.Seed) && (stage <= GardenStage.Growing_2)) {
 				if (careGarden(zone) == true) {
 					ActionData.AddGardenJobPoint(humanData, zone.Type);
 					if (IsPlayer) {
@@ -3348,7 +3348,7 @@ public class Human : Animal {
 					}
 					return true;
 				}
-			} else if ((stage >= GardenStage.Harvest) && (stage <= GardenStage.Over)) {
+			} else if ((stage >= GardenStage.Harvest) && (stage <= GardenStage.Withered)) {
 				if (harvestGarden(zone) == true) {
 					ActionData.AddGardenJobPoint(humanData, zone.Type);
 					return true;

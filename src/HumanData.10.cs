@@ -122,15 +122,15 @@ public partial class HumanData : AnimalData
 		case BloodData.Relation.Husband:			// 同居人
 		case BloodData.Relation.Wife:
 		case BloodData.Relation.Child:
-		case BloodData.Relation.Aunt:
-		case BloodData.Relation.Uncle:
+		case BloodData.Relation.ElderAunt: case BloodData.Relation.LittleAunt:
+		case BloodData.Relation.ElderUncle: case BloodData.Relation.LittleUncle:
 		case BloodData.Relation.Nephew:
 		case BloodData.Relation.Niece:
 		case BloodData.Relation.Mother:
 		case BloodData.Relation.Father:
-		case BloodData.Relation.Grandchild:
-		case BloodData.Relation.Grandfather:
-		case BloodData.Relation.Grandmother:
+		case BloodData.Relation.GrandDaughter: case BloodData.Relation.GrandSon:
+		case BloodData.Relation.GrandFather:
+		case BloodData.Relation.GrandMother:
 		case BloodData.Relation.Fiance:				// 友好的な関係
 		case BloodData.Relation.Lover:
 		case BloodData.Relation.BestFriend:
@@ -187,17 +187,17 @@ public partial class HumanData : AnimalData
 						break;
 					case BloodData.Relation.Wife:
 					case BloodData.Relation.Child:
-					case BloodData.Relation.Aunt:
-					case BloodData.Relation.Uncle:
+					case BloodData.Relation.ElderAunt: case BloodData.Relation.LittleAunt:
+					case BloodData.Relation.ElderUncle: case BloodData.Relation.LittleUncle:
 					case BloodData.Relation.Nephew:
 					case BloodData.Relation.Niece:
 					case BloodData.Relation.Mother:
 					case BloodData.Relation.Father:
 						set_index = GameDate.LimitDay;
 						break;
-					case BloodData.Relation.Grandchild:
-					case BloodData.Relation.Grandfather:
-					case BloodData.Relation.Grandmother:	// 祖父母孫
+					case BloodData.Relation.GrandDaughter: case BloodData.Relation.GrandSon:
+					case BloodData.Relation.GrandFather:
+					case BloodData.Relation.GrandMother:	// 祖父母孫
 						set_index = 5;
 						break;
 					case BloodData.Relation.BigSisterInLaw:				// 年の近い家族
@@ -979,7 +979,7 @@ public partial class HumanData : AnimalData
 							if (isGifyDaily(human) == false) {
 								if (ShopData.IsHavePresentMoney(this)) {
 									// プレゼント購入
-									ShopData.ChoiceRandomAndBuy(this, 5);
+									ShopData.ChoiceRandomAndBuy(this, 5, 1);
 									gift = HandItem;
 
 									// なんか一定年齢以上が買えないときがあるので保険
@@ -1004,7 +1004,7 @@ public partial class HumanData : AnimalData
 						if (Age >= 15 && isGifyDaily(human) == false) {
 							if (ShopData.IsHavePresentMoney(this)) {
 								// プレゼント購入
-								ShopData.ChoiceRandomAndBuy(this, 5);
+								ShopData.ChoiceRandomAndBuy(this, 5, 1);
 							}
 						}
 					}

@@ -368,7 +368,7 @@ public partial class HumanData : AnimalData
 				// コイツの親友一覧に結婚相手がいた！
 				if (ListFriends != null)
 				{
-					// When an existing friend record ranks below oldHusband, it is promoted to
+					// When an existing friend record ranks below Husband, it is promoted to
 					// Husband, and both sides' date reservations are cleared so no stale dates
 					// remain.
 					int index = FindFriendIndex(hData.ManId);
@@ -376,7 +376,7 @@ public partial class HumanData : AnimalData
 					if (index >= 0)
 					{
 						FriendRank rank = ListFriends[index].Rank;
-						if (rank < FriendRank.oldHusband)
+						if (rank < FriendRank.Husband)
 						{
 							ListFriends[index].ChangeFriendRank(rank, FriendRank.Husband);
 							cleanDateReserve(hData);
@@ -812,7 +812,7 @@ public partial class HumanData : AnimalData
 			{
 				GameSystem.Instance.SaveLocalEventPoint(point);
 				AreaController.Instance.StartEnablePointRequest();
-				WorldData.SavePC(true);
+				WorldData.SavePC(true, false);
 				return true;
 			}
 		}

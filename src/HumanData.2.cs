@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using StoryScene;
 using UnityEngine;
-using UnityEngineExtension;
 
 public partial class HumanData : AnimalData
 {
@@ -377,7 +375,7 @@ public partial class HumanData : AnimalData
 	public override ProfileData.SexCode	Sex	{ get { return Profile.Sex; } }
 	public override bool	IsFemale		{ get { return Profile.IsFemale; } }
 	public override bool	IsMale			{ get { return Profile.IsMale; } }
-	public ProfileData.SexCode Isei	{ get { return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.Error; } }
+	public ProfileData.SexCode Isei	{ get { return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.Unknown; } }
 
 	public bool IsTraveler	{ get { return Company == HumanData.Group.Traveler; } }
 	public bool IsTemple	{ get { return (Company == HumanData.Group.Temple); } }
@@ -890,7 +888,7 @@ public partial class HumanData : AnimalData
 				return old;
 
 			// 順位100+勝抜き数
-			int winpoint = (int)(this.MatchResult * 100) + this.MatchPointLocal.Win;
+			int winpoint = (int)this.MatchResult * 100 + this.MatchPointLocal.Win;
 			// 獲得経験値は5桁までに抑える
 			int expoint = this.ExplorePointLocal;
 			if (expoint >= 100000)

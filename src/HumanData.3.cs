@@ -578,9 +578,7 @@ public partial class HumanData : AnimalData {
     }
     Titles flagTitles { get { return (Titles)flgT; } }
     public void SetTitles(Titles flags) {
-        // WorkDirty is never stored through this method. Flags are only ever added here, never
-        // cleared.
-        flags &= ~Titles.WorkDirty;
+        // Flags are only ever added here, never cleared.
         if (Titles.None != flags) {
             flgT = (uint)flagTitles | (uint)flags;
             AnimalData.changeFlag = true;
@@ -695,11 +693,11 @@ public partial class HumanData : AnimalData {
 
                 tmpBagItems = itemList;
             }
-            // For NPCs, items of Quest category or higher are removed from the cached list on
+            // For NPCs, items of Ticket category or higher are removed from the cached list on
             // every read.
             if (!IsPlayer && null != tmpBagItems) {
                 // 所持してるだけで良いもの以外は消す
-                tmpBagItems.RemoveAll(r => r.Category >= ItemCategory.Quest);
+                tmpBagItems.RemoveAll(r => r.Category >= ArticleCategory.Ticket);
             }
             return tmpBagItems;
         }

@@ -642,7 +642,7 @@ public partial class HumanData : AnimalData
 						GameSystem.Instance.AudioManager.PlaySE( "se_skipcharge" );
 						break;
 					 case ItemType.FatigueRecovery:
-						Effect fatigueRecoeryLock = Effect.Create("trap_2", EffectType.common, null);
+						Effect fatigueRecoeryLock = Effect.Create("trap_2", 10, null);
 						if (fatigueRecoeryLock != null)
 						{
 							fatigueRecoeryLock.transform.parent = ViewObject.transform;

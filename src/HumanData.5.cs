@@ -325,7 +325,7 @@ public partial class HumanData : AnimalData {
 	public override bool SetLover(HumanData man) {
                                      HumanData husband = this.GetHusband;
                                      if(husband == null && this.ListFriends != null && this.ListFriends.Length > 0 && this.Isei == man.Sex) {
-                                         if(this.ListFriends[0].Rank < FriendRank.Wedding) {
+                                         if(this.ListFriends[0].Rank < FriendRank.Fiance) {
                                              FriendInfo friendInfo = this.FindFriend(man.ManId);
                                              if(friendInfo.IsExist == true && friendInfo.Rank < FriendRank.FreshLover) {
                                                  if(BloodData.IsCanLover(this, man) == true) {
@@ -424,7 +424,7 @@ public partial class HumanData : AnimalData {
                                     int num = this.FindFriendIndex(you.ManId);
                                     // Both sides must be allowed to get engaged, and blood rules
                                     // must allow marriage, before the engagement is restored.
-                                    if(num >= 0 && this.ListFriends[num].Rank < FriendRank.Wedding && this.IsCanEngagement == true && you.IsCanEngagement == true && BloodData.IsCanMarriage(true, this, you) == true) {
+                                    if(num >= 0 && this.ListFriends[num].Rank < FriendRank.Fiance && this.IsCanEngagement == true && you.IsCanEngagement == true && BloodData.IsCanMarriage(true, this, you) == true) {
                                         this.ListFriends[num].SetFiance();
                                         AnimalData.changeFlag = true;
                                         this.changeMarkFriendList();
@@ -458,7 +458,7 @@ public partial class HumanData : AnimalData {
 	public override bool SetFiance(HumanData man) {
                                       if(this.IsSingle == true && man.IsSingle == true) {
                                           if(this.ListFriends != null && this.ListFriends.Length > 0 && man.ListFriends != null && man.ListFriends.Length > 0) {
-                                              if(this.ListFriends[0].Rank < FriendRank.Wedding && man.ListFriends[0].Rank < FriendRank.Wedding) {
+                                              if(this.ListFriends[0].Rank < FriendRank.Fiance && man.ListFriends[0].Rank < FriendRank.Fiance) {
                                                   int num = this.FindFriendIndex(man.ManId);
                                                   int num2 = man.FindFriendIndex(this.ManId);
                                                   if(num >= 0 && num2 >= 0) {
@@ -529,7 +529,7 @@ public partial class HumanData : AnimalData {
 	/// value. Only this side's entry changes.
 	/// </summary>
 	public bool StepupLove(HumanData man, FriendRank newRank) {
-                              if(this.IsSingle == true && man.IsSingle == true && this.ListFriends != null && man.ListFriends != null && this.ListFriends[0].Rank < FriendRank.Wedding && man.ListFriends[0].Rank < FriendRank.Wedding) {
+                              if(this.IsSingle == true && man.IsSingle == true && this.ListFriends != null && man.ListFriends != null && this.ListFriends[0].Rank < FriendRank.Fiance && man.ListFriends[0].Rank < FriendRank.Fiance) {
                                   int num = this.FindFriendIndex(man.ManId);
                                   if(num >= 0) {
                                       FriendRank rank = this.ListFriends[num].Rank;
@@ -838,7 +838,7 @@ public partial class HumanData : AnimalData {
 	public void Marriage(uint newFamilyId) {
                                 AnimalData.changeFlag = true;
                                 FamilyData.FamilyIndex famIdx = this.Familys.Find(this.ManId);
-                                if(famIdx == FamilyData.FamilyIndex.None && this.ParentsHomeId != 0u && this.Familys.IsEmpty) {
+                                if(famIdx == FamilyData.FamilyIndex.Limit && this.ParentsHomeId != 0u && this.Familys.IsEmpty) {
                                     uint num = this.Profile.SetBackPerson();
                                     if(num != 0u) {
                                         FamilyData familyData = WorldData.FindFamily(num);
@@ -960,7 +960,7 @@ public partial class HumanData : AnimalData {
                           }
 
 	/// <summary>
-	/// Moves without paying are filtered first: the king's own dependents stay in the king's home,
+	/// Moves without paying are filtered first: the king and partner stay in the king's home,
 	/// and residence moves involving the player are sent to the player's job-house queue instead.
 	/// </summary>
 	public void ChangeNewHouse(AreaName newHome, bool independence, bool pay = false) {
@@ -969,7 +969,7 @@ public partial class HumanData : AnimalData {
                                                 KingData kingData = WorldData.SaveData.KingData;
                                                 if(kingData != null) {
                                                     HumanData data = kingData.Data;
-                                                    if(data != null && data.FamilyId == this.FamilyId && this.Familys.Find(this.ManId) < FamilyData.FamilyIndex.Independent) {
+                                                    if(data != null && data.FamilyId == this.FamilyId && this.Familys.Find(this.ManId) < FamilyData.FamilyIndex.Successor) {
                                                         return;
                                                     }
                                                 }
@@ -1005,14 +1005,14 @@ public partial class HumanData : AnimalData {
                                     }
 
 	/// <summary>
-	/// Performs the move. An independent member who is not a child starts a new family at the new
-	/// home before that family's home and leader are changed.
+	/// Performs the move. A member in a child slot who moves out independently starts a new family
+	/// at the new home before that family's home and leader are changed.
 	/// </summary>
 	public void ChangeNewHouseBySelectPanel(AreaName newHome, bool independence, bool pay = false) {
                 AnimalData.changeFlag = true;
                 FamilyData.FamilyIndex familyIndex = this.Familys.Find(this.ManId);
                 AreaName homeArea = this.HomeArea;
-                if(independence == true && familyIndex >= FamilyData.FamilyIndex.Independent && familyIndex < FamilyData.FamilyIndex.Child) {
+                if(independence == true && familyIndex >= FamilyData.FamilyIndex.Successor && familyIndex < FamilyData.FamilyIndex.Limit) {
                     FamilyData familyData = new FamilyData(this.AnimalId, this.FamilyName, newHome);
                     this.profData.SetMarriage(familyData.FamilyId);
                     WorldData.ListFamilys.Add(familyData);

@@ -105,7 +105,7 @@ public partial class HumanData : AnimalData
 		RemoveWeaponAll();
 		AddWeapon( guest.GetWeapon() );
 
-		for( SkillSlot slot = SkillSlot.Skill_1; slot <= SkillSlot.Skill_6; slot++ ) {
+		for( SkillSlot slot = SkillSlot.Skill_1; slot <= SkillSlot.SpSkill; slot++ ) {
 			SkillData skill = guest.GetSkill( slot );
 			// Each skill is removed before being added, so a skill the human already has is
 			// replaced rather than duplicated.
@@ -224,7 +224,7 @@ public partial class HumanData : AnimalData
         AddWeapon(uad.EnemyWeapon());
 
         RemoveSkillAll();
-        for (SkillSlot skt = SkillSlot.Skill_1; skt <= SkillSlot.Skill_6; skt++)
+        for (SkillSlot skt = SkillSlot.Skill_1; skt <= SkillSlot.SpSkill; skt++)
         {
             SkillData skill = uad.EnemySkill(skt);
             if (skill.IsExist != false && skill.SkillId != 0)
@@ -309,7 +309,7 @@ public partial class HumanData : AnimalData
         // A null dictionary leaves the opponent with no skills, since all were removed just above.
         if (argSkills != null)
         {
-            for (SkillSlot skt = SkillSlot.Skill_1; skt <= SkillSlot.Skill_6; skt++)
+            for (SkillSlot skt = SkillSlot.Skill_1; skt <= SkillSlot.SpSkill; skt++)
             {
                 if (argSkills.ContainsKey(skt))
                 {

@@ -333,7 +333,7 @@ public partial class HumanData : AnimalData
 					case FriendRank.Fiance: return DateType.Fiance;
 					case FriendRank.BestFriend: return DateType.BestFriend;
 					default:
-						if ((int)fi.Rank >= (int)FriendRank.Lover)
+						if ((int)fi.Rank >= (int)FriendRank.FreshLover)
 						{
 							return DateType.Lover;
 						}

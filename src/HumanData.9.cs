@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DragonDrop;
 using UnityEngine;
-using WorldDataDefine;
 
 public partial class HumanData : AnimalData
 {

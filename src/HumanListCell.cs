@@ -1,5 +1,4 @@
 using UnityEngine;
-using Custom;
 
 /// <summary>
 /// Initialize depends on the AnimalInfoDrawer that Awake fetches, so the component is required on

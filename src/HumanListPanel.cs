@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Custom;
 
 /// <summary>
 /// Filters and sorts a copy of the resident list, and rebuilds the cells whenever either pull-down

@@ -1,8 +1,6 @@
-using GameDefine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utage;
 
 // 人間モデル
 public class HumanModel : AnimalModel
@@ -671,7 +669,7 @@ public class HumanModel : AnimalModel
 	// ヒゲ変更
 	public void SetBeard(AppearanceData.BeardType beardType, int hairColor)
 	{
-		if( beardType != AppearanceData.BeardType.Non )
+		if( beardType != AppearanceData.BeardType.None )
 		{
 			string textureName = AppearanceData.GetBeardTextureName( beardType, hairColor );
 			Material createMat = getMaterialCache(textureName);

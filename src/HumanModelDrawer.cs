@@ -1,7 +1,4 @@
 using UnityEngine;
-using Ideal.Utilitys;
-using Custom;
-using Gardatra.CustomizeObject;
 
 public class HumanModelDrawer : AnimalModelDrawer
 {

@@ -1,6 +1,4 @@
-using GameDefine;
 using UnityEngine;
-using Utage;
 
 // イム
 public class Imu : Animal

@@ -504,7 +504,7 @@ public class ImuData : AnimalData
 			// An accessory item's EffectValue is used as the accessory record id. A record of type
 			// none is rejected.
 			MasterAccessory aRec = Master.GetAccessoryRecord((uint)iRec.EffectValue);
-			if(aRec != null && aRec.Type != AccessoryType.none) {
+			if(aRec != null && aRec.Type != AccessoryType.None) {
 				return SetAccessory(aRec.Type, what);
 			}
 		}

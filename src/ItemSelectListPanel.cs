@@ -54,7 +54,7 @@ public class ItemSelectListPanel : ItemListPanel
 	protected override void initializeTypePullDown()
 	{
 		switch(filterMode){
-		case FilterChangeMode.SortTypePulldown:
+		case FilterChangeMode.Item:
 			//input → sortflag → itemData
 			filterFunc = new Func<ItemData, bool>(
 				(ItemData i) =>{
@@ -64,7 +64,7 @@ public class ItemSelectListPanel : ItemListPanel
 			base.initializeTypePullDown();
 			break;
 
-		case FilterChangeMode.FilterPulldown:
+		case FilterChangeMode.Food:
 		default:
 			// In this mode the NGUI type popup is skipped, and the Filter object drives the list
 			// instead, calling RefleshCellList when it changes.

@@ -62,7 +62,7 @@ public static class KitchenData
 		if (place == FusionPlace.Kitchen)
 		{	return man.IsArrivedHome;
 		}
-		if (rank == FusionRank.Default || man.RankGroup <= rank)
+		if (rank == FusionRank.None || man.RankGroup <= rank)
 		{	return true;
 		}
 		return false;

@@ -1,6 +1,4 @@
-using GameDefine;
 using UnityEngine;
-using Utage;
 
 // ラダ
 public class Lada : Animal

@@ -19,7 +19,7 @@ public class LimitedEventAutoMoveListCell : AbstractListCell
 	#region Private properties
 
 	private LimitedEventAutoMoveListPanel parentPanel = null;
-	private AreaName area = AreaName.None;
+	private AreaName area = AreaName.unknown;
 
 	#endregion
 

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Renvelin.Utils;
-using Renvelin;
-using Renvelin.DataAccess;
-using WorldData;
-using AssetBundles;
 
 #pragma warning disable 219
 
@@ -251,7 +246,7 @@ public class LoginBonusOfflineActionPanel : AbstractPanel
         this.parentPanel.ChangeNextType();
 
         //メールが取れるなら取りにいく
-        WorldData.AreaName currentArea = WorldData.WorldData.LoadCurrentAreaName;
+        AreaName currentArea = WorldData.LoadCurrentAreaName;
         // Outside dungeons and PvP areas the mail panel is opened; inside them mail is only
         // requested without showing a panel.
         if( AreaData.IsDungeon(currentArea) == false &&

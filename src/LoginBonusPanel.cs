@@ -1,7 +1,4 @@
 using UnityEngine;
-using Renvelin;
-using Renvelin.DataAccess;
-using Renvelin.Utils;
 
 #pragma warning disable 219
 
@@ -106,7 +103,7 @@ public class LoginBonusPanel : AbstractPanel
         if (loginBonusData != null)
         {
             //アニメーション等を停止
-            WorldData.WorldData.PauseAllAnimals(WorldData.WorldData.PauseMode.LoginBonus);
+            WorldData.PauseAllAnimals(WorldData.PauseMode.LoginBonus);
             changeType(MasterLoginbonus.TypeLogin.Monthly);
             
         }
@@ -176,7 +173,7 @@ public class LoginBonusPanel : AbstractPanel
             {
                 case MasterLoginbonus.TypeLogin.Monthly:
                 case MasterLoginbonus.TypeLogin.Premium:
-                    if (WorldData.WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.MonthlyCheck))
+                    if (WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.MonthlyCheck))
                     {
                         loginBonusData.MonthlyCheckRequest();
                     }
@@ -190,7 +187,7 @@ public class LoginBonusPanel : AbstractPanel
                     break;
 
                 case MasterLoginbonus.TypeLogin.Short:
-                    if (WorldData.WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.ShortCheck))
+                    if (WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.ShortCheck))
                     {
                         loginBonusData.ShortCheckRequest();
                     }
@@ -202,7 +199,7 @@ public class LoginBonusPanel : AbstractPanel
                     break;
 
                 case MasterLoginbonus.TypeLogin.Offline:
-                    if (WorldData.WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.OfflineCheck))
+                    if (WorldData.TestNeedGiftCheck(BonusRequest.GiftMode.OfflineCheck))
                     {
                         //強制的に終了するなら終了
                         if (isForceEndOfflineAction == false)
@@ -251,7 +248,7 @@ public class LoginBonusPanel : AbstractPanel
                             // arrived yet, so polling continues next frame.
                             if (loginBonusData.MonthlyGift != null)
                             {
-                                WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);
+                                WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);
                                 requestSuccess();
                             }
                         }
@@ -259,7 +256,7 @@ public class LoginBonusPanel : AbstractPanel
                         {//処理をスキップすための仕組み
                             // A warning still records the check date, so the same type is not
                             // requested again on this check cycle.
-                            WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);
+                            WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);
                             requestEmpty();
                         }
                     }
@@ -276,13 +273,13 @@ public class LoginBonusPanel : AbstractPanel
                         {
                             if (loginBonusData.ShortGift != null)
                             {
-                                WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.ShortCheck);
+                                WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.ShortCheck);
                                 requestSuccess();
                             }
                         }
                         else
                         {//処理をスキップすための仕組み
-                            WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.ShortCheck);
+                            WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.ShortCheck);
                             requestEmpty();
                         }
                     }
@@ -307,13 +304,13 @@ public class LoginBonusPanel : AbstractPanel
                             }
                             else if (loginBonusData.OfflineGift != null)
                             {
-                                WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.OfflineCheck);
+                                WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.OfflineCheck);
                                 requestSuccess();
                             }
                         }
                         else
                         {//処理をスキップすための仕組み
-                            WorldData.WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.OfflineCheck);
+                            WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.OfflineCheck);
                             requestEmpty();
                         }
                     }
@@ -367,7 +364,7 @@ public class LoginBonusPanel : AbstractPanel
     private void offlineActionEffectAnimationFinished()
     {
         // The save runs when the return animation ends, before the reward panel appears.
-        WorldData.WorldData.SavePC(true, false);
+        WorldData.SavePC(true, false);
     }
     //オフラインアクションのアニメーション
     private void offlineActionEffectFinished()
@@ -415,7 +412,7 @@ public class LoginBonusPanel : AbstractPanel
     public override void Close()
     {
         //アニメーション等をポーズ状態から可動状態に戻す
-        WorldData.WorldData.ResumeAllAnimals(WorldData.WorldData.PauseMode.LoginBonus);
+        WorldData.ResumeAllAnimals(WorldData.PauseMode.LoginBonus);
         
 
         // The delegate is cleared after the call so a repeated Close cannot invoke it twice.
@@ -429,7 +426,7 @@ public class LoginBonusPanel : AbstractPanel
         // The save runs after base.Close and only when at least one type reached requestSuccess.
         if (flagSave == true)
         {//何かを書き込んだ場合はセーブ
-            WorldData.WorldData.SavePC(false, true);
+            WorldData.SavePC(false, true);
         }
     }
 

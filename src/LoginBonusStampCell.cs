@@ -1,7 +1,4 @@
 using UnityEngine;
-using Renvelin.Utils;
-using Renvelin;
-using Renvelin.DataAccess;
 
 #pragma warning disable 219
 
@@ -48,7 +45,7 @@ public class LoginBonusStampCell : AbstractListCell
                 // texture while the new one loads.
                 Icon.alpha = 0;
                 Icon.mainTexture = null;
-                UiUtility.Icon(this, Icon, loginBonus.IconName, AssetBundles.AssetBundleManager.FileType.ItemTexture, true);
+                UiUtility.Icon(this, Icon, loginBonus.IconName, AssetBundleManager.FileType.ItemTexture, true);
             }
 
             if (this.DayLabel != null)

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Renvelin.Utils;
-using Renvelin;
-using Renvelin.DataAccess;
 
 #pragma warning disable 219
 

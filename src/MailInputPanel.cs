@@ -25,7 +25,7 @@ public class MailInputPanel : AbstractPanel
 
 	private string inputAttach;
 
-	public AllianceManager allianceMng;
+	public AllianceManager allianceMng = new AllianceManager();
 
 	private List<string> toList;
 

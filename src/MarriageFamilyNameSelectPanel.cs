@@ -1,5 +1,4 @@
 using UnityEngine;
-using Custom;
 
 public class MarriageFamilyNameSelectPanel : AbstractPanel {
 

@@ -538,9 +538,9 @@ public class MatchData
 			float revR = 1.0f;
 			WeaponAttribute wl = left.WeaponAttribute;
 			WeaponAttribute wr = right.WeaponAttribute;
-			// Fist and equal attributes give no edge; otherwise Slash beats Blow, Blow beats Shoot
+			// None (bare fist) and equal attributes give no edge; otherwise Slash beats Blow, Blow beats Shoot
 			// and Shoot beats Slash, and the winner's stats get a 10% boost.
-			if (wl != wr && wl != WeaponAttribute.Fist && wr != WeaponAttribute.Fist)
+			if (wl != wr && wl != WeaponAttribute.None && wr != WeaponAttribute.None)
 			{
 				if ((wl == WeaponAttribute.Slash && wr == WeaponAttribute.Blow) ||
 					(wl == WeaponAttribute.Blow && wr == WeaponAttribute.Shoot) ||

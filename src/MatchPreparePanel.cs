@@ -1,8 +1,4 @@
 using UnityEngine;
-using Renvelin;
-using Renvelin.DataAccess;
-using Renvelin.Utils;
-using WorldData;
 
 #pragma warning disable 219
 
@@ -64,7 +60,7 @@ public class MatchPreparePanel : AbstractPanel
 	{
 		base.initialize();
 		// Paused here and resumed in Close; both must use the same Equip mode.
-		WorldData.WorldData.PauseAllAnimals(WorldData.WorldData.PauseMode.Equip);
+		WorldData.PauseAllAnimals(WorldData.PauseMode.Equip);
 
 		// Stored before the first Update so that opening the panel does not build the skill list
 		// twice.
@@ -110,7 +106,7 @@ public class MatchPreparePanel : AbstractPanel
 	/// </summary>
 	public override void Close()
 	{
-		WorldData.WorldData.ResumeAllAnimals(WorldData.WorldData.PauseMode.Equip);
+		WorldData.ResumeAllAnimals(WorldData.PauseMode.Equip);
 		base.Close();
 	}
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Renvelin;
-using Renvelin.Utils;
-using Renvelin.DataAccess;
 
 #pragma warning disable 219
 

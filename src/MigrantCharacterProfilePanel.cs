@@ -214,7 +214,7 @@ public class MigrantCharacterProfilePanel : AbstractPanel
         this.playSE("se_ok");
         UuidPlugin.SetClipBoard(this.character.Code);
         this.setEnabledModel(enabled: false);
-        base.Root.AddAlertPanel(AbstractRoot.AlertType.Small, SystemTextExt.GetText(SystemText.CopyPasswordToClipBoard), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertCloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green));
+        base.Root.AddAlertPanel(AbstractRoot.AlertType.Small, SystemTextExt.GetText(SystemText.CopyPasswordToClipBoard), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertCloseButtonClick", isClose: true, AtlasImage.button_foot_green));
     }
 
     private void passwordIssueConfirm()
@@ -260,7 +260,7 @@ public class MigrantCharacterProfilePanel : AbstractPanel
             string text = string.Format(SystemTextExt.GetText(SystemText.MigrantPasswordInputSuccess), newTraveler.FullName);
             base.Root.AddAlertPanel(AbstractRoot.AlertType.Small, text, new AlertPanel.ButtonParam[1]
             {
-                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "finishButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "finishButtonClick", isClose: true, AtlasImage.button_foot_green)
             });
         }
         else
@@ -275,7 +275,7 @@ public class MigrantCharacterProfilePanel : AbstractPanel
         string text = SystemTextExt.GetText(SystemText.CommunicationError);
         base.Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam[1]
         {
-            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", isClose: true, AtlasImage.button_foot_green)
         });
     }
 }

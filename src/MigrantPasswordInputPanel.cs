@@ -63,7 +63,7 @@ public class MigrantPasswordInputPanel : AbstractPanel
         string text = SystemTextExt.GetText(SystemText.MigrantPasswordError);
         base.Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam[1]
         {
-            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertCloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertCloseButtonClick", isClose: true, AtlasImage.button_foot_green)
         });
     }
 
@@ -104,7 +104,7 @@ public class MigrantPasswordInputPanel : AbstractPanel
         string text = SystemTextExt.GetText(SystemText.MigrantPasswordError);
         base.Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam[1]
         {
-            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", isClose: true, AtlasImage.button_foot_green)
         });
     }
 

@@ -195,7 +195,7 @@ public class MigrantPasswordIssueConfirmPanel : AbstractPanel
         string text = SystemTextExt.GetText(SystemText.CommunicationError);
         base.Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam[1]
         {
-            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", setCloseEvent: true, AtlasImage.button_foot_green)
+            new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "CloseButtonClick", isClose: true, AtlasImage.button_foot_green)
         });
     }
 
@@ -204,7 +204,7 @@ public class MigrantPasswordIssueConfirmPanel : AbstractPanel
         if (this.code != null)
         {
             UuidPlugin.SetClipBoard(this.code);
-            base.Root.AddAlertPanel(AbstractRoot.AlertType.Small, SystemTextExt.GetText(SystemText.CopyPasswordToClipBoard), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertOKButtonClick", setCloseEvent: true, AtlasImage.button_foot_green));
+            base.Root.AddAlertPanel(AbstractRoot.AlertType.Small, SystemTextExt.GetText(SystemText.CopyPasswordToClipBoard), new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), base.gameObject, "alertOKButtonClick", isClose: true, AtlasImage.button_foot_green));
             this.playSE("se_ok");
         }
     }

@@ -1,6 +1,4 @@
-using GameDefine;
 using UnityEngine;
-using Utage;
 
 // モフ
 public class Mofu : Animal

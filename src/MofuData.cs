@@ -303,10 +303,10 @@ public class MofuData : AnimalData
 				int value;
 
 				switch((ParamCode)i) {
-					case ParamCode.Agility:		value = nRec.Agility;		break;
-					case ParamCode.Strength:	value = nRec.Strength;		break;
+					case ParamCode.Agility:		value = (int)nRec.Agility;		break;
+					case ParamCode.Strength:	value = (int)nRec.Strength;		break;
 					case ParamCode.Spirit:
-					default:					value = nRec.Spirit;		break;
+					default:					value = (int)nRec.Spirit;		break;
 				}
 
 				param[i] = new Param(value, 0, 0, 0, 0);
@@ -316,7 +316,7 @@ public class MofuData : AnimalData
 			// already has.
 			AddWeapon(nRec.WeaponId);
 			foreach(SkillSlot slot in System.Enum.GetValues(typeof(SkillSlot))) {
-				if(slot == SkillSlot.Attack) { continue; }
+				if(slot == SkillSlot.None) { continue; }
 
 				uint skillId = nRec.GetSkillId(slot);
 				if(skillId > 0) { AddSkill(skillId, slot); }

@@ -119,10 +119,10 @@ public class MonsterData : AnimalData
 				int value;
 
 				switch((ParamCode)i) {
-					case ParamCode.Agility:	value = mRec.Agility;		break;
-					case ParamCode.Strength:	value = mRec.Strength;		break;
+					case ParamCode.Agility:	value = (int)mRec.Agility;		break;
+					case ParamCode.Strength:	value = (int)mRec.Strength;		break;
 					case ParamCode.Spirit:
-					default:							value = mRec.Spirit;		break;
+					default:							value = (int)mRec.Spirit;		break;
 				}
 
 				param[i] = new Param(value, 0, 0, 0, 0);
@@ -133,7 +133,7 @@ public class MonsterData : AnimalData
 
 			RemoveSkillAll();
 			foreach(SkillSlot slot in System.Enum.GetValues(typeof(SkillSlot))) {
-				if(slot == SkillSlot.Attack) { continue; }
+				if(slot == SkillSlot.None) { continue; }
 
 				uint skillId = mRec.GetSkillId(slot);
 				if(skillId > 0) { AddSkill(skillId, slot); }

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using Renvelin;
-using Renvelin.Utils;
-using Renvelin.DataAccess;
 
 #pragma warning disable 219
 
@@ -92,7 +89,7 @@ public class NameInputPanel : AbstractPanel
         {
             InputField.defaultText = defaultName;
             // Item names use a fixed limit of 12, the same number that CheckItemName enforces.
-            InputField.characterLimit = isCharacterNameInput ? WorldData.WorldData.CharacterNameLimit : 12;
+            InputField.characterLimit = isCharacterNameInput ? WorldData.CharacterNameLimit : 12;
         }
         if (TitleLabel != null)
         {
@@ -167,9 +164,9 @@ public class NameInputPanel : AbstractPanel
                 // applies to the converted text.
                 inputName = UnityUtility.ToKatakanaFromKatakanaHalf(inputName);
             }
-            if (inputName.Length > WorldData.WorldData.CharacterNameLimit)
+            if (inputName.Length > WorldData.CharacterNameLimit)
             {
-                err = string.Format(SystemTextExt.GetText(SystemText.NameInputErrorLimitOver), WorldData.WorldData.CharacterNameLimit);
+                err = string.Format(SystemTextExt.GetText(SystemText.NameInputErrorLimitOver), WorldData.CharacterNameLimit);
             }
             else if (!testCharacterNameCode(inputName))
             {

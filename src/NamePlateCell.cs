@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Custom;
 
 public class NamePlateCell : AbstractWidget
 {
@@ -86,7 +85,7 @@ public class NamePlateCell : AbstractWidget
 				}
 
 				//マーカー判定
-				if(data.Marker != AnimalMarkType.None)					return 2;
+				if(data.Marker != 0)					return 2;
 
 				//ヒューマン判定
 				if(data.IsHuman == true || data.IsSteward == true)		return 1;
@@ -484,10 +483,10 @@ public class NamePlateCell : AbstractWidget
 				SpeechBaloon.gameObject.SetActive(true);
 
 				//アイコンをとる
-				AtlasImage img = (AtlasImage)AtlasImage.TalkIcon_0 + baloonIconId;
+				AtlasImage img = (AtlasImage)AtlasImage.speech_baloon + baloonIconId;
 
 				//範囲内に収める
-				img = (AtlasImage)UnityUtility.Range((int)AtlasImage.TalkIcon_0, (int)AtlasImage.TalkIcon_MAX, (int)img);
+				img = (AtlasImage)UnityUtility.Range((int)AtlasImage.speech_baloon, (int)AtlasImage.speech_emo13, (int)img);
 
 				SpeechBaloon.spriteName = img.GetName();
 			}

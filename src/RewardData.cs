@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolModels;
 
 [System.Serializable]
 public class RewardData {

@@ -207,22 +207,19 @@ public class RivalData
 				// calls matters. The fight lists are built first and cannot repeat a person, and
 				// work rivals exclude anyone already a fight rival.
 				switch( br ) {									
-				case BloodData.Relation.None:						// 無関係
-				case BloodData.Relation.FamilyUncleParent:			// おじ
-				case BloodData.Relation.FamilyUncle:
-				case BloodData.Relation.FamilyAuntParent:			// おば
-				case BloodData.Relation.FamilyAunt:
-				case BloodData.Relation.ChildNephew:				// 甥
-				case BloodData.Relation.ChildNephew2:
-				case BloodData.Relation.ChildNephew3:				
-				case BloodData.Relation.FamilyConsanguinity:		// 血族
-				case BloodData.Relation.FamilyConsanguinity2:
-				case BloodData.Relation.FamilyConsanguinity3:
-				case BloodData.Relation.FamilyGrandparent:			// 祖先
-				case BloodData.Relation.FamilyGranduncle:
-				case BloodData.Relation.FamilyGrandaunt:				
-				case BloodData.Relation.ChildNiece:					// 姪（姪女はNG）
-				case BloodData.Relation.Cousin:						// 従兄弟（従姉妹はNG）
+				case BloodData.Relation.Unknown:						// 無関係
+				case BloodData.Relation.BestFriend: case BloodData.Relation.Rival: case BloodData.Relation.GoodFriend: case BloodData.Relation.Friends: case BloodData.Relation.Acquaintance: case BloodData.Relation.Others:
+				case BloodData.Relation.ElderUncle:			// おじ
+				case BloodData.Relation.LittleUncle:
+				case BloodData.Relation.ElderAunt:			// おば
+				case BloodData.Relation.LittleAunt:
+				case BloodData.Relation.Nephew:				// 甥
+				case BloodData.Relation.Relatives:		// 血族
+				case BloodData.Relation.Ancestor:			// 祖先
+				case BloodData.Relation.GreatUncle:
+				case BloodData.Relation.GreatAunt:				
+				case BloodData.Relation.Niece:					// 姪（姪女はNG）
+				case BloodData.Relation.MaleCousin:						// 従兄弟（従姉妹はNG）
 					break;
 				default:
 					continue;

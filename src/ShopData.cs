@@ -304,7 +304,7 @@ public class ShopData
 						if (man.IsPlayer)
 						{
 							MasterItem item = Master.GetItemRecord(shop.ArticleId);
-							if (item != null && item.Category >= ItemCategory.Adventure)
+							if (item != null && item.Category >= ArticleCategory.RightToUse)
 							{
 								ValbenixKPI.SendBuy(shop.ArticleType, shop.ArticleId, shop.Num, wPrice);
 							}

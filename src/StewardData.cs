@@ -369,7 +369,7 @@ public class StewardData : AnimalData
 
     public ProfileData.FacePartsType GetFacePartsType
     {
-        get { return IsMale ? ProfileData.FacePartsType.Male0 : ProfileData.FacePartsType.Female0; }
+        get { return IsMale ? ProfileData.FacePartsType.AdultMale : ProfileData.FacePartsType.AdultFemale; }
     }
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cyvarel;
 using System;
 
 //------------------------------------------------------------------------------
@@ -1094,7 +1093,7 @@ public partial class TalkCondition
         int day;
         // Hour 2 is the split between before and after the bout. chkAfterBattle uses the same
         // split with >=, so on a battle day exactly one of the two holds.
-        if( WorldData.SaveData.Today.ValueHour < 2)
+        if( (int)WorldData.SaveData.Today.ValueHour < 2)
         {
             day = WorldData.SaveData.Today.ValueDay;
             if( WorldData.SaveData.Today.IsDDCupYear)
@@ -1120,7 +1119,7 @@ public partial class TalkCondition
     {
         int day;
         // Mirror of chkBeforeBattle: same day filter, hour 2 or later.
-        if( WorldData.SaveData.Today.ValueHour >= 2)
+        if( (int)WorldData.SaveData.Today.ValueHour >= 2)
         {
             day = WorldData.SaveData.Today.ValueDay;
             if( WorldData.SaveData.Today.IsDDCupYear)
@@ -1296,7 +1295,7 @@ public partial class TalkCondition
         {
             // Day 19 is split at hour 1: before it is the Before check, from it on is the After
             // check.
-            if( WorldData.SaveData.Today.ValueHour < 1)
+            if( (int)WorldData.SaveData.Today.ValueHour < 1)
                 return true;
         }
         return false;
@@ -1308,7 +1307,7 @@ public partial class TalkCondition
     {
         if( WorldData.SaveData.Today.ValueDay == 19)
         {
-            if( WorldData.SaveData.Today.ValueHour >= 1)
+            if( (int)WorldData.SaveData.Today.ValueHour >= 1)
                 return true;
         }
         return false;

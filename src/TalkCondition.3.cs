@@ -136,14 +136,14 @@ public partial class TalkCondition {
     /// 二等親以上の親族でない
     /// </summary>
     private static bool chkYouNotNearBlood3(AnimalData spk, AnimalData lsn) {
-        // Blocks close relatives. Any relation from the start of the enum up to NearBlood2_Grand
-        // fails, while None or anything farther passes. This relies on BloodData.Relation being
+        // Blocks close relatives. Any relation from the start of the enum up to GrandSon
+        // fails, while Unknown or anything farther passes. This relies on BloodData.Relation being
         // ordered from closest to farthest, so reordering that enum changes the result.
         HumanData m = spk.GetHuman;
         HumanData y = lsn.GetHuman;
         if(m != null && y != null) {
             BloodData.Relation rel = BloodData.GetRelation(m.Profile, y.Profile);
-            if(rel != BloodData.Relation.None && rel <= BloodData.Relation.NearBlood2_Grand) {
+            if(rel != BloodData.Relation.Unknown && rel <= BloodData.Relation.GrandSon) {
                 return false;
             }
         }
@@ -1003,12 +1003,12 @@ public partial class TalkCondition {
     /// 朝と午後のみ
     /// </summary>
     private static bool chkMorningAfternoon1(AnimalData spk, AnimalData lsn) {
-        // Night always fails. Evening passes only during the Early koku. Every other hour passes.
+        // Night always fails. Evening passes only during the First koku. Every other hour passes.
         if(WorldData.SaveData.Today.IsNight) {
             return false;
         } else {
             if(WorldData.SaveData.Today.IsEvening) {
-                if(WorldData.SaveData.Today.ValueKoku == GameDate.Koku.Early) {
+                if(WorldData.SaveData.Today.ValueKoku == GameDate.Koku.First) {
                     return true;
                 }
             } else {

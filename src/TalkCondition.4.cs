@@ -529,15 +529,15 @@ public partial class TalkCondition
 		HumanData src = spk.GetHuman;
 		HumanData dst = lsn.GetHuman;
 		// Non-human pairs return false. A human pair with no friend record returns true, because
-		// only being a near friend or having a rank above MostLikely blocks it.
+		// only being a near friend or having a rank above Friends blocks it.
 		if(src != null && dst != null) {
 			if(chkYouNearFriend(src, dst)) {
 				return false;
 			}
 			FriendInfo friend = src.FindFriend(dst.ManId);
-			// Strictly above MostLikely. A friend sitting exactly at MostLikely still counts as
+			// Strictly above Friends. A friend sitting exactly at Friends still counts as
 			// low.
-			if(friend.IsExist && friend.Rank > FriendRank.MostLikely) {
+			if(friend.IsExist && friend.Rank > FriendRank.Friends) {
 				return false;
 			}
 			return true;
@@ -573,9 +573,9 @@ public partial class TalkCondition
 				return true;
 			}
 			FriendInfo friend = src.FindFriend(dst.ManId);
-			// Family, a rank of MostLikely or higher, or a blood relation each suffice on their
-			// own. chkYouGoodFriendRel3 uses the same shape with the stricter BestFriends rank.
-			if(friend.IsExist && friend.Rank >= FriendRank.MostLikely) {
+			// Family, a rank of Friends or higher, or a blood relation each suffice on their
+			// own. chkYouGoodFriendRel3 uses the same shape with the stricter GoodFriend rank.
+			if(friend.IsExist && friend.Rank >= FriendRank.Friends) {
 				return true;
 			}
 			if(BloodData.TestSpeakRelation3(spk.GetHuman, lsn.GetHuman)) {
@@ -605,8 +605,8 @@ public partial class TalkCondition
 				return true;
 			}
 			FriendInfo friend = src.FindFriend(dst.ManId);
-			// Same as chkYouFriendRel3, except the rank must reach BestFriends.
-			if(friend.IsExist && friend.Rank >= FriendRank.BestFriends) {
+			// Same as chkYouFriendRel3, except the rank must reach GoodFriend.
+			if(friend.IsExist && friend.Rank >= FriendRank.GoodFriend) {
 				return true;
 			}
 			if(BloodData.TestSpeakRelation3(spk.GetHuman, lsn.GetHuman)) {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Man = HumanData;
 using Ani = AnimalData;
-using Ins = InsectData;
 using Qst = QuestData;
 
 /// <summary>

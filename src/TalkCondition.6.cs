@@ -4166,10 +4166,4 @@ public partial class TalkCondition
             22
         };
     }
-
-    /// <summary>
-    /// The signature every condition check must match. It takes the Chara in the conversation and
-    /// returns true when the line may be spoken.
-    /// </summary>
-    public delegate bool funcDelegate(Chara dialog);
 }

@@ -777,7 +777,7 @@ public static class TalkEffect
 						// リスナーが人間の場合はアイテムを渡して利用してみる
 						HumanData listenerHD	= listener.GetHuman;
 						if (id.Id != 4400) {		// ホウキ以外は手で持つ
-							listenerHD.AddItem(id.Id);
+							listenerHD.AddItem(id.Id, 1);
 						}
 
 						listenerHD.SetHandItem(id);
@@ -998,7 +998,7 @@ public static class TalkEffect
 					lsn.AddMoney(-sellPrice);
 					spk.AddMoney(sellPrice);
 					spk.RemoveHandItem();
-					lsn.AddItem(id.Id);
+					lsn.AddItem(id.Id, 1);
 				}
 			}
 		}
@@ -2236,7 +2236,7 @@ public static class TalkEffect
 		if (hd != null) {
 			// Each call picks one candy from listCandys uniformly at random.
 			uint	id	= listCandys[UnityUtility.RangeRandom(0, listCandys.Length)];
-			hd.AddItem(id);
+			hd.AddItem(id, 1);
 			hd.SetHandItem(id);
 		}
 	}
@@ -2376,10 +2376,10 @@ public static class TalkEffect
 			if (target != null) {
 				List<HumanData>	babys	= target.GetBabys(true);
 				if (babys != null) {
-					// option carries the SexCode to give. Neutral changes nothing and keeps the
+					// option carries the SexCode to give. Unknown changes nothing and keeps the
 					// item.
 					ProfileData.SexCode	sex = (ProfileData.SexCode)option;
-					if (sex != ProfileData.SexCode.Neutral) {
+					if (sex != ProfileData.SexCode.Unknown) {
 						foreach (HumanData hd in babys) {
 							// A baby is renamed only when its sex actually changed.
 							if (hd.Profile.ChangeSex(sex) == true) {
@@ -2456,7 +2456,7 @@ public static class TalkEffect
 						// 設定の変更だけで終わらせる
 					}
 					else {
-						hd.AddItem(ci);
+						hd.AddItem(ci, 1);
 						if (speaker.IsHuman) {
 							HumanData	sd	= speaker.GetHuman;
 							if (sd != null) {
@@ -2494,7 +2494,7 @@ public static class TalkEffect
 						// 設定の変更だけで終わらせる
 					}
 					else {
-						hd.AddItem(ai);
+						hd.AddItem(ai, 1);
 						HumanData	sd	= speaker.GetHuman;
 						if (sd != null) {
 							sd.AddItem(ai, -1);		// 自分の装備だった場合は個数もマイナス
@@ -2794,7 +2794,7 @@ public static class TalkEffect
 					// effects that set saveFlag write nothing.
 					if( speaker.IsPlayer || listener.IsPlayer ) {
 						WorldData.SetDisableSimleSavePC();
-						WorldData.SavePC(true);
+						WorldData.SavePC(true, false);
 					}
 				}
 			}

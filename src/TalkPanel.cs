@@ -403,7 +403,7 @@ public class TalkPanel : AbstractListPanel
             var back_sprite = back_tran == null ? null : back_tran.GetComponent<UISprite>();
             if (back_sprite != null)
             {
-                NamePlateCell.SetNamePlateBackGround(member, this.playerData.FindFriendRank(member.AnimalId), back_sprite);
+                NamePlateCell.SetNamePlateBackGround(member, this.playerData.FindFriendRank(member.AnimalId), back_sprite, null);
             }
         }
     }
@@ -604,7 +604,7 @@ public class TalkPanel : AbstractListPanel
                             animal.AnimalModel,
                             right ? Animal.FaceAngle.Left : Animal.FaceAngle.Right,
                             member.Tribe, 
-                            right ? WorldData.Layer.TalkViewLeft : WorldData.Layer.TalkViewRight,
+                            right ? WorldData.Layer.TalkLeft : WorldData.Layer.TalkRight,
                             CameraClearFlags.Depth);
                     }
                     var camera = this.faceCameras[index];

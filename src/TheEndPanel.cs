@@ -78,8 +78,8 @@ public class TheEndPanel : AbstractPanel {
 					SystemTextExt.GetText( SystemText.OK ),
 					gameObject,
 					"slotInfoOKButtonClick",
-					ignoreTimeScale:true,
-					buttonType:AtlasImage.button_foot_green
+					isClose:true,
+					image:AtlasImage.button_foot_green
 				),
 				SystemTextExt.GetText( SystemText.CharacterSlotInfoTitle )
 			);
@@ -115,8 +115,8 @@ public class TheEndPanel : AbstractPanel {
 				SystemTextExt.GetText( SystemText.OK ),
 				gameObject,
 				"alertOKButtonClick",
-				ignoreTimeScale:true,
-				buttonType:AtlasImage.button_foot_green
+				isClose:true,
+				image:AtlasImage.button_foot_green
 			)
 		);
 	}

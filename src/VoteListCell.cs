@@ -16,15 +16,15 @@ public class VoteListCell : HumanListCell {
 					SystemTextExt.GetText( SystemText.Back ),
 					gameObject,
 					"alertCloseButtonClick",
-					ignoreTimeScale:true,
-					buttonType:AtlasImage.button_foot_green
+					isClose:true,
+					image:AtlasImage.button_foot_green
 				),
 				new AlertPanel.ButtonParam(
 					SystemTextExt.GetText( SystemText.Vote ),
 					gameObject,
 					"voteConfirmButtonClick",
-					ignoreTimeScale:true,
-					buttonType:AtlasImage.button_foot_green
+					isClose:true,
+					image:AtlasImage.button_foot_green
 				)
 			}
 		);

@@ -41,7 +41,7 @@ public class WarpMoveListCell : AbstractListCell {
 			AreaName area = warpArea;
 
 			// An empty area gives null, which the row shows as "not registered".
-			return area != AreaName.Empty ? AreaData.GetAreaName( area ) : null;
+			return area != AreaName.unknown ? AreaData.GetAreaName( area ) : null;
 		}
 	}
 
@@ -135,15 +135,15 @@ public class WarpMoveListCell : AbstractListCell {
 							SystemTextExt.GetText( SystemText.Yes ),
 							gameObject,
 							"goYesButtonClick",
-							ignoreTimeScale:true,
-							buttonType:AtlasImage.button_foot_green
+							isClose:true,
+							image:AtlasImage.button_foot_green
 						),
 						new AlertPanel.ButtonParam(
 							SystemTextExt.GetText( SystemText.Close ),
 							gameObject,
 							"alertCloseButtonClick",
-							ignoreTimeScale:true,
-							buttonType:AtlasImage.button_foot_green
+							isClose:true,
+							image:AtlasImage.button_foot_green
 						)
 					},
 					SystemTextExt.GetText( SystemText.WarpMoveTitle )
@@ -158,15 +158,15 @@ public class WarpMoveListCell : AbstractListCell {
 							SystemTextExt.GetText( SystemText.Charge ),
 							gameObject,
 							"chargeButtonClick",
-							ignoreTimeScale:true,
-							buttonType:AtlasImage.button_foot_green
+							isClose:true,
+							image:AtlasImage.button_foot_green
 						),
 						new AlertPanel.ButtonParam(
 							SystemTextExt.GetText( SystemText.Close ),
 							gameObject,
 							"alertCloseButtonClick",
-							ignoreTimeScale:true,
-							buttonType:AtlasImage.button_foot_green
+							isClose:true,
+							image:AtlasImage.button_foot_green
 						)
 					}
 				);

@@ -1,10 +1,4 @@
-using _commonService;
 using UnityEngine;
-using GameData;
-using GameModel;
-using _gameData;
-using Comdatas;
-using _gameScene._actor;
 
 /// <summary>
 /// Unknown is -1, kept apart from None (0), so a zero default reads as None.

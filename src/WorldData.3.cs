@@ -82,10 +82,10 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameProfile))
 			{
-				SaveManager.Write<int>(WorldData.DicProfiles.Count);
+				SaveManager.Write(WorldData.DicProfiles.Count);
 				foreach (KeyValuePair<uint, ProfileData> current in WorldData.DicProfiles)
 				{
-					SaveManager.Write<uint>(current.Key);
+					SaveManager.Write(current.Key);
 					current.Value.Save5792();
 				}
 				SaveManager.CloseSave();
@@ -110,7 +110,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameFamily))
 			{
-				SaveManager.Write<int>(WorldData.ListFamilys.Count);
+				SaveManager.Write(WorldData.ListFamilys.Count);
 				for (int i = 0; i < WorldData.ListFamilys.Count; i++)
 				{
 					WorldData.ListFamilys[i].Save5792();
@@ -124,7 +124,7 @@ public static partial class WorldData
 					// always finds a count.
 					if (WorldData.ListDelFamilys != null && WorldData.ListDelFamilys.Count > 0)
 					{
-						SaveManager.Write<int>(WorldData.ListDelFamilys.Count);
+						SaveManager.Write(WorldData.ListDelFamilys.Count);
 						for (int j = 0; j < WorldData.ListDelFamilys.Count; j++)
 						{
 							WorldData.ListDelFamilys[j].Save5792();
@@ -132,7 +132,7 @@ public static partial class WorldData
 					}
 					else
 					{
-						SaveManager.Write<int>(0);
+						SaveManager.Write(0);
 					}
 					SaveManager.CloseSave();
 				}
@@ -160,15 +160,15 @@ public static partial class WorldData
 				if (WorldData.areaFreeHouseNormal != null && WorldData.areaFreeHouseNormal.Count > 0)
 				{
 					// The house count and each area are stored as ushort.
-					SaveManager.Write<ushort>((ushort)WorldData.areaFreeHouseNormal.Count);
+					SaveManager.Write((ushort)WorldData.areaFreeHouseNormal.Count);
 					for (int i = 0; i < WorldData.areaFreeHouseNormal.Count; i++)
 					{
-						SaveManager.Write<ushort>((ushort)WorldData.areaFreeHouseNormal[i]);
+						SaveManager.Write((ushort)WorldData.areaFreeHouseNormal[i]);
 					}
 				}
 				else
 				{
-					SaveManager.Write<ushort>(0);
+					SaveManager.Write((ushort)0);
 				}
 				SaveManager.CloseSave();
 				flag = true;
@@ -283,7 +283,7 @@ public static partial class WorldData
 		if (SaveManager.CreateOpen(fname))
 		{
 			// The count is cast to ushort, so more than 65535 entries would wrap the stored count.
-			if (SaveManager.Write<ushort>((ushort)list.Count))
+			if (SaveManager.Write((ushort)list.Count))
 			{
 				for (int i = 0; i < list.Count; i++)
 				{
@@ -612,12 +612,12 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameWeather))
 			{
-				SaveManager.Write<int>(WorldData.Weathers.Count);
+				SaveManager.Write(WorldData.Weathers.Count);
 				foreach (KeyValuePair<AreaData.WeatherZone, WeatherData> current in WorldData.Weathers)
 				{
 					// The weather zone is stored as a byte, so the format assumes zone values fit
 					// in 0 to 255.
-					SaveManager.Write<byte>((byte)current.Key);
+					SaveManager.Write((byte)current.Key);
 					current.Value.Save5792();
 				}
 				SaveManager.CloseSave();
@@ -687,17 +687,17 @@ public static partial class WorldData
 			{
 				// The count includes null slots. Each slot is written with a presence bool so the
 				// indexes are kept when loading.
-				SaveManager.Write<ushort>((ushort)WorldData.ListBattles.Count);
+				SaveManager.Write((ushort)WorldData.ListBattles.Count);
 				for (int i = 0; i < WorldData.ListBattles.Count; i++)
 				{
 					if (WorldData.ListBattles[i] != null)
 					{
-						SaveManager.Write<bool>(true);
+						SaveManager.Write(true);
 						WorldData.ListBattles[i].Save5792();
 					}
 					else
 					{
-						SaveManager.Write<bool>(false);
+						SaveManager.Write(false);
 					}
 				}
 				SaveManager.CloseSave();

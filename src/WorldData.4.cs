@@ -49,7 +49,7 @@ public static partial class WorldData
 			// Sorted by ascending price so the cheapest free homes come first. For example, prices
 			// 300, 100 and 200 end up ordered 100, 200, 300. scanPriceCount relies on this order
 			// to find the run of cheapest equal prices.
-			areaFreeHouseNormal.Sort((x,y)=>AreaData.HomePrice(x)-AreaData.HomePrice(y));
+			areaFreeHouseNormal.Sort((x,y)=>AreaData.HomePrice(x, null)-AreaData.HomePrice(y, null));
 			return true;
 		}
 		return false;
@@ -103,10 +103,10 @@ public static partial class WorldData
 	/// </summary>
 	static int scanPriceCount(List<AreaName> listHomes)
 	{
-		int b = AreaData.HomePrice(listHomes[0]);
+		int b = AreaData.HomePrice(listHomes[0], null);
 		int i;
 		for(i = 1;i < listHomes.Count;i++){
-			if(b != AreaData.HomePrice(listHomes[i])) break;
+			if(b != AreaData.HomePrice(listHomes[i], null)) break;
 		}
 		return i;
 	}
@@ -122,7 +122,7 @@ public static partial class WorldData
 			areaFreeHouseNormal.FindIndex((f)=>f.IsEqual(home)) < 0)
 		{
 			areaFreeHouseNormal.Add(home);
-			areaFreeHouseNormal.Sort((x,y)=>AreaData.HomePrice(x)-AreaData.HomePrice(y));
+			areaFreeHouseNormal.Sort((x,y)=>AreaData.HomePrice(x, null)-AreaData.HomePrice(y, null));
 			changeFreeHouse = true;
 			return true;
 		}
@@ -163,7 +163,7 @@ public static partial class WorldData
 		var area = FreeHouse;
 		if(area.IsEnable())
 		{
-			HumanData man = new HumanData(pname, fname, SaveData.Today, sex, ProfileData.AgeAdult, null, null, area);	//立ち位置に出現
+			HumanData man = new HumanData(pname, fname, SaveData.Today, sex, ProfileData.AgeAdult, null, null, area, null);	//立ち位置に出現
 			man.AddInitialItem();
 			if(man.IsHaveItem(2401)){
 				man.SetAccessory(AccessoryType.Glass, 2401);
@@ -223,7 +223,7 @@ public static partial class WorldData
 		string name, string family, NativeAbility tal, EnchantData enchant)
 	{
 		if(home.IsEnable()){
-			if(sex == ProfileData.SexCode.unknown)
+			if(sex == ProfileData.SexCode.Unknown)
 				sex = SaveData.NextSex;
 			if(name == null)
 				name = NameData.Name(sex);
@@ -646,16 +646,16 @@ public static partial class WorldData
 
 				// Royal status takes precedence over striker status. Only when neither spouse is
 				// royal or striker are both reset to people.
-				if(leader.IsKingOrSuccessor()){
+				if(BloodData.IsKingOrSuccessor(leader)){
 					changeNewRoyalByMarriage(leader, partner);
 				}
-				else if(partner.IsKingOrSuccessor()){
+				else if(BloodData.IsKingOrSuccessor(partner)){
 					changeNewRoyalByMarriage(partner, leader);
 				}
-				else if(leader.IsStrikerOrSuccessor()) {
+				else if(BloodData.IsStrikerOrSuccessor(leader)) {
 					changeNewStrikerByMarriage(leader, partner);
 				}
-				else if(partner.IsStrikerOrSuccessor()) {
+				else if(BloodData.IsStrikerOrSuccessor(partner)) {
 					changeNewStrikerByMarriage(partner, leader);
 				}
 				else
@@ -767,7 +767,7 @@ public static partial class WorldData
 	private static bool testPriorityLeader(HumanData man)
 	{
 		if(man.Familys.Leader == man.ManId){
-			switch(man.HomeArea.GetHomeKeyword()){
+			switch(AreaData.GetHomeKeyword(man.HomeArea)){
 				case AreaData.HomeCategory.Castle:
 					return man.IsKnight;
 				case AreaData.HomeCategory.Gunner:
@@ -791,9 +791,9 @@ public static partial class WorldData
 			if(leader.IsKing || partner.IsKing || isPatriarch(leader) || isPatriarch(partner)){
 				//変更する必要がない
 			}else{
-				if(leader.IsPlayer && leader.HomeArea.GetHomeKeyword() == AreaData.HomeCategory.Residence)
+				if(leader.IsPlayer && AreaData.GetHomeKeyword(leader.HomeArea) == AreaData.HomeCategory.Residence)
 					addListHouse(ls, leader.HomeArea);
-				if(partner.IsPlayer && partner.HomeArea.GetHomeKeyword() == AreaData.HomeCategory.Residence)
+				if(partner.IsPlayer && AreaData.GetHomeKeyword(partner.HomeArea) == AreaData.HomeCategory.Residence)
 					addListHouse(ls, partner.HomeArea);
 
 				if( testTopKnight(leader, partner) ||
@@ -837,11 +837,11 @@ public static partial class WorldData
 		if(isPatriarch(partner))
 			return partner.HomeArea;
 		if(!leader.IsPlayer && leader.Familys.Leader == leader.ManId &&
-			leader.HomeArea.GetHomeKeyword() == AreaData.HomeCategory.Residence){
+			AreaData.GetHomeKeyword(leader.HomeArea) == AreaData.HomeCategory.Residence){
 			return leader.HomeArea;
 		}
 		if(!partner.IsPlayer && partner.Familys.Leader == partner.ManId &&
-			partner.HomeArea.GetHomeKeyword() == AreaData.HomeCategory.Residence){
+			AreaData.GetHomeKeyword(partner.HomeArea) == AreaData.HomeCategory.Residence){
 			return partner.HomeArea;
 		}
 		if(leader.Company == HumanData.Group.Knight || partner.Company == HumanData.Group.Knight)
@@ -885,8 +885,8 @@ public static partial class WorldData
 	{
 		// A family leader already living in a home of this category keeps it. So does a spouse
 		// whose family is empty.
-		if(leader.Familys.Leader == leader.ManId && leader.HomeArea.GetHomeKeyword() == category) return leader.HomeArea;
-		if(partner.Familys.Leader == partner.ManId && partner.HomeArea.GetHomeKeyword() == category) return partner.HomeArea;
+		if(leader.Familys.Leader == leader.ManId && AreaData.GetHomeKeyword(leader.HomeArea) == category) return leader.HomeArea;
+		if(partner.Familys.Leader == partner.ManId && AreaData.GetHomeKeyword(partner.HomeArea) == category) return partner.HomeArea;
 		foreach(var home in homes)
 		{
 			if(leader.HomeArea.IsEqual(home) && leader.Familys.IsEmpty) return home;
@@ -951,7 +951,7 @@ public static partial class WorldData
 		// the wait list.
 		var c = AbstractController.GetInstance;
 		if(c != null){
-			c.EraseAnimalView(clr);
+			c.EraseAnimalView(clr, true);
 		}else{
 			CancelWaitDraw(clr);
 		}

@@ -541,17 +541,22 @@ public static partial class WorldData {
 	#region 飛んだPC退避復旧
 
 	/// <summary>
-	/// Snapshot of a player character's area, condition and hunger, kept so they can be restored.
+	/// Snapshot of a player character's area, condition and hunger, kept so they can be restored,
+	/// and of the tutorial and achievement data in effect when the player character is replaced.
 	/// </summary>
 	private class pushOldPcData {
 		HumanData pc = null;
 		AreaName nowArea = AreaName.NONE;
 		Vector2 condition = -Vector2.one;
+		TutorialData pushTutorial;
+		AchievementData pushAchievement;
 
 		public pushOldPcData(HumanData set) {
 			pc = set;
 			nowArea = set.NowArea;
 			condition = new Vector2(set.Profile.CurrentCondition, set.Profile.CurrentHunger);
+			pushTutorial = TutorialInfo;
+			pushAchievement = Achievement;
 		}
 		public void PopOldPcData() {
 			if(pc != null) {
@@ -565,7 +570,19 @@ public static partial class WorldData {
 				pc.ResetCondition((short)condition.x, (short)condition.y);
 				pc.NowArea = nowArea;
 				// The restored character is always marked as a traveler again.
-				pc.IsTraveler = true;
+				pc.Company = HumanData.Group.Traveler;
+
+				HumanData npc = PlayerData;
+				// When another character has become the player, the tutorial and achievement
+				// data are restored before the bags are swapped back.
+				if(npc != null && npc.ManId != pc.ManId) {
+					// そのままSwapすると、データがぶっ壊れてしまう。
+					TutorialInfo = pushTutorial;
+					pushTutorial = null;
+					Achievement = pushAchievement;
+					pushAchievement = null;
+					npc.SwapBagPC(pc, true, true, true);
+				}
 			}
 		}
 	}

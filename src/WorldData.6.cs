@@ -62,6 +62,11 @@ public static partial class WorldData
 		Character,
 		Weapon,
 	}
+	/// <summary>
+	/// Several helpers compare tags by range (Exit1..Exit10, Entrance1..Entrance10,
+	/// DoorPlate1..DoorPlate10, InteriorWall..InteriorTabletop, Untagged..Field), and ZoneDoorPlate
+	/// maps a door plate to its exit by value, so new tags belong at the end.
+	/// </summary>
 	public enum Tag
 	{
 		Untagged = 0,
@@ -445,40 +450,6 @@ public static partial class WorldData
 		// zero.
 		WorldData.countMofu = -1;
 		WorldData.incubatorDatas =  new IncubatorData();
-	}
-	/// <summary>
-	/// Keeps the tutorial and achievement data in effect when the player character is replaced, so
-	/// they can be restored before the bags are swapped back.
-	/// </summary>
-	private class pushOldPcData
-	{
-		private	TutorialData		pushTutorial	;
-		private	AchievementData	pushAchievement	;
-		private	HumanData oldPC ;
-		public pushOldPcData(HumanData old)
-		{
-			pushTutorial	= TutorialInfo	;
-			pushAchievement	= Achievement	;
-			oldPC			= old			;
-		}
-		public void PopOldPcData()
-		{
-			HumanData npc = WorldData.PlayerData;
-			// Restores only when a player exists and the current and old characters have different
-			// ManIds; if either is missing or they are the same person, the snapshot is left
-			// unused.
-			if( npc != null && this.oldPC != null && npc.ManId != this.oldPC.ManId )
-			{
-				// そのままSwapすると、データがぶっ壊れてしまう。
-				TutorialInfo	=	this.pushTutorial	;
-				// The references are cleared after use so the snapshot cannot be applied a second
-				// time.
-				this.pushTutorial	= null	;
-				Achievement		=	this.pushAchievement	;
-				this.pushAchievement	 = null	;
-				npc.SwapBagPC(this.oldPC, true	, true	, true	);
-			}
-		}
 	}
 	/// <summary>
 	/// Each save step returns a bool, which tells its caller whether that step succeeded.

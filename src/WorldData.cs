@@ -6,272 +6,6 @@ public static partial class WorldData
 {
 	private static string[] cacheTags = null;
 	
-	/// <summary>
-	/// Several helpers compare tags by range (Exit1..Exit10, Entrance1..Entrance10,
-	/// AdsEntrance1..Warp_Port, InteriorPlayerRespawn..InteriorExit, Untagged..ClearObject), so
-	/// inserting or reordering members inside those spans changes their results. New tags belong at
-	/// the end.
-	/// </summary>
-	public enum Tag
-	{
-		Untagged, // built-in
-		
-		ResetAnimal, // background : unused
-		ResetAnimal1, // field
-		ResetAnimal2, // field
-		ResetAnimal3, // field
-
-		PlayerRespawn, // background
-		PlayerRespawn1, // field, 初回の生成位置
-		PlayerRespawn2, // field, 次以降の生成位置
-
-		AIRespawn, // background
-		AIRespawn1, // field
-		AIRespawn2, // field
-		AIRespawn3, // field
-
-		AreaIcon, // background
-		AreaArrow1, // field
-		AreaArrow2, // field
-		
-		AreaParticle1, // field
-		AreaParticle2, // field
-		
-		AreaIconLobi, // background
-
-		EntranceWarp, // field
-
-		Guide, // instance
-		LandMark, // field
-		MpCircle, // field
-
-		LobiTitle, // instance
-
-		Interactive,
-
-		Boundary, // カメラの背景
-
-		AreaLink, // ゲームオブジェクトには使われない
-
-		PlayerPoint, // マップに特別表示するキャラクタ
-		AIPoint, // マップに特別表示するキャラクタ
-
-		Dragable, // dynamic
-
-		ResetAnimal4, // field
-		
-		Projector, // field
-		
-		WaterFall, // field
-		
-		Plant, // plant
-		
-		Liana,
-		
-		Watering, // watering
-		
-		FarmTable, // farm
-		
-		EndCamera, // field, end
-		
-		Tripod,
-		
-		Toilet,
-		
-		Deny,
-		
-		SpawnController,
-		
-		WateringRain, // watering
-		
-		BoardEntrance, // dynamic
-		
-		FirePosition, // field
-		
-		MapIcon,
-		
-		Foliage, // grass
-		
-		GameManager, // field
-		
-		WaterInfo,
-		
-		CampMark, // field
-		
-		Space,
-		
-		SwingObject,
-		
-		Billboard,
-		
-		Ladder,
-		
-		Player, // dynamic
-		
-		AI1, // dynamic
-		AI2, // dynamic
-		AI3, // dynamic
-		AI4, // dynamic
-		AI5, // dynamic
-		
-		ItemGetReticleResponse,
-		
-		ItemGetReticleResponseFG, // ItemGetReticleResponseを一時的に退避するためのタグ
-		
-		Translucent,
-		
-		MapPort,
-		
-		Water_River, // water
-		
-		Water_Pond, // water
-
-		Water_Sea_V, // water
-		Water_Sea_W, // water
-		Water_Sea_X, // water
-		Water_Sea_Y, // water
-		Water_Sea_Z, // water
-
-		Mine, // mine
-		
-		Exit1, // exit
-		Exit2, // exit
-		Exit3, // exit
-		Exit4, // exit
-		Exit5, // exit
-		Exit6, // exit
-		Exit7, // exit
-		Exit8, // exit
-		Exit9, // exit
-		Exit10, // exit
-		
-		AdsEntrance1, // ads
-		AdsEntrance2, // ads
-		AdsEntrance3, // ads
-		AdsEntrance4, // ads
-		AdsEntrance5, // ads
-		AdsEntrance6, // ads
-		AdsEntrance7, // ads
-		AdsEntrance8, // ads
-		AdsEntrance9, // ads
-		AdsEntrance10, // ads
-		AdsEntrance11, // ads
-		AdsEntrance12, // ads
-		Warp_Port, // ads
-		
-		Entrance1, // entrance
-		Entrance2, // entrance
-		Entrance3, // entrance
-		Entrance4, // entrance
-		Entrance5, // entrance
-		Entrance6, // entrance
-		Entrance7, // entrance
-		Entrance8, // entrance
-		Entrance9, // entrance
-		Entrance10, // entrance
-		
-
-		BoardExit, // dynamic
-		
-		ItemManager, // instance
-		
-		OpenDoor,
-		
-		CloseDoor,
-		
-		Herb, // herb
-		
-		Granary,
-		
-		StarFlower,
-		
-		BgmChanger,
-		
-		EnvChanger,
-		
-		ForPlayerItems, // player's item
-		
-		Camp,
-
-		InchikiSpawn,
-		
-		Manhole, // field
-
-		Bonfire,
-		Firewood,
-
-		FlareObject,
-
-		LighthouseFog,
-		LighthouseFogScreen,
-		LighthouseTopFog,
-		
-		LighthouseFlog,
-
-		LighthouseDust,
-
-		AI1_TutorialEvent,
-		
-		ClearObject,
-
-		PlayerRespawnForTutorial,
-
-		AIRespawn1ForTutorial,
-
-		WorldCommon, // common
-		
-		Volgo_Event, // event
-		
-		Incubator,
-		
-		ResetAnimal5,
-		
-		AdsItem,
-
-		InteriorPlayerRespawn, // interior
-		
-		InteriorObject, // interior
-
-		InteriorExit, // interior
-
-		InteriorLightingCanvas, // interior
-
-		Denden, // dynamic
-		Volgo, // dynamic
-
-		Target, // instance
-
-		InteriorChangePlayer, // interior
-		InteriorChangePlayer1, // interior
-
-		Freehouse_Platform, //自由配置物を置けるエリア用のタグ
-	}
-	
-	public enum Layer
-	{
-		Default, // built-in
-		
-		TransparentFX, // built-in
-		
-		IgnoreRaycast, // built-in
-		
-		Water, // built-in
-		
-		UI, // built-in
-		
-		Reticle,
-		
-		NGUI,
-
-		Character,
-
-		Condiment,
-
-		Field,
-
-		Grip
-	}
-	
 	public static string[] TagStrings
 	{
 		get
@@ -325,9 +59,9 @@ public static partial class WorldData
         }
         else
         {
-			// Every tag after Untagged and before ClearObject counts as a zone tag, so a tag added
+			// Every tag after Untagged and before Field counts as a zone tag, so a tag added
 			// inside that span becomes a zone tag too.
-			return WorldData.Tag.Untagged < tag && tag < WorldData.Tag.ClearObject;
+			return WorldData.Tag.Untagged < tag && tag < WorldData.Tag.Field;
 		}
 	}
 	
@@ -365,9 +99,9 @@ public static partial class WorldData
     
     public static bool IsInteriorTag(WorldData.Tag tag)
     {
-        // Only InteriorPlayerRespawn, InteriorObject and InteriorExit fall in this range.
-        // InteriorLightingCanvas and InteriorChangePlayer lie outside it.
-        return (WorldData.Tag.InteriorPlayerRespawn <= tag) && (tag <= WorldData.Tag.InteriorExit);
+        // InteriorWall, InteriorPlant, InteriorWindow, InteriorMantlepiece and InteriorTabletop
+        // fall in this range.
+        return (WorldData.Tag.InteriorWall <= tag) && (tag <= WorldData.Tag.InteriorTabletop);
     }
 
 	public static GameObject[] FindEntranceObjects()
@@ -395,7 +129,7 @@ public static partial class WorldData
 				{
 					// The exit index is the position of link in the adjoin list of now. For
 					// example, the third neighbour (cnt 2) maps to Exit3. A list with more than
-					// ten neighbours would run past Exit10 into AdsEntrance tags.
+					// ten neighbours would run past Exit10 into EntranceWarp and Entrance tags.
 					return WorldData.Tag.Exit1 + cnt;
 				}
 			}
@@ -489,9 +223,8 @@ public static partial class WorldData
 	
 	public static bool IsDoorPlateTag(WorldData.Tag tag)
 	{
-		// The range covers AdsEntrance1 through AdsEntrance12 plus Warp_Port, which is declared
-		// right after them.
-		return (WorldData.Tag.AdsEntrance1 <= tag && tag <= WorldData.Tag.Warp_Port);
+		// The range covers DoorPlate1 through DoorPlate10.
+		return (WorldData.Tag.DoorPlate1 <= tag && tag <= WorldData.Tag.DoorPlate10);
 	}
 	
 	public static bool IsGatherTag(WorldData.Tag tag)
@@ -543,32 +276,6 @@ public static partial class WorldData
 	public static bool IsMakingInitialData = false;
 	public static bool IsPending;
 	
-	public enum SaveFileName
-	{
-		Info, // 無印
-		Profiles,
-		Familys,
-		Animals0,
-		Animals1,
-		Animals2,
-		Animals3,
-		Animals4,
-		Animals5,
-		Actives,
-		Companys,
-		FreeHouse,
-		Delete,
-		Tutorial,
-		Version,
-		Farms,
-		Weather,
-		Party,
-		Wedding,
-		Telop,
-		Battle,
-		Achievement,
-		History,
-	}
 	private static string[] saveFileNames;
 	private static SaveFileName[] cancelSaveFiles;
 	public static string GetSaveFileName(SaveFileName index)
@@ -1126,73 +833,11 @@ public static partial class WorldData
 	
 	//////////////
 	// save functions
-	private delegate void funcSaveProc();
-	/// <summary>
-	/// Save steps run in array order; saveData must stay first. The trailing numbers group the
-	/// steps and saveVersion comes last in every list.
-	/// </summary>
-	private static funcSaveProc[] functionsSaveProc = new funcSaveProc[]
-	{
-		saveData, // 1頭目に処理するのは必須
-		saveProfiles,
-		saveActives, // 2
-
-		saveFamilys, // 1
-		saveFarms, // 1
-		saveTelop, // 1
-		
-		saveAnimals, // 3
-
-		saveWeathers, // 4
-		saveEnviron, // 4
-
-		saveFreeHouse, // 5
-		saveDeleteFamilys, // 5
-		saveCompanys, // 5
-		saveTutorial, // 5
-		saveParty, // 5
-		saveWedding, // 5
-		saveBattle, // 5
-		saveAchievement, // 5
-		saveHistory, // 5
-
-		saveVersion, // 6
-	};
-
-	/// <summary>
-	/// This is a short list that saves only the main data, the active animals and the animals.
-	/// </summary>
-	private static funcSaveProc[] functionsLocalSavePC = new funcSaveProc[]
-	{
-		saveData,
-		saveActives,
-		saveAnimals
-	};
-
-	/// <summary>
-	/// This list keeps the same order as the full save: saveData first and saveVersion last.
-	/// </summary>
-	private static funcSaveProc[] functionsDungeonSaveProc = new funcSaveProc[]
-	{
-		saveData, // 1頭目に処理するのは必須
-		saveParty,
-		saveFarms, // 1
-		saveFreeHouse, // 5
-		saveActives, // 2
-		saveAnimals, // 3
-		saveVersion, // 6
-	};
-
-	private static funcSaveProc[] functionsBattleSaveProc = new funcSaveProc[]
-	{
-		saveData, // 1頭目に処理するのは必須
-		saveBattle,
-		saveFarms, // 1
-		saveFreeHouse, // 5
-		saveActives, // 2
-		saveAnimals, // 3
-		saveVersion, // 6
-	};
+	// The step tables are filled by the static constructor (WorldData.6.cs).
+	private static funcSaveProc[] functionsSaveProc;
+	private static funcSaveProc[] functionsLocalSavePC;
+	private static funcSaveProc[] functionsDungeonSaveProc;
+	private static funcSaveProc[] functionsBattleSaveProc;
 	
 	public static bool IsLoadSaveDataFromServer = false;
 	// !save functions
@@ -1208,16 +853,7 @@ public static partial class WorldData
 
 	private static Dictionary<SortType, DelegateSort> dicSortDelegate;
 	
-	public enum PauseMode
-	{
-		Normal,
-		Dialog,
-		GroundFlip,
-		Loading,
-		IA,
-		Translucent
-	}
-	private static PauseMode pauseMode = PauseMode.Normal;
+	private static PauseMode pauseMode = PauseMode.None;
 	
 	private static List<AnimalData> listWaitDraw;
 	
@@ -1258,13 +894,6 @@ public static partial class WorldData
 	private static BoostRequest reqBoost = null;
 	
 	// 古いpcデータ遷移に関連する
-	private class pushOldPcData
-	{
-		public string phase;
-		public Dictionary<string, string> messages;
-		public HttpManager.HttpState callback;
-	}
-
 	private static pushOldPcData pushData;
 	
 	private static string notice_title;

@@ -1,0 +1,344 @@
+// Stand-in for the game server: an HttpListener on 127.0.0.1 answering the client's requests (HttpSystem/HttpRequest protocol), accounts kept as json files.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+public static class GameServer
+{
+	/// <summary>The server version the client accepts (HttpRequest.ok_server_ver).</summary>
+	const string ServerVersion = "1812171733";
+	const string Done = "Done.";
+
+	static HttpListener listener;
+	static Thread thread;
+	static string dataFolder;
+	static string masterFolder;
+	static readonly object gate = new object();
+
+	/// <summary>Starts answering on http://127.0.0.1:port/ ; account files go under dataFolder.</summary>
+	public static void Start(int port, string dataFolder)
+	{
+		Stop();
+		GameServer.dataFolder = Path.GetFullPath(dataFolder);
+		Directory.CreateDirectory(GameServer.dataFolder);
+		masterFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Master");
+		listener = new HttpListener();
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Start();
+		HttpListener own = listener;
+		thread = new Thread(() => serve(own)) { IsBackground = true, Name = "GameServer" };
+		thread.Start();
+	}
+
+	public static void Stop()
+	{
+		if (listener == null) return;
+		try { listener.Close(); } catch (Exception) { }
+		listener = null;
+		thread = null;
+	}
+
+	static void Main(string[] args)
+	{
+		int port = args.Length > 0 ? int.Parse(args[0]) : 8765;
+		string folder = args.Length > 1 ? args[1] : "server-data";
+		Start(port, folder);
+		Console.WriteLine("game server on http://127.0.0.1:" + port + "/ data " + GameServer.dataFolder + " (Enter stops)");
+		Console.ReadLine();
+		Stop();
+	}
+
+	static void serve(HttpListener own)
+	{
+		while (own.IsListening)
+		{
+			HttpListenerContext ctx;
+			try { ctx = own.GetContext(); }
+			catch (Exception) { return; }
+			try { answer(ctx); }
+			catch (Exception e) { Console.Error.WriteLine("[server] " + e); }
+			finally { try { ctx.Response.Close(); } catch (Exception) { } }
+		}
+	}
+
+	//----------------------------------------------------------------
+	// envelope
+
+	static void answer(HttpListenerContext ctx)
+	{
+		string file = ctx.Request.Url.AbsolutePath.TrimEnd('/');
+		file = file.Substring(file.LastIndexOf('/') + 1);
+		if (!file.EndsWith(".php"))
+		{
+			// Asset bundles and web pages are not served: the client gets 404 and takes its missing-file path.
+			ctx.Response.StatusCode = 404;
+			return;
+		}
+		string body;
+		using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+		string acc = null;
+		foreach (string pair in body.Split('&'))
+		{
+			int eq = pair.IndexOf('=');
+			if (eq > 0 && WebUtility.UrlDecode(pair.Substring(0, eq)) == "acc") acc = WebUtility.UrlDecode(pair.Substring(eq + 1));
+		}
+		JObject arg = new JObject();
+		if (!string.IsNullOrEmpty(acc))
+		{
+			string plain;
+			lock (gate) plain = Cipher.DecryptRJ256(acc);
+			arg = parse(plain.TrimEnd('\0'));
+		}
+
+		JToken result;
+		string error = null;
+		lock (gate)
+		{
+			try { result = handle(file, arg); }
+			catch (ServerError e) { result = e.Message; error = e.Message; }
+		}
+		var reply = new JObject();
+		reply["info"] = new JObject {
+			["$_sys_ver_$"] = ServerVersion,
+			["$_sys_time_$"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
+			["$_sys_result_$"] = error ?? Done,
+		};
+		reply["result"] = result;
+		string text;
+		lock (gate) text = "." + Cipher.EncryptRJ256(reply.ToString(Formatting.None));
+		byte[] bytes = Encoding.UTF8.GetBytes(text);
+		ctx.Response.ContentType = "text/plain; charset=utf-8";
+		ctx.Response.ContentLength64 = bytes.Length;
+		ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+	}
+
+	class ServerError : Exception { public ServerError(string message) : base(message) { } }
+
+	static string str(JObject arg, string key)
+	{
+		JToken t = arg[key];
+		return t == null || t.Type == JTokenType.Null ? null : t.ToString();
+	}
+
+	//----------------------------------------------------------------
+	// endpoints
+
+	static JToken handle(string file, JObject arg)
+	{
+		switch (file)
+		{
+		case "check.php":	return check();
+		case "load.php":	return readJson(Path.Combine(masterFolder, str(arg, "table_name") + ".json"));
+		case "login.php":	return login(arg);
+		case "create.php":	return create(arg);
+		case "kpi.php":		return new JObject();
+		}
+
+		string id = authenticate(arg);
+		switch (file)
+		{
+		case "logout.php":	return new JObject();
+		case "recov2.php":	return recover(id);
+		case "save2.php":	return save(id, arg);
+		case "read.php":	return readJson(userTable(id, str(arg, "target")));
+		case "write.php":	return write(id, arg);
+		case "mail.php":	return mail(id, arg);
+		case "pvp.php":		return pvp(arg);
+		}
+		throw new ServerError("unknown request " + file);
+	}
+
+	/// <summary>Every shipped master table with the newest date of its rows.</summary>
+	static JToken check()
+	{
+		var result = new JObject();
+		foreach (string path in Directory.GetFiles(masterFolder, "master_*.json"))
+		{
+			string date = "2001-01-01 00:00:00";
+			foreach (JProperty row in readJson(path).Properties())
+			{
+				string d = (string)row.Value["date"];
+				if (d != null && string.CompareOrdinal(d, date) > 0) date = d;
+			}
+			result[Path.GetFileNameWithoutExtension(path)] = new JObject { ["date"] = date };
+		}
+		return result;
+	}
+
+	/// <summary>Guest (anonymous/freepass): a new account whose name and password go back to the client. Otherwise the named account.</summary>
+	static JToken login(JObject arg)
+	{
+		string name = str(arg, "user_name"), pass = str(arg, "user_pass");
+		JObject account;
+		if (name == "anonymous" && pass == "freepass")
+		{
+			account = newAccount(null, Guid.NewGuid().ToString("N").Substring(0, 12));
+		}
+		else
+		{
+			account = findAccount(name);
+			if (account == null || (string)account["user_pass"] != pass) throw new ServerError("login failed");
+		}
+		return startSession(account);
+	}
+
+	static JToken create(JObject arg)
+	{
+		string name = str(arg, "user_name"), pass = str(arg, "user_pass");
+		if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pass)) throw new ServerError("create failed");
+		if (findAccount(name) != null) throw new ServerError("user_name already used");
+		return startSession(newAccount(name, pass));
+	}
+
+	static JObject startSession(JObject account)
+	{
+		string id = (string)account["user_id"];
+		account["crypt_key"] = Guid.NewGuid().ToString("N");
+		account["login_key"] = Guid.NewGuid().ToString("N");
+		writeJson(Path.Combine(dataFolder, id, "account.json"), account);
+		return new JObject {
+			["user_id"] = id,
+			["crypt_key"] = account["crypt_key"],
+			["login_key"] = account["login_key"],
+			["user_name"] = account["user_name"],
+			["user_pass"] = account["user_pass"],
+			["create_date"] = account["create_date"],
+		};
+	}
+
+	/// <summary>A new account: the next free number, no user tables yet (the client hands out the starting weapon and skill and writes them).</summary>
+	static JObject newAccount(string name, string pass)
+	{
+		int id = 1;
+		while (Directory.Exists(Path.Combine(dataFolder, id.ToString()))) id++;
+		string folder = Path.Combine(dataFolder, id.ToString());
+		Directory.CreateDirectory(folder);
+		var account = new JObject {
+			["user_id"] = id.ToString(),
+			["user_name"] = name ?? "guest" + id,
+			["user_pass"] = pass,
+			["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+		};
+		return account;
+	}
+
+	static JObject findAccount(string name)
+	{
+		foreach (string folder in Directory.GetDirectories(dataFolder))
+		{
+			JObject account = readJson(Path.Combine(folder, "account.json"));
+			if ((string)account["user_name"] == name) return account;
+		}
+		return null;
+	}
+
+	/// <summary>user_id + crypt_key of the last login, or an error.</summary>
+	static string authenticate(JObject arg)
+	{
+		string id = str(arg, "user_id");
+		if (!string.IsNullOrEmpty(id) && id.All(char.IsDigit))
+		{
+			JObject account = readJson(Path.Combine(dataFolder, id, "account.json"));
+			if (account["crypt_key"] != null && (string)account["crypt_key"] == str(arg, "crypt_key")) return id;
+		}
+		throw new ServerError("not login");
+	}
+
+	/// <summary>The saved world files, or "no data" for an account that never saved.</summary>
+	static JToken recover(string id)
+	{
+		JObject world = readJson(Path.Combine(dataFolder, id, "world.json"));
+		if (world.Count == 0) throw new ServerError("no data\n");
+		return world;
+	}
+
+	/// <summary>savedata = {"ws_...": "base64"}: merged into the account's world files.</summary>
+	static JToken save(string id, JObject arg)
+	{
+		string path = Path.Combine(dataFolder, id, "world.json");
+		JObject world = readJson(path);
+		JObject files = parse(str(arg, "savedata") ?? "{}");
+		foreach (JProperty f in files.Properties()) world[f.Name] = f.Value;
+		writeJson(path, world);
+		return new JObject();
+	}
+
+	/// <summary>Rows sent as json strings (WriteRequest.makeParam) replace the rows with the same id; the written rows go back.</summary>
+	static JToken write(string id, JObject arg)
+	{
+		string path = userTable(id, str(arg, "target"));
+		JObject table = readJson(path);
+		var written = new JObject();
+		foreach (JProperty p in arg.Properties())
+		{
+			string s = p.Value.Type == JTokenType.String ? (string)p.Value : null;
+			if (s == null || !s.StartsWith("{")) continue;
+			JObject row = parse(s);
+			string key = (string)(row["weapon_id"] ?? row["skill_id"] ?? row["item_id"] ?? row["sale_id"]) ?? p.Name;
+			table[key] = row;
+			written[key] = row;
+		}
+		writeJson(path, table);
+		return written;
+	}
+
+	/// <summary>List: the account's mailbox rows newer than mail_top and the unread ids. Other commands only answer.</summary>
+	static JToken mail(string id, JObject arg)
+	{
+		var result = new JObject();
+		if (str(arg, "mail_cmd") != "List") return result;
+		uint top = 0;
+		uint.TryParse(str(arg, "mail_top"), out top);
+		var unread = new JObject();
+		foreach (JProperty m in readJson(userTable(id, "user_mailbox")).Properties())
+		{
+			uint mid = uint.Parse((string)m.Value["message_id"]);
+			if ((string)m.Value["readonly_flag"] == "0") unread[m.Name] = mid.ToString();
+			if (mid > top) result[m.Name] = m.Value;
+		}
+		result["unreadList"] = unread;
+		return result;
+	}
+
+	/// <summary>init: no arena running, no tickets.</summary>
+	static JToken pvp(JObject arg)
+	{
+		if (str(arg, "cmd") != "init") throw new ServerError("pvp " + str(arg, "cmd") + " not served");
+		return new JObject { ["status"] = "Entry", ["left_ticket"] = "0", ["points"] = "0", ["counts"] = "0" };
+	}
+
+	//----------------------------------------------------------------
+	// files
+
+	static string userTable(string id, string target)
+	{
+		if (string.IsNullOrEmpty(target) || !target.All(c => char.IsLetterOrDigit(c) || c == '_')) throw new ServerError("bad target");
+		return Path.Combine(dataFolder, id, target + ".json");
+	}
+
+	static JObject readJson(string path)
+	{
+		if (path.IndexOf("..", StringComparison.Ordinal) >= 0 || !File.Exists(path)) return new JObject();
+		return parse(File.ReadAllText(path));
+	}
+
+	/// <summary>Json text as it is: date-like strings stay strings.</summary>
+	static JObject parse(string text)
+	{
+		using (var reader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None })
+			return JObject.Load(reader);
+	}
+
+	static void writeJson(string path, JToken value)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, value.ToString(Formatting.Indented));
+	}
+}

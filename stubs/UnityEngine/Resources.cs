@@ -1,0 +1,171 @@
+// Stand-in for the Unity engine: Resources and TextAsset (text files from a Resources folder; blank placeholders for prefabs and media).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		byte[] m_bytes;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
+		public byte[] bytes { get { return m_bytes; } }
+		public string text
+		{
+			get
+			{
+				int skip = m_bytes.Length >= 3 && m_bytes[0] == 0xEF && m_bytes[1] == 0xBB && m_bytes[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
+			}
+		}
+		public override string ToString() { return text; }
+	}
+
+	public static class Resources
+	{
+		static readonly string[] s_extensions = { "", ".txt", ".json", ".bytes", ".csv", ".xml" };
+		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> s_scripts = new Dictionary<string, Type>();
+		static string s_root;
+
+		/// <summary>Folder that stands for the game's Resources folders (default: "Resources" beside the Stubs assembly, else ./src/Resources).</summary>
+		public static string Root
+		{
+			get
+			{
+				if (s_root != null) return s_root;
+				string loc = typeof(Resources).Assembly.Location;
+				string beside = Path.Combine(string.IsNullOrEmpty(loc) ? AppDomain.CurrentDomain.BaseDirectory : Path.GetDirectoryName(loc), "Resources");
+				return Directory.Exists(beside) ? beside : Path.Combine(Environment.CurrentDirectory, "src", "Resources");
+			}
+			set { s_root = value; s_cache.Clear(); }
+		}
+
+		public static Object Load(string path) { return Load(path, null); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			Type type = systemTypeInstance;
+			string key = path + "|" + (type == null ? "" : type.FullName);
+			Object cached;
+			if (s_cache.TryGetValue(key, out cached) && cached) return cached;
+			Object result = null;
+			string file = FindFile(path);
+			if (file != null && (type == null || type.IsAssignableFrom(typeof(TextAsset))))
+				result = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(path));
+			else if (type == typeof(GameObject) || (type == null && path.StartsWith("Prefab/", StringComparison.Ordinal)))
+				result = Placeholder(path);
+			else if (type != null && typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject go = Load(path, typeof(GameObject)) as GameObject;
+				result = go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
+			}
+			else if (type != null && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Object) && type != typeof(TextAsset))
+			{
+				result = Blank(type);
+				result.name = Path.GetFileName(path);
+			}
+			if (result != null) s_cache[key] = result;
+			return result;
+		}
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			var list = new List<Object>();
+			string dir = Path.Combine(Root, path);
+			if (Directory.Exists(dir))
+				foreach (string f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
+				{
+					string rel = path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f);
+					Object o = Load(rel, systemTypeInstance == typeof(Object) ? null : systemTypeInstance);
+					if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
+				}
+			return list.ToArray();
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_done = true }; }
+
+		static string FindFile(string path)
+		{
+			string root = Root;
+			if (!Directory.Exists(root)) return null;
+			foreach (string ext in s_extensions)
+			{
+				string f = Path.Combine(root, path + ext);
+				if (File.Exists(f)) return f;
+			}
+			return null;
+		}
+
+		// A blank asset of the type: its parameterless constructor, else the shortest one with 1 for sizes (a 1x1 texture) and defaults.
+		static Object Blank(Type type)
+		{
+			ConstructorInfo ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+			if (ctor == null) return (Object)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+			object[] args = ctor.GetParameters().Select(p => p.ParameterType == typeof(int) ? 1 : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+			return (Object)ctor.Invoke(args);
+		}
+
+		// --- prefab placeholders ---
+		static GameObject Placeholder(string path)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			var go = new GameObject(name, false);
+			Type script = ScriptType(name);
+			if (script != null) Fill(go, go.AddComponent(script), 0);
+			return go;
+		}
+
+		internal static Type ScriptType(string name)
+		{
+			Type t;
+			if (s_scripts.TryGetValue(name, out t)) return t;
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try { types = a.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
+				t = types.FirstOrDefault(x => x.Name == name && !x.IsAbstract && !x.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(x));
+				if (t != null) break;
+			}
+			s_scripts[name] = t;
+			return t;
+		}
+
+		// Serialized fields of a fresh prefab script hold what the engine would give them:
+		// blank child objects for object references (two levels deep), empty strings, arrays and lists.
+		// Fields of the engine's own stand-ins keep their constructor values.
+		static void Fill(GameObject owner, Component c, int depth)
+		{
+			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+					if (f.GetValue(c) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(c, "");
+					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (depth < 2 && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
+					{
+						var child = new GameObject(f.Name, false);
+						child.transform.SetParentInternal(owner.transform, false);
+						if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+						Component added = child.AddComponent(ft);
+						f.SetValue(c, added);
+						if (added is MonoBehaviour) Fill(child, added, depth + 1);
+					}
+				}
+		}
+	}
+}
