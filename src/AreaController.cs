@@ -595,7 +595,7 @@ public class AreaController : AbstractController
 			{
 				weight = 100;
 			}
-			else if (mg == MatchData.Group.VsNPC)
+			else if (mg == MatchData.Group.FreeBattle)
 			{
 				AreaName area = CurrentBattleData.Area;
 				if (area.IsEqual(AreaName.area_arena1) || area.IsEqual(AreaName.area_arena2))
@@ -927,7 +927,7 @@ public class AreaController : AbstractController
 					if (human.IsPlayer)
 					{
 						isPlayerBattle = true;
-						if (matchGroup == MatchData.Group.WildAnimal)
+						if (matchGroup == MatchData.Group.Monster)
 						{
 							WorldData.Achievement.SetComplete(AchievementData.Kind.FirstPractice);
 						}
@@ -943,7 +943,7 @@ public class AreaController : AbstractController
 						if (human.IsPlayer)
 						{
 							reward = CurrentBattleData.GetRewardData();
-							if (matchGroup == MatchData.Group.WildAnimal)
+							if (matchGroup == MatchData.Group.Monster)
 							{
 								WorldData.Achievement.SetComplete(AchievementData.Kind.WinPractice);
 							}

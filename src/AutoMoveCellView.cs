@@ -45,7 +45,7 @@ public class AutoMoveCellView : AbstractWidget
 		if (label != null && type == AreaData.MapType.Normal)
 		{
 			label.text = AreaData.GetAreaName(area);
-			label.fontSize = (LanguageSettings.CurrentLanguage == LanguageSettings.Type.Japanese ? 24 : 20 );
+			label.fontSize = (LanguageSettings.IsJapanese ? 24 : 20 );
 		}
 
 		// 移動できるか

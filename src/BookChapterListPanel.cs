@@ -5,7 +5,7 @@ using System;
 public class BookChapterListPanel : AbstractListPanel
 {
 	BookData bookData { get { return WorldData.BookData; } }
-	ItemData itemData = null;
+	ItemData itemData = default(ItemData);
 	
 	public void Initialize( ItemData itemData )
 	{

@@ -102,7 +102,7 @@ public class CharacterCreatePanel : AbstractPanel {
 	private void Update () {
 		procUserRequest();
 		// Any HTTP failure hides the model every frame, keeping it behind alerts.
-		if (GameSystem.Instance.IsHttpFailed != GameSystem.FailedType.None) {
+		if (GameSystem.Instance.IsHttpFailed != GameSystem.HttpErrorCode.NoError) {
 			setActiveModel(false);
 		}
 	}
@@ -184,7 +184,7 @@ public class CharacterCreatePanel : AbstractPanel {
 	/// callback lowers it again.
 	/// </summary>
 	private void preLoadAsset(uint costumeId) {
-		for(int i = 0; i < AppearanceData.CountHair; ++i) {
+		for(int i = 0; i < AppearanceData.CountHairStyle; ++i) {
 			AppearanceData.HairType type = (AppearanceData.HairType)i;
 			string modelName = AppearanceData.GetHairModelName(costumeId, type);
 			GameSystem.Instance.AssetBundleManager.LoadAssetBundle(modelName, AssetBundleManager.FileType.HairPrefab, this.assetLoadFinished);
@@ -520,7 +520,7 @@ public class CharacterCreatePanel : AbstractPanel {
 
 	public void HairStyleUpButtonClick() {
 		int style = (int)this.currentHairStyle + 1;
-		if(style >= AppearanceData.CountHair) {
+		if(style >= AppearanceData.CountHairStyle) {
 			style = 0;
 		}
 		
@@ -533,7 +533,7 @@ public class CharacterCreatePanel : AbstractPanel {
 	public void HairStyleDownButtonClick() {
 		int style = (int)this.currentHairStyle - 1;
 		if(style < 0) {
-			style = AppearanceData.CountHair - 1;
+			style = AppearanceData.CountHairStyle - 1;
 		}
 		
 		this.currentHairStyle   = (AppearanceData.HairType)style;
@@ -568,13 +568,13 @@ public class CharacterCreatePanel : AbstractPanel {
 	}
 
 	/// <summary>
-	/// Hair colors run from 1 to CountHairColor, unlike the other parts, which start at 0. Down
-	/// from 1 wraps to CountHairColor.
+	/// Hair colors run from 1 to CountOriginalHairColor - 1, unlike the other parts, which start at 0. Down
+	/// from 1 wraps to CountOriginalHairColor - 1.
 	/// </summary>
 	public void HairColorDownButtonClick() {
 		int color = this.currentHairColor - 1;
 		if(color < 1) {
-			color = AppearanceData.CountHairColor;
+			color = AppearanceData.CountOriginalHairColor - 1;
 		}
 
 		this.currentHairColor = color;
@@ -585,7 +585,7 @@ public class CharacterCreatePanel : AbstractPanel {
 
 	public void HairColorUpButtonClick() {
 		int color = this.currentHairColor + 1;
-		if(color > AppearanceData.CountHairColor) {
+		if(color > AppearanceData.CountOriginalHairColor - 1) {
 			color = 1;
 		}
 
@@ -734,7 +734,7 @@ public class CharacterCreatePanel : AbstractPanel {
 
 	public void EyebrowUpButtonClick() {
 		int eyebrow = this.currentEyebrow + 1;
-		if(eyebrow >= AppearanceData.CountEyebrow) {
+		if(eyebrow >= AppearanceData.CountEyeBrow) {
 			eyebrow = 0;
 		}
 
@@ -747,7 +747,7 @@ public class CharacterCreatePanel : AbstractPanel {
 	public void EyebrowDownButtonClick() {
 		int eyebrow = this.currentEyebrow - 1;
 		if(eyebrow < 0) {
-			eyebrow = AppearanceData.CountEyebrow - 1;
+			eyebrow = AppearanceData.CountEyeBrow - 1;
 		}
 
 		this.currentEyebrow = eyebrow;

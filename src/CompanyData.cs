@@ -850,8 +850,8 @@ public class CompanyData
 		Farmers.Save5792();
 		Traveler.Save5792();
 		School.Save5792();
-		DDCup.Save5792();
-		FishCompe.Save5792();
+		DDCup.Save();
+		FishCompe.Save();
 		Matches.Save5792();
 		Rivals.Save5792();
 	}
@@ -919,9 +919,9 @@ public class CompanyData
 
 		School = CompanySchool.Load5792();
 
-		DDCup = DragonDropCup.Load5792();
+		DDCup = DragonDropCup.Load();
 
-		FishCompe = FishingCompetition.Load5792();
+		FishCompe = FishingCompetition.Load();
 
 		// Matches are read before Rivals, matching the order Save5792 writes them.
 		Matches = MatchData.Load5792();

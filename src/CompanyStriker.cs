@@ -314,7 +314,7 @@ public class CompanyStriker
 						child.CurrentJob = JobTitle.Index.StrikerLeader;
 						// 當父親死後，兒子代入父親的原居所
 						if (child.HomeArea != kill.HomeArea)
-							child.ChangeNewHouse(kill.HomeArea);
+							child.ChangeNewHouse(kill.HomeArea, AreaData.TestEnableLeaderHouse(child));
 						this.SetStrikerLog(child);
 					}
 					else if (wife != null && wife.IsLiving)
@@ -806,7 +806,7 @@ public class CompanyStriker
 					listStrikerId.Add(new strikerFamily(to.ManId));
 					to.CurrentJob = JobTitle.Index.StrikerLeader;
 					if (to.HomeArea != from.HomeArea)
-						to.ChangeNewHouse(from.HomeArea); // 新隊長強制住回老隊長的舊居
+						to.ChangeNewHouse(from.HomeArea, AreaData.TestEnableLeaderHouse(to)); // 新隊長強制住回老隊長的舊居
 					this.SetStrikerLog(to);
 					WorldData.Companys.School.QuitTeacher(from, false);
 					return;

@@ -83,7 +83,7 @@ public class CostumeChangePanel : CostumeListPanel {
 				{
 					if (CanButtonClick())
 					{
-						var updateChaneMode = hairAndFaceChange.IsCostumePanel ? HairAndFaceChange.ChangePanelType.HairAndFace : HairAndFaceChange.ChangePanelType.Costume;
+						var updateChaneMode = hairAndFaceChange.IsCostumePanel ? HairAndFaceChange.ChangePanelType.Face : HairAndFaceChange.ChangePanelType.Costume;
 						var cosId = getCostumeId(this.target, this.tmpCostumeItemId, updateChaneMode);
 						loadModel
 						(

@@ -1459,32 +1459,32 @@ public class DungeonController : AbstractController
         MatchData.Group mg;
         if (IsEventDungeon)
         {
-            mg = isBoss ? MatchData.Group.DungeonEvent2 : MatchData.Group.DungeonEvent1;
+            mg = isBoss ? MatchData.Group.EventDungeonBoss : MatchData.Group.EventDungeon;
         }
         else if (IsPremiumArea)
         {
             switch (this.CurrentArea)
             {
                 case AreaName.dungeon_challenge1:
-                    mg = isBoss ? MatchData.Group.DungeonBossChallenge1 : MatchData.Group.DungeonMonsterChallenge1;
+                    mg = isBoss ? MatchData.Group.Pre1DungeonBoss : MatchData.Group.Pre1Dungeon;
                     break;
                 case AreaName.dungeon_challenge2:
-                    mg = isBoss ? MatchData.Group.DungeonBossChallenge2 : MatchData.Group.DungeonMonsterChallenge2;
+                    mg = isBoss ? MatchData.Group.Pre2DungeonBoss : MatchData.Group.Pre2Dungeon;
                     break;
                 case AreaName.dungeon_challenge3:
-                    mg = isBoss ? MatchData.Group.DungeonBossChallenge3 : MatchData.Group.DungeonMonsterChallenge3;
+                    mg = isBoss ? MatchData.Group.Pre3DungeonBoss : MatchData.Group.Pre3Dungeon;
                     break;
                 case AreaName.dungeon_challenge4:
-                    mg = isBoss ? MatchData.Group.DungeonBossChallenge4 : MatchData.Group.DungeonMonsterChallenge4;
+                    mg = isBoss ? MatchData.Group.Pre4DungeonBoss : MatchData.Group.Pre4Dungeon;
                     break;
                 default:
-                    mg = isBoss ? MatchData.Group.DungeonBoss : MatchData.Group.DungeonMonster;
+                    mg = isBoss ? MatchData.Group.DungeonBoss : MatchData.Group.Dungeon;
                     break;
             }
         }
         else
         {
-            mg = isBoss ? MatchData.Group.DungeonBoss : MatchData.Group.DungeonMonster;
+            mg = isBoss ? MatchData.Group.DungeonBoss : MatchData.Group.Dungeon;
         }
         BattleData bd = this.createBattle(mg, groupPoints);
 

@@ -327,7 +327,7 @@ public class DungeonMainPanel : AbstractPanel
             // The panel is activated before the fade starts so the fade is visible. The callback
             // is handed to FadePanel.
             this.FadePanel.gameObject.SetActive(true);
-            this.FadePanel.FadeIn(fadeFinishDelegate);
+            this.FadePanel.FadeIn(fadeFinishDelegate, 1f);
         }
     }
     /// <summary>
@@ -338,7 +338,7 @@ public class DungeonMainPanel : AbstractPanel
         if (this.FadePanel != null)
         {
             this.FadePanel.gameObject.SetActive(true);
-            this.FadePanel.FadeOut(fadeFinishDelegate);
+            this.FadePanel.FadeOut(fadeFinishDelegate, 1f);
         }
     }
 

@@ -1428,7 +1428,7 @@ public class GameSystem : MonoBehaviour
 		this.saveStep = 0f;
 		WorldData.SaveProcInitialyze(false);
 		foreach (WorldData.SaveProc proc in System.Enum.GetValues (typeof(WorldData.SaveProc))) {
-			if (proc >= WorldData.SaveProc.SvPlayer && proc <= WorldData.SaveProc.SvAchievement) {
+			if (proc >= WorldData.SaveProc.Animals0 && proc <= WorldData.SaveProc.Active) {
 				continue;
 			}
 			result = WorldData.SaveProcFunc(proc);

@@ -33,8 +33,8 @@ public class HairChangePanel : AbstractPanel
     private AppearanceData originalAppearance = null;
     private AppearanceData appearance = null;
     private AccessoryData accessory = null;
-    private ProfileData.FaceBaseType faceBaseType = ProfileData.FaceBaseType.Type1;
-    private ProfileData.FacePartsType facePartsType = ProfileData.FacePartsType.Male1;
+    private ProfileData.FaceBaseType faceBaseType = ProfileData.FaceBaseType.Normal;
+    private ProfileData.FacePartsType facePartsType = ProfileData.FacePartsType.AdultMale;
     /// <summary>
     /// When editing a resident, the change is always allowed unless both user and target are the
     /// player; otherwise a hair or beard list must have changed.

@@ -638,7 +638,7 @@ public abstract class HttpRequest
 		DebugErrorFile = File;
 		if ( errorDelegate!=null ) errorDelegate(this);
 
-		if ( GameSystem.Instance.IsHttpFailed == GameSystem.HttpErrorCode.None ){
+		if ( GameSystem.Instance.IsHttpFailed == GameSystem.HttpErrorCode.NoError ){
 			if ( !GameSystem.Instance.IsTrustTime ){
 				// UnixTimeを信頼できる状態ではなく、
 				// データのリードに失敗してたら、NoTrustTimeを表示する。

@@ -592,7 +592,7 @@ public partial class HumanData : AnimalData
 				break;
 			 case ItemType.Summons:
 				// EffectValue is multiplied by 60 for ResetBoost; for example, 5 gives 300.
-				ret = WorldData.SaveData.ResetBoost( what.EffectValue * 60.0f );
+				ret = WorldData.SaveData.ResetBoost( what.EffectValue * 60.0f, IsView );
 				if ( ret ) CompleteAchievement( AchievementData.Kind.Summon );
 				break;
 			 case ItemType.Skip:
@@ -773,7 +773,7 @@ public partial class HumanData : AnimalData
 	}
 
 	// 装備片手アイテム
-	public uint HandItemId { get { return getEquipItem( (int)Equip.Hand ); } }
+	public uint HandItemId { get { return getEquipItem( EquipItemTypeHand ); } }
 	public ItemData HandItem
 	{
 		get
@@ -805,7 +805,7 @@ public partial class HumanData : AnimalData
 	{
 		if ( item.Id == 0 || IsCanHandItem( item ) )
 		{
-			setEquipItem( (int)Equip.Hand, item.Id );
+			setEquipItem( EquipItemTypeHand, item.Id );
 			if ( isUpdateObject && HumanObject != null ) HumanObject.UpdateHandItem();
 			return true;
 		}
@@ -821,21 +821,21 @@ public partial class HumanData : AnimalData
 	{
 		get
 		{
-			uint itemId = getEquipItem( (int)Equip.FishingBait );
+			uint itemId = getEquipItem( EquipItemTypeFishingBait );
 			return ( itemId <= 0 ) ? ItemData.None : new ItemData( itemId, CountItem( itemId ) );
 		}
 	}
-	public uint FishingBaitItemId { get { return getEquipItem( (int)Equip.FishingBait ); } }
+	public uint FishingBaitItemId { get { return getEquipItem( EquipItemTypeFishingBait ); } }
 	public void SetFishingBaitItem( uint itemId )
 	{
-		setEquipItem( (int)Equip.FishingBait, itemId );
+		setEquipItem( EquipItemTypeFishingBait, itemId );
 	}
 	// 移動速度アイテム
 	public ItemData MoveSpeedItem
 	{
 		get
 		{
-			uint itemId = getEquipItem( (int)Equip.MoveSpeed );
+			uint itemId = getEquipItem( EquipItemTypeMoveSpeed );
 			// The cached ItemData is rebuilt only when the equipped id changes, so its Count can
 			// be stale after the bag changes.
 			if ( cacheMoveSpeedItem.Id != itemId )
@@ -845,10 +845,10 @@ public partial class HumanData : AnimalData
 			return cacheMoveSpeedItem;
 		}
 	}
-	public uint MoveSpeedItemId { get { return getEquipItem( (int)Equip.MoveSpeed ); } }
+	public uint MoveSpeedItemId { get { return getEquipItem( EquipItemTypeMoveSpeed ); } }
 	public void SetMoveSpeedItem( uint itemId )
 	{
-		setEquipItem( (int)Equip.MoveSpeed, itemId );
+		setEquipItem( EquipItemTypeMoveSpeed, itemId );
 	}
 
 
@@ -1130,6 +1130,13 @@ public partial class HumanData : AnimalData
 		setHumanFlags( humanFlags.Dangerously );
 		changeFlag = true;
 		updatePermanencyEffect();
+	}
+
+	// 疲労度と空腹値を指定値に戻す (ProfileData.CurrentCondition / CurrentHunger の値)
+	public void ResetCondition( short fatigue, short hunger )
+	{
+		AddFatigue( fatigue - NowFatigue );
+		Hungry = hunger;
 	}
 
 

@@ -5,5 +5,6 @@ public enum ItemAttribute
 {
 	None,
 	Bag,
-	Enchant
+	Enchant,
+	Mission
 }

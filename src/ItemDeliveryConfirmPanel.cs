@@ -168,7 +168,7 @@ public class ItemDeliveryConfirmPanel : AbstractPanel
         if (this.isDelivery)
         {
             playSE("se_ok");
-            NumInputPanel.Mode mode = (this.isAmber == false) ? NumInputPanel.Mode.Delivery : NumInputPanel.Mode.Sales;
+            NumInputPanel.Mode mode = (this.isAmber == false) ? NumInputPanel.Mode.Delivery : NumInputPanel.Mode.Amber;
             this.Root.AddNumInputPanel(mode, this.now, this.selectNum, this.selectMax, this.point, this.totalMax, this.inputFinished);
         }
     }

@@ -53,7 +53,7 @@ public class LimitedEventDungeonPartyMakePanel : DungeonPartyMakePanel
 					weapon.DefaultMark = true;
 				}
 
-				HumanData human = slotPC.CreateTempHumanData(weapon);
+				HumanData human = slotPC.CreateTempHumanData(weapon, null);
 				if(human != null)
 				{
 					human.SetWrapSlotPC((byte)i);

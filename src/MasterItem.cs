@@ -186,9 +186,9 @@ public class MasterItem : ISerializable
 
 	public bool TestSortFlag(ItemSortFlags f)
 	{
-		// None matches every item. Any other mask matches when it shares at least one bit with
+		// All matches every item. Any other mask matches when it shares at least one bit with
 		// SortFlag.
-		if (f == ItemSortFlags.None)
+		if (f == ItemSortFlags.All)
 		{
 			return true;
 		}
@@ -861,7 +861,7 @@ public class MasterItem : ISerializable
 			// percent-HP type whose range equals the requested one.
 			MasterTrap trap = Master.GetTrapRecord((uint)effectValue);
 			if(trap != null && trap.IsHeal){
-				if(trap.Type == TrapType.AddHPPer || trap.Type == TrapType.CureOrAddHPPer){
+				if(trap.Type == TrapType.AddHPPer){
 					if(trap.Range == range){
 						return true;
 					}

@@ -117,7 +117,7 @@ public class MigrantCharacterInfoDrawer : MonoBehaviour
             // A null character or id 0 gives ItemData.None, and the name label then shows
             // EquipNone.
             uint id = this.character == null ? 0 : this.character.CostumeItemId;
-			ItemData itemData = (id == 0) ? ItemData.None : new ItemData(id);
+			ItemData itemData = (id == 0) ? ItemData.None : new ItemData(id, 1);
             this.CostumeInfo.Initialize(itemData);
 
             if(!itemData.IsExist && this.CostumeInfo.NameLabel != null)
@@ -138,7 +138,7 @@ public class MigrantCharacterInfoDrawer : MonoBehaviour
 			{
 				// Each slot asks for the accessory of the type matching its index.
 				uint id = this.character == null ? 0 : this.character.GetCurrentAccessory(AccessoryTypeExt.ParseOffset(i));
-				ItemData itemData = (id == 0) ? ItemData.None : new ItemData(id);
+				ItemData itemData = (id == 0) ? ItemData.None : new ItemData(id, 1);
 				accInfo.Initialize(itemData);
 
 				if(!itemData.IsExist && accInfo.NameLabel != null)

@@ -46,7 +46,7 @@ public class MissionUtility
 		{
 			return false;
 		}
-		return info.Contractor.TestAchievementQuest(info.Quest.QuestID, is_reward_check: false);
+		return info.Contractor.TestAchievementQuest(info.Quest.QuestID, talk: false);
 	}
 
 	/// <summary>
@@ -70,7 +70,7 @@ public class MissionUtility
 	/// Prefers the live owner's name, then the shop named in the master data. Any other owner type
 	/// gives an empty string, and then OwnerFormat is skipped so no empty placeholder is shown.
 	/// </summary>
-	public void OwnerLabel(UILabel label, MissionUtilityInfo info, string OwnerFormat)
+	public void OwnerLabel(UILabel label, MissionUtilityInfo info, string OwnerFormat = null)
 	{
 		if (label != null)
 		{
@@ -396,7 +396,7 @@ public class MissionUtility
 	/// Overdue taken quests show no real-time deadline; the Overdue text appears on the game-day
 	/// label instead.
 	/// </summary>
-	public void PreEndLabel(UILabel label, MissionUtilityInfo info, string RealLeftDayFormat)
+	public void PreEndLabel(UILabel label, MissionUtilityInfo info, string RealLeftDayFormat = null)
 	{
 		if (label != null)
 		{
@@ -451,7 +451,7 @@ public class MissionUtility
 		if (sprite != null)
 		{
 			// Uses the same test as IsWaitReport, repeated inline.
-			if (info.Quest != null && label != null && !info.Contractor.IsLeftDayOverQuest(info.Quest.QuestID) && info.Contractor.TestAchievementQuest(info.Quest.QuestID, is_reward_check: false))
+			if (info.Quest != null && label != null && !info.Contractor.IsLeftDayOverQuest(info.Quest.QuestID) && info.Contractor.TestAchievementQuest(info.Quest.QuestID, talk: false))
 			{
 				label.text = SystemText.Report.GetText();
 				sprite.gameObject.SetActive(value: true);
@@ -463,7 +463,7 @@ public class MissionUtility
 		}
 	}
 
-	public void GameLeftDayLabel(UILabel label, MissionUtilityInfo info, string GameLeftDayFormat)
+	public void GameLeftDayLabel(UILabel label, MissionUtilityInfo info, string GameLeftDayFormat = null)
 	{
 		if (label != null)
 		{

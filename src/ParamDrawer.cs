@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ParamDrawer : MonoBehaviour
 {
-	protected AnimalData.Param	param		= null;
+	protected AnimalData.Param	param		= default(AnimalData.Param);
 	protected int				boostLevel	= 0;
 	public AnimalData.Param Param { get { return this.param; } }
 

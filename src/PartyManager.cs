@@ -454,7 +454,7 @@ public class PartyManager
 							HumanData hdImp = pmImp.GetHuman;
 							if (hdImp != null && hd.AnimalId != hdImp.AnimalId)
 							{
-								hd.CancelTogetherDungeon(hdImp);	// 探検キャンセル送出チェック済
+								hd.CancelTogetherDungeon(hdImp, false);	// 探検キャンセル送出チェック済
 								hd.AddImpression(hdImp, 25); hdImp.AddImpression(hd, 25);
 							}
 						}

@@ -45,7 +45,7 @@ public class PolicyApprovalOrDisapprovalPanel : AbstractPanel{
 	protected VoteDelegate voteDelegate;
 	public void Initialize(VoteDelegate voteFunc,CloseDelegate closeFunc){this.initialize();
 		// With no current policy the panel closes at once, and no alert is shown.
-		this.voteDelegate=voteFunc;this.closeDelegate=closeFunc;this.currentPolicy=WorldData.SaveData.CurrentPolicy;if(this.currentPolicy!=ParliamentaryData.Policy.None){
+		this.voteDelegate=voteFunc;this.closeDelegate=closeFunc;this.currentPolicy=WorldData.SaveData.CurrentPolicy;if(this.currentPolicy!=ParliamentaryData.Policy.Unknown){
 			WorldData.PauseAllAnimals(WorldData.PauseMode.Etc);this.createPolicySelectAlert();
 		}
 		else{this.Close();}}
@@ -95,7 +95,7 @@ public class PolicySelectPanel : AbstractListPanel{
 	/// Pausing, labels and the cell list are only set up when a current policy exists; otherwise
 	/// the panel closes.
 	/// </summary>
-	public void Initialize(CloseDelegate closeDelegate){this.closeDelegate=closeDelegate;ParliamentaryData.Policy currentPolicy=WorldData.SaveData.CurrentPolicy;if(currentPolicy!=ParliamentaryData.Policy.None){
+	public void Initialize(CloseDelegate closeDelegate){this.closeDelegate=closeDelegate;ParliamentaryData.Policy currentPolicy=WorldData.SaveData.CurrentPolicy;if(currentPolicy!=ParliamentaryData.Policy.Unknown){
 			WorldData.PauseAllAnimals(WorldData.PauseMode.Etc);this.currentPolicy=currentPolicy;this.otherPolicys=WorldData.SaveData.OtherPolicys;if(this.MessageLabel!=null){this.MessageLabel.text=String.Format(SystemText.PolicySelectMessage.GetText(),WorldData.SaveData.DiscussionTitle,WorldData.SaveData.Policy2String(currentPolicy));}this.addCommonParts(SystemText.PolicySelectTitle.GetText());this.initialize();this.createCellList();
 		}
 		else{this.Close();}}

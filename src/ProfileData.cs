@@ -257,6 +257,8 @@ public class ProfileData
 			return lifeData; 
 		}
 	}
+	public int CurrentCondition{get{ HumanData man=LifeData; return man==null ? 0 : man.NowFatigue; }}	// 現在の疲労度
+	public int CurrentHunger{get{ HumanData man=LifeData; return man==null ? 0 : man.Hungry; }}	// 現在の空腹値
 	public bool IsLiving{	// 生きてます   true:生きてる／false:死んでる
 		get{
 			// Living means birth on or before today and death strictly after today. A death date

@@ -664,7 +664,7 @@ public class TalkPanel : AbstractListPanel
         foreach (var member in this.members)
         {
             var humanData = member.GetHuman;
-            member.ChangeFace((int)Animal.FaceType.Normal);
+            member.ChangeFace(TalkData.FaceNormal);
 
             if ( member.ViewObject != null)
             {

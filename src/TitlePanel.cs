@@ -812,7 +812,7 @@ public class TitlePanel : AbstractPanel
         if (LoadingTitleLabel != null)
 		{
 			// Any state other than MasterRequest, including preload, uses the second title text.
-			SystemText type = (state == LoadingState.MasterRequest) ? SystemText.MESSAGE_3919 : SystemText.MESSAGE_3920;
+			SystemText type = (state == LoadingState.MasterRequest) ? SystemText.NowLoadingGameData : SystemText.NowLoadingGraphics;
 			LoadingTitleLabel.text = type.GetText();
         }
 

@@ -82,7 +82,7 @@ public class WeaponFusionBaseSelectPanel : WeaponListPanel {
     if (isActiveDecisionButton) {
       playSE("se_ok");
       ParentPanel.ChangeNextState();
-      WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.SelectShard, isParallel: true);
+      WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.SelectShard, single: true);
     }
   }
 }

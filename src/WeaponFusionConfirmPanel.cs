@@ -79,6 +79,6 @@ public class WeaponFusionConfirmPanel : AbstractPanel {
   public void DecisionButtonClick () {
     // Fusion plays an effect first; the data changes only when the effect has finished.
     ParentPanel.Fusion();
-    WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.EndPowerup, isParallel: true);
+    WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.EndPowerup, single: true);
   }
 }

@@ -179,7 +179,7 @@ public class WeaponFusionItemSelectPanel : ItemListPanel {
     if (isActiveDecisionButton) {
       playSE("se_ok");
       ParentPanel.ChangeNextState();
-      WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.SurePowerup, isParallel: true);
+      WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.SurePowerup, single: true);
     }
   }
 }

@@ -67,7 +67,7 @@ public class WeaponFusionPanel : AbstractPanel {
 
     usedItems = new List<ItemData>();
 
-    WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.FirstPowerUp, isParallel: true);
+    WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.FirstPowerUp, single: true);
   }
 
   public override void Close () {

@@ -960,10 +960,10 @@ public static partial class WorldData
 					if (num >= 0)
 					{
 						int i = 0;
-						int count = WorldData.User.Weapon.Count;
+						int count = User.Weapon.Count;
 						while (i < count)
 						{
-							if (WorldData.User.Weapon[i].IsLevelMax)
+							if (User.Weapon[i].IsLevelMax)
 							{
 								WorldData.Achievement.SetComplete(AchievementData.Kind.WeaponLv_Max);
 								return;

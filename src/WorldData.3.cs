@@ -867,7 +867,7 @@ public static partial class WorldData
 		WorldData.isDisableSimpleSavePC = true;
 	}
 
-	public static bool SavePC(bool block, bool show)
+	public static bool SavePC(bool block = false, bool show = true)
 	{
 		// No save happens during the daily angel or before the game day starts.
 		if (WorldData.IsDailyAngel)

@@ -13,7 +13,7 @@ public static partial class WorldData {
             if((cacheJudgeB == null)) {
                 var lk = Companys.Knights.ListKnights.Count;
                 var tod = Companys.Knights.GetTodayGame(CompanyKnight.Category.Choose);
-                if(tod != TournamentData.Index.NONE) {
+                if(tod != TournamentData.Index.Unknown) {
                     // With 8 or more knights the scan starts at the tournament index mod 4, so the
                     // judge rotates between games. For example, index 6 starts the scan at knight
                     // 2. With fewer than 8 knights it always starts at 0.
@@ -40,7 +40,7 @@ public static partial class WorldData {
     public static HumanData ViewJudgeB(int day) {
         var lk = Companys.Knights.ListKnights.Count;
         var tod = Companys.Knights.GetTargetGame(CompanyKnight.Category.Choose, day);
-        if(tod != TournamentData.Index.NONE) {
+        if(tod != TournamentData.Index.Unknown) {
             var offset = lk < 8 ? 0 : (int)tod % 4;
             for(int i = offset ; i < lk ; i++) {
                 var kni = Companys.Knights.ListKnights[i];
@@ -93,7 +93,7 @@ public static partial class WorldData {
                     }
                     if(lhdJ.Count > 0) {
                         var tom = Companys.Strikers.TodayMatch;
-                        if(tom != LeagueData.Matches.NONE) {
+                        if(tom != LeagueData.Matches.Unknown) {
                             // The match number minus 1, mod the candidate count, rotates the judge
                             // per match. With match 6 and 3 candidates, idx is 2. With match 1 it
                             // is always 0.
@@ -140,7 +140,7 @@ public static partial class WorldData {
             }
             if(lhdJ.Count > 0) {
                 var tom = Companys.Strikers.GetMatch(day);
-                if(tom != LeagueData.Matches.NONE) {
+                if(tom != LeagueData.Matches.Unknown) {
                     var idx = (((int)tom - 1) % lhdJ.Count);
                     if(lhdJ.Count > idx) {
                         return lhdJ[idx];
@@ -261,7 +261,7 @@ public static partial class WorldData {
 		foreach(AnimalData animal in listActiveAnimals) {
 			if(animal.IsPlayer) {
 				pcAnimal = animal;
-			} else if(ActionData.TestPreference(animal)) {
+			} else if(ActionData.TestPreference(animal, true)) {
 				if(lwk ==  null) {
 					lwk = new List<AnimalData>();
 				}
@@ -546,7 +546,7 @@ public static partial class WorldData {
 	/// </summary>
 	private class pushOldPcData {
 		HumanData pc = null;
-		AreaName nowArea = AreaName.NONE;
+		AreaName nowArea = AreaName.unknown;
 		Vector2 condition = -Vector2.one;
 		TutorialData pushTutorial;
 		AchievementData pushAchievement;
@@ -560,13 +560,6 @@ public static partial class WorldData {
 		}
 		public void PopOldPcData() {
 			if(pc != null) {
-				HumanData upper = FindLifeHuman(pc.MasterId);
-				if(upper != null && upper.IsLiving) {
-					// Clears the master's notifier entries about this character before its state
-					// is restored.
-					upper.Relation.Notifier.ForceClean(pc);
-				}
-
 				pc.ResetCondition((short)condition.x, (short)condition.y);
 				pc.NowArea = nowArea;
 				// The restored character is always marked as a traveler again.

@@ -168,7 +168,7 @@ public class ZoneGarden : Zone
 	{
 		AtlasImage	image	= this.Icon;
 		initializeVisibleInCameraListener();
-		this.addZoneCell(image);
+		this.addZoneCell(image, null);
 	}
 
 	bool IsPlant(ItemData item)
