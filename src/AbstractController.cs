@@ -386,7 +386,7 @@ public class AbstractController : MonoBehaviour
         }
 
         // 主人公手動行動チェック
-        if (!GameSystem.Instance.IsJumpGuard && !WorldData.PlayerData.IsManual && WorldData.PlayerData.UpdateActionNPC()) {
+        if (!GameSystem.Instance.IsJumpGuard && !WorldData.PlayerData.IsManual && WorldData.PlayerData.UpdateActionNPC(false)) {
             WorldData.PlayerData.UpdateTimer(WorldData.SaveData.Today);
         }
 

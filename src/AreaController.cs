@@ -75,7 +75,7 @@ public class AreaController : AbstractController
 		}
 
 		// Drop Item
-		List<DropData.DropInfo> dropList = WorldData.DropData.List(CurrentArea);
+		List<DropData.DropInfo> dropList = WorldData.DropData.List(CurrentArea, false);
 		if (dropList != null && dropList.Count > 0)
 		{
 			waitDropList = null;
@@ -774,9 +774,9 @@ public class AreaController : AbstractController
 			}
 			else if (BattleData.IsEnemyLocation(loc))
 			{
-				// Enemy locations are indexed from EnemyCenter; only the first nine (0..8) map to
+				// Enemy locations are indexed from EnemyFrontLeft; only the first nine (0..8) map to
 				// enemy-group slots.
-				int index = (int)loc - (int)BattleData.Location.EnemyCenter;
+				int index = (int)loc - (int)BattleData.Location.EnemyFrontLeft;
 				if (index >= 0 && index < 9)
 				{
 					uint enemyId = meg.GetEnemyId(index);

@@ -1042,11 +1042,11 @@ public class DailyAngel : MonoBehaviour {
                     lover.AddImpression(hd, 15);
 
                     FriendRank rank = hd.TestFriendRank(lover);
-                    if (rank >= FriendRank.Lover && rank < FriendRank.OldLover && hd.TestLoveNextStep(lover, true) && hd.StepupLove(lover, rank + 1)) {
+                    if (rank >= FriendRank.FreshLover && rank < FriendRank.OldLover && hd.TestLoveNextStep(lover, true) && hd.StepupLove(lover, rank + 1)) {
                         rank = rank + 1;
                     }
                     FriendRank otherRank = lover.TestFriendRank(hd);
-                    if (otherRank >= FriendRank.Lover && otherRank < FriendRank.OldLover && lover.TestLoveNextStep(hd, true) && lover.StepupLove(hd, otherRank + 1)) {
+                    if (otherRank >= FriendRank.FreshLover && otherRank < FriendRank.OldLover && lover.TestLoveNextStep(hd, true) && lover.StepupLove(hd, otherRank + 1)) {
                         otherRank = otherRank + 1;
                     }
 

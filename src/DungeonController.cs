@@ -208,7 +208,7 @@ public class DungeonController : AbstractController
             // lost run shows the body instead of a standing character.
             if (data.IsPlayer && Player.IsEmptyHP)
             {
-                data.ViewObject.DieAnimation(sound:false);
+                data.ViewObject.DieAnimation(false, false);
             }
 
             if (data.IsBattle)
@@ -716,11 +716,11 @@ public class DungeonController : AbstractController
                     string message;
                     if (this.CurrentBattleData.IsBoss)
                     {
-                        message = SystemText.GetText(SystemText.BattleGetRewardBoss);
+                        message = SystemTextExt.GetText(SystemText.BattleGetRewardBoss);
                     }
                     else
                     {
-                        message = SystemText.GetText(SystemText.BattleGetRewardMonster);
+                        message = SystemTextExt.GetText(SystemText.BattleGetRewardMonster);
                     }
 
                     if (this.CurrentBattleData.TreasureType == RewardData.TreasureTypes.Imu)
@@ -728,7 +728,7 @@ public class DungeonController : AbstractController
                         PartyManager.PartyData.PartyMember imu = this.partyData.FindImu();
                         if (imu != null)
                         {
-                            message = string.Format(SystemText.GetText(SystemText.FindReward), imu.FullName);
+                            message = string.Format(SystemTextExt.GetText(SystemText.FindReward), imu.FullName);
                         }
                     }
 
@@ -737,7 +737,7 @@ public class DungeonController : AbstractController
                         //KPI ボス到達KPI
                         ValbenixKPI.SendBoss(dungeonData.StageId, CurrentBattleData.Turn);
                         this.root.AddAlertPanel(AbstractRoot.AlertType.Small, message,
-                                                new AlertPanel.ButtonParam(SystemText.GetText(SystemText.OK),
+                                                new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK),
                                                                            this.gameObject, "battleGetRewardOKButtonClick"), null, true);
                     }
                     else
@@ -1190,7 +1190,7 @@ public class DungeonController : AbstractController
                     if (recoverHP != 0)
                     {
                         pm.AddHP(recoverHP);
-                        this.mainPanel.AddDamageCell(pm.ViewObject.CenterTarget, recoverHP);
+                        this.mainPanel.AddDamageCell(pm.ViewObject.CenterTarget, recoverHP, AtlasImage.None, 0f);
                     }
                 }
             }
@@ -1785,22 +1785,22 @@ public class DungeonController : AbstractController
         if (item != null)
         {
             int num = WorldData.PlayerData.CountItem(item.Id);
-            string title = string.Format(SystemText.GetText(SystemText.UseConfirmFormat), item.Name);
-            string message = string.Format(SystemText.GetText(SystemText.DungeonRewindConfirm), item.Name, num);
+            string title = string.Format(SystemTextExt.GetText(SystemText.UseConfirmFormat), item.Name);
+            string message = string.Format(SystemTextExt.GetText(SystemText.DungeonRewindConfirm), item.Name, num);
             // Without the item, the second button opens the shop. When the shop closes it calls
             // rewindConfirm again, so the count is shown fresh.
             if (num > 0)
             {
                 this.root.AddAlertPanel(AbstractRoot.AlertType.Large, message,
-                                        new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemText.GetText(SystemText.No), this.gameObject, "rewindConfirmNoButtonClick"),
-                                                                       new AlertPanel.ButtonParam(SystemText.GetText(SystemText.Yes), this.gameObject, "useRewindItemButtonClick") },
+                                        new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), this.gameObject, "rewindConfirmNoButtonClick"),
+                                                                       new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), this.gameObject, "useRewindItemButtonClick") },
                                         title, true);
             }
             else
             {
                 this.root.AddAlertPanel(AbstractRoot.AlertType.Large, message,
-                                        new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemText.GetText(SystemText.No), this.gameObject, "rewindConfirmNoButtonClick"),
-                                                                       new AlertPanel.ButtonParam(SystemText.GetText(SystemText.Shop), this.gameObject, "rewindConfirmShopButtonClick", true, AtlasImage.button_foot_red) },
+                                        new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), this.gameObject, "rewindConfirmNoButtonClick"),
+                                                                       new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Shop), this.gameObject, "rewindConfirmShopButtonClick", true, AtlasImage.button_foot_red) },
                                         title, true);
             }
         }
@@ -1816,11 +1816,11 @@ public class DungeonController : AbstractController
         MasterItem item = this.rewindItem;
         if (item != null)
         {
-            string message = string.Format(SystemText.GetText(SystemText.DungeonRewindWarning), item.Name);
+            string message = string.Format(SystemTextExt.GetText(SystemText.DungeonRewindWarning), item.Name);
             this.root.AddAlertPanel(AbstractRoot.AlertType.Normal, message,
-                                    new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemText.GetText(SystemText.No), this.gameObject, "rewindWarningNoButtonClick"),
-                                                                   new AlertPanel.ButtonParam(SystemText.GetText(SystemText.Yes), this.gameObject, "rewindWarningYesButtonClick") },
-                                    SystemText.GetText(SystemText.Caution), true);
+                                    new AlertPanel.ButtonParam[] { new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), this.gameObject, "rewindWarningNoButtonClick"),
+                                                                   new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), this.gameObject, "rewindWarningYesButtonClick") },
+                                    SystemTextExt.GetText(SystemText.Caution), true);
         }
         this.playSE("se_ok");
     }
@@ -2021,7 +2021,7 @@ public class DungeonController : AbstractController
         // an Idle or Walking screen.
         this.changeIdleOrWalking();
 
-        List<PartyManager.PartyData.PartyMember> leavePMs = this.PartyData.ThinkNextStageForNPC();
+        List<PartyManager.PartyData.PartyMember> leavePMs = this.PartyData.ThinkNextStageForNPC(true);
         if (leavePMs != null)
         {
             this.UpdatePartyMembers();
@@ -2034,11 +2034,11 @@ public class DungeonController : AbstractController
                 if (pm != null)
                 {
                     if (!string.IsNullOrEmpty(message)) message += "\n";
-                    message += string.Format(SystemText.GetText(SystemText.DungeonRetireMessage), pm.FullName);
+                    message += string.Format(SystemTextExt.GetText(SystemText.DungeonRetireMessage), pm.FullName);
                 }
             }
 
-            this.root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemText.GetText(SystemText.Close), this.gameObject, "alertCloseButtonClick"), SystemText.GetText(SystemText.DungeonRetireTitle));
+            this.root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), this.gameObject, "alertCloseButtonClick"), SystemTextExt.GetText(SystemText.DungeonRetireTitle));
         }
 
         HumanData pd = WorldData.PlayerData;
@@ -2195,10 +2195,10 @@ public class DungeonController : AbstractController
     void endBossAppearEffect()
     {
         AreaData.EventBGM = null;
-        this.root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemText.GetText(SystemText.DungeonBossWarningMessage),
-                                       new AlertPanel.ButtonParam[] {new AlertPanel.ButtonParam(SystemText.GetText(SystemText.Back), this.gameObject, "bossConfirmBackButtonClick"),
-                                                                                        new AlertPanel.ButtonParam(SystemText.GetText(SystemText.DungeonBossMoveOn), this.gameObject, "bossConfirmMoveOnButtonClick")},
-                                       SystemText.GetText(SystemText.DungeonBossWarningTitle), true);
+        this.root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.DungeonBossWarningMessage),
+                                       new AlertPanel.ButtonParam[] {new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), this.gameObject, "bossConfirmBackButtonClick"),
+                                                                                        new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.DungeonBossMoveOn), this.gameObject, "bossConfirmMoveOnButtonClick")},
+                                       SystemTextExt.GetText(SystemText.DungeonBossWarningTitle), true);
                                        WorldData.TutorialInfo.Panel(WorldData.PlayerData, TutorialData.ID.BeforeBoss);
     }
 

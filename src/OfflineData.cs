@@ -93,7 +93,7 @@ public static class OfflineData
 					// lists: end date exclusive.
 					if (m.BegDate.CompareTo(today) <= 0 && m.EndDate.CompareTo(today) > 0)
 					{
-						if (ShopData.TestLicense(human, m.License) != ShopLicense.OK)	continue;
+						if (ShopData.TestLicense(human, m.License) != ShopLicense.None)	continue;
 
 						switch (m.OfflineCondition)
 						{
@@ -211,7 +211,7 @@ public static class OfflineData
 				if (text == null)
 				{
 					ShopLicense		lic		= TestLicense;
-					if (lic != ShopLicense.OK)					text	= lic.GetWarningText();
+					if (lic != ShopLicense.None)					text	= lic.GetWarningText();
 					else if (!this.IsHaveMaterialItem1 || !this.IsHaveMaterialItem2)text = SystemText.WarningMaterialShortage.GetText();
 					else if (!this.IsHaveMoney)							text	= SystemText.WarningMoneyShortage.GetText();
 				}

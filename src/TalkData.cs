@@ -176,6 +176,7 @@ public static class TalkData
 	public const int Emotion11 = 11;
 	public const int Emotion12 = 12;
 	public const int Emotion13 = 13;
+	public static class EmotionCode { public const int LightBulb = Emotion1; }
 	
 	private static faceData[] faceDatas = null;
 

@@ -18,6 +18,7 @@ public class UserArenaData
 		Start,	// アリーナ開始中
 		Next,	// 次のバトルへ
 		Wait,	// 準備中・スタンバイ
+		Lose,	// 敗退
 	}
 
 	public enum kindCom
