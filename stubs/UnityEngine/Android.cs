@@ -22,7 +22,13 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return result<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return result<T>(); }
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			// the device's network check answers as the engine's reachability does
+			if (methodName == "isConnectingToInternet" && typeof(T) == typeof(int))
+				return (T)(object)(Application.internetReachability == NetworkReachability.NotReachable ? 0 : 1);
+			return result<T>();
+		}
 		public T GetStatic<T>(string fieldName) { return result<T>(); }
 
 		public void Dispose() { }

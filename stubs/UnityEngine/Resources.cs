@@ -143,7 +143,7 @@ namespace UnityEngine
 		}
 
 		// Serialized fields of a fresh prefab script hold what the engine would give them:
-		// blank child objects for object references (two levels deep), empty strings, arrays and lists.
+		// blank child objects for object references (four levels deep), empty strings, arrays and lists.
 		// Fields of the engine's own stand-ins keep their constructor values.
 		static void Fill(GameObject owner, Component c, int depth)
 		{
@@ -156,7 +156,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (depth < 2 && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
+					else if (depth < 4 && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
 					{
 						var child = new GameObject(f.Name, false);
 						child.transform.SetParentInternal(owner.transform, false);

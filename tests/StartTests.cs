@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// The start: the host example boots the game on the engine stand-in against the server's stand-in (issue 7, job J01).
+public class StartTests
+{
+	static string start(string dataFolder, int port)
+	{
+		var info = new ProcessStartInfo("mono", "Example.exe \"" + dataFolder + "\" " + port)
+		{
+			WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+			UseShellExecute = false,
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		info.EnvironmentVariables.Remove("GAME_SERVER_URL");
+		using (Process p = Process.Start(info))
+		{
+			var error = p.StandardError.ReadToEndAsync();
+			p.StandardInput.Write("tap ScreenButtonClick\ntap DecisionButtonClick\nwait 12\nquit\n");
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			Assert.True(p.WaitForExit(120000));
+			return output + error.Result;
+		}
+	}
+
+	[Fact]
+	public void TitleTapLogsInAsGuestAndOffersCharacterCreationOnTheSameAccountTwice()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		string first = start(data, 18765);
+		Assert.Contains("-- scene Title", first);
+		Assert.Contains("-- scene CharacterCreate", first);
+		string[] accounts = Directory.GetDirectories(Path.Combine(data, "server"));
+		Assert.Single(accounts);
+
+		string second = start(data, 18766);
+		Assert.Contains("-- scene CharacterCreate", second);
+		Assert.Equal(accounts, Directory.GetDirectories(Path.Combine(data, "server")));
+		Directory.Delete(data, true);
+	}
+}
