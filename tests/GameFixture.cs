@@ -23,6 +23,8 @@ public class GameFixture
 		{
 			if (system == null)
 			{
+				// requests go to this machine (nothing listens on the discard port), never to the built-in hosts
+				global::System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
 				Engine.DataRoot = Path.Combine(Path.GetTempPath(), "gametests-" + Path.GetRandomFileName());
 				// src/Resources of the repository (the runner works in tests/bin/Debug)
 				for (var d = new DirectoryInfo(global::System.AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)

@@ -55,17 +55,17 @@ public class RootTests : IDisposable
 			buttonObject.transform.parent = prefab.transform;
 			new GameObject("Label").AddComponent<UILabel>().transform.parent = buttonObject.transform;
 			prefabPanel.Buttons[0] = buttonObject.AddComponent<UIButton>();
+			// ... whose click runs the panel's Button1Click, as the real prefab wires it
+			prefabPanel.Buttons[0].onClick.Add(new EventDelegate(prefabPanel, "Button1Click"));
 			buttonObject.SetActive(false);
 		}
 
 		bool pausedBefore = WorldData.IsPauseWorld;
-		var target = new GameObject("Target").AddComponent<MessageTarget>();
+		var target = new GameObject("Target").AddComponent<AlertTarget>();
 		AlertPanel alert = root.AddAlertPanel(AbstractRoot.AlertType.Normal, "Saved.",
 			new AlertPanel.ButtonParam("OK", target.gameObject, "Received", true, AtlasImage.button_foot_green));
 		Assert.Contains("Saved.", alert.MessageLabel.text);
 		GameObject ok = alert.Buttons[0].gameObject;
-		// ... whose click runs Button1Click: wired on the copy, as the engine stand-in's Instantiate keeps an EventDelegate's target on the prefab
-		EventDelegate.Add(alert.Buttons[0].onClick, alert.Button1Click);
 		Assert.True(ok.activeInHierarchy);
 		Assert.Equal("OK", ok.GetComponentInChildren<UILabel>().text);
 		Assert.True(WorldData.IsPauseWorld);
@@ -78,7 +78,7 @@ public class RootTests : IDisposable
 	}
 }
 
-public class MessageTarget : MonoBehaviour
+public class AlertTarget : MonoBehaviour
 {
 	public int Count;
 	void Received() { Count++; }

@@ -4,6 +4,7 @@ using System.IO;
 using Xunit;
 
 // The start: the host example boots the game on the engine stand-in against the server's stand-in (issue 7, job J01).
+[Collection("Game")]
 public class StartTests
 {
 	static string start(string dataFolder, int port)

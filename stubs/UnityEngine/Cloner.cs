@@ -93,7 +93,8 @@ namespace UnityEngine
 				foreach (object e in (IList)v) { object x = Copy(e, t.GetGenericArguments()[0], map, shallowOther, depth + 1); r.Add(x == Skip ? null : x); }
 				return r;
 			}
-			if (shallowOther) return v;
+			// NGUI's serialized callbacks are copied and pointed at the copy, as the engine does
+			if (shallowOther && !(v is EventDelegate)) return v;
 			// types the engine does not serialize keep the copy's own (constructor) value
 			if (!t.IsSerializable || typeof(IEnumerable).IsAssignableFrom(t) || depth > 7) return Skip;
 			// [Serializable] plain class: copied by value, as the engine does

@@ -123,6 +123,7 @@ namespace UnityEngine
 			var go = new GameObject(name, false);
 			Type script = ScriptType(name);
 			if (script != null) Fill(go, go.AddComponent(script), 0);
+			else if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab with no script of its own
 			return go;
 		}
 
@@ -150,9 +151,12 @@ namespace UnityEngine
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					Type ft = f.FieldType;
+					// A private cache of the script's own NGUI piece (filled by GetComponent): the prefab carries that piece on the same object.
+					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
+						&& !ft.IsAbstract && f.GetValue(c) == null && owner.GetComponent(ft) == null) { owner.AddComponent(ft); continue; }
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					if (f.GetValue(c) != null) continue;
-					Type ft = f.FieldType;
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
