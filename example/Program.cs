@@ -68,6 +68,7 @@ static class Program
 		system.AddComponent<ScheduleSystem>();
 		system.AddComponent<Unity5Purchase>();
 		system.AddComponent<AssetBundleManager>();
+		system.AddComponent<FelloPush>();
 		system.AddComponent<GameSystem>();
 		UnityEngine.Object.DontDestroyOnLoad(system);
 
@@ -84,7 +85,11 @@ static class Program
 		case "Maintenance":		new GameObject("UI Root").AddComponent<MaintenanceRoot>(); break;
 		case "VersionUP":		new GameObject("UI Root").AddComponent<VersionUpRoot>(); break;
 		default:
-			if (WorldData.IsSceneAreaOrDungeon(sceneName)) new GameObject("AreaController");
+			if (WorldData.IsSceneAreaOrDungeon(sceneName))
+			{
+				new GameObject("AreaController");
+				new GameObject("Field").tag = "Field";	// the ground the area camera and player stand on
+			}
 			break;
 		}
 		Console.WriteLine("-- scene " + sceneName);

@@ -57,7 +57,7 @@ public static partial class WorldData
 
 	public static void UseHouse(AreaName house)
 	{
-		if(house.IsEnable())
+		if(house.IsEnable() && areaFreeHouseNormal != null)
 		{
 			areaFreeHouseNormal.RemoveAll((d)=>d.IsEqual(house));
 			changeFreeHouse = true;

@@ -15,6 +15,49 @@ public class GameFixture
 		Assert(System != null);
 	}
 
+	public const int ServerPort = 18790;
+	/// <summary>Where the server's stand-in keeps its accounts and settings.</summary>
+	public static string ServerFolder { get; private set; }
+
+	/// <summary>Runs frames (in real time: the server answers over HTTP) until done holds, for at most 15 seconds.</summary>
+	public static bool Until(global::System.Func<bool> done)
+	{
+		for (int i = 0; i < 500 && !done(); i++)
+		{
+			Engine.Step(0.03f);
+			global::System.Threading.Thread.Sleep(30);
+		}
+		return done();
+	}
+
+	/// <summary>Sends the request the way the game does (it queues itself) and waits until HttpSystem is done with it.</summary>
+	public static T Send<T>(T request) where T : HttpRequest
+	{
+		Until(() => request.IsFinished);
+		return request;
+	}
+
+	/// <summary>A guest logged in on the server (title's guest login), as every online job starts.</summary>
+	public static void LoginGuest()
+	{
+		var login = Send(new LoginRequest(WorldData.LoadGuestAccount(), null, null));
+		if (login.IsError) throw new global::System.InvalidOperationException("guest login: " + login.ErrorMessage);
+		Until(() => !System.HttpManager.IsCommunication);	// and the start's analytics (kpi.php) sent
+	}
+
+	/// <summary>A player in a fresh world, as the title leaves it (no area data here for character creation).</summary>
+	public static HumanData Player()
+	{
+		if (WorldData.PlayerData == null)
+		{
+			WorldData.InitialCleanupWorldData();
+			var pc = new HumanData("Ann", "Bell", WorldData.SaveData.Today, ProfileData.SexCode.Female, ProfileData.AgeAdult, null, null, AreaName.unknown, null);
+			WorldData.AddAnimal(pc);
+			HumanData.PlayerId = pc.ManId;
+		}
+		return WorldData.PlayerData;
+	}
+
 	static void Assert(bool ok) { if (!ok) throw new global::System.InvalidOperationException("no GameSystem"); }
 
 	public static GameSystem System
@@ -23,9 +66,12 @@ public class GameFixture
 		{
 			if (system == null)
 			{
-				// requests go to this machine (nothing listens on the discard port), never to the built-in hosts
-				global::System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+				// requests go to the server's stand-in on this machine, never to the built-in hosts; HttpRequest reads the
+				// setting once, so it is set before anything touches HttpRequest
 				Engine.DataRoot = Path.Combine(Path.GetTempPath(), "gametests-" + Path.GetRandomFileName());
+				ServerFolder = Path.Combine(Engine.DataRoot, "server");
+				GameServer.Start(ServerPort, ServerFolder);
+				global::System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + ServerPort + "/");
 				// src/Resources of the repository (the runner works in tests/bin/Debug)
 				for (var d = new DirectoryInfo(global::System.AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
 					if (Directory.Exists(Path.Combine(d.FullName, "src", "Resources"))) { Resources.Root = Path.Combine(d.FullName, "src", "Resources"); break; }
@@ -37,6 +83,7 @@ public class GameFixture
 				go.AddComponent<ScheduleSystem>();
 				go.AddComponent<Unity5Purchase>();
 				go.AddComponent<AssetBundleManager>();
+				go.AddComponent<FelloPush>();	// the push plugin sits on the boot object (GameSystem.GetFelloPush)
 				system = go.AddComponent<GameSystem>();
 				Object.DontDestroyOnLoad(go);
 			}

@@ -12,8 +12,8 @@ using Newtonsoft.Json.Linq;
 
 public static class GameServer
 {
-	/// <summary>The server version the client accepts (HttpRequest.ok_server_ver).</summary>
-	const string ServerVersion = "1812171733";
+	/// <summary>The server version sent with every answer; the client accepts the ones in HttpRequest.ok_server_ver.</summary>
+	public static string ServerVersion = "1812171733";
 	const string Done = "Done.";
 
 	static HttpListener listener;
@@ -101,8 +101,13 @@ public static class GameServer
 		string error = null;
 		lock (gate)
 		{
-			try { result = handle(file, arg); }
+			// maintenance.json in the data folder ({"end_maintenance":..., "url_maintenance":...}) answers every request while it is there
+			JObject maintenance = readJson(Path.Combine(dataFolder, "maintenance.json"));
+			if (maintenance.Count > 0) result = maintenance;
+			else try { result = handle(file, arg); }
 			catch (ServerError e) { result = e.Message; error = e.Message; }
+			if (result is JObject && result["user_id"] != null) arg["user_id"] = result["user_id"];	// a login names its account
+			if (result is JObject && result["crypt_key"] != null) arg["crypt_key"] = result["crypt_key"];
 		}
 		var reply = new JObject();
 		reply["info"] = new JObject {
@@ -110,6 +115,9 @@ public static class GameServer
 			["$_sys_time_$"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
 			["$_sys_result_$"] = error ?? Done,
 		};
+		string adLeft;
+		lock (gate) adLeft = adsLeft(arg);
+		if (adLeft != null) reply["info"]["$_sys_ad_left_$"] = adLeft;
 		reply["result"] = result;
 		string text;
 		lock (gate) text = "." + Cipher.EncryptRJ256(reply.ToString(Formatting.None));
@@ -138,16 +146,20 @@ public static class GameServer
 		case "load.php":	return readJson(Path.Combine(masterFolder, str(arg, "table_name") + ".json"));
 		case "login.php":	return login(arg);
 		case "create.php":	return create(arg);
-		case "kpi.php":		return new JObject();
+		case "kpi.php":		File.AppendAllText(Path.Combine(dataFolder, "kpi.log"), arg.ToString(Formatting.None) + "\n"); return new JObject();
 		}
 
 		string id = authenticate(arg);
 		switch (file)
 		{
-		case "logout.php":	return new JObject();
+		case "logout.php":	return logout(id);
+		case "rename.php":	return rename(id, arg);
+		case "serial.php":	return serial(id, arg);
+		case "ad.php":		return adShown(id, arg);
 		case "recov2.php":	return recover(id);
 		case "save2.php":	return save(id, arg);
 		case "read.php":	return readJson(userTable(id, str(arg, "target")));
+		case "gift.php":	return noGift(id, arg);
 		case "write.php":	return write(id, arg);
 		case "mail.php":	return mail(id, arg);
 		case "pvp.php":		return pvp(arg);
@@ -222,7 +234,7 @@ public static class GameServer
 		Directory.CreateDirectory(folder);
 		var account = new JObject {
 			["user_id"] = id.ToString(),
-			["user_name"] = name ?? "guest" + id,
+			["user_name"] = name ?? "Guest" + id,	// WorldData.IsGuestAccount: the name starts with "Guest"
 			["user_pass"] = pass,
 			["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
 		};
@@ -287,6 +299,81 @@ public static class GameServer
 		}
 		writeJson(path, table);
 		return written;
+	}
+
+	/// <summary>No login bonus is running: the signed-in answer (user_id + crypt_key) with only a comment, which the client takes as "nothing today".</summary>
+	static JToken noGift(string id, JObject arg)
+	{
+		return new JObject { ["user_id"] = id, ["crypt_key"] = str(arg, "crypt_key"), ["comment"] = "No login bonus today." };
+	}
+
+	/// <summary>The session ends: the crypt key of the last login is no longer accepted.</summary>
+	static JToken logout(string id)
+	{
+		string path = Path.Combine(dataFolder, id, "account.json");
+		JObject account = readJson(path);
+		account.Remove("crypt_key");
+		writeJson(path, account);
+		return new JObject();
+	}
+
+	public const int AdsPerDay = 5;
+
+	/// <summary>Reward ads the signed-in account may still watch today (ads.json: date -> count), or null without an account.</summary>
+	static string adsLeft(JObject arg)
+	{
+		string id;
+		try { id = authenticate(arg); }
+		catch (ServerError) { return null; }
+		JToken today = readJson(Path.Combine(dataFolder, id, "ads.json"))[DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)];
+		return (AdsPerDay - (today == null ? 0 : (int)today)).ToString(CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>A finished ad for the shop row ad_shop: counted for today, refused when none is left.</summary>
+	static JToken adShown(string id, JObject arg)
+	{
+		if (str(arg, "ad_shop") == null || adsLeft(arg) == "0") throw new ServerError("no ad");
+		string path = Path.Combine(dataFolder, id, "ads.json"), day = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+		JObject ads = readJson(path);
+		ads[day] = (ads[day] == null ? 0 : (int)ads[day]) + 1;
+		writeJson(path, ads);
+		return new JObject();
+	}
+
+	/// <summary>The account takes the new name (unless another account has it) and password.</summary>
+	static JToken rename(string id, JObject arg)
+	{
+		string name = str(arg, "new_name"), pass = str(arg, "new_pass");
+		JObject other = findAccount(name);
+		if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pass) || (other != null && (string)other["user_id"] != id)) throw new ServerError("rename failed");
+		string path = Path.Combine(dataFolder, id, "account.json");
+		JObject account = readJson(path);
+		account["user_name"] = name;
+		account["user_pass"] = pass;
+		writeJson(path, account);
+		return new JObject();
+	}
+
+	/// <summary>Codes of serial.json in the data folder ({"CODE":{"item_id","item_count","attach_type"}}), once per account: the reward goes to the mailbox.</summary>
+	static JToken serial(string id, JObject arg)
+	{
+		string code = str(arg, "serial_id");
+		JObject reward = readJson(Path.Combine(dataFolder, "serial.json"))[code ?? ""] as JObject;
+		string usedPath = Path.Combine(dataFolder, id, "serial_used.json");
+		JObject used = readJson(usedPath);
+		if (reward == null || used[code] != null) throw new ServerError("serial error");
+		used[code] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		writeJson(usedPath, used);
+		string boxPath = userTable(id, "user_mailbox");
+		JObject box = readJson(boxPath);
+		uint next = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
+		box[next.ToString()] = new JObject {
+			["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nSerial code\\n" + code,
+			["item_id"] = reward["item_id"], ["item_count"] = reward["item_count"], ["attach_type"] = reward["attach_type"] ?? "Item",
+			["create_date"] = used[code],
+		};
+		writeJson(boxPath, box);
+		return new JObject { ["serial_id"] = code };
 	}
 
 	/// <summary>List: the account's mailbox rows newer than mail_top and the unread ids. Other commands only answer.</summary>

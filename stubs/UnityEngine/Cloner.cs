@@ -14,7 +14,7 @@ namespace UnityEngine
 		// Copies the GameObject tree (outside the scene: no messages yet); map gets original -> copy for objects and components.
 		internal static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, m_active = src.m_active };
+			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, m_active = src.m_active, m_placeholder = src.m_placeholder };
 			map[src] = go;
 			foreach (Component c in src.m_components)
 			{
@@ -26,6 +26,7 @@ namespace UnityEngine
 					try { copy = (Component)Activator.CreateInstance(c.GetType(), true); }
 					catch (MissingMethodException) { copy = (Component)FormatterServices.GetUninitializedObject(c.GetType()); }
 					go.Attach(copy);
+					copy.m_guessed = c.m_guessed;
 					if (c is Behaviour b) ((Behaviour)copy).m_enabled = b.m_enabled;
 				}
 				map[c] = copy;

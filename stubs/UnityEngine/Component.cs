@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		internal GameObject m_go;
 		internal bool m_awoken;
+		internal bool m_guessed;	// the script a blank prefab placeholder was given after its name
 
 		public GameObject gameObject { get { return m_go; } }
 		public Transform transform { get { return m_go?.transform; } }

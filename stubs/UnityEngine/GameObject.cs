@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal bool m_active = true;
 		internal bool m_registered;     // false: a prefab/template outside the scene (no messages, not found)
 		internal bool m_dontDestroy;
+		internal bool m_placeholder;    // a blank prefab placeholder (or a copy of one): Transform.Find gives it the named children it is asked for
 		internal LinkedListNode<GameObject> m_node;
 		string m_tag = "Untagged";
 
@@ -89,6 +90,8 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return m_transform;
+			// On a placeholder the script guessed from the prefab's name is the one the code adds, when it adds it.
+			if (m_placeholder) foreach (Component g in m_components) if (g.m_guessed && g.GetType() == type && !g.m_destroyed) { g.m_guessed = false; return g; }
 			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) { Debug.LogError("AddComponent: cannot add " + type); return null; }
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
@@ -114,12 +117,19 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			foreach (Component c in m_components) if (c is T t && !c.m_destroyed) return t;
-			return default(T);
+			return PlaceholderPiece(typeof(T)) is T piece ? piece : default(T);
 		}
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
-			return null;
+			return PlaceholderPiece(type);
+		}
+		// A blank prefab placeholder carries the engine and NGUI pieces (tweens, widgets, colliders ...) its scripts ask it for.
+		Component PlaceholderPiece(Type type)
+		{
+			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
+				|| !typeof(Component).IsAssignableFrom(type) || type.Assembly != typeof(GameObject).Assembly) return null;
+			return AddComponent(type);
 		}
 		public Component GetComponent(string type)
 		{

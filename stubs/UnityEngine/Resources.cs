@@ -120,10 +120,10 @@ namespace UnityEngine
 		static GameObject Placeholder(string path)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			var go = new GameObject(name, false);
+			var go = new GameObject(name, false) { m_placeholder = true };
 			Type script = ScriptType(name);
-			if (script != null) Fill(go, go.AddComponent(script), 0);
-			else if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab with no script of its own
+			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
+			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; Fill(go, s, 0); }
 			return go;
 		}
 
@@ -162,7 +162,7 @@ namespace UnityEngine
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 					else if (depth < 4 && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
 					{
-						var child = new GameObject(f.Name, false);
+						var child = new GameObject(f.Name, false) { m_placeholder = true };
 						child.transform.SetParentInternal(owner.transform, false);
 						if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
 						Component added = child.AddComponent(ft);

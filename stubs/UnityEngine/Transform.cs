@@ -58,6 +58,13 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null;
 				foreach (Transform c in cur.m_children) if (c.m_go.name == part && !c.m_destroyed) { next = c; break; }
+				if (next == null && cur.m_go.m_placeholder)
+				{
+					GameObject blank = new GameObject(part, false) { m_placeholder = true };
+					blank.m_transform.SetParentInternal(cur, false);
+					if (cur.m_go.m_registered) blank.RegisterTree();
+					next = blank.m_transform;
+				}
 				if (next == null) return null;
 				cur = next;
 			}
