@@ -279,12 +279,13 @@ public static partial class WorldData
 	{
 		bool flag = false;
 		// The result stays false if the file cannot be opened or the count cannot be written. An
-		// empty list also returns false because the loop never runs.
+		// empty list is saved as a count of 0.
 		if (SaveManager.CreateOpen(fname))
 		{
 			// The count is cast to ushort, so more than 65535 entries would wrap the stored count.
 			if (SaveManager.Write((ushort)list.Count))
 			{
+				flag = true;
 				for (int i = 0; i < list.Count; i++)
 				{
 					flag = list[i].Save5792();
