@@ -375,7 +375,7 @@ public partial class HumanData : AnimalData
 	public override ProfileData.SexCode	Sex	{ get { return Profile.Sex; } }
 	public override bool	IsFemale		{ get { return Profile.IsFemale; } }
 	public override bool	IsMale			{ get { return Profile.IsMale; } }
-	public ProfileData.SexCode Isei	{ get { return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.Unknown; } }
+	public ProfileData.SexCode Isei	{ get { return IsFemale ? ProfileData.SexCode.Male : IsMale ? ProfileData.SexCode.Female : ProfileData.SexCode.Unknown; } }
 
 	public bool IsTraveler	{ get { return Company == HumanData.Group.Traveler; } }
 	public bool IsTemple	{ get { return (Company == HumanData.Group.Temple); } }

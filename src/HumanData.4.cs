@@ -265,9 +265,9 @@ public partial class HumanData : AnimalData
 				}
 				return count;
 			}
-			// Categories from Ticket upward never enter an NPC bag; for an NPC or a dead-view PC
+			// Charged and ticket items never enter an NPC bag; for an NPC or a dead-view PC
 			// this branch falls through and returns 0.
-			if ( (int)item.Category >= (int)ArticleCategory.Ticket )
+			if ( (int)item.Category >= (int)ArticleCategory.Charges )
 			{
 				if ( IsPlayer && !IsDeadViewPC )
 				{

@@ -298,9 +298,9 @@ public class ShopData
 						break;
 
 					case CurrencyUnit.Gold:
-						// The price is always positive, and this call adds it as given; the gem
-						// branch below passes it negated.
-						man.AddMoney(wPrice);
+						// The price is always positive, so it is passed negated, as the gem
+						// branch below does.
+						man.AddMoney(-wPrice);
 						if (man.IsPlayer)
 						{
 							MasterItem item = Master.GetItemRecord(shop.ArticleId);

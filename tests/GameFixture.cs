@@ -15,7 +15,17 @@ public class GameFixture
 		Assert(System != null);
 	}
 
-	public const int ServerPort = 18790;
+	// a free port of this machine, so that runs side by side don't meet
+	public static readonly int ServerPort = freePort();
+
+	static int freePort()
+	{
+		var probe = new global::System.Net.Sockets.TcpListener(global::System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((global::System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
 	/// <summary>Where the server's stand-in keeps its accounts and settings.</summary>
 	public static string ServerFolder { get; private set; }
 

@@ -33,13 +33,13 @@ public class StartTests
 	public void TitleTapLogsInAsGuestAndOffersCharacterCreationOnTheSameAccountTwice()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		string first = start(data, 18765);
+		string first = start(data, GameFixture.ServerPort + 1);
 		Assert.Contains("-- scene Title", first);
 		Assert.Contains("-- scene CharacterCreate", first);
 		string[] accounts = Directory.GetDirectories(Path.Combine(data, "server"));
 		Assert.Single(accounts);
 
-		string second = start(data, 18766);
+		string second = start(data, GameFixture.ServerPort + 2);
 		Assert.Contains("-- scene CharacterCreate", second);
 		Assert.Equal(accounts, Directory.GetDirectories(Path.Combine(data, "server")));
 		Directory.Delete(data, true);

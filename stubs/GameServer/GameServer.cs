@@ -163,6 +163,10 @@ public static class GameServer
 		case "write.php":	return write(id, arg);
 		case "mail.php":	return mail(id, arg);
 		case "pvp.php":		return pvp(arg);
+		case "migrant.php":	return migrant(id, arg);
+		case "gem.php":		return gem(id, arg);
+		case "premium.php":	return premium(id, arg);
+		case "gacha.php":	return gacha(id, arg);
 		}
 		throw new ServerError("unknown request " + file);
 	}
@@ -399,6 +403,105 @@ public static class GameServer
 	{
 		if (str(arg, "cmd") != "init") throw new ServerError("pvp " + str(arg, "cmd") + " not served");
 		return new JObject { ["status"] = "Entry", ["left_ticket"] = "0", ["points"] = "0", ["counts"] = "0" };
+	}
+
+	/// <summary>The balance the client reports after a use, gift or purchase, kept in gem.json.</summary>
+	static JToken gem(string id, JObject arg)
+	{
+		int balance;
+		if (!int.TryParse(str(arg, "gem"), out balance) || balance < 0) throw new ServerError("gem error");
+		writeJson(Path.Combine(dataFolder, id, "gem.json"), new JObject { ["gem"] = balance.ToString(CultureInfo.InvariantCulture) });
+		return new JObject { ["gem"] = balance.ToString(CultureInfo.InvariantCulture) };
+	}
+
+	/// <summary>A premium ticket of master_premium (ticket_id, add_hour) extends the account's premium end (premium.json, local time as the client reads it) from now or its later end.</summary>
+	static JToken premium(string id, JObject arg)
+	{
+		JToken row = readJson(Path.Combine(masterFolder, "master_premium.json")).Properties().Select(p => p.Value)
+			.FirstOrDefault(r => (string)r["ticket_id"] == str(arg, "premium_ticket"));
+		int count;
+		if (row == null || !int.TryParse(str(arg, "premium_count"), out count) || count <= 0) throw new ServerError("premium error");
+		string path = Path.Combine(dataFolder, id, "premium.json");
+		DateTime end = DateTime.Now, old;
+		if (DateTime.TryParseExact((string)readJson(path)["premium"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out old) && old > end) end = old;
+		string text = end.AddHours(int.Parse((string)row["add_hour"]) * count).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		writeJson(path, new JObject { ["premium"] = text });
+		return new JObject { ["user_id"] = id, ["crypt_key"] = str(arg, "crypt_key"), ["premium"] = text };	// the signed-in answer the client reads premium from
+	}
+
+	/// <summary>
+	/// A draw of master_gacha (by gacha_id, else by its ticket item_id): ticket_count tickets of user_item are spent and as many
+	/// items drawn by weight ("wait") from the master_item_lottery rows of its lottery_1..3_id go to the mailbox.
+	/// </summary>
+	static JToken gacha(string id, JObject arg)
+	{
+		string gachaId = str(arg, "gacha_id"), ticketId = str(arg, "ticket_id");
+		JToken row = readJson(Path.Combine(masterFolder, "master_gacha.json")).Properties().Select(p => p.Value)
+			.FirstOrDefault(r => gachaId != null ? (string)r["gacha_id"] == gachaId : (string)r["item_id"] == ticketId);
+		int count;
+		if (row == null || !int.TryParse(str(arg, "ticket_count"), out count) || count <= 0) throw new ServerError("gacha error");
+		string ticket = (string)row["item_id"], itemPath = userTable(id, "user_item");
+		JObject items = readJson(itemPath);
+		JObject held = items[ticket] as JObject;
+		int have = held == null ? 0 : int.Parse((string)held["count"]);
+		if (have < count) throw new ServerError("no ticket");
+		var lotteries = new[] { (string)row["lottery_1_id"], (string)row["lottery_2_id"], (string)row["lottery_3_id"] };
+		List<JToken> prizes = readJson(Path.Combine(masterFolder, "master_item_lottery.json")).Properties().Select(p => p.Value)
+			.Where(r => lotteries.Contains((string)r["lottery_id"]) && int.Parse((string)r["wait"]) > 0).ToList();
+		if (prizes.Count == 0) throw new ServerError("gacha error");
+		held["count"] = (have - count).ToString(CultureInfo.InvariantCulture);
+		writeJson(itemPath, items);
+
+		string boxPath = userTable(id, "user_mailbox");
+		JObject box = readJson(boxPath);
+		uint next = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max();
+		var result = new JObject();
+		int total = prizes.Sum(r => int.Parse((string)r["wait"]));
+		for (int i = 1; i <= count; i++)
+		{
+			int pick = random.Next(total);
+			JToken prize = prizes.First(r => (pick -= int.Parse((string)r["wait"])) < 0);
+			result[i.ToString()] = new JObject { ["kind"] = "Item", ["item"] = prize["item_id"], ["count"] = prize["num"] };
+			next++;
+			box[next.ToString()] = new JObject {
+				["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nGacha",
+				["item_id"] = prize["item_id"], ["item_count"] = prize["num"], ["attach_type"] = "Item",
+				["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+			};
+		}
+		writeJson(boxPath, box);
+		return new JObject { ["gacha"] = result };
+	}
+
+	static readonly Random random = new Random();
+
+	/// <summary>add_migrant: the character (json text) is shared under a new 28-letter code (migrants.json in the data folder).
+	/// get_migrant: "all" lists the account's own shared characters, a code finds one of any account.</summary>
+	static JToken migrant(string id, JObject arg)
+	{
+		string path = Path.Combine(dataFolder, "migrants.json");
+		JObject all = readJson(path);
+		string add = str(arg, "add_migrant"), get = str(arg, "get_migrant");
+		if (add != null)
+		{
+			JObject one = parse(add);
+			one["migrant_id"] = (all.Count + 1).ToString();
+			one["user_id"] = id;
+			one["migrant_code"] = Guid.NewGuid().ToString("N").Substring(0, 28).ToUpperInvariant();
+			all[(string)one["migrant_code"]] = one;
+			writeJson(path, all);
+			return new JObject { ["one_migrant"] = one };
+		}
+		if (get == "all")
+		{
+			var own = new JObject();
+			foreach (JProperty m in all.Properties())
+				if ((string)m.Value["user_id"] == id) own[m.Name] = m.Value;
+			return new JObject { ["list_migrant"] = own.Count > 0 ? (JToken)own : "empty" };
+		}
+		JObject found = all[get ?? ""] as JObject;
+		if (found == null) throw new ServerError("no migrant " + get);
+		return new JObject { ["one_migrant"] = found };
 	}
 
 	//----------------------------------------------------------------

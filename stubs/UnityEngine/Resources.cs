@@ -123,7 +123,7 @@ namespace UnityEngine
 			var go = new GameObject(name, false) { m_placeholder = true };
 			Type script = ScriptType(name);
 			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
-			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; Fill(go, s, 0); }
+			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); }	// with the scripts it requires
 			return go;
 		}
 
@@ -139,6 +139,9 @@ namespace UnityEngine
 				t = types.FirstOrDefault(x => x.Name == name && !x.IsAbstract && !x.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(x));
 				if (t != null) break;
 			}
+			// a prefab named for its variant (SmallAlertPanel) carries the script its name ends with (AlertPanel)
+			for (int k = 1; t == null && k < name.Length; k++)
+				if (char.IsUpper(name[k])) { t = ScriptType(name.Substring(k)); break; }
 			s_scripts[name] = t;
 			return t;
 		}

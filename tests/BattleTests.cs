@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Battles in an area (J15): AreaController.CreateBattle puts a monster encounter in the world's battle store
+// (WorldData.CreateBattle/FindBattle/Scan...), BattleData decides winner and loser, endBattle hands out the reward.
+// The arena (J17): pvp.php init through UserArenaData.
+// The turns themselves (BattlePanel/BattleMember attack steps) wait on the models' Animator (AssetBundle models, not
+// here), so the tests decide the fight through the members' HP, as the attack steps leave it.
+[Collection("Game")]
+public class BattleTests
+{
+	const uint FangItem = 7001, SlimeEnemy = 601, SlimeGroup = 61, SlimeReward = 62;
+
+	static Dictionary<string, object> row(string json) { return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json); }
+
+	/// <summary>A logged-in player walking in area_port1 (the scene the host builds), with a slime group in Master.</summary>
+	static AreaController area()
+	{
+		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1)
+		{
+			GameFixture.LoginGuest();
+			GameFixture.Player();
+			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
+			WorldData.SaveCurrentAreaName(AreaName.area_port1);
+			WorldData.LoadCurrentAreaScene();
+		}
+		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState != AreaController.State.Init));
+		if (AreaController.Instance.CurrentBattleData != null) AreaController.Instance.EndBattle();	// left by a failed test
+		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);
+		// the rows as load.php sends them
+		Master.AddItemRecord(new MasterItem(row("{\"item_id\":\"7001\",\"name\":\"Fang\",\"type\":\"Materials\",\"rarity\":\"1\",\"price\":\"5\"}")));
+		Master.AddSkillRecord(new MasterSkill(row("{\"id\":\"651\",\"name\":\"Bite\",\"type\":\"Attack\",\"attribute\":\"Blow\",\"level_max\":\"1\",\"effect_value\":\"1.0\",\"cost\":\"1\",\"range\":\"1\"}")));
+		Master.AddEnemyRecord(new MasterEnemy(row("{\"id\":\"601\",\"name\":\"Slime\",\"type\":\"Slime\",\"hp\":\"5\",\"agility\":\"1\",\"strength\":\"1\",\"spirit\":\"1\",\"skill_id_1\":\"651\"}")));
+		Master.AddEnemyGroupRecord(new MasterEnemyGroup(row("{\"id\":\"61\",\"enemy_id_1\":\"0\",\"enemy_id_2\":\"601\",\"enemy_id_3\":\"0\",\"enemy_id_4\":\"0\",\"enemy_id_5\":\"0\",\"enemy_id_6\":\"0\",\"enemy_id_7\":\"0\",\"enemy_id_8\":\"0\",\"enemy_id_9\":\"0\",\"reward_lottery_id\":\"62\",\"exp\":\"10\",\"date\":\"2018-12-17 00:00:00\"}")));
+		Master.AddRewardLotteryRecord(new MasterRewardLottery(row("{\"id\":\"621\",\"lottery_id\":\"62\",\"wait\":\"1\",\"article_type\":\"Item\",\"article_id\":\"7001\",\"num\":\"2\"}")));
+		return AreaController.Instance;
+	}
+
+	static BattleData encounter(AreaController ac)
+	{
+		var points = new GamePoint[12];
+		for (int i = 0; i < points.Length; i++) points[i] = new GamePoint(AreaName.area_port1, new Vector3(i, 0f, 2f), Vector3.zero);
+		ac.CreateBattle(WorldData.PlayerData, SlimeGroup, points);
+		Assert.Equal(AreaController.State.Battle, ac.CurrentState);
+		return ac.CurrentBattleData;
+	}
+
+	[Fact]
+	public void MonsterEncounterWonPutsTheRewardInTheBagAndClearsTheBattle()
+	{
+		AreaController ac = area();
+		HumanData pc = WorldData.PlayerData;
+		int fangs = pc.CountItem(FangItem);
+		BattleData battle = encounter(ac);
+
+		// the battle store: one monster battle in this area, holding the player and a slime at the front
+		Assert.True(battle.IsMonster);
+		Assert.Same(battle, WorldData.FindBattle(battle.BattleId));
+		Assert.Same(battle, WorldData.ScanBattleByArea(AreaName.area_port1));
+		Assert.Same(battle, WorldData.ScanBattleByAnimalID(pc.AnimalId));
+		BattleMember slime = battle.FindMember(BattleData.Location.EnemyFrontCenter);
+		Assert.True(slime.Data.IsMonster);
+		Assert.Equal(5, slime.MaxHP);
+		Assert.Same(battle.FindMember(pc.AnimalId), battle.Player);
+		Assert.False(battle.IsWin || battle.IsLose);
+		Assert.Null(battle.GetRewardData());	// drawn (the group's lottery), handed out only after a win
+		Assert.Equal(RewardData.TreasureTypes.Monster, battle.TreasureType);
+
+		slime.Damage(slime.NowHP);
+		Assert.True(battle.IsWin);
+		battle.CurrentResult = BattleData.Result.Win;
+		ac.EndBattle();
+
+		Assert.Equal(fangs + 2, pc.CountItem(FangItem));
+		Assert.Null(WorldData.FindBattle(battle.BattleId));
+		Assert.Null(WorldData.ScanBattleByAnimalID(pc.AnimalId));
+		Assert.Null(WorldData.FindAnimal(slime.Who));	// the monster leaves the world
+		Assert.Equal(AreaController.State.Walking, ac.CurrentState);
+		Assert.Null(ac.CurrentBattleData);
+	}
+
+	[Fact]
+	public void LostEncounterGivesNoRewardAndLeavesThePlayerTired()
+	{
+		AreaController ac = area();
+		HumanData pc = WorldData.PlayerData;
+		int fangs = pc.CountItem(FangItem);
+		BattleData battle = encounter(ac);
+		BattleMember slime = battle.EnemyMembers[0];
+
+		// both sides down: the player's fall decides, a loss
+		battle.Player.Damage(battle.Player.NowHP);
+		slime.Damage(slime.NowHP);
+		Assert.True(battle.IsLose);
+		Assert.False(battle.IsWin);
+		battle.CurrentResult = BattleData.Result.Lose;
+		Assert.Null(battle.GetRewardData());
+		ac.EndBattle();
+
+		Assert.Equal(fangs, pc.CountItem(FangItem));
+		Assert.Equal(pc.MaxFatigue, pc.NowFatigue);
+		Assert.Null(WorldData.FindBattle(battle.BattleId));
+		Assert.Equal(AreaController.State.Walking, ac.CurrentState);
+	}
+
+	[Fact]
+	public void ArenaInitTellsTheEntryStatus()
+	{
+		GameFixture.LoginGuest();
+		GameFixture.Player();
+		bool ok = false, ng = false;
+		var arena = new UserArenaData(0, () => ok = true, () => ng = true);
+		Assert.True(GameFixture.Until(() => ok || ng));
+		Assert.True(ok);
+		Assert.False(arena.IsError);
+		Assert.Equal(UserArenaData.StatusArena.Entry, arena.Status);
+	}
+}

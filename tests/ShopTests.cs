@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Buying and selling in the shops (J21): gold shops, trade shops (paid in items) and the shop licence rules.
+[Collection("Game")]
+public class ShopTests : IDisposable
+{
+	readonly MaintenanceRoot root;
+	readonly HumanData pc;
+	const uint Bread = 9101, Coin = 9102, Sword = 9103;
+
+	static void rows<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> add)
+	{
+		foreach (var row in ((Dictionary<string, object>)MiniJSON.Json.Deserialize(json)).Values) add(make((Dictionary<string, object>)row));
+	}
+
+	public ShopTests()
+	{
+		pc = GameFixture.Player();
+		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		Engine.Step(0.1f);
+			rows("{\"1\":{\"item_id\":\"9101\",\"name\":\"Bread\",\"type\":\"Food\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"20\"},"
+				+ "\"2\":{\"item_id\":\"9102\",\"name\":\"Coin\",\"type\":\"Materials\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"0\"},"
+				+ "\"3\":{\"item_id\":\"9103\",\"name\":\"Toy sword\",\"type\":\"Materials\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"5\"}}",
+				r => new MasterItem(r), Master.AddItemRecord);
+			rows("{\"1\":{\"id\":\"9201\",\"article_type\":\"Item\",\"article_id\":\"9101\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"30\",\"currency\":\"Gold\"},"
+				+ "\"2\":{\"id\":\"9202\",\"article_type\":\"Item\",\"article_id\":\"9101\",\"num\":\"2\",\"shop_no\":\"211\",\"currency\":\"None\",\"material_item_id_1\":\"9102\",\"material_num_1\":\"3\"},"
+				+ "\"3\":{\"id\":\"9203\",\"article_type\":\"Item\",\"article_id\":\"9103\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"10\",\"currency\":\"Gold\",\"license\":\"DisableAdult\"}}",
+				r => new MasterShop(r), Master.AddShopRecord);
+		pc.Money = 100;
+		pc.AddItem(Bread, -pc.CountItem(Bread));
+		pc.AddItem(Coin, -pc.CountItem(Coin));
+	}
+
+	public void Dispose()
+	{
+		UnityEngine.Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
+
+	[Fact]
+	public void GoldShopBuyTakesThePriceAndPutsTheItemInTheBag()
+	{
+		MasterShop offer = new ShopData(ShopData.GrocerShopId, pc).ListShop.Single(s => s.ArticleId == Bread);
+		var panel = root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>();
+		panel.BuyButtonClick();
+		Assert.Equal(70, pc.Money);
+		Assert.Equal(1, pc.CountItem(Bread));
+	}
+
+	[Fact]
+	public void GoldShopRefusesABuyerShortOfMoney()
+	{
+		pc.Money = 29;
+		MasterShop offer = Master.FindMasterShop(9201);
+		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.Equal(29, pc.Money);
+		Assert.Equal(0, pc.CountItem(Bread));
+	}
+
+	[Fact]
+	public void TradeShopPaysInMaterialsAndRefusesWhenTheyAreShort()
+	{
+		MasterShop offer = new ShopData(ShopData.TradeShopItemId, pc).ListShop.Single();
+		pc.AddItem(Coin, 5);
+		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.Equal(2, pc.CountItem(Bread));	// one set of 2
+		Assert.Equal(2, pc.CountItem(Coin));	// 3 coins a set
+		Assert.Equal(100, pc.Money);
+
+		Assert.False(ShopData.Buy(pc, offer, 1));	// 2 coins left
+		Assert.Equal(2, pc.CountItem(Bread));
+		Assert.Equal(2, pc.CountItem(Coin));
+	}
+
+	[Fact]
+	public void SellingPaysThePriceTimesTheCountAndOnlyWhatIsHeld()
+	{
+		pc.AddItem(Bread, 3);
+		Assert.False(ShopData.Sale(pc, new ItemData(Bread, 4)));
+		Assert.False(ShopData.Sale(pc, new ItemData(Coin, 1)));	// no price: not for sale
+		Assert.True(ShopData.Sale(pc, new ItemData(Bread, 2)));
+		Assert.Equal(140, pc.Money);
+		Assert.Equal(1, pc.CountItem(Bread));
+	}
+
+	[Fact]
+	public void LicenceKeepsOffersFromThoseItExcludes()
+	{
+		// an adult player: the offer for children only is not listed and cannot be bought
+		Assert.DoesNotContain(new ShopData(ShopData.GrocerShopId, pc).ListShop, s => s.Id == 9203);
+		Assert.False(ShopData.IsBuy(pc, Master.FindMasterShop(9203)));
+		Assert.False(ShopData.Buy(pc, Master.FindMasterShop(9203), 1));
+		Assert.Equal(100, pc.Money);
+
+		Assert.Equal(ShopLicense.None, ShopData.TestLicense(pc, ShopLicense.OnlyAdultPC));
+		Assert.Equal(ShopLicense.OnlyChildPC, ShopData.TestLicense(pc, ShopLicense.OnlyChildPC));
+		Assert.Equal(ShopLicense.None, ShopData.TestLicense(pc, ShopLicense.DisableChild));
+		var npc = new HumanData("Cid", "Dale", WorldData.SaveData.Today, ProfileData.SexCode.Male, ProfileData.AgeAdult, null, null, AreaName.unknown, null);
+		Assert.Equal(ShopLicense.OnlyPlayer, ShopData.TestLicense(npc, ShopLicense.OnlyPlayer));
+		Assert.Equal(ShopLicense.OnlyAdultPC, ShopData.TestLicense(npc, ShopLicense.OnlyAdultPC));
+	}
+}

@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using Xunit;
+
+// Living among the villagers: talks (J09), love and family (J11), jobs (J13), competitions (J14) and migrants (J34).
+// The world holds only the player; villagers come from WorldData.CreateAdult as the game makes them (a free house each,
+// from the Home rows of AreaData), talk lines from Resources/Text/TalkData (id, priority, {conditions}, {answers}, face,
+// motion, icon, effect, option, text, title).
+[Collection("Game")]
+public class SocietyTests
+{
+	/// <summary>A fresh world holding only the player, as character creation leaves it.</summary>
+	internal static HumanData FreshWorld(ProfileData.SexCode sex = ProfileData.SexCode.Female, bool resident = false)
+	{
+		Assert.NotNull(GameFixture.System);
+		WorldData.InitialCleanupWorldData();
+		// what CharacterCreatePanel's decision runs: the newcomer takes an inn room as a guest; with no room
+		// (MakePlayer's other branch) a resident with a house of the player's own
+		HumanData pc;
+		if (resident)
+		{
+			pc = WorldData.CreateAdult("Ann", "Bell", sex);
+			HumanData.PlayerId = pc.ManId;
+		}
+		else
+			pc = WorldData.Companys.Traveler.MakePlayer("Ann", "Bell", sex, null, null, false);
+		Assert.True(pc.IsPlayer);
+		return pc;
+	}
+
+	internal static HumanData Villager(string name, ProfileData.SexCode sex)
+	{
+		HumanData man = WorldData.CreateAdult(name, "Cole", sex);
+		Assert.NotNull(man);
+		return man;
+	}
+
+	// What TalkPanel runs: the opening list, the player's choice and its effect, the villager's answer and its effect.
+	[Fact]
+	public void TalkPicksLinesByTheirConditionsAndTheirEffectsMakeFriends()
+	{
+		HumanData pc = FreshWorld();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		Assert.Equal(pc.NowArea, bob.NowArea);
+
+		// line 1 needs the speaker to be the player, line 4 an NPC speaker, line 5 also a friend: the player may only open with 1
+		List<int> start = TalkData.CreateTalkStartList(pc, bob);
+		Assert.Equal(new List<int> { 1, 1 }, start);
+		int line = TalkData.Choice(start);
+		Assert.Equal("Nice weather today.", TalkData.MsgText(line, pc, bob));
+		TalkData.ExecuteEffect(line, pc, bob);
+		// effect 44: the speaker's impression +10, and each spoken line +1 both ways twice (the line and its effect)
+		Assert.Equal(12, pc.ImpressionYou(bob));
+		Assert.Equal(2, bob.ImpressionYou(pc));
+
+		// the answers are judged from the listener: line 2 (a player's) is refused, line 3 (an NPC's) is his answer
+		List<int> answers = TalkData.FindAnswerList(pc, line, bob);
+		Assert.Equal(new List<int> { 3, 1 }, answers);
+		Assert.Equal(FriendRank.Acquaintance, bob.FindFriendRank(pc.ManId));
+		TalkData.ExecuteEffect(TalkData.Choice(answers), bob, pc);
+		Assert.Equal(FriendRank.Friends, bob.FindFriendRank(pc.ManId));	// effect 19: acquaintance -> friends
+		Assert.Equal(new List<int> { 0 }, TalkData.FindAnswerList(bob, 3, pc));	// line 3 has no answers: the talk ends
+		TalkData.FinishedTalk(pc, bob);
+
+		// now he is a friend, his priority line (10000) wins over his plain greeting
+		Assert.Equal(new List<int> { 5, 10000 }, TalkData.CreateTalkStartList(bob, pc));
+	}
+
+	// The talk effects a courtship runs (TalkEffect codes 8 new lover, 9/10 love steps, 13 marriage, 14 making a child)
+	// and the proposal (OpenProposePanel: the wedding booked, both engaged).
+	[Fact]
+	public void CourtshipLeadsToMarriageAndAChildBornIntoTheFamily()
+	{
+		HumanData pc = FreshWorld(ProfileData.SexCode.Male, true);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		TalkEffect.Execute(8, pc, cara, 0);
+		TalkEffect.Execute(8, cara, pc, 0);
+		Assert.Equal(FriendRank.FreshLover, pc.FindFriendRank(cara.ManId));
+		Assert.Equal(FriendRank.FreshLover, cara.FindFriendRank(pc.ManId));
+		Assert.Same(cara, pc.GetLover);
+
+		// love rises one step at a time: kissing (10) cannot skip holding hands (9)
+		TalkEffect.Execute(10, pc, cara, 0);
+		Assert.Equal(FriendRank.FreshLover, pc.FindFriendRank(cara.ManId));
+		TalkEffect.Execute(9, pc, cara, 0);
+		Assert.Equal(FriendRank.HandLover, pc.FindFriendRank(cara.ManId));
+
+		// no husband before the engagement
+		TalkEffect.Execute(13, pc, cara, 0);
+		Assert.Equal(FriendRank.HandLover, pc.FindFriendRank(cara.ManId));
+
+		TalkEffect.OpenProposePanel(pc, cara);
+		Assert.Equal(FriendRank.Fiance, pc.FindFriendRank(cara.ManId));
+		Assert.Equal(FriendRank.Fiance, cara.FindFriendRank(pc.ManId));
+		Assert.Null(WorldData.WeddingSchedules.SetWedding(pc, cara));	// booked once only
+
+		// the wedding's end (AreaController.finishFamilyName): one family in a house of theirs
+		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
+		Assert.True(WorldData.MarriageHumans(wedding.Male, wedding.Female));
+		Assert.True(pc.IsMarriaged);
+		Assert.Equal(pc.FamilyId, cara.FamilyId);
+		Assert.False(WorldData.MarriageHumans(pc, Villager("Dora", ProfileData.SexCode.Female)));	// never twice
+		Assert.Same(cara, pc.GetHusband);
+		Assert.Same(pc, cara.GetHusband);
+		Assert.Equal(FriendRank.Husband, cara.FindFriendRank(pc.ManId));
+
+		// a player couple's first child comes at 80 % a try; a day gives one baby only
+		Assert.False(TalkEffect.TestInfertility(cara));
+		for (int i = 0; i < 30 && WorldData.SaveData.TodayBaby == 0; i++)
+			TalkEffect.Execute(14, pc, cara, 0);
+		var baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
+		Assert.Equal(1, cara.Familys.CountChildren);
+		Assert.Equal(cara.HomeArea, baby.HomeArea);
+		Assert.True(baby.IsParent(cara));
+		Assert.True(baby.IsParent(pc));
+		Assert.True(TalkEffect.TestInfertility(cara));
+	}
+
+	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
+	// (MigrantCharacterProfilePanel: Traveler.MakeGuest with the code) through migrant.php.
+	[Fact]
+	public void SharedCharacterComesBackByItsCodeAsATraveller()
+	{
+		HumanData pc = FreshWorld();
+		GameFixture.LoginGuest();
+		MigrantData shared = MigrantData.Append(new MigrantData.MigrantCharacter(pc));
+		Assert.True(GameFixture.Until(() => shared.ListMigrants != null), "shared");
+		string code = shared.ListMigrants[0].Code;
+		Assert.True(CompanyTraveler.CheckMakeGuestPassword(code), code);
+
+		// an unknown code is refused after the server's answer (the request is retried first)
+		HumanData guest = pc;
+		bool done = false;
+		Assert.True(WorldData.Companys.Traveler.MakeGuest(new string('A', 28), m => { guest = m; done = true; }), "unknown");
+		Assert.True(GameFixture.Until(() => done), "unknown done");
+		Assert.Null(guest);
+
+		done = false;
+		Assert.True(WorldData.Companys.Traveler.MakeGuest(code, m => { guest = m; done = true; }), "make");
+		Assert.False(WorldData.Companys.Traveler.MakeGuest(code));	// one request at a time
+		Assert.True(GameFixture.Until(() => done), "import");
+		Assert.NotNull(guest);
+		Assert.True(guest.IsMigrantFlag, "flag");
+		Assert.Equal(pc.FullName, guest.FullName);
+		Assert.Contains(guest.HomeArea, AreaData.TravelerHomes);
+		Assert.Same(guest, WorldData.FindAnimal(guest.ManId));
+
+		// refused at once: a code of the wrong length, or (the only inn room now taken) no room for a guest
+		foreach (string refused in new[] { "SHORT", code })
+		{
+			done = false;
+			Assert.False(WorldData.Companys.Traveler.MakeGuest(refused, m => { guest = m; done = true; }));
+			Assert.True(done, refused);
+			Assert.Null(guest);
+		}
+	}
+
+	// Taking a job on the farm (the farmers' ranking, RankManager, hands out ranks with ChangeToFarmer), working it
+	// (job points) and the payday of day 28 (WorldInit: Companys.CalcPayroll).
+	[Fact]
+	public void FarmWorkEarnsJobPointsAndThePaydayPaysByRank()
+	{
+		HumanData pc = FreshWorld();
+		pc.ChangeToFarmer(CompanyFarmer.CountArank);	// the first rank after the A ranks: a caretaker
+		Assert.Equal(HumanData.Group.Farmer, pc.Company);
+		Assert.Equal(JobTitle.Index.FarmerCaretakers, pc.CurrentJob);
+		pc.ChangeToFarmer(CompanyFarmer.CountArank + CompanyFarmer.CountBrank + 20);	// past the last rank: nothing changes
+		Assert.Equal(JobTitle.Index.FarmerCaretakers, pc.CurrentJob);
+
+		Assert.True(pc.AddJobPoint(120) > 0);
+		int points = pc.JobPoint.Local;
+		Assert.True(points >= 120);
+		int money = pc.Money;
+		int pay = WorldData.Companys.CalcPayroll();
+		Assert.Equal((int)(points * 2.75f) + 5000, pay);	// a caretaker is paid at rank C: 2.75 a point + 5000
+		Assert.Equal(money + pay, pc.Money);
+
+		// a plain villager (People) is paid by the people's rule, never the farmers'
+		pc.Company = HumanData.Group.People;
+		Assert.NotEqual(pay, WorldData.Companys.CalcPayroll());
+	}
+}
