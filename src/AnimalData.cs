@@ -3000,7 +3000,9 @@ public class AnimalData
 				}
 				else
 				if(User.Weapon.FindIndex(f => f.IsEquipped) < 0)
-					weapon.SetEquipped(true);
+				{	weapon.SetEquipped(true);
+					User.Weapon[User.Weapon.Count - 1] = weapon;	// the list holds a copy of the struct
+				}
 				UserWeaponWriteRequest.SaveWeapon();
 
 				// ○縛りプレイ系成し遂げ

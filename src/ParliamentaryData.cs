@@ -495,9 +495,8 @@ public class ParliamentaryData
 								uint rndWho = tempList [UnityUtility.RangeRandom (0, tempList.Count)];
 								result = members.FindIndex (m => m.ManId == rndWho);
 							} else {
-								// With a single leader, index 0 is taken rather than that leader's
-								// position in members.
-								result = 0;
+								// With a single leader, that leader's position in members.
+								result = members.FindIndex (m => m.ManId == tempList [0]);
 							}
 						}
 					}

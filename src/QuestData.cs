@@ -571,7 +571,7 @@ public class QuestData
 		if(qData != null){
 			List<MasterQuest.QuestPacket> rewards = qData.ListRewards;
 			if(rewards != null){
-				QuestData.QuestArg arg = new QuestData.QuestArg(qData.ListRewards, null);
+				QuestData.QuestArg arg = new QuestData.QuestArg(qData.ListRewards, qData.Message);
 				// Rewards and consumption must succeed before the completion is recorded. The
 				// earlier Finished entry for the same id is replaced, so only the latest
 				// completion time is kept.

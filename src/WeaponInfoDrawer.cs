@@ -155,8 +155,8 @@ public class WeaponInfoDrawer : MonoBehaviour
 		{
 			if ( this.data.IsExist )
 			{
-				// The format has two placeholders but only one argument is passed.
-				ExpLabel.text	= string.Format( expFormat, this.data.Exp );
+				// The total experience of the experience at the last level.
+				ExpLabel.text	= string.Format( expFormat, this.data.Exp, this.data.ExpMax );
 			}
 			else
 			{

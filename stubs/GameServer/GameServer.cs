@@ -167,6 +167,7 @@ public static class GameServer
 		case "gem.php":		return gem(id, arg);
 		case "premium.php":	return premium(id, arg);
 		case "gacha.php":	return gacha(id, arg);
+		case "skip.php":	return skip(id, arg);
 		}
 		throw new ServerError("unknown request " + file);
 	}
@@ -226,7 +227,26 @@ public static class GameServer
 			["user_name"] = account["user_name"],
 			["user_pass"] = account["user_pass"],
 			["create_date"] = account["create_date"],
+			["skip_count"] = account["skip_count"] ?? SkipCountFull,
+			["skip_date"] = account["skip_date"] ?? account["create_date"],
 		};
+	}
+
+	public const string SkipCountFull = "24";
+
+	/// <summary>The skip counter the client sends when it changes (skip_count, skip_date) is kept with the account and goes back.</summary>
+	static JToken skip(string id, JObject arg)
+	{
+		string path = Path.Combine(dataFolder, id, "account.json");
+		JObject account = readJson(path);
+		if (str(arg, "skip_count") != null)
+		{
+			account["skip_count"] = str(arg, "skip_count");
+			account["skip_date"] = str(arg, "skip_date");
+			writeJson(path, account);
+		}
+		return new JObject { ["user_id"] = id, ["crypt_key"] = str(arg, "crypt_key"),
+			["skip_count"] = account["skip_count"] ?? SkipCountFull, ["skip_date"] = account["skip_date"] ?? account["create_date"] };
 	}
 
 	/// <summary>A new account: the next free number, no user tables yet (the client hands out the starting weapon and skill and writes them).</summary>
