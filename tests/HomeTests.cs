@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -62,6 +63,8 @@ public class HomeTests
 		Assert.Equal(0, WorldData.GetLeftSkipCount);
 		Assert.False(ac.Skip(true));	// none left: the skip items are offered instead
 		Assert.False(WorldData.IsSkipping);
+		SkipItemListPanel offer = ac.Root.FindPanels<SkipItemListPanel>().Single();
+		offer.Close();
 		Assert.True(pc.UseItem(Watch));
 		Assert.Equal(0, pc.CountItem(Watch));
 		Assert.Equal(3, WorldData.GetLeftSkipCount);

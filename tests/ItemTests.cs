@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // Managing items (J22): the hand item and its use, item fusion at a workshop, exchanging items for amber,
-// the item dictionary and renaming, through the panels' own button methods and the HumanData/User calls they make.
+// the item dictionary and renaming; weapons (J23): the change list and recycling. Through the panels' own button
+// methods and the HumanData/User calls they make.
 [Collection("Game")]
 public class ItemTests : IDisposable
 {
@@ -42,6 +43,7 @@ public class ItemTests : IDisposable
 
 	public void Dispose()
 	{
+		foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) open.Close();	// each resumes the world it paused
 		UnityEngine.Object.Destroy(root.gameObject);
 		Engine.Step(0.1f);
 	}
