@@ -210,6 +210,8 @@ public class ScheduleSystem : MonoBehaviour
         "%4=1 21 Evening First area_arena1 DragonSlayer Public",
 
         // 毎日（EventCheck decides whether there is anything to hold）
+        // The morning report (DailyAngel) opens each day, as the day rolls over, wherever the player is ("*").
+        "* * Morning First * DailyAngel None",
         "* * Morning Second area_thrones Coronation Public",
         "* %4!0 Morning Second area_classroom School School",
         "* * Afternoon Second area_altar MarriagePartA Family",
@@ -796,10 +798,15 @@ public class ScheduleSystem : MonoBehaviour
         if (player == null || player.IsDungeon) {
             return false;
         }
-        if (!check.Area.IsEnable()) {
-            return false;
-        }
-        return player.NowArea.IsEqual(check.Area);
+        return eventArea(check).IsEnable() && player.NowArea.IsEqual(eventArea(check));
+    }
+
+    /// <summary>
+    /// イベントの会場。EventCheck が決めない（DailyAngel）ときは予定表の行の会場
+    /// </summary>
+    private AreaName eventArea(EventCheck check)
+    {
+        return check.Area.IsEnable() ? check.Area : GetEventArea(check.What);
     }
 
     private bool canOpenPanel()
@@ -825,7 +832,7 @@ public class ScheduleSystem : MonoBehaviour
         }
         AreaController ac = AreaController.Instance;
         HumanData player = WorldData.PlayerData;
-        if (ac == null || player == null || player.IsDungeon || !player.NowArea.IsEqual(check.Area)) {
+        if (ac == null || player == null || player.IsDungeon || !player.NowArea.IsEqual(eventArea(check))) {
             // The player has left the place: the event is held without them.
             reservedEvent = null;
             runSilentEvent(check.What);
@@ -863,7 +870,8 @@ public class ScheduleSystem : MonoBehaviour
                             continue;
                         }
                         EventLabel label = sd.TestReserve();
-                        if (label == EventLabel.Unknown) {
+                        // The morning report is not a gathering to announce or to keep people for.
+                        if (label == EventLabel.Unknown || label == EventLabel.DailyAngel) {
                             continue;
                         }
                         EventCheck check = EventCheck.CheckEnvironment(label, today.ValueYear, today.ValueDay);

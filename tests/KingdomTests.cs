@@ -62,17 +62,18 @@ public class KingdomTests
 		Assert.Equal(50, pc.Money);
 
 		pc.AddMoney(70);
+		int wood = pc.CountItem(Wood);
 		Assert.True(UiUtility.Mission.IsEnableButtonReport(info));
 		Assert.NotNull(pc.ExecCompleteQuest(Mission));
 		Assert.Equal(120 - 100 + 500, pc.Money);	// the need handed over, the reward paid
-		Assert.Equal(3, pc.CountItem(Wood));
+		Assert.Equal(wood + 3, pc.CountItem(Wood));
 		Assert.True(pc.IsCompletedQuest(Mission));
 
 		// once only: neither a second report nor a new order of a finished (not daily) mission
 		Assert.Null(pc.ExecCompleteQuest(Mission));
 		Assert.False(pc.BeginQuest(Mission, null));
 		Assert.Equal(520, pc.Money);
-		Assert.Equal(3, pc.CountItem(Wood));
+		Assert.Equal(wood + 3, pc.CountItem(Wood));
 
 		// the history (HistoryListPanel) tells of it on this day, with the player's name
 		HistoryData.HistoryInfo today = WorldData.History.ListAll.Find(h => h.WhenValue == WorldData.SaveData.Today.Value);

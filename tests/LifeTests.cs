@@ -84,6 +84,7 @@ public class LifeTests
 	{
 		if (WorldData.PlayerData == null || !WorldData.PlayerData.IsLiving || !inArea(WorldData.PlayerData.NowArea) || !WorldData.PlayerData.NowArea.IsEqual(AreaName.area_port1))
 			NewLife("Alan", "Brook");
+		if (DailyTests.reportOpen()) DailyTests.readMorningReport();
 		// what other test classes left open (an item got, an alert): closed as the player closes them, and no pause left over
 		foreach (AbstractPanel open in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AbstractPanel>()).Where(p => p != null && !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList())
 			open.Close();
@@ -122,6 +123,9 @@ public class LifeTests
 		Assert.True(kokus(() => WorldData.SaveData.Today.ValueDay == (day + 1) % GameDate.LimitDay));
 		Assert.Equal(GameDate.Hour.Morning, WorldData.SaveData.Today.ValueHour);
 		Assert.NotEqual(WeatherData.WeatherType.Unknown, WorldData.CurrentWeather);
+		// the morning report holds the world until it is read
+		Assert.True(GameFixture.Until(DailyTests.reportOpen));
+		Assert.True(DailyTests.readMorningReport());
 
 		// a paused world keeps its time
 		int paused = WorldData.SaveData.Today.Value;

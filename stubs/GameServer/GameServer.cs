@@ -143,7 +143,7 @@ public static class GameServer
 		switch (file)
 		{
 		case "check.php":	return check();
-		case "load.php":	return readJson(Path.Combine(masterFolder, str(arg, "table_name") + ".json"));
+		case "load.php":	return readJson(masterTable(str(arg, "table_name")));
 		case "login.php":	return login(arg);
 		case "create.php":	return create(arg);
 		case "kpi.php":		File.AppendAllText(Path.Combine(dataFolder, "kpi.log"), arg.ToString(Formatting.None) + "\n"); return new JObject();
@@ -159,7 +159,9 @@ public static class GameServer
 		case "recov2.php":	return recover(id);
 		case "save2.php":	return save(id, arg);
 		case "read.php":	return readJson(userTable(id, str(arg, "target")));
-		case "gift.php":	return noGift(id, arg);
+		case "gift.php":	return gift(id, arg);
+		case "boost.php":	return boost(id, arg);
+		case "sale.php":	return sale(id, arg);
 		case "write.php":	return write(id, arg);
 		case "mail.php":	return mail(id, arg);
 		case "pvp.php":		return pvp(arg);
@@ -229,6 +231,7 @@ public static class GameServer
 			["create_date"] = account["create_date"],
 			["skip_count"] = account["skip_count"] ?? SkipCountFull,
 			["skip_date"] = account["skip_date"] ?? account["create_date"],
+			["boost_limit_date"] = readJson(Path.Combine(dataFolder, id, "boost.json"))["boost"] ?? "0000-00-00 00:00:00",	// a running boost outlives the session
 		};
 	}
 
@@ -323,6 +326,99 @@ public static class GameServer
 		}
 		writeJson(path, table);
 		return written;
+	}
+
+	/// <summary>A master table: the one put in the data folder (a campaign of this server) replaces the shipped one.</summary>
+	static string masterTable(string name)
+	{
+		string own = Path.Combine(dataFolder, name + ".json");
+		return File.Exists(own) ? own : Path.Combine(masterFolder, name + ".json");
+	}
+
+	/// <summary>
+	/// Login bonus (gift_mode MonthlyCheck/ShortCheck, MonthlyGet/ShortGet): the sheet is the master_loginbonus rows of the type
+	/// running now (Premium rows instead of Monthly for a premium account, when there are any); login_bonus.json keeps per sheet
+	/// the days claimed and the last day. Check answers the row of the next day, Get claims it (its prize to the mailbox);
+	/// once a day. Anything else, or nothing left, is "no bonus today".
+	/// </summary>
+	static JToken gift(string id, JObject arg)
+	{
+		string mode = str(arg, "gift_mode") ?? "";
+		bool get = mode.EndsWith("Get");
+		string type = mode.StartsWith("Monthly") ? "Monthly" : mode.StartsWith("Short") ? "Short" : null;
+		if (type == null || !(get || mode.EndsWith("Check"))) return noGift(id, arg);
+		DateTime now = DateTime.Now;
+		string stamp = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), today = stamp.Substring(0, 10);
+		List<JToken> rows = readJson(masterTable("master_loginbonus")).Properties().Select(p => p.Value)
+			.Where(r => string.CompareOrdinal((string)r["beg_date"], stamp) <= 0 && string.CompareOrdinal((string)r["end_date"], stamp) > 0 && (string)r["day"] != "0").ToList();
+		DateTime premiumEnd;
+		if (type == "Monthly" && DateTime.TryParseExact((string)readJson(Path.Combine(dataFolder, id, "premium.json"))["premium"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out premiumEnd)
+			&& premiumEnd > now && rows.Any(r => (string)r["type"] == "Premium"))
+			type = "Premium";
+		rows = rows.Where(r => (string)r["type"] == type).ToList();
+		if (rows.Count == 0) return noGift(id, arg);
+		string sheet = type + " " + rows.Min(r => (string)r["beg_date"]), path = Path.Combine(dataFolder, id, "login_bonus.json");
+		JObject claims = readJson(path);
+		JObject claim = claims[sheet] as JObject ?? new JObject { ["days"] = "0", ["last"] = "" };
+		int next = int.Parse((string)claim["days"]) + 1;
+		JToken row = rows.FirstOrDefault(r => (string)r["day"] == next.ToString(CultureInfo.InvariantCulture));
+		if (row == null || (string)claim["last"] == today) return noGift(id, arg);
+		if (get)
+		{
+			claims[sheet] = new JObject { ["days"] = next.ToString(CultureInfo.InvariantCulture), ["last"] = today };
+			writeJson(path, claims);
+			string boxPath = userTable(id, "user_mailbox");
+			JObject box = readJson(boxPath);
+			uint message = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
+			box[message.ToString()] = new JObject {
+				["message_id"] = message.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nLogin bonus\\n" + (string)row["day"],
+				["item_id"] = row["what"], ["item_count"] = row["count"], ["attach_type"] = row["kind"], ["create_date"] = stamp,
+			};
+			writeJson(boxPath, box);
+		}
+		var answer = (JObject)row.DeepClone();
+		answer["user_id"] = id;
+		answer["crypt_key"] = str(arg, "crypt_key");
+		return answer;
+	}
+
+	/// <summary>
+	/// A charged item bought with gems (master_shop_id, buy_count; zandaka: the client's balance): the row's price times the count
+	/// is taken from the balance the server keeps (gem.json, else the client's), refused when short; the sets go to user_item.
+	/// The answer (pay, left, what, count: the count now held) is what the client applies.
+	/// </summary>
+	static JToken sale(string id, JObject arg)
+	{
+		JToken row = readJson(masterTable("master_shop")).Properties().Select(p => p.Value).FirstOrDefault(r => (string)r["id"] == str(arg, "master_shop_id"));
+		int sets, balance;
+		if (row == null || (string)row["currency"] != "Gem" || !int.TryParse(str(arg, "buy_count"), out sets) || sets <= 0
+			|| !int.TryParse((string)readJson(Path.Combine(dataFolder, id, "gem.json"))["gem"] ?? str(arg, "zandaka"), out balance)) throw new ServerError("sale error");
+		int pay = int.Parse((string)row["price"]) * sets;
+		if (pay <= 0 || pay > balance) throw new ServerError("sale error");
+		string what = (string)row["article_id"], itemPath = userTable(id, "user_item");
+		JObject items = readJson(itemPath);
+		JObject held = items[what] as JObject ?? new JObject { ["item_id"] = what, ["count"] = "0" };
+		string count = (int.Parse((string)held["count"]) + int.Parse((string)row["num"]) * sets).ToString(CultureInfo.InvariantCulture);
+		held["count"] = count;
+		items[what] = held;
+		writeJson(itemPath, items);
+		string left = (balance - pay).ToString(CultureInfo.InvariantCulture);
+		writeJson(Path.Combine(dataFolder, id, "gem.json"), new JObject { ["gem"] = left });
+		return new JObject { ["pay"] = pay.ToString(CultureInfo.InvariantCulture), ["left"] = left, ["cgi_key"] = Guid.NewGuid().ToString("N"), ["what"] = what, ["count"] = count };
+	}
+
+	/// <summary>A boost (now_boost: the end the client knows, new_boost: the end it asks for) is kept in boost.json; it is refused
+	/// unless it ends later than now and than the end kept. The answer's boost_limit_date is the end the client takes.</summary>
+	static JToken boost(string id, JObject arg)
+	{
+		DateTime asked, kept;
+		string path = Path.Combine(dataFolder, id, "boost.json");
+		if (!DateTime.TryParseExact(str(arg, "new_boost"), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out asked) || asked <= DateTime.Now
+			|| (DateTime.TryParseExact((string)readJson(path)["boost"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out kept) && asked <= kept))
+			throw new ServerError("boost error");
+		string end = asked.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		writeJson(path, new JObject { ["boost"] = end });
+		return new JObject { ["user_id"] = id, ["crypt_key"] = str(arg, "crypt_key"), ["boost_limit_date"] = end };
 	}
 
 	/// <summary>No login bonus is running: the signed-in answer (user_id + crypt_key) with only a comment, which the client takes as "nothing today".</summary>

@@ -26,7 +26,7 @@ namespace UI.CharacterCustomize
 		~AbstractCharacterCustomizeList()
 		{
 			this.updateAct = null;
-			this.objectInfo.SetButton(null, null);
+			if (this.objectInfo != null) this.objectInfo.SetButton(null, null);	// a list never wired (no object info) is collected too
 			this.changeList.Clear();
 		}
 

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Boosts (J28): a summon item bought with gems in the boost shop (102) and used (HumanData.UseItem -> SaveInfo.ResetBoost ->
+// WorldData.AddBoostSec) asks the server (boost.php) for the new end; the boost runs only from the server's answer, until that
+// end, and the next login brings it back.
+[Collection("Game")]
+public class BoostTests : IDisposable
+{
+	readonly MaintenanceRoot root;
+	readonly HumanData pc;
+	const uint Summon = 9921;
+	readonly string shop = Path.Combine(GameFixture.ServerFolder, "master_shop.json");
+
+	public BoostTests()
+	{
+		pc = GameFixture.Player();
+		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		Engine.Step(0.1f);
+		GameFixture.LoginGuest();	// a new account: no boost, no items
+		User.Item = null;
+		Assert.False(WorldData.IsBoost);
+		Master.AddItemRecord(new MasterItem(new Dictionary<string, object> {
+			{ "item_id", "9921" }, { "name", "Summon bell" }, { "type", "Summons" }, { "category", "Charges" }, { "effect_value", "5" }, { "price", "0" } }));
+		// the boost shop's offer, on the server as well (charged items bought with gems are sold by the server: sale.php)
+		File.WriteAllText(shop, "{\"9922\":{\"id\":\"9922\",\"article_type\":\"Item\",\"article_id\":\"9921\",\"num\":\"1\",\"shop_no\":\"102\",\"price\":\"100\",\"currency\":\"Gem\"}}");
+		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Shop)).IsError);
+		pc.RefreshBagCache();
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "300" } } } });
+	}
+
+	public void Dispose()
+	{
+		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		WorldData.InitBoostCom(null);
+		File.Delete(shop);
+		UnityEngine.Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
+
+	static void idle() { GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication); }
+
+	[Fact]
+	public void BoughtSummonBoostsFromTheServersAnswerUntilItsEnd()
+	{
+		root.AddShopBuyConfirmPanel(Master.FindMasterShop(9922)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		idle();
+		Assert.Equal(200, ValbenixGem.GetGemCount());
+		Assert.Equal(1, pc.CountItem(Summon));
+		Assert.False(WorldData.IsBoost);	// bought, not used
+
+		Assert.True(pc.UseItem(Summon));
+		Assert.False(WorldData.IsBoost);	// not before the server's answer
+		idle();
+		Assert.True(WorldData.IsBoost);
+		Assert.InRange(WorldData.LeftBoost * 3600, 290, 300);	// 5 minutes
+		Assert.Equal(0, pc.CountItem(Summon));
+		Assert.Contains("boost", File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), "boost.json")));
+
+		// the next login brings the running boost back
+		WorldData.InitBoostCom(null);
+		Assert.False(GameFixture.Send(new LoginRequest(WorldData.LoadLocalAccount(), null, null)).IsError);
+		Assert.True(WorldData.IsBoost);
+
+		// five minutes on (the clock the server's time sets), it has ended
+		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 301);
+		Assert.False(WorldData.IsBoost);
+		Assert.Equal(0f, WorldData.LeftBoost);
+	}
+
+	[Fact]
+	public void NoSummonNoBoostAndTheServerRefusesAnEndNotLaterThanItsOwn()
+	{
+		idle();
+		Assert.False(pc.UseItem(Summon));	// none held: nothing asked
+		Assert.False(GameFixture.System.HttpManager.IsCommunication);
+		Assert.False(WorldData.IsBoost);
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "50" } } } });
+		root.AddShopBuyConfirmPanel(Master.FindMasterShop(9922)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		idle();
+		Assert.Equal(0, pc.CountItem(Summon));	// short of gems: nothing sold
+		Assert.Equal(50, ValbenixGem.GetGemCount());
+
+		// a boost asked for with an end already past, or not later than the server's: refused, nothing runs
+		DateTime now = GameFixture.System.GetNowDateTime;
+		Assert.True(GameFixture.Send(new BoostRequest(now, now.AddSeconds(-5))).IsError);
+		Assert.False(WorldData.IsBoost);
+		Assert.False(GameFixture.Send(new BoostRequest(now, now.AddSeconds(600))).IsError);
+		Assert.True(GameFixture.Send(new BoostRequest(now, now.AddSeconds(300))).IsError);
+		Assert.InRange(WorldData.LeftBoost * 3600, 590, 600);
+		GameSystem.Instance.IsHttpFailed = GameSystem.HttpErrorCode.NoError;	// the refused boosts' error notice
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Changing looks (J24): a costume the player owns is put on from the dressing panel (CostumeChangePanel), worn instead of kept
+// in the bag; licensed costumes ask first; a costume cut for the other sex is not offered.
+// Costume items name their costume per sex (effect_value male, effect_value2 female, Master Costume rows).
+[Collection("Game")]
+public class LooksTests : IDisposable
+{
+	readonly MaintenanceRoot root;
+	readonly HumanData pc;
+	const uint Dress = 9933, Uniform = 9934, Suit = 9935;
+
+	public LooksTests()
+	{
+		pc = SocietyTests.FreshWorld();	// a woman
+		WorldData.SaveData.Today = new GameDate(192, 2);	// the world has started: saves are kept
+		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		Engine.Step(0.1f);
+		ItemTests.rows("{\"1\":{\"id\":\"9931\",\"target\":\"AdultMale\",\"model_name\":\"adult_male\",\"texture_name\":\"m_dress\",\"licence\":\"\"},"
+			+ "\"2\":{\"id\":\"9932\",\"target\":\"AdultFemale\",\"model_name\":\"adult_female\",\"texture_name\":\"f_dress\",\"licence\":\"\"},"
+			+ "\"3\":{\"id\":\"9936\",\"target\":\"AdultFemale\",\"model_name\":\"adult_female\",\"texture_name\":\"f_uniform\",\"licence\":\"Striker\",\"period\":\"3\"}}",
+			r => new MasterCostume(r), Master.AddCostumeRecord);
+		ItemTests.rows("{\"1\":{\"item_id\":\"9933\",\"name\":\"Dress\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"9932\"},"
+			+ "\"2\":{\"item_id\":\"9934\",\"name\":\"Uniform\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"9936\"},"
+			+ "\"3\":{\"item_id\":\"9935\",\"name\":\"Suit\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"0\"}}",
+			r => new MasterItem(r), Master.AddItemRecord);
+		// the dressing panel as authored: each change list of its hair-and-face part has its row (a serialized plain object)
+		var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		object change = typeof(CostumeChangePanel).GetField("hairAndFaceChange", flags).GetValue(ResourceLoad.Prefab("Panel/CostumeChangePanel").GetComponent<CostumeChangePanel>());
+		foreach (var list in typeof(HairAndFaceChange).GetFields().Select(f => f.GetValue(change)).Where(v => v != null && v.GetType().BaseType.Name.StartsWith("AbstractCharacterCustomizeList")))
+		{
+			var row = list.GetType().BaseType.GetField("objectInfo", flags);
+			if (row.GetValue(list) != null) continue;
+			var parts = new HairAndFaceChangeObject();	// its label, mark, node and buttons ([Binding] by name)
+			foreach (var f in typeof(HairAndFaceChangeObject).GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+			{
+				var go = new GameObject(f.Name);
+				f.SetValue(parts, f.FieldType == typeof(GameObject) ? (object)go : go.AddComponent(f.FieldType));
+			}
+			row.SetValue(list, parts);
+		}
+		GameObject small = ResourceLoad.Prefab("Panel/AlertPanel");
+		if (small.GetComponent<AlertPanel>() == null) small.AddComponent<AlertPanel>();
+	}
+
+	public void Dispose()
+	{
+		foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) open.Close();
+		UnityEngine.Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
+
+	// the dressing panel: a tap on the item's cell, then the decision
+	CostumeChangePanel dress(uint item)
+	{
+		var panel = root.AddCostumeChangePanel(pc).GetComponent<CostumeChangePanel>();
+		Engine.Step(0.1f);
+		var cell = new GameObject("cell").AddComponent<ItemListCell>();
+		cell.Initialize(panel, pc.FindBagItem(item));
+		panel.SelectCell(cell);
+		panel.DecisionButtonClick();
+		return panel;
+	}
+
+	[Fact]
+	public void OwnedCostumeIsWornInsteadOfKeptInTheBag()
+	{
+		pc.AddItem(Dress, 1);
+		dress(Dress);
+		Assert.Equal(Dress, pc.CurrentCostumeItemId);
+		Assert.Equal(0, pc.CountItem(Dress));	// worn, not in the bag
+		Assert.Empty(root.FindPanels<CostumeChangePanel>());
+
+	}
+
+	[Fact]
+	public void TakingOffGivesItBackAndALicensedCostumeAsksFirst()
+	{
+		pc.AddItem(Dress, 1);
+		dress(Dress);
+		Assert.True(pc.SetCostume(pc, 0));
+		Assert.Equal(1, pc.CountItem(Dress));
+
+		pc.AddItem(Uniform, 1);
+		dress(Uniform);
+		Assert.Equal(0u, pc.CurrentCostumeItemId);	// not before Yes
+		AlertPanel ask = root.FindPanels<AlertPanel>().Last();
+		ask.Button2Click();	// Yes
+		Assert.Equal(Uniform, pc.CurrentCostumeItemId);
+		Assert.False(pc.SetCostume(pc, Dress));	// a licence costume stays on until its days are over
+		Assert.Equal(Uniform, pc.CurrentCostumeItemId);
+	}
+
+	[Fact]
+	public void CostumeWithoutACutForHerSexIsNotOffered()
+	{
+		pc.AddItem(Suit, 1);
+		Assert.False(pc.IsCanEquipCostume(Suit));
+		Assert.False(pc.SetCostume(pc, Suit));
+		Assert.Equal(1, pc.CountItem(Suit));
+		Assert.Equal(0u, pc.CurrentCostumeItemId);
+	}
+}
