@@ -398,8 +398,8 @@ public static class AreaData
       else if (WorldData.SaveData.Today.IsMidNight) {
         return SystemText.DungeonCancelNight.GetText();
       }
-      else if (TestDungeonLicense(man, man.NowArea, false) == false) {
-        return string.Format(SystemText.DungeonCannotEnter.GetText(), GetDungeonLicenseText(WorldData.PlayerData.NowArea));
+      else if (TestDungeonLicense(man, area, false) == false) {
+        return string.Format(SystemText.DungeonCannotEnter.GetText(), GetDungeonLicenseText(area));
       }
       else if (ScheduleSystem.IsReservedEvent || GameSystem.Instance.ScheduleManager.TestReserve(WorldData.PlayerData, area)) {
         return SystemText.DungeonCancelEnter.GetText();

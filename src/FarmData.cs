@@ -1049,14 +1049,14 @@ public class FarmData
         return new FarmData(true);
     }
     /// <summary>
-    /// An empty save leaves allFarms null. LoadFarm then skips it and keeps it null.
+    /// An empty save (count 0, as Save5792 writes it) gives an empty list, as a new FarmData has.
     /// </summary>
     protected FarmData(bool load)
     {
         int len = SaveManager.ReadUShort();
+        allFarms = new List<FarmInfo>();
         if (len > 0)
         {
-            allFarms = new List<FarmInfo>();
             for (int i = 0; i < len; i++)
             {
                 allFarms.Add(FarmInfo.Load5792());

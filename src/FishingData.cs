@@ -106,10 +106,10 @@ public class FishingData
                         // 体力値比較
                         uint tensionSub = fish.Tension * 3u;
                         uint remainValue = fish.Hp;
-                        // This is unsigned arithmetic, so an HP below Tension*3 wraps to a huge
-                        // value and the catch fails. Example: HP 100, Tension 20, tension max 50
-                        // gives (100-60)/50 = 0.8, a success.
-                        float tensionDansA = (remainValue - tensionSub) / (float)playerTension;
+                        // Signed, so an HP below Tension*3 (spent before the last pull) is a
+                        // success. Example: HP 100, Tension 20, tension max 50 gives
+                        // (100-60)/50 = 0.8, a success.
+                        float tensionDansA = ((int)remainValue - (int)tensionSub) / (float)playerTension;
                         if (tensionDansA <= 1f)
                         {
                             // 1以下であれば魚の残り体力１回分で終わるので成功

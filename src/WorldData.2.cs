@@ -194,8 +194,8 @@ public static partial class WorldData
 
 	/// <summary>
 	/// Reads one animal file of the newer format: a ushort count, then per entry a tribe byte
-	/// followed by that tribe's own record. Returns null when the file cannot be opened or the
-	/// count is 0.
+	/// followed by that tribe's own record. Returns null when the file cannot be opened or an entry
+	/// is unreadable; a count of 0 (an empty group, which the save writes) gives an empty list.
 	/// </summary>
 	private static List<AnimalData> loadAnimals5792(string fname)
 	{
@@ -203,9 +203,9 @@ public static partial class WorldData
 		if (SaveManager.LoadOpen(fname, true))
 		{
 			int num = (int)SaveManager.ReadUShort();
+			list = new List<AnimalData>();
 			if (num > 0)
 			{
-				list = new List<AnimalData>();
 				for (int i = 0; i < num; i++)
 				{
 					AnimalData animalData;
@@ -247,12 +247,9 @@ public static partial class WorldData
 					}
 					else
 					{
-						// On an unreadable entry the whole list is emptied rather than keeping a
-						// partial file; callers treat an empty list the same as a failed load.
-						if (list != null)
-						{
-							list.Clear();
-						}
+						// On an unreadable entry the whole list is dropped rather than keeping a
+						// partial file; callers treat null as a failed load.
+						list = null;
 						break;
 					}
 				}
@@ -265,8 +262,8 @@ public static partial class WorldData
 	}
 
 	/// <summary>
-	/// Merges one animal file into DictAnimals. Returns false when the file is missing, unreadable
-	/// or empty, which aborts the whole animal load in loadObjAnimals.
+	/// Merges one animal file into DictAnimals. Returns false when the file is missing or
+	/// unreadable, which aborts the whole animal load in loadObjAnimals.
 	/// </summary>
 	private static bool appendObjAnimals(string fname, bool stock, bool new5792)
 	{
@@ -283,7 +280,7 @@ public static partial class WorldData
 				list = (List<AnimalData>)obj;
 			}
 		}
-		if (list != null && list.Count > 0)
+		if (list != null)
 		{
 			int num = 0;
 			int count = list.Count;

@@ -53,8 +53,16 @@ public class LifeTests
 		SceneManager.sceneBuilder = buildScene;
 		GameSystem.Instance.LoadScene("Title", 0f);
 		Assert.True(GameFixture.Until(() => panel<TitlePanel>() != null && !GameSystem.Instance.IsNowFade));
+		if (!FileSystem.IsFirstPlay())
+		{
+			// a saved life goes on at the title's tap: the title's save clear (options, Yes) starts over
+			TitlePanel title = panel<TitlePanel>();
+			title.SaveClearButtonClick();
+			panel<AlertPanel>().Button2Click();
+			Assert.True(GameFixture.Until(() => title == null && panel<TitlePanel>() != null && !GameSystem.Instance.IsNowFade));
+		}
 		panel<TitlePanel>().ScreenButtonClick();
-		Assert.True(GameFixture.Until(() => panel<TermsOfServicePanel>() != null || SceneManager.GetActiveScene().name == "CharacterCreate" || inArea(WorldData.LoadCurrentAreaName)));
+		Assert.True(GameFixture.Until(() => panel<TermsOfServicePanel>() != null || SceneManager.GetActiveScene().name == "CharacterCreate"));
 		if (panel<TermsOfServicePanel>() != null) panel<TermsOfServicePanel>().DecisionButtonClick();
 		Assert.True(GameFixture.Until(() => panel<CharacterCreatePanel>() != null && !GameSystem.Instance.IsNowFade));
 		CharacterCreatePanel create = panel<CharacterCreatePanel>();

@@ -165,6 +165,7 @@ public static class GameServer
 		case "write.php":	return write(id, arg);
 		case "mail.php":	return mail(id, arg);
 		case "pvp.php":		return pvp(arg);
+		case "rank.php":	return rank(id, arg);
 		case "migrant.php":	return migrant(id, arg);
 		case "gem.php":		return gem(id, arg);
 		case "premium.php":	return premium(id, arg);
@@ -519,6 +520,16 @@ public static class GameServer
 	{
 		if (str(arg, "cmd") != "init") throw new ServerError("pvp " + str(arg, "cmd") + " not served");
 		return new JObject { ["status"] = "Entry", ["left_ticket"] = "0", ["points"] = "0", ["counts"] = "0" };
+	}
+
+	/// <summary>The player's event points (rank_EVENT.json): append adds its number ("enable" adds none); every mode answers myPoint.</summary>
+	static JToken rank(string id, JObject arg)
+	{
+		string path = Path.Combine(dataFolder, id, "rank_" + str(arg, "event_id") + ".json");
+		uint point, add;
+		uint.TryParse((string)readJson(path)["point"], out point);
+		if (uint.TryParse(str(arg, "append"), out add)) writeJson(path, new JObject { ["point"] = (point += add).ToString(CultureInfo.InvariantCulture) });
+		return new JObject { ["myPoint"] = point.ToString(CultureInfo.InvariantCulture) };
 	}
 
 	/// <summary>The balance the client reports after a use, gift or purchase, kept in gem.json.</summary>
