@@ -22,15 +22,7 @@ public class FieldTests : IDisposable
 
 	public FieldTests()
 	{
-		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1 || !(AbstractRoot.Find() is AreaRoot)	// another class may have put its own root up
-			|| WorldData.PlayerData == null || WorldData.PlayerData.HumanObject == null)
-		{
-			GameFixture.LoginGuest();
-			GameFixture.Player();
-			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
-			WorldData.SaveCurrentAreaName(AreaName.area_port1);
-			WorldData.LoadCurrentAreaScene();
-		}
+		GameFixture.EnterPort();
 		foreach (var got in UnityEngine.Object.FindObjectsOfType<ItemGetPanel>()) got.Close();	// the player taps the catch/reward away
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null));
 		pc = WorldData.PlayerData;

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 // The boot object every scene of the game keeps (GameSystem with its FileSystem, ScheduleSystem ...), built once per test run
 // as the host builds it (example/Program.cs buildBootScene). GameSystem.Instance is set once and never cleared, so all test
@@ -56,6 +57,20 @@ public class GameFixture
 	}
 
 	/// <summary>A player in a fresh world, as the title leaves it (no area data here for character creation).</summary>
+	/// <summary>A player in area_port1, the scene the host builds: loaded (again) when no such scene, root or player view is up.</summary>
+	public static void EnterPort()
+	{
+		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1 || !(AbstractRoot.Find() is AreaRoot)	// another class may have put its own root up
+			|| WorldData.PlayerData == null || WorldData.PlayerData.HumanObject == null)
+		{
+			LoginGuest();
+			Player();
+			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
+			WorldData.SaveCurrentAreaName(AreaName.area_port1);
+			WorldData.LoadCurrentAreaScene();
+		}
+	}
+
 	public static HumanData Player()
 	{
 		if (WorldData.PlayerData == null)
