@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Battles in an area (J15): AreaController.CreateBattle puts a monster encounter in the world's battle store
@@ -19,13 +18,7 @@ public class BattleTests
 	static AreaController area()
 	{
 		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1)
-		{
-			GameFixture.LoginGuest();
-			GameFixture.Player();
-			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
-			WorldData.SaveCurrentAreaName(AreaName.area_port1);
-			WorldData.LoadCurrentAreaScene();
-		}
+			GameFixture.LoadPort();
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState != AreaController.State.Init));
 		if (AreaController.Instance.CurrentBattleData != null) AreaController.Instance.EndBattle();	// left by a failed test
 		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);

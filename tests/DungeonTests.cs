@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Exploring a dungeon (J16): from area_port1 the player walks towards dungeon_1 (a row added to AreaData_en.txt); the

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot (J20), the limited-time

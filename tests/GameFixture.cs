@@ -56,21 +56,25 @@ public class GameFixture
 		Until(() => !System.HttpManager.IsCommunication);	// and the start's analytics (kpi.php) sent
 	}
 
-	/// <summary>A player in a fresh world, as the title leaves it (no area data here for character creation).</summary>
 	/// <summary>A player in area_port1, the scene the host builds: loaded (again) when no such scene, root or player view is up.</summary>
 	public static void EnterPort()
 	{
 		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1 || !(AbstractRoot.Find() is AreaRoot)	// another class may have put its own root up
 			|| WorldData.PlayerData == null || WorldData.PlayerData.HumanObject == null)
-		{
-			LoginGuest();
-			Player();
-			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
-			WorldData.SaveCurrentAreaName(AreaName.area_port1);
-			WorldData.LoadCurrentAreaScene();
-		}
+			LoadPort();
 	}
 
+	/// <summary>A logged-in player in a fresh world, and the area_port1 scene loaded with the objects the host builds.</summary>
+	public static void LoadPort()
+	{
+		LoginGuest();
+		Player();
+		SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
+		WorldData.SaveCurrentAreaName(AreaName.area_port1);
+		WorldData.LoadCurrentAreaScene();
+	}
+
+	/// <summary>A player in a fresh world, as the title leaves it (no area data here for character creation).</summary>
 	public static HumanData Player()
 	{
 		if (WorldData.PlayerData == null)

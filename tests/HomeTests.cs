@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Skipping time (J31) in an area: AreaController.Skip spends one of the account's skips (kept on the server, skip.php)
@@ -16,13 +15,7 @@ public class HomeTests
 	static AreaController area()
 	{
 		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1)
-		{
-			GameFixture.LoginGuest();
-			GameFixture.Player();
-			SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
-			WorldData.SaveCurrentAreaName(AreaName.area_port1);
-			WorldData.LoadCurrentAreaScene();
-		}
+			GameFixture.LoadPort();
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState != AreaController.State.Init));
 		GameFixture.LoginGuest();	// a new account: a full count of skips
 		GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
