@@ -36,7 +36,7 @@ public class ScheduleTests
 	public void CalendarNamesTheDays()
 	{
 		WorldData.SaveData.Today = new GameDate(200, 0);
-		Assert.StartsWith("3, 11, 19, 27", schedule.GetDayString(Label.Assembly));
+		Assert.StartsWith("Day 3, Day 11, Day 19, Day 27", schedule.GetDayString(Label.Assembly));
 		Assert.Equal(string.Empty, schedule.GetDayString(Label.Birthday));
 		Assert.Equal(AreaName.area_parliament, schedule.FindArea(Label.Assembly));
 	}

@@ -44,7 +44,6 @@ public class ServiceTests : IDisposable
 		FelloPush.LocalNotification sent = push.LocalNotifications.Single();
 		Assert.Equal("Harvest festival!", sent.Message);
 		Assert.Equal(at, sent.Date.ToString("yyyy-MM-dd HH:mm:ss"));
-		// (caravan and login-bonus notices need SystemText NoticeCaravan/NoticeLoginbonus, which the text table lacks)
 	}
 
 	[Fact]
