@@ -637,6 +637,7 @@ public class UserArenaData
 		)
 	{
 		Dictionary<string, string> param = new Dictionary<string, string>();
+		param[keyCmd] = kindCom.entry.ToString();
 		param[keyMyData] = MiniJSON.Json.Serialize(pvpPc.ToJson());
 		param[keyEventId] = eventId.ToString();
 		return beginCom(StatusArena.Unknown, kindCom.entry, cbOK, cbNG, param);
@@ -650,6 +651,7 @@ public class UserArenaData
 		)
 	{
 		Dictionary<string, string> param = new Dictionary<string, string>();
+		param[keyCmd] = kindCom.pay.ToString();
 		param["use_ticket"] = count.ToString();
 		param["use_complimentary"] = complimentary.ToString();
 		param["use_preferential"] = preferential.ToString();

@@ -109,11 +109,14 @@ public static class GameServer
 			if (result is JObject && result["user_id"] != null) arg["user_id"] = result["user_id"];	// a login names its account
 			if (result is JObject && result["crypt_key"] != null) arg["crypt_key"] = result["crypt_key"];
 		}
+		string service;
+		lock (gate) service = (string)readJson(Path.Combine(dataFolder, "service.json"))["service"] ?? "Release";	// service.json ({"service":"Pending"}) in the data folder: the state the client takes (WorldData.IsPending)
 		var reply = new JObject();
 		reply["info"] = new JObject {
 			["$_sys_ver_$"] = ServerVersion,
 			["$_sys_time_$"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
 			["$_sys_result_$"] = error ?? Done,
+			["$_sys_service_$"] = service,
 		};
 		string adLeft;
 		lock (gate) adLeft = adsLeft(arg);
@@ -164,7 +167,8 @@ public static class GameServer
 		case "sale.php":	return sale(id, arg);
 		case "write.php":	return write(id, arg);
 		case "mail.php":	return mail(id, arg);
-		case "pvp.php":		return pvp(arg);
+		case "alliance.php":	return alliance(id, arg);
+		case "pvp.php":		return pvp(id, arg);
 		case "rank.php":	return rank(id, arg);
 		case "migrant.php":	return migrant(id, arg);
 		case "gem.php":		return gem(id, arg);
@@ -175,19 +179,19 @@ public static class GameServer
 		throw new ServerError("unknown request " + file);
 	}
 
-	/// <summary>Every shipped master table with the newest date of its rows.</summary>
+	/// <summary>Every master table (shipped or put in the data folder) with the newest date of the rows load.php serves.</summary>
 	static JToken check()
 	{
 		var result = new JObject();
-		foreach (string path in Directory.GetFiles(masterFolder, "master_*.json"))
+		foreach (string name in Directory.GetFiles(masterFolder, "master_*.json").Concat(Directory.GetFiles(dataFolder, "master_*.json")).Select(Path.GetFileNameWithoutExtension).Distinct())
 		{
 			string date = "2001-01-01 00:00:00";
-			foreach (JProperty row in readJson(path).Properties())
+			foreach (JProperty row in readJson(masterTable(name)).Properties())
 			{
 				string d = (string)row.Value["date"];
 				if (d != null && string.CompareOrdinal(d, date) > 0) date = d;
 			}
-			result[Path.GetFileNameWithoutExtension(path)] = new JObject { ["date"] = date };
+			result[name] = new JObject { ["date"] = date };
 		}
 		return result;
 	}
@@ -233,7 +237,18 @@ public static class GameServer
 			["skip_count"] = account["skip_count"] ?? SkipCountFull,
 			["skip_date"] = account["skip_date"] ?? account["create_date"],
 			["boost_limit_date"] = readJson(Path.Combine(dataFolder, id, "boost.json"))["boost"] ?? "0000-00-00 00:00:00",	// a running boost outlives the session
+			["gem_data"] = gemData(id),
+			["nick_name"] = account["nick_name"],
 		};
+	}
+
+	/// <summary>The balance kept in gem.json (the last report of gem.php or sale.php) as ValbenixGem.Login reads it; 0 before any.</summary>
+	static JObject gemData(string id)
+	{
+		JObject data = readJson(Path.Combine(dataFolder, id, "gem.json"));
+		data["user_id"] = id;
+		data["gem"] = data["gem"] ?? "0";
+		return data;
 	}
 
 	public const string SkipCountFull = "24";
@@ -345,6 +360,7 @@ public static class GameServer
 	static JToken gift(string id, JObject arg)
 	{
 		string mode = str(arg, "gift_mode") ?? "";
+		if (mode.StartsWith("Offline")) return caravan(id, arg, mode);
 		bool get = mode.EndsWith("Get");
 		string type = mode.StartsWith("Monthly") ? "Monthly" : mode.StartsWith("Short") ? "Short" : null;
 		if (type == null || !(get || mode.EndsWith("Check"))) return noGift(id, arg);
@@ -378,6 +394,51 @@ public static class GameServer
 			writeJson(boxPath, box);
 		}
 		var answer = (JObject)row.DeepClone();
+		answer["user_id"] = id;
+		answer["crypt_key"] = str(arg, "crypt_key");
+		return answer;
+	}
+
+	/// <summary>
+	/// Caravans (OfflineData): OfflineStart sends the master_loginbonus Offline row offline_id running now (refused while another is
+	/// out); caravan.json keeps its row, start and end (off_minutes later). OfflineCheck answers the row with its end
+	/// (ContinueOfflineDate; ContinueOfflineId is the row's day, by which the client finds it) while it is out; once it is back, and
+	/// at OfflineFinal (ended early) at once, its reward goes to the mailbox and the row comes back without an end. No caravan: no gift.
+	/// </summary>
+	static JToken caravan(string id, JObject arg, string mode)
+	{
+		string path = Path.Combine(dataFolder, id, "caravan.json");
+		JObject kept = readJson(path);
+		DateTime now = DateTime.Now;
+		string stamp = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		if (mode == "OfflineStart")
+		{
+			JToken start = readJson(masterTable("master_loginbonus")).Properties().Select(p => p.Value).FirstOrDefault(r => (string)r["id"] == str(arg, "offline_id")
+				&& (string)r["type"] == "Offline" && string.CompareOrdinal((string)r["beg_date"], stamp) <= 0 && string.CompareOrdinal((string)r["end_date"], stamp) > 0);
+			if (start == null || kept.Count > 0) throw new ServerError("caravan refused");
+			kept = new JObject { ["row"] = start, ["start"] = stamp,
+				["end"] = now.AddMinutes(int.Parse((string)start["off_minutes"])).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) };
+			writeJson(path, kept);
+		}
+		else if (kept.Count == 0 || (mode != "OfflineCheck" && mode != "OfflineFinal")) return noGift(id, arg);
+		var answer = (JObject)kept["row"].DeepClone();
+		if (mode != "OfflineFinal" && string.CompareOrdinal((string)kept["end"], stamp) > 0)
+		{
+			answer["ContinueOfflineDate"] = kept["end"];
+			answer["ContinueOfflineId"] = answer["day"];
+		}
+		else
+		{
+			File.Delete(path);
+			string boxPath = userTable(id, "user_mailbox");
+			JObject box = readJson(boxPath);
+			uint message = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
+			box[message.ToString()] = new JObject {
+				["message_id"] = message.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nCaravan\\n" + (string)answer["off_name"],
+				["item_id"] = answer["what"], ["item_count"] = answer["count"], ["attach_type"] = answer["kind"], ["create_date"] = stamp,
+			};
+			writeJson(boxPath, box);
+		}
 		answer["user_id"] = id;
 		answer["crypt_key"] = str(arg, "crypt_key");
 		return answer;
@@ -497,34 +558,195 @@ public static class GameServer
 		return new JObject { ["serial_id"] = code };
 	}
 
-	/// <summary>List: the account's mailbox rows newer than mail_top and the unread ids. Other commands only answer.</summary>
+	/// <summary>
+	/// List: the account's unread mailbox rows newer than mail_top and the unread ids. Read marks the row mail_id read (read_date),
+	/// Delete removes it; Send puts mail_msg with its attachment in the mailbox of the account named mail_to.
+	/// </summary>
 	static JToken mail(string id, JObject arg)
 	{
 		var result = new JObject();
-		if (str(arg, "mail_cmd") != "List") return result;
+		string cmd = str(arg, "mail_cmd"), boxPath = userTable(id, "user_mailbox");
+		JObject box = readJson(boxPath);
+		if (cmd == "Read" || cmd == "Delete")
+		{
+			JObject row = box[str(arg, "mail_id") ?? ""] as JObject;
+			if (row == null) throw new ServerError("no mail " + str(arg, "mail_id"));
+			if (cmd == "Read") row["read_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			else row.Parent.Remove();
+			writeJson(boxPath, box);
+			return result;
+		}
+		if (cmd == "Send")
+		{
+			JObject to = findAccount(str(arg, "mail_to"));
+			if (to == null || string.IsNullOrEmpty(str(arg, "mail_msg"))) throw new ServerError("mail error");
+			boxPath = userTable((string)to["user_id"], "user_mailbox");
+			box = readJson(boxPath);
+			uint next = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
+			box[next.ToString()] = new JObject {
+				["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = str(arg, "mail_msg"),
+				["item_id"] = str(arg, "mail_item") ?? "0", ["item_count"] = str(arg, "mail_count") ?? "0", ["attach_type"] = str(arg, "attach_type"),
+				["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+			};
+			writeJson(boxPath, box);
+			return result;
+		}
+		if (cmd != "List") throw new ServerError("mail " + cmd + " not served");
 		uint top = 0;
 		uint.TryParse(str(arg, "mail_top"), out top);
 		var unread = new JObject();
-		foreach (JProperty m in readJson(userTable(id, "user_mailbox")).Properties())
+		foreach (JProperty m in box.Properties())
 		{
+			if (m.Value["read_date"] != null) continue;
 			uint mid = uint.Parse((string)m.Value["message_id"]);
-			if ((string)m.Value["readonly_flag"] == "0") unread[m.Name] = mid.ToString();
+			unread[m.Name] = mid.ToString();
 			if (mid > top) result[m.Name] = m.Value;
 		}
 		result["unreadList"] = unread;
 		return result;
 	}
 
-	/// <summary>init: no arena running, no tickets.</summary>
-	static JToken pvp(JObject arg)
+	/// <summary>
+	/// Alliances between two accounts (alliances.json in the data folder: alliance_id, asker, target, level as AllianceData.IndexLevel,
+	/// "0" while the target has not answered). List: the account's alliances, each with the other account's id and name.
+	/// Allow, Deny or Delete (alliance_usr, alliance_ali, alliance_lvl) of an alliance the account is in: the target's answer,
+	/// Delete (either side) ends it; for no such alliance, Allow asks alliance_usr for one. The alliances changed go back as listed.
+	/// </summary>
+	static JToken alliance(string id, JObject arg)
 	{
-		if (str(arg, "cmd") != "init") throw new ServerError("pvp " + str(arg, "cmd") + " not served");
-		return new JObject { ["status"] = "Entry", ["left_ticket"] = "0", ["points"] = "0", ["counts"] = "0" };
+		string path = Path.Combine(dataFolder, "alliances.json"), cmd = str(arg, "alliance_cmd");
+		JObject all = readJson(path);
+		Func<JToken, bool> mine = a => (string)a["asker"] == id || (string)a["target"] == id;
+		IEnumerable<JToken> shown = all.Properties().Select(p => p.Value).Where(mine);
+		if (cmd != "List")
+		{
+			string other = str(arg, "alliance_usr"), level = str(arg, "alliance_lvl");
+			JObject row = all[str(arg, "alliance_ali") ?? ""] as JObject;
+			if (row == null || !mine(row))
+			{
+				row = all.Properties().Select(p => (JObject)p.Value).FirstOrDefault(a => mine(a) && ((string)a["asker"] == other || (string)a["target"] == other));
+				if (row != null || cmd != "Allow" || other == id || readJson(Path.Combine(dataFolder, other ?? "", "account.json")).Count == 0) throw new ServerError("alliance error");
+				string next = (all.Properties().Select(p => int.Parse(p.Name)).DefaultIfEmpty(0).Max() + 1).ToString(CultureInfo.InvariantCulture);
+				all[next] = row = new JObject { ["alliance_id"] = next, ["asker"] = id, ["target"] = other, ["level"] = "0" };
+			}
+			else if (cmd == "Delete" || ((cmd == "Allow" || cmd == "Deny") && (string)row["target"] == id))
+			{
+				row["level"] = level;
+				if (cmd == "Delete") row.Parent.Remove();
+			}
+			else throw new ServerError("alliance error");
+			writeJson(path, all);
+			shown = new[] { row };
+		}
+		var result = new JObject();
+		foreach (JToken a in shown)
+		{
+			string other = (string)a["asker"] == id ? (string)a["target"] : (string)a["asker"];
+			result[(string)a["alliance_id"]] = new JObject { ["user_id"] = other, ["alliance_id"] = a["alliance_id"], ["level"] = a["level"],
+				["user_name"] = readJson(Path.Combine(dataFolder, other, "account.json"))["user_name"] };
+		}
+		return result;
 	}
 
-	/// <summary>The player's event points (rank_EVENT.json): append adds its number ("enable" adds none); every mode answers myPoint.</summary>
+	/// <summary>
+	/// The arena of a running PvP event (the master_limited_event row of event_id, type PvP, between beg_date and end_date).
+	/// arena.json keeps the account's tickets (left_*) and per event its run: status, points, counts, the player it registered
+	/// (myData) and its opponent (enemyData). init adds the tickets bought (buy_ticket, add_*) and answers the run (pvp_cancel ends
+	/// every run); entry registers myData and starts a run; pay spends use_ticket (one at least) and the other tickets used and
+	/// starts the battle; win adds the opponent's power to the points, lose ends the run, both count the battle; next, like entry,
+	/// picks an opponent among the players the other accounts registered for the event; abort ends the run.
+	/// </summary>
+	static JToken pvp(string id, JObject arg)
+	{
+		string path = Path.Combine(dataFolder, id, "arena.json"), cmd = str(arg, "cmd"), eventId = str(arg, "event_id") ?? "0";
+		JObject arena = readJson(path);
+		string stamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		if (eventId != "0" && !readJson(masterTable("master_limited_event")).Properties().Select(p => p.Value).Any(r => (string)r["event_id"] == eventId
+			&& (string)r["type"] == "PvP" && string.CompareOrdinal((string)r["beg_date"], stamp) <= 0 && string.CompareOrdinal((string)r["end_date"], stamp) > 0))
+			throw new ServerError("no arena " + eventId);
+		Func<string, int> held = key => int.Parse((string)arena["left_" + key] ?? "0");
+		JObject run = eventId == "0" ? new JObject() : arena[eventId] as JObject ?? new JObject { ["status"] = "Unknown", ["points"] = "0", ["counts"] = "0" };
+		string status = (string)run["status"];
+		var answer = new JObject();
+		switch (cmd)
+		{
+		case "init":
+			foreach (var add in new[] { new[] { "buy_ticket", "ticket" }, new[] { "add_complimentary", "complimentary" }, new[] { "add_preferential", "preferential" },
+				new[] { "add_killyou", "killyou" }, new[] { "add_experience", "experience" } })
+				arena["left_" + add[1]] = (held(add[1]) + int.Parse(str(arg, add[0]) ?? "0")).ToString(CultureInfo.InvariantCulture);
+			if (str(arg, "pvp_cancel") == "true")
+				foreach (JProperty e in arena.Properties().Where(e => e.Value is JObject)) e.Value["status"] = "Unknown";
+			break;
+		case "entry":
+			if (status != "Unknown" || str(arg, "myData") == null) throw new ServerError("pvp entry refused");
+			run = new JObject { ["status"] = "Entry", ["points"] = "0", ["counts"] = "0", ["myData"] = parse(str(arg, "myData")) };
+			pickOpponent(id, eventId, run);
+			break;
+		case "pay":
+			string[] kinds = { "ticket", "complimentary", "preferential", "experience" };
+			int[] used = kinds.Select(k => int.Parse(str(arg, "use_" + k) ?? "0")).ToArray();
+			if (status != "Entry" || used[0] < 1 || kinds.Where((k, i) => used[i] < 0 || used[i] > held(k)).Any() || !pickOpponent(id, eventId, run))
+				throw new ServerError("pvp pay refused");
+			for (int i = 0; i < kinds.Length; i++)
+			{
+				arena["left_" + kinds[i]] = (held(kinds[i]) - used[i]).ToString(CultureInfo.InvariantCulture);
+				answer["use_" + kinds[i]] = used[i].ToString(CultureInfo.InvariantCulture);
+			}
+			run["status"] = "Start";
+			break;
+		case "win":
+		case "lose":
+			if (status != "Start") throw new ServerError("pvp " + cmd + " refused");
+			run["counts"] = (int.Parse((string)run["counts"]) + 1).ToString(CultureInfo.InvariantCulture);
+			if (cmd == "win") run["points"] = (int.Parse((string)run["points"]) + int.Parse((string)run["enemyData"]["power"])).ToString(CultureInfo.InvariantCulture);
+			run["status"] = cmd == "win" ? "Next" : "Unknown";	// a lost run is over: the next entry starts another
+			answer["status"] = cmd == "win" ? "Next" : "Lose";
+			run.Remove("enemyData");
+			break;
+		case "next":
+			if (status != "Next") throw new ServerError("pvp next refused");
+			run["status"] = "Entry";
+			pickOpponent(id, eventId, run);
+			break;
+		case "abort":
+			if (status != "Entry" && status != "Next") throw new ServerError("pvp abort refused");
+			run["status"] = "Unknown";
+			run.Remove("enemyData");
+			break;
+		default:
+			throw new ServerError("pvp " + cmd + " not served");
+		}
+		if (eventId != "0") arena[eventId] = run;
+		writeJson(path, arena);
+		foreach (string key in new[] { "ticket", "complimentary", "preferential", "killyou", "experience" }) answer["left_" + key] = held(key).ToString(CultureInfo.InvariantCulture);
+		foreach (JProperty p in run.Properties()) if (answer[p.Name] == null) answer[p.Name] = p.Value;
+		if (answer["status"] == null) answer["status"] = "Unknown";
+		return answer;
+	}
+
+	/// <summary>An opponent for the run (kept while it has one): a player another account registered for the event, at random; false when none.</summary>
+	static bool pickOpponent(string id, string eventId, JObject run)
+	{
+		if (run["enemyData"] != null) return true;
+		List<JToken> players = Directory.GetDirectories(dataFolder).Where(d => Path.GetFileName(d) != id)
+			.Select(d => readJson(Path.Combine(d, "arena.json"))[eventId]).Where(r => r != null && r["myData"] != null).Select(r => r["myData"]).ToList();
+		if (players.Count == 0) return false;
+		run["enemyData"] = players[random.Next(players.Count)].DeepClone();
+		return true;
+	}
+
+	/// <summary>The player's event points (rank_EVENT.json): append adds its number ("enable" adds none); rename keeps the nickname
+	/// with the account (login answers it); every mode answers myPoint.</summary>
 	static JToken rank(string id, JObject arg)
 	{
+		string nick = str(arg, "rename");
+		if (nick != null)
+		{
+			string accountPath = Path.Combine(dataFolder, id, "account.json");
+			JObject account = readJson(accountPath);
+			account["nick_name"] = nick;
+			writeJson(accountPath, account);
+		}
 		string path = Path.Combine(dataFolder, id, "rank_" + str(arg, "event_id") + ".json");
 		uint point, add;
 		uint.TryParse((string)readJson(path)["point"], out point);
@@ -532,12 +754,15 @@ public static class GameServer
 		return new JObject { ["myPoint"] = point.ToString(CultureInfo.InvariantCulture) };
 	}
 
-	/// <summary>The balance the client reports after a use, gift or purchase, kept in gem.json.</summary>
+	/// <summary>The balance the client reports after a use, gift or purchase, kept in gem.json with the report's action.</summary>
 	static JToken gem(string id, JObject arg)
 	{
 		int balance;
 		if (!int.TryParse(str(arg, "gem"), out balance) || balance < 0) throw new ServerError("gem error");
-		writeJson(Path.Combine(dataFolder, id, "gem.json"), new JObject { ["gem"] = balance.ToString(CultureInfo.InvariantCulture) });
+		var kept = new JObject { ["gem"] = balance.ToString(CultureInfo.InvariantCulture) };
+		foreach (string key in new[] { "action", "item_id", "change_val", "client_id" })
+			if (str(arg, key) != null) kept[key] = str(arg, key);
+		writeJson(Path.Combine(dataFolder, id, "gem.json"), kept);
 		return new JObject { ["gem"] = balance.ToString(CultureInfo.InvariantCulture) };
 	}
 
