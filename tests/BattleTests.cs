@@ -108,6 +108,6 @@ public class BattleTests
 		Assert.True(GameFixture.Until(() => ok || ng));
 		Assert.True(ok);
 		Assert.False(arena.IsError);
-		Assert.Equal(UserArenaData.StatusArena.Entry, arena.Status);
+		Assert.Equal(UserArenaData.StatusArena.Unknown, arena.Status);	// not entered
 	}
 }

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MiniJSON;
+using UnityEngine;
+using Xunit;
+
+// What the server's stand-in answers the client's requests, through the client's own requests: the login's gem balance,
+// nickname and service state (J27/J28, J39, J33), mail between two accounts and their alliance (J32), the arena (J17),
+// caravans (J31) and tables of the server's data folder at the title's check (J02).
+[Collection("Game")]
+public class ServerAnswerTests : IDisposable
+{
+	readonly MaintenanceRoot root;
+	readonly List<string> serverFiles = new List<string>();
+
+	public ServerAnswerTests()
+	{
+		GameFixture.Player();
+		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		Engine.Step(0.1f);
+		GameFixture.LoginGuest();
+		User.Mail = null;
+	}
+
+	public void Dispose()
+	{
+		foreach (string file in serverFiles) File.Delete(file);
+		foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) open.Close();
+		UnityEngine.Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
+
+	static void idle() { GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication); }
+
+	/// <summary>The title's login of the account kept on the device.</summary>
+	static void login(Dictionary<string, string> account)
+	{
+		Assert.False(GameFixture.Send(new LoginRequest(new Dictionary<string, string>(account), null, null)).IsError);
+		idle();
+		User.Mail = null;
+	}
+
+	/// <summary>A table this server runs, put in its data folder (removed after the test).</summary>
+	void serverTable(string name, string json)
+	{
+		string path = Path.Combine(GameFixture.ServerFolder, name + ".json");
+		File.WriteAllText(path, json);
+		serverFiles.Add(path);
+	}
+
+	static MailData[] mailList()
+	{
+		if (User.Mail == null) User.LoadMail();
+		Assert.False(GameFixture.Send(new UserMailRequest()).IsError);
+		return User.Mail.ToArray();
+	}
+
+	[Fact]
+	public void LoginAnswersTheKeptGemsNicknameAndServiceState()
+	{
+		var me = WorldData.LoadLocalAccount();
+		Assert.True(ValbenixGem.SetGift(7));	// reported to gem.php
+		bool renamed = false;
+		RankingData.NicknameRequest("Kit", () => renamed = true, null);
+		Assert.True(GameFixture.Until(() => renamed));
+		idle();
+
+		WorldData.IsPending = true;
+		ValbenixGem.ResetGemCache();
+		WorldData.MyNickname = null;
+		login(me);
+		Assert.Equal(7, ValbenixGem.GetGemCount());
+		Assert.Equal("Kit", WorldData.MyNickname);
+		Assert.False(WorldData.IsPending);
+		root.AddInfoMenuPanel().GetComponent<InfoMenuPanel>().SerialCodeInputButtonClick();
+		Assert.Single(root.FindPanels<SerialCodeInputPanel>());
+
+		serverTable("service", "{\"service\":\"Pending\"}");	// a server not yet released
+		login(me);
+		Assert.True(WorldData.IsPending);
+	}
+
+	[Fact]
+	public void AllianceLetsMailReachTheOtherAccountWhoseGiftIsTakenOnce()
+	{
+		var b = WorldData.LoadLocalAccount();
+		uint bId = WorldData.MyAccountNumber;
+		GameFixture.LoginGuest();
+		var a = WorldData.LoadLocalAccount();
+		var asker = new AllianceManager();
+		Assert.False(GameFixture.Send(new UserAllianceRequest(asker, new AllianceData(bId, 0, AllianceData.IndexLevel.Allow, null), UserAllianceRequest.Command.Allow)).IsError);
+
+		login(b);	// b answers
+		var answer = new AllianceManager();
+		GameFixture.Send(new UserAllianceRequest(answer));
+		AllianceData asked = answer.AllianceList.Single();
+		Assert.Equal(a["user_name"], asked.YouName);
+		Assert.NotEqual(AllianceData.IndexLevel.Allow, asked.Level);
+		Assert.False(GameFixture.Send(new UserAllianceRequest(answer, asked, UserAllianceRequest.Command.Allow)).IsError);
+
+		login(a);
+		GameFixture.Send(new UserAllianceRequest(asker));
+		AllianceData ally = asker.AllianceList.Single();
+		Assert.Equal(AllianceData.IndexLevel.Allow, ally.Level);
+		Assert.Equal(b["user_name"], ally.YouName);
+		Assert.False(GameFixture.Send(new UserMailRequest(ally.YouName, "Hello", "A gift", 1, 1, ArticleType.Item)).IsError);
+		Assert.False(GameFixture.Send(new UserMailRequest(ally.YouName, "Again", "Only words", 0, 0, ArticleType.Item)).IsError);
+		Assert.True(GameFixture.Send(new UserMailRequest("nobody", "Lost", "To no one", 0, 0, ArticleType.Item)).IsError);
+		Assert.Empty(mailList());	// nothing went to the sender
+
+		login(b);
+		MailData[] box = mailList();
+		Assert.Equal(2, box.Length);
+		MailData gift = box.Single(m => m.IsGift), words = box.Single(m => !m.IsGift);
+		Assert.Equal(a["user_name"], gift.Sender);
+		Assert.Equal("Hello", gift.Subject);
+		Assert.Equal(1u, gift.Item.Id);
+		User.SetReadedMail(gift.MessageId);	// taken (MailPanel.ViewMail): Read
+		User.DeleteMail(words.MessageId);	// MailPanel's delete: Delete
+		idle();
+
+		User.Mail = null;	// the next open
+		Assert.Empty(mailList());
+		string server = File.ReadAllText(Path.Combine(GameFixture.ServerFolder, bId.ToString(), "user_mailbox.json"));
+		Assert.Contains("read_date", server);
+		Assert.DoesNotContain("Only words", server);
+	}
+
+	[Fact]
+	public void ArenaRunsEntryPayWinNextAndLoseAgainstAnotherAccountsPlayer()
+	{
+		serverTable("master_limited_event", "{\"1\":{\"event_id\":\"9701\",\"name\":\"Arena\",\"type\":\"PvP\",\"description\":\"\",\"beg_date\":\"2001-01-01 00:00:00\","
+			+ "\"period_date\":\"2099-01-01 00:00:00\",\"end_date\":\"2099-01-01 00:00:00\",\"url\":\"\",\"banner\":\"\",\"date\":\"2018-12-17 00:00:00\"}}");
+		const uint arena = 9701;
+		bool answered = false;
+		UserArenaData.CallbackSuccess ok = () => answered = true;
+		Func<bool> done = () => { bool was = GameFixture.Until(() => answered); answered = false; return was; };
+		var other = new UserArenaData(arena, ok);
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Unknown, other.Status);	// not entered: the portal
+		other.StartEntry(arena, new UserArenaData.UserArenaPlayer(WorldData.PlayerData), ok);
+		Assert.True(done());
+		uint otherId = WorldData.MyAccountNumber;
+
+		GameFixture.LoginGuest();
+		UserArenaData.AddTicket(2);
+		idle();
+		var run = new UserArenaData(arena, ok);
+		Assert.True(done());
+		Assert.Equal(2, UserArenaData.CountTickets);
+		run.StartEntry(arena, new UserArenaData.UserArenaPlayer(WorldData.PlayerData), ok);
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Entry, run.Status);
+		Assert.Equal(otherId, run.EnemyId());
+		run.StartPay(arena, 1, ok, null, 0, 0);
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Start, run.Status);
+		Assert.Equal(1, UserArenaData.CountTickets);
+		run.StartWin(arena, ok);
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Next, run.Status);
+		Assert.Equal(run.EnemyPower(), run.CurrentScore);
+		Assert.NotEqual(0, run.CurrentScore);
+		run.StartNext(arena, ok);
+		Assert.True(done());
+		run.StartPay(arena, 1, ok, null, 0, 0);
+		Assert.True(done());
+		run.StartLose(arena, ok);
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Lose, run.Status);
+		Assert.Equal(2, run.CountBattles);
+		Assert.Equal(0, UserArenaData.CountTickets);
+
+		run = new UserArenaData(arena, ok);	// the run is over: entered again from the portal
+		Assert.True(done());
+		Assert.Equal(UserArenaData.StatusArena.Unknown, run.Status);
+	}
+
+	[Fact]
+	public void CaravanSentComesBackWithItsReward()
+	{
+		serverTable("master_loginbonus", "{\"1\":{\"id\":\"9801\",\"day\":\"1\",\"type\":\"Offline\",\"kind\":\"Item\",\"what\":\"9302\",\"count\":\"2\",\"beg_date\":\"2001-01-01 00:00:00\","
+			+ "\"end_date\":\"2099-01-01 00:00:00\",\"off_name\":\"Trade run\",\"off_minutes\":\"60\",\"off_gold\":\"0\",\"off_cond\":\"None\",\"material_item_a_id\":\"0\","
+			+ "\"material_item_a_count\":\"0\",\"material_item_b_id\":\"0\",\"material_item_b_count\":\"0\",\"license\":\"None\"}}");
+		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Loginbonus)).IsError);
+		var offer = new OfflineData.OfflineInfo(Master.OfflineList.Single(r => r.Id == 9801));
+		Assert.False(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// OfflineActionListPanel's order
+		Assert.True(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// one caravan at a time
+
+		var bonus = new LoginbonusData();
+		bonus.OfflineCheckRequest();
+		idle();
+		Assert.False(bonus.IsFinishedOfflineAction);
+		Assert.True(OfflineData.IsOfflineActive);
+		Assert.InRange(bonus.LeftOfflineMinute, 58, 60);
+
+		string kept = Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), "caravan.json");
+		File.WriteAllText(kept, File.ReadAllText(kept).Replace("\"end\": \"20", "\"end\": \"19"));	// its hour has passed
+		bonus.OfflineCheckRequest();
+		idle();
+		Assert.True(bonus.IsFinishedOfflineAction);
+		Assert.Equal(9302u, bonus.OfflineGift.ItemId);
+		Assert.False(OfflineData.IsOfflineActive);
+		MailData reward = mailList().Single();
+		Assert.Equal(2, reward.Item.Count);
+		bonus.OfflineCheckRequest();	// back once: nothing more
+		idle();
+		Assert.True(bonus.IsWarningOffline);
+	}
+
+	[Fact]
+	public void TableChangedInTheServersDataFolderIsLoadedAgainAtTheCheck()
+	{
+		PlayerPrefs.SetString("update_version", WorldData.AppVersion);
+		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Item)).IsError);
+		var table = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Master", "master_item.json")));
+		var wood = (Dictionary<string, object>)table["1"];
+		wood["name"] = "Oak";
+		wood["date"] = "2019-01-01 00:00:00";
+		serverTable("master_item", Json.Serialize(table));
+		try
+		{
+			var check = GameFixture.Send(new MasterCheckRequest());
+			Assert.True(check.IsMasterLoad(Master.Type.Item));
+			GameFixture.Send(new MasterRequest(Master.Type.Item));
+			Assert.Equal("Oak", Master.GetItemRecord(1).Name);
+		}
+		finally
+		{
+			File.Delete(serverFiles.Single());
+			GameFixture.Send(new MasterRequest(Master.Type.Item));	// the shipped row again for the other tests
+		}
+	}
+}
