@@ -22,11 +22,14 @@ public class TextAssetTests
 		}
 	}
 
-	static bool walkingIn(AreaName area)
+	/// <summary>The player walking in the area, the reward of his arrival (if any) tapped away.</summary>
+	static bool arrived(AreaName area)
 	{
-		var c = AreaController.Instance;
-		return c != null && c.CurrentArea == area && c.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null
-			&& !GameSystem.Instance.IsSceneChangeNow && !WorldData.IsPauseWorld;
+		bool there = GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentArea == area
+			&& WorldData.PlayerData.HumanObject != null && !GameSystem.Instance.IsSceneChangeNow);
+		DailyTests.readMorningReport();	// a new day's report, when the day rolled over on the way
+		foreach (var got in Object.FindObjectsOfType<ItemGetPanel>()) got.Close();
+		return there && GameFixture.Until(() => AreaController.Instance.CurrentState == AreaController.State.Walking && !WorldData.IsPauseWorld);
 	}
 
 	/// <summary>The player steps into the exit zone that leads to the area (the engine's trigger on his collider).</summary>
@@ -35,7 +38,7 @@ public class TextAssetTests
 		ZoneExit exit = Object.FindObjectsOfType<ZoneExit>().FirstOrDefault(z => z.LinkAreaName == to);
 		Assert.True(exit != null, "an exit to " + to + " in " + WorldData.LoadCurrentAreaName);
 		WorldData.PlayerData.HumanObject.OnTriggerEnter(exit.GetComponent<Collider>());
-		Assert.True(GameFixture.Until(() => walkingIn(to)), "reached " + to);
+		Assert.True(arrived(to), "reached " + to);
 		Assert.Equal(to, WorldData.PlayerData.NowArea);
 	}
 
@@ -45,8 +48,7 @@ public class TextAssetTests
 		GameFixture.LoadPort();
 		SceneManager.sceneBuilder = sceneWithExits;
 		WorldData.LoadCurrentAreaScene();
-		Assert.True(GameFixture.Until(() => walkingIn(AreaName.area_port1)));
-		foreach (var got in Object.FindObjectsOfType<ItemGetPanel>()) got.Close();
+		Assert.True(arrived(AreaName.area_port1));
 		try
 		{
 			foreach (AreaName area in new[] { AreaName.area_castletown_1, AreaName.area_river_m, AreaName.area_cave1 })
@@ -56,6 +58,43 @@ public class TextAssetTests
 			}
 			Assert.True(AreaData.IsAreaFishing(AreaName.area_river_m));
 			Assert.NotEqual(0u, ZoneData.GetEnemyLotteryId(WorldData.Tag.Mine, AreaName.area_cave1));
+		}
+		finally { GameFixture.LoadPort(); }
+	}
+	/// <summary>Zones whose use has no rule of its own beyond their ZoneHelp row, and the menu each opens for the player.</summary>
+	static readonly (WorldData.Tag tag, string panel)[] menus = {
+		(WorldData.Tag.Board1, "KnightsMenuPanel"), (WorldData.Tag.Board2, "StrikersMenuPanel"), (WorldData.Tag.Board3, "GunnersMenuPanel"),
+		(WorldData.Tag.Board4, "FarmersMenuPanel"), (WorldData.Tag.Board5, "SchoolMenuPanel"), (WorldData.Tag.Board7, "GossipMenuPanel"),
+		(WorldData.Tag.FarmPlate, "FarmPlateListPanel"), (WorldData.Tag.BookShelf, "BookListPanel"), (WorldData.Tag.Shop1, "ShopPanel"),
+		(WorldData.Tag.League, "LeaguePanel"), (WorldData.Tag.Engage, "WeddingReservationPanel"),
+		(WorldData.Tag.Map, "MapPanel"), (WorldData.Tag.CostumeGacha, "CostumeGachaPanel"), (WorldData.Tag.FightGacha, "FightGachaPanel"),
+		(WorldData.Tag.ItemRecycle, "ItemToAmberListPanel"), (WorldData.Tag.AdsItem, "ShopPanel"), (WorldData.Tag.DoorPlate1, "DoorPlatePanel"),
+		(WorldData.Tag.Fishing, "ItemSelectListPanel"), (WorldData.Tag.Feed, "ItemSelectListPanel"),
+	};
+
+	[Fact]
+	public void ZonesOfTheHandledTagsAreUsableByThePlayerAndOpenTheirMenus()
+	{
+		GameFixture.LoadPort();
+		SceneManager.sceneBuilder = name => { sceneWithExits(name); foreach (var m in menus) new GameObject("zone" + m.tag).tag = m.tag.ToString(); };
+		WorldData.LoadCurrentAreaScene();
+		try
+		{
+			Assert.True(arrived(AreaName.area_port1));
+			AreaRoot root = (AreaRoot)AbstractRoot.Find();
+			Human pc = WorldData.PlayerData.HumanObject;
+			foreach (var m in menus)
+			{
+				Zone zone = GameObject.Find("zone" + m.tag).GetComponent<Zone>();
+				Assert.True(pc.IsCanZoneAction(zone), m.tag + " usable");
+				pc.ZoneAction(zone);	// (fishing with no bait asks for it and answers false)
+				Assert.True(root.FindPanels<AbstractPanel>().Any(p => p.name == m.panel), m.tag + " opens " + m.panel);
+				foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) if (!(open is AreaMainPanel)) open.Close();
+				WorldData.PlayerData.ResetAction();
+			}
+			// a zone with no row of its own (Counter) offers no action
+			Zone counter = new GameObject("counter") { tag = "Counter" }.AddComponent<Zone>();
+			Assert.False(pc.IsCanZoneAction(counter));
 		}
 		finally { GameFixture.LoadPort(); }
 	}
