@@ -42,14 +42,28 @@ public class TextAssetTests
 		Assert.Equal(to, WorldData.PlayerData.NowArea);
 	}
 
+	/// <summary>The port as the builder makes it; the test runs there, then the port as the fixture loads it, up before the next test.</summary>
+	static void inPort(System.Action<string> build, System.Action test)
+	{
+		GameFixture.LoadPort();
+		SceneManager.sceneBuilder = build;
+		WorldData.LoadCurrentAreaScene();
+		try
+		{
+			Assert.True(arrived(AreaName.area_port1));
+			test();
+		}
+		finally
+		{
+			GameFixture.LoadPort();
+			GameFixture.Until(() => AreaController.Instance != null && !GameSystem.Instance.IsSceneChangeNow && !GameSystem.Instance.IsNowFade);
+		}
+	}
+
 	[Fact]
 	public void PortExitsLeadToTheResidentialAreaTheRiverAndTheCaveAndBack()
 	{
-		GameFixture.LoadPort();
-		SceneManager.sceneBuilder = sceneWithExits;
-		WorldData.LoadCurrentAreaScene();
-		Assert.True(arrived(AreaName.area_port1));
-		try
+		inPort(sceneWithExits, () =>
 		{
 			foreach (AreaName area in new[] { AreaName.area_castletown_1, AreaName.area_river_m, AreaName.area_cave1 })
 			{
@@ -58,8 +72,7 @@ public class TextAssetTests
 			}
 			Assert.True(AreaData.IsAreaFishing(AreaName.area_river_m));
 			Assert.NotEqual(0u, ZoneData.GetEnemyLotteryId(WorldData.Tag.Mine, AreaName.area_cave1));
-		}
-		finally { GameFixture.LoadPort(); }
+		});
 	}
 	/// <summary>Zones whose use has no rule of its own beyond their ZoneHelp row, and the menu each opens for the player.</summary>
 	static readonly (WorldData.Tag tag, string panel)[] menus = {
@@ -75,12 +88,8 @@ public class TextAssetTests
 	[Fact]
 	public void ZonesOfTheHandledTagsAreUsableByThePlayerAndOpenTheirMenus()
 	{
-		GameFixture.LoadPort();
-		SceneManager.sceneBuilder = name => { sceneWithExits(name); foreach (var m in menus) new GameObject("zone" + m.tag).tag = m.tag.ToString(); };
-		WorldData.LoadCurrentAreaScene();
-		try
+		inPort(name => { sceneWithExits(name); foreach (var m in menus) new GameObject("zone" + m.tag).tag = m.tag.ToString(); }, () =>
 		{
-			Assert.True(arrived(AreaName.area_port1));
 			AreaRoot root = (AreaRoot)AbstractRoot.Find();
 			Human pc = WorldData.PlayerData.HumanObject;
 			foreach (var m in menus)
@@ -95,7 +104,6 @@ public class TextAssetTests
 			// a zone with no row of its own (Counter) offers no action
 			Zone counter = new GameObject("counter") { tag = "Counter" }.AddComponent<Zone>();
 			Assert.False(pc.IsCanZoneAction(counter));
-		}
-		finally { GameFixture.LoadPort(); }
+		});
 	}
 }
