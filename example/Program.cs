@@ -4,6 +4,7 @@
 //   type NAME TEXT  fill the UIInput on the GameObject NAME
 //   wait N          let N seconds pass
 //   quit            (also end of input)
+// Example.exe --make-initial-data remakes the prebuilt worlds a new game copies (src/Resources/InitialData).
 using System;
 using System.IO;
 using System.Linq;
@@ -18,6 +19,7 @@ static class Program
 
 	static int Main(string[] args)
 	{
+		if (args.Length > 0 && args[0] == "--make-initial-data") return makeInitialData();
 		string dataFolder = Path.GetFullPath(args.Length > 0 ? args[0] : "example-data");
 		int port = args.Length > 1 ? int.Parse(args[1]) : 8765;
 
@@ -149,6 +151,91 @@ static class Program
 			foreach (UILabel label in go.GetComponentsInChildren<UILabel>())
 				if (label.enabled && label.GetComponentInParent<AbstractPanel>() == go.GetComponent<AbstractPanel>() && !string.IsNullOrEmpty(label.text))
 					Console.WriteLine("  " + label.name + ": " + label.text.Replace("\n", " / "));
+		}
+	}
+
+	/// <summary>The worlds FileSystem.LoadInitialData copies at a new game (InitialData/en/new1..new8/sv1_ws_*), made by the game's own
+	/// create functions with WorldData.IsMakingInitialData set and written by WorldData's save steps in the server's form.</summary>
+	static int makeInitialData()
+	{
+		Engine.DataRoot = Path.Combine(Path.GetTempPath(), "initial-data-" + Path.GetRandomFileName());
+		Resources.Root = findResources();
+		buildBootScene();	// no frame runs, so the title never opens
+		WorldData.IsMakingInitialData = true;
+		for (int zone = 1; zone <= 8; zone++)
+		{
+			WorldData.InitialCleanupWorldData();
+			makeWorld();
+			SaveManager.IsServerSave = true;
+			WorldData.SaveProcInitialyze(true);
+			bool saved = true;
+			foreach (WorldData.SaveProc proc in Enum.GetValues(typeof(WorldData.SaveProc)))
+				saved = saved && WorldData.SaveProcFunc(proc);
+			WorldData.SaveProcFinalyze(true, saved);
+			if (!saved) { Console.WriteLine("save failed"); return 1; }
+			string prefix = WorldData.SaveData.GetSaveFolder + "_", folder = Path.Combine(Resources.Root, "InitialData", LanguageSettings.ResourceFolder + "new" + zone);
+			Directory.CreateDirectory(folder);
+			foreach (string name in WorldData.GetSaveFileNames(false))
+				if (name != WorldData.fileNameVersion)
+					File.Copy(GameSystem.Instance.FileManager.FilePath + prefix + name, Path.Combine(folder, prefix + name + ".bytes"), true);
+			// the version as ReadVersionText reads a file without its text copy: the SaveVersion object, compressed
+			var version = new MemoryStream();
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(version, new SaveVersion());
+			CompressZip.Compress(Path.Combine(folder, prefix + WorldData.fileNameVersion + ".bytes"), version.ToArray());
+			Console.WriteLine(folder + ": " + WorldData.Companys.DictHumans.Count + " people");
+		}
+		return 0;
+	}
+
+	static HumanData adult(ProfileData.SexCode sex)
+	{
+		return WorldData.CreateAdult(NameData.Name(sex), NameData.Family, sex);
+	}
+
+	/// <summary>The king, the temple, families with children, each company's leader and members, a traveller: as many as the area
+	/// table (Text/AreaData_en) has houses for; houses left over stay free.</summary>
+	static void makeWorld()
+	{
+		CompanyData c = WorldData.Companys;
+		family(WorldData.SaveData.KingData.CreateNewKing());
+		WorldData.SaveData.KingData.CompleteCoronation();
+		for (int i = 0; i < 4; i++) { HumanData t = c.Temples.ScanNewStaff; if (t != null) c.Temples.IsJoin(t, true); }
+		for (int i = 0; i < 3; i++)
+		{
+			family(adult(WorldData.SaveData.NextSex));
+			HumanData knight = adult(WorldData.SaveData.NextSex), striker = adult(WorldData.SaveData.NextSex);
+			HumanData gunner = adult(WorldData.SaveData.NextSex), farmer = adult(WorldData.SaveData.NextSex);
+			if (knight != null) c.Knights.AddKnight(knight);
+			if (striker != null) c.Strikers.AddStriker(striker, false);
+			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; gunner.CurrentJob = i == 0 ? JobTitle.Index.GunnerMaster : JobTitle.Index.Gunner; c.Gunners.AddMember(gunner); }
+			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; farmer.CurrentJob = i == 0 ? JobTitle.Index.FarmerLeader : JobTitle.Index.FarmerAdmin; c.Farmers.Add(farmer); }
+		}
+		c.Traveler.Welcome(ProfileData.SexCode.Unknown);	// one inn room stays free for the player
+		c.Leaders.ResetLeaders30th();
+		c.School.UpdateSchoolTop();
+	}
+
+	/// <summary>A spouse for one and their children, born years ago (a student and a toddler).</summary>
+	static void family(HumanData one)
+	{
+		if (one == null) return;
+		HumanData two = adult(one.IsMale ? ProfileData.SexCode.Female : ProfileData.SexCode.Male);
+		if (two == null) return;
+		one.MakeSilentCouple(two);	// lovers first, as the morning's couples are
+		if (!WorldData.MarriageHumans(one, two)) return;
+		HumanData mama = one.IsFemale ? one : two;
+		one.Profile.BackInitAge(5);
+		two.Profile.BackInitAge(5);
+		for (int years = 4; years >= 1; years -= 2)
+		{
+			ProfileData.SexCode sex = WorldData.SaveData.NextBabySex;
+			HumanData kid = WorldData.CreateBaby(mama, NameData.Name(sex), sex, false);
+			if (kid == null) return;
+			kid.Profile.ImpersonationBirthdayForNewWorld(years, true);
+			kid.Profile.IncDay();
+			kid.ChangeToBaby();
+			if (kid.Age >= ProfileData.AgeStudent) kid.ChangeToStudent();
+			else if (kid.Age >= 1) kid.ChangeToToddler();
 		}
 	}
 

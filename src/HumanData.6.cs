@@ -35,7 +35,7 @@ public partial class HumanData : AnimalData
 	/// </summary>
 	protected void cleanReportPregnancy( HumanData papa )
 	{
-		if( papa != null ) {
+		if( papa != null && ListFriends != null ) {
 			for( int i = 0; i < ListFriends.Length; i++ ) {
 				if( ListFriends[i].Who == papa.ManId ) {
 					ListFriends[i].ResetPregnancyReportFlag();

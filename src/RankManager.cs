@@ -1100,9 +1100,8 @@ public class RankManager
 	public	static	RankManager	Load5792()
 	{
 		RankManager ranker = new RankManager();
-		// Uses the default constructor, so dicData becomes null again whenever the saved current
-		// ranking was empty.
-		ranker.dicData = loadDic();
+		// A current ranking saved empty keeps the empty dictionary of the default constructor.
+		ranker.dicData = loadDic() ?? ranker.dicData;
 		ranker.nextData = loadDic();
 		return ranker;
 	}
