@@ -48,6 +48,23 @@ public class GameFixture
 		return request;
 	}
 
+	/// <summary>
+	/// The server's shipped master tables held as the title's load.php requests leave them (MasterRequest): a table is loaded
+	/// again when it is not held as shipped (another class cleared it or put its own rows in).
+	/// </summary>
+	public static void Masters()
+	{
+		Assert(System != null);
+		var loads = new global::System.Collections.Generic.List<MasterRequest>();
+		foreach (Master.Type type in global::System.Enum.GetValues(typeof(Master.Type)))
+			if (type == Master.Type.Loginbonus ? Master.Loginbonus.Count == 0 : type == Master.Type.Quest ? Master.Quest.Count == 0 : Master.GetCashDate(type) != ShippedDate || (type == Master.Type.Item && Master.GetItemRecord(ItemLabel.FishingBait) == null))
+				loads.Add(new MasterRequest(type));
+		Until(() => loads.TrueForAll(r => r.IsFinished));
+	}
+
+	/// <summary>The date of every shipped master row.</summary>
+	public const string ShippedDate = "2018-12-17 00:00:00";
+
 	/// <summary>A guest logged in on the server (title's guest login), as every online job starts.</summary>
 	public static void LoginGuest()
 	{
