@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Exploring a dungeon (J16): from area_port1 the player walks towards dungeon_1 (a row added to AreaData_en.txt); the
-// entrance checks the dungeon's licence (Master Dungeon row), and the party is made for the dungeon's first stage. The rows are added through Master.Add*Record as load.php's rows are.
+// entrance checks the dungeon's licence (the shipped Master Dungeon row, given a licence by the test), and the party is made for the dungeon's first stage.
 [Collection("Game")]
 public class DungeonTests : System.IDisposable
 {
@@ -12,11 +12,13 @@ public class DungeonTests : System.IDisposable
 
 	static Dictionary<string, object> row(string json) { return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json); }
 
+	/// <summary>The shipped cave (dungeon_1) with the licence the test puts on it.</summary>
 	static void dungeon(string licence)
 	{
-		Master.AddDungeonRecord(new MasterDungeon(row("{\"id\":\"901\",\"area\":\"dungeon_1\",\"name\":\"Cave\",\"stage_num\":\"2\",\"first_stage_id\":\"1\",\"difficulty\":\"1\",\"license\":\"" + licence + "\"}")));
-		Master.AddDungeonStageRecord(new MasterDungeonStage(row("{\"dungeon_id\":\"901\",\"stage_id\":\"1\",\"next_stage_id\":\"2\",\"name\":\"Cave 1F\",\"step\":\"2\",\"blank_wait\":\"1\",\"clear_point\":\"7\"}")));
-		Master.AddDungeonStageRecord(new MasterDungeonStage(row("{\"dungeon_id\":\"901\",\"stage_id\":\"2\",\"next_stage_id\":\"0\",\"name\":\"Cave 2F\",\"step\":\"2\",\"blank_wait\":\"1\",\"clear_point\":\"9\"}")));
+		GameFixture.Send(new MasterRequest(Master.Type.Dungeon));	// the shipped cave, open to all
+		GameFixture.Masters();
+		if (licence != "All")
+			Master.AddDungeonRecord(new MasterDungeon(row("{\"id\":\"1\",\"area\":\"dungeon_1\",\"name\":\"Cave\",\"stage_num\":\"1\",\"first_stage_id\":\"1\",\"difficulty\":\"1\",\"license\":\"" + licence + "\"}")));
 	}
 
 	/// <summary>The player walking at the dungeon's entrance (area_port1).</summary>

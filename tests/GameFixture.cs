@@ -86,6 +86,8 @@ public class GameFixture
 	{
 		LoginGuest();
 		Player();
+		WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);	// today's login bonus seen already (LoginBonusTests opens it)
+		WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.ShortCheck);
 		SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; } };
 		WorldData.SaveCurrentAreaName(AreaName.area_port1);
 		WorldData.LoadCurrentAreaScene();

@@ -72,6 +72,17 @@ public class LifeTests
 		create.NextButtonClick();
 		create.NextButtonClick();
 		Assert.True(GameFixture.Until(() => inArea(AreaName.area_port1)));
+		// the day's login bonus (the shipped sheets), read as the player reads it: each sheet's stamp and prize tapped away
+		while (GameFixture.Until(() => panel<LoginBonusStampPanel>() != null || panel<LoginBonusPanel>() == null) && panel<LoginBonusPanel>() != null)
+		{
+			LoginBonusStampPanel sheet = panel<LoginBonusStampPanel>();
+			sheet.ScreenButtonClick();
+			sheet.ScreenButtonClick();
+			sheet.EndGetItemAnimation();	// the prize animation's end event
+			Engine.Step(1.1f);
+			sheet.ScreenButtonClick();
+			GameFixture.Until(() => panel<LoginBonusStampPanel>() != sheet);
+		}
 		return WorldData.PlayerData;
 	}
 

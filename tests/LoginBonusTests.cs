@@ -6,7 +6,7 @@ using Xunit;
 
 // The login bonus (J30): the panel checks the month's sheet on the server (gift.php MonthlyCheck), the server answers the row of
 // the next day and the client claims it (MonthlyGet, sent only for a Monthly or Premium answer); the prize goes to the mailbox,
-// once a day. The sheet is a master_loginbonus table this server runs (put in its data folder), loaded by the client as well.
+// once a day. The sheets are the server's shipped master_loginbonus rows, loaded by the client as well.
 [Collection("Game")]
 public class LoginBonusTests : IDisposable
 {
@@ -22,17 +22,13 @@ public class LoginBonusTests : IDisposable
 		User.Mail = null;
 		PremiumData.CleanCache();
 		WorldData.ResetDateGiftCheck();
-		File.WriteAllText(sheet, "{"
-			+ "\"1\":{\"id\":\"9911\",\"day\":\"1\",\"type\":\"Monthly\",\"kind\":\"Item\",\"what\":\"1\",\"count\":\"3\",\"msg\":\"Welcome\",\"beg_date\":\"2001-01-01 00:00:00\",\"end_date\":\"2099-01-01 00:00:00\"},"
-			+ "\"2\":{\"id\":\"9912\",\"day\":\"2\",\"type\":\"Monthly\",\"kind\":\"Item\",\"what\":\"9302\",\"count\":\"1\",\"msg\":\"Again\",\"beg_date\":\"2001-01-01 00:00:00\",\"end_date\":\"2099-01-01 00:00:00\"},"
-			+ "\"3\":{\"id\":\"9913\",\"day\":\"1\",\"type\":\"Monthly\",\"kind\":\"Item\",\"what\":\"9303\",\"count\":\"1\",\"beg_date\":\"2001-01-01 00:00:00\",\"end_date\":\"2002-01-01 00:00:00\"}}");
 		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Loginbonus)).IsError);
-		Assert.Equal(3, Master.Loginbonus.Count(r => r.Id >= 9911 && r.Id <= 9913));	// (the third of an ended sheet)
+		Assert.Equal(3, Master.Loginbonus.Count(r => r.Type == MasterLoginbonus.TypeLogin.Monthly));	// the shipped month's sheet
 	}
 
 	public void Dispose()
 	{
-		File.Delete(sheet);	// no bonus for the other tests' area entries
+		File.Delete(sheet);	// the shipped sheets again
 		foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) open.Close();
 		UnityEngine.Object.Destroy(root.gameObject);
 		Engine.Step(0.1f);
@@ -61,18 +57,22 @@ public class LoginBonusTests : IDisposable
 		LoginBonusPanel panel = open();
 		LoginBonusStampPanel stamp = panel.MonthlyPanel;
 		Assert.True(stamp.gameObject.activeSelf);
-		Assert.Equal(9911u, stamp.CurrentBonus.Id);
-		Assert.Equal(9912u, stamp.nextBonus.Id);
+		Assert.Equal(1u, stamp.CurrentBonus.Id);
+		Assert.Equal(2u, stamp.nextBonus.Id);
 		MailData prize = mail().Single();
 		Assert.Equal(1u, prize.ItemId);
 		Assert.Equal(3, prize.Item.Count);
 
-		// the player's taps through the stamp (the prize animation's end event moves it on), then the other sheets: none today
-		stamp.ScreenButtonClick();
-		stamp.ScreenButtonClick();
-		stamp.EndGetItemAnimation();
-		Engine.Step(1.1f);
-		stamp.ScreenButtonClick();
+		// the player's taps through the stamp (the prize animation's end event moves it on), then the short campaign's sheet
+		foreach (LoginBonusStampPanel sheet in new[] { stamp, panel.ShortPanel })
+		{
+			Assert.True(GameFixture.Until(() => sheet.gameObject.activeSelf));
+			sheet.ScreenButtonClick();
+			sheet.ScreenButtonClick();
+			sheet.EndGetItemAnimation();
+			Engine.Step(1.1f);
+			sheet.ScreenButtonClick();
+		}
 		Assert.True(GameFixture.Until(() => root.FindPanels<LoginBonusPanel>().Count == 0));
 	}
 
@@ -85,21 +85,21 @@ public class LoginBonusTests : IDisposable
 		LoginBonusPanel again = open();
 		Assert.True(again == null || !again.MonthlyPanel.gameObject.activeSelf);	// no bonus today: the panel moves on
 		GameFixture.Send(new BonusRequest(BonusRequest.GiftMode.MonthlyGet, null, null));	// a claim sent again
-		Assert.Single(mail());
+		Assert.Equal(new[] { 1u, 1300u }, mail().Select(m => m.ItemId).OrderBy(i => i).ToArray());	// the month's and the short campaign's first days
 
 		// the next day (the server's record of the last claim a day back)
 		string claims = Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), "login_bonus.json");
 		File.WriteAllText(claims, File.ReadAllText(claims).Replace(DateTime.Now.ToString("yyyy-MM-dd"), DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
 		WorldData.ResetDateGiftCheck();
 		foreach (LoginBonusPanel left in root.FindPanels<LoginBonusPanel>()) left.Close();
-		Assert.Equal(9912u, open().MonthlyPanel.CurrentBonus.Id);
-		Assert.Equal(new[] { 1u, 9302u }, mail().Select(m => m.ItemId).OrderBy(i => i).ToArray());
+		Assert.Equal(2u, open().MonthlyPanel.CurrentBonus.Id);
+		Assert.Equal(new[] { 1u, 3900u }, mail().Where(m => m.ItemId != 1300).Select(m => m.ItemId).OrderBy(i => i).ToArray());
 	}
 
 	[Fact]
 	public void NoRunningSheetMeansNoBonusAndNothingIsClaimed()
 	{
-		File.Delete(sheet);
+		File.WriteAllText(sheet, "{}");	// this server runs no sheet
 		LoginBonusPanel panel = open();
 		Assert.True(panel == null || !panel.MonthlyPanel.gameObject.activeSelf);
 		Assert.Empty(mail());

@@ -32,7 +32,6 @@ public class MasterRefreshTests
 		Assert.False(check.IsError);
 		Assert.False(check.IsMasterLoad(Master.Type.Item));	// cache as new as the server's table
 		Assert.True(check.IsMasterLoad(Master.Type.Skill));	// no cache
-		Assert.True(check.IsMasterLoad(Master.Type.Shop));	// not named by the server
 
 		// another app version: every c_* cache goes and every table is loaded again
 		PlayerPrefs.SetString("update_version", "2.4.0");

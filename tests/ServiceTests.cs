@@ -26,15 +26,12 @@ public class ServiceTests : IDisposable
 		Engine.Step(0.1f);
 	}
 
-	static Dictionary<string, object> row(string json) { return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json); }
-
 	[Fact]
 	public void LeavingTheAppSchedulesTheNextEvent()
 	{
-		DateTime now = system.ConvertRealDate(DateTime.Now);
-		string at = now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss");
-		Master.AddLocalNoticeRecord(new MasterLocalNotice(row("{\"notice_id\":\"70\",\"category\":\"Notice\",\"msg\":\"Harvest festival!\","
-			+ "\"beg_date\":\"" + now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"end_date\":\"" + now.AddDays(2).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"view_date\":\"" + at + "\"}")));
+		GameFixture.Masters();
+		DateTime now = system.ConvertRealDate(DateTime.Now), at = now.Date.AddHours(19);	// the shipped notice's view time, each day
+		if (at <= now) at = at.AddDays(1);
 		FelloPush push = GameSystem.GetFelloPush();
 		push.LocalNotifications.Clear();
 
@@ -42,8 +39,8 @@ public class ServiceTests : IDisposable
 		system.SendMessage("endPausePanel");	// the OK of the pause alert
 		Engine.Broadcast("OnApplicationPause", false);
 		FelloPush.LocalNotification sent = push.LocalNotifications.Single();
-		Assert.Equal("Harvest festival!", sent.Message);
-		Assert.Equal(at, sent.Date.ToString("yyyy-MM-dd HH:mm:ss"));
+		Assert.Equal("The cave festival is on!", sent.Message);
+		Assert.Equal(at, sent.Date);
 		// (caravan and login-bonus notices need SystemText NoticeCaravan/NoticeLoginbonus, which the text table lacks)
 	}
 
@@ -70,22 +67,21 @@ public class ServiceTests : IDisposable
 	{
 		GameFixture.LoginGuest();	// the login answer carries today's ads left
 		Assert.Equal(GameServer.AdsPerDay, AdManager.LeftCount);
-		GameFixture.Send(new MasterRequest(Master.Type.Item));	// item 1: Wood
-		Master.AddShopRecord(new MasterShop(row("{\"id\":\"990\",\"article_type\":\"Item\",\"article_id\":\"1\",\"num\":\"2\",\"currency\":\"Ad\",\"price\":\"1\"}")));
-		MasterShop shop = Master.FindMasterShop(990);
+		GameFixture.Masters();
+		MasterShop shop = Master.GetShopRecords(ShopData.AdsItemShopId).Single();	// a zircon for an ad
 		HumanData pc = WorldData.PlayerData;
-		int before = pc.CountItem(1);
+		int before = pc.CountItem(shop.ArticleId);
 
 		Assert.True(ShopData.Buy(pc, shop, 1));	// no ad to show: nothing happens
 		Assert.False(AdManager.IsCommunication);
-		Assert.Equal(before, pc.CountItem(1));
+		Assert.Equal(before, pc.CountItem(shop.ArticleId));
 
 		Advertisement.TestFinishNextAd();
 		Assert.True(ShopData.Buy(pc, shop, 1));
 		Assert.True(AdManager.IsCommunication);
 		Assert.Equal(0, AdManager.LeftCount);	// no second ad while ad.php is asked
 		Assert.True(GameFixture.Until(() => !AdManager.IsCommunication));
-		Assert.Equal(before + 2, pc.CountItem(1));
+		Assert.Equal(before + 1, pc.CountItem(shop.ArticleId));
 		Assert.Equal(GameServer.AdsPerDay - 1, AdManager.LeftCount);
 		Assert.NotEmpty(root.FindPanels<AlertPanel>());
 	}

@@ -10,7 +10,7 @@ public class ShopTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Bread = 9101, Coin = 9102, Sword = 9103;
+	const uint Bread = 1300, Coin = ItemLabel.Amber, Tonic = 3900;
 
 	static void rows<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> add)
 	{
@@ -22,17 +22,14 @@ public class ShopTests : IDisposable
 		pc = GameFixture.Player();
 		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
 		Engine.Step(0.1f);
-			rows("{\"1\":{\"item_id\":\"9101\",\"name\":\"Bread\",\"type\":\"Food\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"20\"},"
-				+ "\"2\":{\"item_id\":\"9102\",\"name\":\"Coin\",\"type\":\"Materials\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"0\"},"
-				+ "\"3\":{\"item_id\":\"9103\",\"name\":\"Toy sword\",\"type\":\"Materials\",\"category\":\"None\",\"rarity\":\"1\",\"price\":\"5\"}}",
-				r => new MasterItem(r), Master.AddItemRecord);
-			rows("{\"1\":{\"id\":\"9201\",\"article_type\":\"Item\",\"article_id\":\"9101\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"30\",\"currency\":\"Gold\"},"
-				+ "\"2\":{\"id\":\"9202\",\"article_type\":\"Item\",\"article_id\":\"9101\",\"num\":\"2\",\"shop_no\":\"211\",\"currency\":\"None\",\"material_item_id_1\":\"9102\",\"material_num_1\":\"3\"},"
-				+ "\"3\":{\"id\":\"9203\",\"article_type\":\"Item\",\"article_id\":\"9103\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"10\",\"currency\":\"Gold\",\"license\":\"DisableAdult\"}}",
-				r => new MasterShop(r), Master.AddShopRecord);
+		GameFixture.Masters();
+		// an offer for those who are not adults, the licence's branch
+		rows("{\"1\":{\"id\":\"9203\",\"article_type\":\"Item\",\"article_id\":\"1300\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"10\",\"currency\":\"Gold\",\"license\":\"DisableAdult\"}}",
+			r => new MasterShop(r), Master.AddShopRecord);
 		pc.Money = 100;
 		pc.AddItem(Bread, -pc.CountItem(Bread));
 		pc.AddItem(Coin, -pc.CountItem(Coin));
+		pc.AddItem(Tonic, -pc.CountItem(Tonic));
 	}
 
 	public void Dispose()
@@ -55,7 +52,7 @@ public class ShopTests : IDisposable
 	public void GoldShopRefusesABuyerShortOfMoney()
 	{
 		pc.Money = 29;
-		MasterShop offer = Master.FindMasterShop(9201);
+		MasterShop offer = Master.FindMasterShop(4001);
 		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		Assert.Equal(29, pc.Money);
 		Assert.Equal(0, pc.CountItem(Bread));
@@ -67,12 +64,12 @@ public class ShopTests : IDisposable
 		MasterShop offer = new ShopData(ShopData.TradeShopItemId, pc).ListShop.Single();
 		pc.AddItem(Coin, 5);
 		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
-		Assert.Equal(2, pc.CountItem(Bread));	// one set of 2
-		Assert.Equal(2, pc.CountItem(Coin));	// 3 coins a set
+		Assert.Equal(1, pc.CountItem(Tonic));	// one tonic
+		Assert.Equal(2, pc.CountItem(Coin));	// 3 amber a tonic
 		Assert.Equal(100, pc.Money);
 
-		Assert.False(ShopData.Buy(pc, offer, 1));	// 2 coins left
-		Assert.Equal(2, pc.CountItem(Bread));
+		Assert.False(ShopData.Buy(pc, offer, 1));	// 2 amber left
+		Assert.Equal(1, pc.CountItem(Tonic));
 		Assert.Equal(2, pc.CountItem(Coin));
 	}
 
@@ -83,7 +80,7 @@ public class ShopTests : IDisposable
 		Assert.False(ShopData.Sale(pc, new ItemData(Bread, 4)));
 		Assert.False(ShopData.Sale(pc, new ItemData(Coin, 1)));	// no price: not for sale
 		Assert.True(ShopData.Sale(pc, new ItemData(Bread, 2)));
-		Assert.Equal(140, pc.Money);
+		Assert.Equal(160, pc.Money);
 		Assert.Equal(1, pc.CountItem(Bread));
 	}
 
