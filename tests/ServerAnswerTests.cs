@@ -42,7 +42,7 @@ public class ServerAnswerTests : IDisposable
 		User.Mail = null;
 	}
 
-	/// <summary>A table this server runs, put in its data folder (removed after the test).</summary>
+	/// <summary>A table or setting this server runs, put in its data folder (removed after the test).</summary>
 	void serverTable(string name, string json)
 	{
 		string path = Path.Combine(GameFixture.ServerFolder, name + ".json");
@@ -131,9 +131,8 @@ public class ServerAnswerTests : IDisposable
 	[Fact]
 	public void ArenaRunsEntryPayWinNextAndLoseAgainstAnotherAccountsPlayer()
 	{
-		serverTable("master_limited_event", "{\"1\":{\"event_id\":\"9701\",\"name\":\"Arena\",\"type\":\"PvP\",\"description\":\"\",\"beg_date\":\"2001-01-01 00:00:00\","
-			+ "\"period_date\":\"2099-01-01 00:00:00\",\"end_date\":\"2099-01-01 00:00:00\",\"url\":\"\",\"banner\":\"\",\"date\":\"2018-12-17 00:00:00\"}}");
-		const uint arena = 9701;
+		serverTable("clock", "{\"now\":\"2030-02-01 12:00:00\"}");	// the server's present in the weeks of the shipped arena (event 2)
+		const uint arena = 2;
 		bool answered = false;
 		UserArenaData.CallbackSuccess ok = () => answered = true;
 		Func<bool> done = () => { bool was = GameFixture.Until(() => answered); answered = false; return was; };
@@ -176,16 +175,15 @@ public class ServerAnswerTests : IDisposable
 		run = new UserArenaData(arena, ok);	// the run is over: entered again from the portal
 		Assert.True(done());
 		Assert.Equal(UserArenaData.StatusArena.Unknown, run.Status);
+		File.Delete(serverFiles.Single());
+		GameFixture.LoginGuest();	// the machine's clock again, for the client too
 	}
 
 	[Fact]
 	public void CaravanSentComesBackWithItsReward()
 	{
-		serverTable("master_loginbonus", "{\"1\":{\"id\":\"9801\",\"day\":\"1\",\"type\":\"Offline\",\"kind\":\"Item\",\"what\":\"9302\",\"count\":\"2\",\"beg_date\":\"2001-01-01 00:00:00\","
-			+ "\"end_date\":\"2099-01-01 00:00:00\",\"off_name\":\"Trade run\",\"off_minutes\":\"60\",\"off_gold\":\"0\",\"off_cond\":\"None\",\"material_item_a_id\":\"0\","
-			+ "\"material_item_a_count\":\"0\",\"material_item_b_id\":\"0\",\"material_item_b_count\":\"0\",\"license\":\"None\"}}");
 		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Loginbonus)).IsError);
-		var offer = new OfflineData.OfflineInfo(Master.OfflineList.Single(r => r.Id == 9801));
+		var offer = new OfflineData.OfflineInfo(Master.OfflineList.Single(r => r.Id == 31));
 		Assert.False(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// OfflineActionListPanel's order
 		Assert.True(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// one caravan at a time
 
@@ -201,10 +199,10 @@ public class ServerAnswerTests : IDisposable
 		bonus.OfflineCheckRequest();
 		idle();
 		Assert.True(bonus.IsFinishedOfflineAction);
-		Assert.Equal(9302u, bonus.OfflineGift.ItemId);
+		Assert.Equal(318u, bonus.OfflineGift.ItemId);
 		Assert.False(OfflineData.IsOfflineActive);
 		MailData reward = mailList().Single();
-		Assert.Equal(2, reward.Item.Count);
+		Assert.Equal(3, reward.Item.Count);
 		bonus.OfflineCheckRequest();	// back once: nothing more
 		idle();
 		Assert.True(bonus.IsWarningOffline);

@@ -21,6 +21,9 @@ public static class GameServer
 	static string dataFolder;
 	static string masterFolder;
 	static readonly object gate = new object();
+	static DateTime? clock;	// the present clock.json sets (see answer)
+	static DateTime Now { get { return clock ?? DateTime.Now; } }
+	static DateTime UtcNow { get { return Now.ToUniversalTime(); } }
 
 	/// <summary>Starts answering on http://127.0.0.1:port/ ; account files go under dataFolder.</summary>
 	public static void Start(int port, string dataFolder)
@@ -101,6 +104,9 @@ public static class GameServer
 		string error = null;
 		lock (gate)
 		{
+			// clock.json in the data folder ({"now":"2030-02-01 12:00:00"}) sets the server's present while it is there; without it the machine's clock
+			DateTime set;
+			clock = DateTime.TryParseExact((string)readJson(Path.Combine(dataFolder, "clock.json"))["now"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out set) ? set : (DateTime?)null;
 			// maintenance.json in the data folder ({"end_maintenance":..., "url_maintenance":...}) answers every request while it is there
 			JObject maintenance = readJson(Path.Combine(dataFolder, "maintenance.json"));
 			if (maintenance.Count > 0) result = maintenance;
@@ -114,7 +120,7 @@ public static class GameServer
 		var reply = new JObject();
 		reply["info"] = new JObject {
 			["$_sys_ver_$"] = ServerVersion,
-			["$_sys_time_$"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
+			["$_sys_time_$"] = new DateTimeOffset(UtcNow).ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
 			["$_sys_result_$"] = error ?? Done,
 			["$_sys_service_$"] = service,
 		};
@@ -279,7 +285,7 @@ public static class GameServer
 			["user_id"] = id.ToString(),
 			["user_name"] = name ?? "Guest" + id,	// WorldData.IsGuestAccount: the name starts with "Guest"
 			["user_pass"] = pass,
-			["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+			["create_date"] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
 		};
 		return account;
 	}
@@ -364,7 +370,7 @@ public static class GameServer
 		bool get = mode.EndsWith("Get");
 		string type = mode.StartsWith("Monthly") ? "Monthly" : mode.StartsWith("Short") ? "Short" : null;
 		if (type == null || !(get || mode.EndsWith("Check"))) return noGift(id, arg);
-		DateTime now = DateTime.Now;
+		DateTime now = Now;
 		string stamp = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), today = stamp.Substring(0, 10);
 		List<JToken> rows = readJson(masterTable("master_loginbonus")).Properties().Select(p => p.Value)
 			.Where(r => string.CompareOrdinal((string)r["beg_date"], stamp) <= 0 && string.CompareOrdinal((string)r["end_date"], stamp) > 0 && (string)r["day"] != "0").ToList();
@@ -409,7 +415,7 @@ public static class GameServer
 	{
 		string path = Path.Combine(dataFolder, id, "caravan.json");
 		JObject kept = readJson(path);
-		DateTime now = DateTime.Now;
+		DateTime now = Now;
 		string stamp = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		if (mode == "OfflineStart")
 		{
@@ -475,7 +481,7 @@ public static class GameServer
 	{
 		DateTime asked, kept;
 		string path = Path.Combine(dataFolder, id, "boost.json");
-		if (!DateTime.TryParseExact(str(arg, "new_boost"), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out asked) || asked <= DateTime.Now
+		if (!DateTime.TryParseExact(str(arg, "new_boost"), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out asked) || asked <= Now
 			|| (DateTime.TryParseExact((string)readJson(path)["boost"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out kept) && asked <= kept))
 			throw new ServerError("boost error");
 		string end = asked.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
@@ -507,7 +513,7 @@ public static class GameServer
 		string id;
 		try { id = authenticate(arg); }
 		catch (ServerError) { return null; }
-		JToken today = readJson(Path.Combine(dataFolder, id, "ads.json"))[DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)];
+		JToken today = readJson(Path.Combine(dataFolder, id, "ads.json"))[UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)];
 		return (AdsPerDay - (today == null ? 0 : (int)today)).ToString(CultureInfo.InvariantCulture);
 	}
 
@@ -515,7 +521,7 @@ public static class GameServer
 	static JToken adShown(string id, JObject arg)
 	{
 		if (str(arg, "ad_shop") == null || adsLeft(arg) == "0") throw new ServerError("no ad");
-		string path = Path.Combine(dataFolder, id, "ads.json"), day = DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+		string path = Path.Combine(dataFolder, id, "ads.json"), day = UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 		JObject ads = readJson(path);
 		ads[day] = (ads[day] == null ? 0 : (int)ads[day]) + 1;
 		writeJson(path, ads);
@@ -544,7 +550,7 @@ public static class GameServer
 		string usedPath = Path.Combine(dataFolder, id, "serial_used.json");
 		JObject used = readJson(usedPath);
 		if (reward == null || used[code] != null) throw new ServerError("serial error");
-		used[code] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		used[code] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		writeJson(usedPath, used);
 		string boxPath = userTable(id, "user_mailbox");
 		JObject box = readJson(boxPath);
@@ -571,7 +577,7 @@ public static class GameServer
 		{
 			JObject row = box[str(arg, "mail_id") ?? ""] as JObject;
 			if (row == null) throw new ServerError("no mail " + str(arg, "mail_id"));
-			if (cmd == "Read") row["read_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+			if (cmd == "Read") row["read_date"] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 			else row.Parent.Remove();
 			writeJson(boxPath, box);
 			return result;
@@ -586,7 +592,7 @@ public static class GameServer
 			box[next.ToString()] = new JObject {
 				["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = str(arg, "mail_msg"),
 				["item_id"] = str(arg, "mail_item") ?? "0", ["item_count"] = str(arg, "mail_count") ?? "0", ["attach_type"] = str(arg, "attach_type"),
-				["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+				["create_date"] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
 			};
 			writeJson(boxPath, box);
 			return result;
@@ -660,7 +666,7 @@ public static class GameServer
 	{
 		string path = Path.Combine(dataFolder, id, "arena.json"), cmd = str(arg, "cmd"), eventId = str(arg, "event_id") ?? "0";
 		JObject arena = readJson(path);
-		string stamp = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+		string stamp = Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		if (eventId != "0" && !readJson(masterTable("master_limited_event")).Properties().Select(p => p.Value).Any(r => (string)r["event_id"] == eventId
 			&& (string)r["type"] == "PvP" && string.CompareOrdinal((string)r["beg_date"], stamp) <= 0 && string.CompareOrdinal((string)r["end_date"], stamp) > 0))
 			throw new ServerError("no arena " + eventId);
@@ -774,7 +780,7 @@ public static class GameServer
 		int count;
 		if (row == null || !int.TryParse(str(arg, "premium_count"), out count) || count <= 0) throw new ServerError("premium error");
 		string path = Path.Combine(dataFolder, id, "premium.json");
-		DateTime end = DateTime.Now, old;
+		DateTime end = Now, old;
 		if (DateTime.TryParseExact((string)readJson(path)["premium"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out old) && old > end) end = old;
 		string text = end.AddHours(int.Parse((string)row["add_hour"]) * count).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		writeJson(path, new JObject { ["premium"] = text });
@@ -818,7 +824,7 @@ public static class GameServer
 			box[next.ToString()] = new JObject {
 				["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nGacha",
 				["item_id"] = prize["item_id"], ["item_count"] = prize["num"], ["attach_type"] = "Item",
-				["create_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+				["create_date"] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
 			};
 		}
 		writeJson(boxPath, box);
