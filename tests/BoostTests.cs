@@ -12,8 +12,7 @@ public class BoostTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Summon = 9921;
-	readonly string shop = Path.Combine(GameFixture.ServerFolder, "master_shop.json");
+	const uint Summon = 4010, Offer = 10201;
 
 	public BoostTests()
 	{
@@ -23,11 +22,7 @@ public class BoostTests : IDisposable
 		GameFixture.LoginGuest();	// a new account: no boost, no items
 		User.Item = null;
 		Assert.False(WorldData.IsBoost);
-		Master.AddItemRecord(new MasterItem(new Dictionary<string, object> {
-			{ "item_id", "9921" }, { "name", "Summon bell" }, { "type", "Summons" }, { "category", "Charges" }, { "effect_value", "5" }, { "price", "0" } }));
-		// the boost shop's offer, on the server as well (charged items bought with gems are sold by the server: sale.php)
-		File.WriteAllText(shop, "{\"9922\":{\"id\":\"9922\",\"article_type\":\"Item\",\"article_id\":\"9921\",\"num\":\"1\",\"shop_no\":\"102\",\"price\":\"100\",\"currency\":\"Gem\"}}");
-		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Shop)).IsError);
+		GameFixture.Masters();	// the shipped summon bell and the boost shop's offer of it (sold by the server: sale.php)
 		pc.RefreshBagCache();
 		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "300" } } } });
 	}
@@ -36,7 +31,6 @@ public class BoostTests : IDisposable
 	{
 		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 		WorldData.InitBoostCom(null);
-		File.Delete(shop);
 		UnityEngine.Object.Destroy(root.gameObject);
 		Engine.Step(0.1f);
 	}
@@ -46,7 +40,7 @@ public class BoostTests : IDisposable
 	[Fact]
 	public void BoughtSummonBoostsFromTheServersAnswerUntilItsEnd()
 	{
-		root.AddShopBuyConfirmPanel(Master.FindMasterShop(9922)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		root.AddShopBuyConfirmPanel(Master.FindMasterShop(Offer)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		idle();
 		Assert.Equal(200, ValbenixGem.GetGemCount());
 		Assert.Equal(1, pc.CountItem(Summon));
@@ -56,7 +50,7 @@ public class BoostTests : IDisposable
 		Assert.False(WorldData.IsBoost);	// not before the server's answer
 		idle();
 		Assert.True(WorldData.IsBoost);
-		Assert.InRange(WorldData.LeftBoost * 3600, 290, 300);	// 5 minutes
+		Assert.InRange(WorldData.LeftBoost * 3600, 1790, 1800);	// 30 minutes
 		Assert.Equal(0, pc.CountItem(Summon));
 		Assert.Contains("boost", File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), "boost.json")));
 
@@ -65,8 +59,8 @@ public class BoostTests : IDisposable
 		Assert.False(GameFixture.Send(new LoginRequest(WorldData.LoadLocalAccount(), null, null)).IsError);
 		Assert.True(WorldData.IsBoost);
 
-		// five minutes on (the clock the server's time sets), it has ended
-		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 301);
+		// thirty minutes on (the clock the server's time sets), it has ended
+		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1801);
 		Assert.False(WorldData.IsBoost);
 		Assert.Equal(0f, WorldData.LeftBoost);
 	}
@@ -79,7 +73,7 @@ public class BoostTests : IDisposable
 		Assert.False(GameFixture.System.HttpManager.IsCommunication);
 		Assert.False(WorldData.IsBoost);
 		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "50" } } } });
-		root.AddShopBuyConfirmPanel(Master.FindMasterShop(9922)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		root.AddShopBuyConfirmPanel(Master.FindMasterShop(Offer)).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		idle();
 		Assert.Equal(0, pc.CountItem(Summon));	// short of gems: nothing sold
 		Assert.Equal(50, ValbenixGem.GetGemCount());

@@ -13,7 +13,7 @@ public class GachaPremiumTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Ticket = 9301, RedScarf = 9302, Pass = 9304;
+	const uint Ticket = 9301, RedScarf = 9302, Pass = 4420;
 
 	public GachaPremiumTests()
 	{
@@ -24,7 +24,7 @@ public class GachaPremiumTests : IDisposable
 		User.Item = null;
 		User.Mail = null;
 		PremiumData.CleanCache();
-		foreach (Master.Type table in new[] { Master.Type.Item, Master.Type.Gacha, Master.Type.Premium })
+		foreach (Master.Type table in new[] { Master.Type.Item, Master.Type.Gacha, Master.Type.Premium, Master.Type.Shop })
 			Assert.False(GameFixture.Send(new MasterRequest(table)).IsError);
 		pc.RefreshBagCache();
 		// the small alert as authored carries the alert script (the blank placeholder guesses scripts by prefab name only)
@@ -90,9 +90,7 @@ public class GachaPremiumTests : IDisposable
 		Assert.False(PremiumData.IsPremium);
 
 		// the charges shop's pass, paid with gems
-		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "300" } } } });
-		Master.AddShopRecord(new MasterShop(new Dictionary<string, object> {
-			{ "id", "9401" }, { "article_type", "Item" }, { "article_id", "9304" }, { "num", "1" }, { "shop_no", "101" }, { "price", "100" }, { "currency", "Gem" } }));
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "500" } } } });
 		MasterShop offer = new ShopData(ShopData.PremiumTicketChargesShopId, pc).ListShop.Single(s => s.ArticleId == Pass);
 		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		Assert.Equal(200, ValbenixGem.GetGemCount());

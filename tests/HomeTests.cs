@@ -9,7 +9,7 @@ using Xunit;
 [Collection("Game")]
 public class HomeTests
 {
-	const uint Watch = 9801;
+	const uint Watch = 4000;
 
 	/// <summary>A logged-in player walking in area_port1 (the scene the host builds), as BattleTests reaches it.</summary>
 	static AreaController area()
@@ -19,8 +19,7 @@ public class HomeTests
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState != AreaController.State.Init));
 		GameFixture.LoginGuest();	// a new account: a full count of skips
 		GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
-		Master.AddItemRecord(new MasterItem((Dictionary<string, object>)MiniJSON.Json.Deserialize(
-			"{\"item_id\":\"9801\",\"name\":\"Pocket watch\",\"type\":\"Skip\",\"attribute\":\"Bag\",\"effect_value\":\"3\"}")));
+		GameFixture.Masters();	// the shipped pocket watch
 		return AreaController.Instance;
 	}
 

@@ -6,12 +6,12 @@ using Policy = ParliamentaryData.Policy;
 // The kingdom's public life: competing (J14: council votes, the gunners' election, betting on the Dragon Drop cup),
 // missions (J35: Master Quest rows, MissionUtility) and browsing the kingdom's information (J36: calendar, histories,
 // gossip). The world holds the player and villagers made by WorldData.CreateAdult; master rows the jobs need (the cup's
-// Gibble sweets, a mission, its history line) are added the way Master keeps server rows (Master.Add*Record).
+// Gibble sweets, a mission, its history line) are the server's shipped rows.
 [Collection("Game")]
 public class KingdomTests
 {
 	const int GibblePrice = 100;
-	const uint Mission = 9001, Wood = 1;
+	const uint Mission = 2, Wood = 1;
 
 	/// <summary>A fresh world on its first day (histories and counts are not kept before the start).</summary>
 	static HumanData startedWorld()
@@ -22,24 +22,10 @@ public class KingdomTests
 		return pc;
 	}
 
-	static Dictionary<string, object> row(params string[] pairs)
-	{
-		var d = new Dictionary<string, object>();
-		for (int i = 0; i < pairs.Length; i += 2) d[pairs[i]] = pairs[i + 1];
-		return d;
-	}
-
 	public KingdomTests()
 	{
 		Assert.NotNull(GameFixture.System);
-		// the cup's twelve Gibble sweets (one a fighter), sold at one price
-		foreach (uint gibble in ItemLabel.Gibbles)
-			Master.AddItemRecord(new MasterItem(row("item_id", gibble.ToString(), "name", "Gibble", "type", "Materials", "category", "None", "rarity", "1", "price", GibblePrice.ToString())));
-		Master.AddItemRecord(new MasterItem(row("item_id", "1", "name", "Wood", "type", "Materials", "category", "None", "rarity", "1", "price", "10")));
-		// a board mission: hand over 100 gold, get 500 gold and 3 wood; its completion enters the kingdom's history
-		Master.AddQuestRecord(new MasterQuest(row("quest_id", Mission.ToString(), "owner", "Unknown", "title", "Fund the well", "message", "Bring 100 gold.",
-			"need_type1", "Gold", "need_count1", "100", "reward_type1", "Gold", "reward_count1", "500", "reward_type2", "Item", "reward_what2", "1", "reward_count2", "3")));
-		Master.AddHistoryRecord(new MasterHistory(row("id", "9001", "category", "Discover", "mission", Mission.ToString(), "msg", "{0} funded the well.")));
+		GameFixture.Masters();	// the cup's twelve Gibble sweets (one a fighter) at one price, a board mission and its history line
 	}
 
 	// ---- J35 missions -------------------------------------------------------------------------------------------
@@ -65,14 +51,14 @@ public class KingdomTests
 		int wood = pc.CountItem(Wood);
 		Assert.True(UiUtility.Mission.IsEnableButtonReport(info));
 		Assert.NotNull(pc.ExecCompleteQuest(Mission));
-		Assert.Equal(120 - 100 + 500, pc.Money);	// the need handed over, the reward paid
+		Assert.Equal(120 - 100 + 300, pc.Money);	// the need handed over, the reward paid
 		Assert.Equal(wood + 3, pc.CountItem(Wood));
 		Assert.True(pc.IsCompletedQuest(Mission));
 
 		// once only: neither a second report nor a new order of a finished (not daily) mission
 		Assert.Null(pc.ExecCompleteQuest(Mission));
 		Assert.False(pc.BeginQuest(Mission, null));
-		Assert.Equal(520, pc.Money);
+		Assert.Equal(320, pc.Money);
 		Assert.Equal(wood + 3, pc.CountItem(Wood));
 
 		// the history (HistoryListPanel) tells of it on this day, with the player's name

@@ -54,13 +54,14 @@ public class TitleCacheTests : IDisposable
 	[Fact]
 	public void CacheClearRemovesOnlyCachesAndReloadsTheTitle()
 	{
-		Master.AddItemRecord(new MasterItem(new System.Collections.Generic.Dictionary<string, object> { { "item_id", "9901" }, { "name", "Pebble" }, { "type", "Materials" } }));
+		GameFixture.Masters();
+		Assert.NotNull(Master.GetItemRecord(1));	// the shipped wood, held in memory
 		TitlePanel shown = title();
 		shown.CacheClearButtonClick();
 		answer(shown, "Button2Click", true);	// Yes
 		Assert.All(cached, n => Assert.False(exists(n), n));
 		Assert.All(kept, n => Assert.True(exists(n), n));
-		Assert.Null(Master.GetItemRecord(9901));	// the tables in memory went with their cache
+		Assert.Null(Master.GetItemRecord(1));	// the tables in memory went with their cache
 	}
 
 	[Fact]
