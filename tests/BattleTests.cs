@@ -10,11 +10,9 @@ using Xunit;
 [Collection("Game")]
 public class BattleTests
 {
-	const uint FangItem = 7001, SlimeEnemy = 601, SlimeGroup = 61, SlimeReward = 62;
+	const uint FangItem = 700, SlimeEnemy = 1, SlimeGroup = 1, SlimeReward = 1;	// the cave bat's group and its iron ore
 
-	static Dictionary<string, object> row(string json) { return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json); }
-
-	/// <summary>A logged-in player walking in area_port1 (the scene the host builds), with a slime group in Master.</summary>
+	/// <summary>A logged-in player walking in area_port1 (the scene the host builds), with the shipped bat group in Master.</summary>
 	static AreaController area()
 	{
 		if (AreaController.Instance == null || AreaController.Instance.CurrentArea != AreaName.area_port1)
@@ -22,12 +20,7 @@ public class BattleTests
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState != AreaController.State.Init));
 		if (AreaController.Instance.CurrentBattleData != null) AreaController.Instance.EndBattle();	// left by a failed test
 		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);
-		// the rows as load.php sends them
-		Master.AddItemRecord(new MasterItem(row("{\"item_id\":\"7001\",\"name\":\"Fang\",\"type\":\"Materials\",\"rarity\":\"1\",\"price\":\"5\"}")));
-		Master.AddSkillRecord(new MasterSkill(row("{\"id\":\"651\",\"name\":\"Bite\",\"type\":\"Attack\",\"attribute\":\"Blow\",\"level_max\":\"1\",\"effect_value\":\"1.0\",\"cost\":\"1\",\"range\":\"1\"}")));
-		Master.AddEnemyRecord(new MasterEnemy(row("{\"id\":\"601\",\"name\":\"Slime\",\"type\":\"Slime\",\"hp\":\"5\",\"agility\":\"1\",\"strength\":\"1\",\"spirit\":\"1\",\"skill_id_1\":\"651\"}")));
-		Master.AddEnemyGroupRecord(new MasterEnemyGroup(row("{\"id\":\"61\",\"enemy_id_1\":\"0\",\"enemy_id_2\":\"601\",\"enemy_id_3\":\"0\",\"enemy_id_4\":\"0\",\"enemy_id_5\":\"0\",\"enemy_id_6\":\"0\",\"enemy_id_7\":\"0\",\"enemy_id_8\":\"0\",\"enemy_id_9\":\"0\",\"reward_lottery_id\":\"62\",\"exp\":\"10\",\"date\":\"2018-12-17 00:00:00\"}")));
-		Master.AddRewardLotteryRecord(new MasterRewardLottery(row("{\"id\":\"621\",\"lottery_id\":\"62\",\"wait\":\"1\",\"article_type\":\"Item\",\"article_id\":\"7001\",\"num\":\"2\"}")));
+		GameFixture.Masters();	// the shipped cave bat's group
 		return AreaController.Instance;
 	}
 
@@ -55,7 +48,7 @@ public class BattleTests
 		Assert.Same(battle, WorldData.ScanBattleByAnimalID(pc.AnimalId));
 		BattleMember slime = battle.FindMember(BattleData.Location.EnemyFrontCenter);
 		Assert.True(slime.Data.IsMonster);
-		Assert.Equal(5, slime.MaxHP);
+		Assert.Equal(20, slime.MaxHP);
 		Assert.Same(battle.FindMember(pc.AnimalId), battle.Player);
 		Assert.False(battle.IsWin || battle.IsLose);
 		Assert.Null(battle.GetRewardData());	// drawn (the group's lottery), handed out only after a win
@@ -66,7 +59,7 @@ public class BattleTests
 		battle.CurrentResult = BattleData.Result.Win;
 		ac.EndBattle();
 
-		Assert.Equal(fangs + 2, pc.CountItem(FangItem));
+		Assert.Equal(fangs + 1, pc.CountItem(FangItem));
 		Assert.Null(WorldData.FindBattle(battle.BattleId));
 		Assert.Null(WorldData.ScanBattleByAnimalID(pc.AnimalId));
 		Assert.Null(WorldData.FindAnimal(slime.Who));	// the monster leaves the world

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Xunit;
 
-// Master tables (issue 5): rows of load.php added as MasterRequest.success adds them, kept in the c_* cache, and the
-// weighted lotteries drawn from them.
+// Master tables (issue 5): the shipped rows of load.php kept in the c_* cache as MasterRequest.success keeps them, and the
+// weighted lotteries drawn from rows (weights 1:9 and a country level no shipped lottery has).
 [Collection("Game")]
 public class MasterTests
 {
@@ -20,19 +20,17 @@ public class MasterTests
 	[Fact]
 	public void ItemRowsComeBackFromTheCacheById()
 	{
-		foreach (var row in rows("{\"1\":{\"item_id\":\"9001\",\"name\":\"Wood\",\"type\":\"Materials\",\"rarity\":\"2\",\"price\":\"10\",\"date\":\"2018-12-17 00:00:00\"}}").Values)
-			Master.AddItemRecord(new MasterItem((Dictionary<string, object>)row));
-		Master.SaveCash(Master.Type.Item);
-		MasterItem added = Master.GetItemRecord(9001);
+		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Item)).IsError);	// the shipped table, cached as it comes
+		MasterItem added = Master.GetItemRecord(1);
 
 		Master.Initialize();	// drops what is in memory and reads the c_* files back
 
-		MasterItem item = Master.GetItemRecord(9001);
+		MasterItem item = Master.GetItemRecord(1);
 		Assert.NotNull(item);
 		Assert.NotSame(added, item);
 		Assert.Equal("Wood", item.Name);
 		Assert.Equal(ItemType.Materials, item.Type);
-		Assert.Equal(2, item.Rarity);
+		Assert.Equal(1, item.Rarity);
 		Assert.Equal(10, item.Price);
 		// check.php compares this date with the server's, so a cached table is not loaded again
 		Assert.Equal("2018-12-17 00:00:00", Master.GetCashDate(Master.Type.Item));
