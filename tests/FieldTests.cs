@@ -4,13 +4,13 @@ using UnityEngine;
 using Xunit;
 
 // Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot (J20), the limited-time
-// event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it); the rows are added
-// through Master.Add*Record as load.php's rows are.
+// event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it); the rows are the
+// server's shipped ones (the fishing bait's lottery, the wheat, the events).
 [Collection("Game")]
 public class FieldTests : IDisposable
 {
-	const uint Bait = 8101, Carp = 8102, Pike = 8103, Seed = 8104, Turnip = 8105, BigFish = 319;
-	const uint Lottery = 81, OtherLottery = 82, CropLottery = 83, Crop = 84, Minnow = 801, Shark = 802, Eel = 803, Boss = 804;
+	const uint Bait = 400, SmallFish = 318, BigFish = 319, Seed = 100, Barley = 200;
+	const uint Lottery = 400, Crop = 100, Minnow = 1, Bass = 2, Giant = 3, Boss = 804;
 	readonly HumanData pc;
 	readonly GameDate today;
 
@@ -27,31 +27,8 @@ public class FieldTests : IDisposable
 		pc = WorldData.PlayerData;
 		today = WorldData.SaveData.Today;
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, 5, GameDate.Hour.Afternoon);	// a plain spring afternoon (a morning's first koku calls the daily boost)
-		add("{\"item_id\":\"8101\",\"name\":\"Worm\",\"type\":\"FishingBait\",\"effect_value\":\"81\",\"price\":\"1\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"item_id\":\"8102\",\"name\":\"Carp\",\"type\":\"Materials\",\"price\":\"3\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"item_id\":\"8103\",\"name\":\"Pike\",\"type\":\"Materials\",\"price\":\"3\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"item_id\":\"319\",\"name\":\"Bass\",\"type\":\"Materials\",\"price\":\"3\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"item_id\":\"8104\",\"name\":\"Turnip seed\",\"type\":\"Seed\",\"effect_value\":\"84\",\"price\":\"1\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"item_id\":\"8105\",\"name\":\"Turnip\",\"type\":\"Food\",\"price\":\"4\"}", r => new MasterItem(r), Master.AddItemRecord);
-		add("{\"fish_id\":\"801\",\"name\":\"Carp\",\"hp\":\"0\",\"tension\":\"0\",\"item_id\":\"8102\"}", r => new MasterFish(r), Master.AddFishRecord);
-		add("{\"fish_id\":\"802\",\"name\":\"Pike\",\"hp\":\"0\",\"tension\":\"0\",\"item_id\":\"8103\"}", r => new MasterFish(r), Master.AddFishRecord);
-		add("{\"fish_id\":\"803\",\"name\":\"Eel\",\"hp\":\"10\",\"tension\":\"20\",\"item_id\":\"8103\"}", r => new MasterFish(r), Master.AddFishRecord);
-		add("{\"fish_id\":\"804\",\"name\":\"Boss\",\"hp\":\"900\",\"tension\":\"1\",\"item_id\":\"8103\"}", r => new MasterFish(r), Master.AddFishRecord);
-		// the worm's table (81): the carp, hit or miss; a pike that weighs nothing and one out of season; table 82 has the pike
-		foreach (var a in new[] { "Hit", "Miss" })
-		{
-			int o = a == "Hit" ? 0 : 10;
-			add("{\"id\":\"" + (8110 + o) + "\",\"lottery_id\":\"81\",\"attribute\":\"" + a + "\",\"wait\":\"5\",\"fish_id\":\"801\"}", r => new MasterFishLottery(r), Master.AddFishLotteryRecord);
-			add("{\"id\":\"" + (8111 + o) + "\",\"lottery_id\":\"81\",\"attribute\":\"" + a + "\",\"wait\":\"0\",\"fish_id\":\"802\"}", r => new MasterFishLottery(r), Master.AddFishLotteryRecord);
-			add("{\"id\":\"" + (8112 + o) + "\",\"lottery_id\":\"81\",\"attribute\":\"" + a + "\",\"wait\":\"50\",\"season\":\"Winter\",\"fish_id\":\"802\"}", r => new MasterFishLottery(r), Master.AddFishLotteryRecord);
-			add("{\"id\":\"" + (8113 + o) + "\",\"lottery_id\":\"82\",\"attribute\":\"" + a + "\",\"wait\":\"5\",\"fish_id\":\"802\"}", r => new MasterFishLottery(r), Master.AddFishLotteryRecord);
-		}
-		// a turnip: seed 1 day, bud 1 day, then ripe (harvest gives 2 turnips, failed or not)
-		add("{\"crop_id\":\"84\",\"stage_id\":\"1\",\"name\":\"Turnip\",\"garden_type\":\"Vegetable\",\"next_stage_id\":\"2\",\"item_lottery_id\":\"0\",\"fail_item_lottery_id\":\"0\",\"days\":\"1\",\"care\":\"1\",\"fatigue\":\"1\",\"model_name\":\"turnip_1\",\"date\":\"2018-01-01 00:00:00\"}", r => new MasterCrop(r), Master.AddCropRecord);
-		add("{\"crop_id\":\"84\",\"stage_id\":\"2\",\"name\":\"Turnip\",\"garden_type\":\"Vegetable\",\"next_stage_id\":\"5\",\"item_lottery_id\":\"0\",\"fail_item_lottery_id\":\"0\",\"days\":\"1\",\"care\":\"1\",\"fatigue\":\"1\",\"model_name\":\"turnip_2\",\"date\":\"2018-01-01 00:00:00\"}", r => new MasterCrop(r), Master.AddCropRecord);
-		add("{\"crop_id\":\"84\",\"stage_id\":\"5\",\"name\":\"Turnip\",\"garden_type\":\"Vegetable\",\"next_stage_id\":\"6\",\"item_lottery_id\":\"83\",\"fail_item_lottery_id\":\"83\",\"days\":\"3\",\"care\":\"1\",\"fatigue\":\"1\",\"model_name\":\"turnip_5\",\"date\":\"2018-01-01 00:00:00\"}", r => new MasterCrop(r), Master.AddCropRecord);
-		add("{\"id\":\"8301\",\"lottery_id\":\"83\",\"wait\":\"1\",\"item_id\":\"8105\",\"num\":\"2\"}", r => new MasterItemLottery(r), Master.AddItemLotteryRecord);
-		foreach (uint id in new[] { Bait, Carp, Pike, Seed, Turnip }) pc.AddItem(id, -pc.CountItem(id));
+		GameFixture.Masters();
+		foreach (uint id in new[] { Bait, SmallFish, BigFish, 320u, Seed, Barley }) pc.AddItem(id, -pc.CountItem(id));
 	}
 
 	public void Dispose()
@@ -66,9 +43,11 @@ public class FieldTests : IDisposable
 		Assert.True(pc.UseItem(Bait));	// the bait picked from the bag goes on the rod
 		Assert.Equal(Bait, pc.FishingBaitItemId);
 		var fishing = new FishingData(pc);
-		Assert.Equal(Minnow, fishing.LotteryFish.FishId);
+		MasterFish fish = fishing.LotteryFish;
+		Assert.Contains(fish.FishId, new[] { Minnow, Bass });	// a miss or a hit in spring
+		if (fish.Hp > 0) fishing.SetResult(FishingData.Result.Success);	// a bass is fought and won on the fishing panel
 		pc.HumanObject.EndFishing(fishing);	// the cast's motion ends
-		Assert.Equal(1, pc.CountItem(Carp));
+		Assert.Equal(1, pc.CountItem(fish.ItemId));
 		Assert.Equal(2, pc.CountItem(Bait));
 	}
 
@@ -79,16 +58,16 @@ public class FieldTests : IDisposable
 		pc.SetFishingBaitItem(Bait);
 		for (int i = 0; i < 30; i++)
 		{
-			// weight 0 and the winter row never come up in spring; table 82's pike belongs to another bait
-			Assert.Equal(Minnow, new FishingData(pc).LotteryFish.FishId);
+			// the winter row never comes up in spring
+			Assert.Contains(new FishingData(pc).LotteryFish.FishId, new[] { Minnow, Bass });
+			Assert.Equal(Bass, Master.GetFishLotteryResult(Lottery, MasterFishLottery.LotteryAttribute.Hit).FishId);
 			Assert.Equal(Minnow, Master.GetFishLotteryResult(Lottery, MasterFishLottery.LotteryAttribute.Miss).FishId);
 		}
-		Assert.Equal(Shark, Master.GetFishLotteryResult(OtherLottery, MasterFishLottery.LotteryAttribute.Hit).FishId);
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, 24, GameDate.Hour.Afternoon);
 		Assert.True(WorldData.SaveData.Today.IsWinter);
-		int pikes = 0;
-		for (int i = 0; i < 60; i++) if (Master.GetFishLotteryResult(Lottery, MasterFishLottery.LotteryAttribute.Hit).FishId == Shark) pikes++;
-		Assert.InRange(pikes, 35, 60);	// 50 of 55 in winter
+		int giants = 0;
+		for (int i = 0; i < 60; i++) if (Master.GetFishLotteryResult(Lottery, MasterFishLottery.LotteryAttribute.Hit).FishId == Giant) giants++;
+		Assert.InRange(giants, 1, 30);	// 1 of 6 in winter
 		pc.AddItem(Bait, -1);
 		Assert.Null(new FishingData(pc).LotteryFish);	// no bait left: nothing bites
 	}
@@ -98,12 +77,14 @@ public class FieldTests : IDisposable
 	{
 		var npc = new HumanData("Cid", "Dale", WorldData.SaveData.Today, ProfileData.SexCode.Male, ProfileData.AgeAdult, null, null, AreaName.unknown, null);
 		Assert.True(npc.FishingTensionMax >= 100);
-		Assert.Equal(FishingData.Result.Success, fight(npc, Eel));	// 10 HP against 3 pulls of 20: spent at once
+		Assert.Equal(FishingData.Result.Success, fight(npc, Bass));	// 10 HP against 3 pulls of 5: spent at once
+		// a fish no NPC lands (no shipped fish is that strong)
+		add("{\"fish_id\":\"804\",\"name\":\"Boss\",\"hp\":\"900\",\"tension\":\"1\",\"item_id\":\"320\"}", r => new MasterFish(r), Master.AddFishRecord);
 		Assert.Equal(FishingData.Result.Failed, fight(npc, Boss));	// 897 left after 3 pulls
 		Assert.Equal(FishingData.Result.None, fight(pc, Boss));	// the player fights it on the fishing panel
 	}
 
-	// a bait whose table holds only this fish
+	// a bait whose table holds only this fish (the shipped bait's table draws by chance)
 	static FishingData.Result fight(HumanData who, uint fish)
 	{
 		uint bait = 8000 + fish;
@@ -129,7 +110,7 @@ public class FieldTests : IDisposable
 		Assert.True(compe.FishDelivery(pc, BigFish));	// a bass has a weight
 		int first = compe.GetInfo(pc).Weight;
 		Assert.True(first > 0);
-		Assert.False(compe.FishDelivery(pc, Carp));	// a carp has none
+		Assert.False(compe.FishDelivery(pc, 1));	// wood has none
 		Assert.False(compe.UpdateRank(pc, first));	// not heavier: the best stays
 		Assert.True(compe.UpdateRank(pc, first + 100));
 		Assert.Single(compe.FishRanking);
@@ -155,8 +136,9 @@ public class FieldTests : IDisposable
 	[Fact]
 	public void PlantedCropGrowsOverTheDaysAndTheHarvestGivesItsCrop()
 	{
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, 24, GameDate.Hour.Afternoon);	// wheat is sown in winter
 		var plot = new GameObject("garden").AddComponent<ZoneGarden>();
-		plot.Initialize(new GardenData(1, 1, GardenType.Vegetable));
+		plot.Initialize(new GardenData(1, 1, GardenType.Wheat));
 		Assert.False(plot.IsPlant(9999));	// no such crop
 		Assert.True(plot.Plant(Crop));
 		Assert.False(plot.Plant(Crop));	// the plot is taken
@@ -174,8 +156,8 @@ public class FieldTests : IDisposable
 		}
 		Assert.Equal(GardenStage.Harvest, plot.CurrentStage);
 		ItemData crop = plot.Harvest(pc);
-		Assert.Equal(Turnip, crop.Id);
-		Assert.Equal(2, crop.Count);
+		Assert.Equal(Barley, crop.Id);
+		Assert.Contains(crop.Count, new[] { 1, 3 });	// its fail lottery or its harvest
 		Assert.False(plot.Data.IsCrop);
 		Assert.Equal(GardenStage.None, plot.CurrentStage);
 		UnityEngine.Object.Destroy(plot.gameObject);
@@ -184,16 +166,27 @@ public class FieldTests : IDisposable
 	[Fact]
 	public void OnlyTheEventInItsWindowIsHeldAndItsPointsGoToTheRanking()
 	{
-		Master.LimitedEvent.Clear();
-		string now = GameSystem.Instance.NowDateString;
-		string past = "2000-01-01 00:00:00", before = "2000-02-01 00:00:00", future = "2999-01-01 00:00:00";
-		Assert.True(past.CompareTo(now) < 0 && future.CompareTo(now) > 0);
-		add("{\"event_id\":\"71\",\"name\":\"Old\",\"type\":\"Job\",\"description\":\"\",\"beg_date\":\"" + past + "\",\"period_date\":\"" + before + "\",\"end_date\":\"" + before + "\",\"url\":\"\",\"banner\":\"\",\"date\":\"" + past + "\"}", r => new MasterLimitedEvent(r), Master.AddLimitedEventRecord);
-		Assert.Null(Master.GetLimitedEventRecord());	// nothing held: the event button and its list show nothing
-		Assert.False(pc.AddEventPoint(40));	// no points out of an event
-
-		add("{\"event_id\":\"72\",\"name\":\"Harvest fair\",\"type\":\"Job\",\"description\":\"\",\"beg_date\":\"" + past + "\",\"period_date\":\"" + future + "\",\"end_date\":\"" + future + "\",\"url\":\"\",\"banner\":\"\",\"date\":\"" + past + "\"}", r => new MasterLimitedEvent(r), Master.AddLimitedEventRecord);
+		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.LimitedEvent)).IsError);
 		MasterLimitedEvent held = Master.GetLimitedEventRecord();
+		Assert.Equal(1u, held.EventId);	// the cave festival now; the arena only in its weeks
+		Assert.True(held.IsHoldingPeriod && !held.IsJob);
+		Assert.False(pc.AddEventPoint(40));	// its points come from its dungeon, not from work
+		Func<DateTime, int> at = d => (int)(d - new DateTime(1970, 1, 1)).TotalSeconds;
+		try
+		{
+			GameFixture.System.UpdateServerDate(at(new DateTime(2030, 2, 1)));
+			Assert.Equal(2u, Master.GetLimitedEventRecord().EventId);
+			GameFixture.System.UpdateServerDate(at(new DateTime(2031, 6, 1)));
+			Assert.Null(Master.GetLimitedEventRecord());	// nothing held: the event button and its list show nothing
+			Assert.False(pc.AddEventPoint(40));	// no points out of an event
+		}
+		finally { GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds()); }
+
+		// a job event (none shipped: the shipped events are the festival's dungeon and the arena)
+		Master.LimitedEvent.Clear();
+		string past = "2000-01-01 00:00:00", future = "2999-01-01 00:00:00";
+		add("{\"event_id\":\"72\",\"name\":\"Harvest fair\",\"type\":\"Job\",\"description\":\"\",\"beg_date\":\"" + past + "\",\"period_date\":\"" + future + "\",\"end_date\":\"" + future + "\",\"url\":\"\",\"banner\":\"\",\"date\":\"" + past + "\"}", r => new MasterLimitedEvent(r), Master.AddLimitedEventRecord);
+		held = Master.GetLimitedEventRecord();
 		Assert.Equal(72u, held.EventId);
 		Assert.True(held.IsJob && held.IsHoldingPeriod);	// offered (AreaMainPanel's event button lists it)
 
@@ -204,6 +197,6 @@ public class FieldTests : IDisposable
 		var view = RankingData.ViewRequest(() => ok = true, null);
 		Assert.True(GameFixture.Until(() => ok));
 		Assert.Equal(40u, view.GetPoint(0));	// the ranking holds them
-		Master.LimitedEvent.Clear();
+		GameFixture.Send(new MasterRequest(Master.Type.LimitedEvent));	// the shipped events again
 	}
 }
