@@ -200,18 +200,19 @@ static class Program
 		family(WorldData.SaveData.KingData.CreateNewKing());
 		WorldData.SaveData.KingData.CompleteCoronation();
 		for (int i = 0; i < 4; i++) { HumanData t = c.Temples.ScanNewStaff; if (t != null) c.Temples.IsJoin(t, true); }
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < 2; i++)
 		{
 			family(adult(WorldData.SaveData.NextSex));
 			HumanData knight = adult(WorldData.SaveData.NextSex), striker = adult(WorldData.SaveData.NextSex);
 			HumanData gunner = adult(WorldData.SaveData.NextSex), farmer = adult(WorldData.SaveData.NextSex);
 			if (knight != null) c.Knights.AddKnight(knight);
 			if (striker != null) c.Strikers.AddStriker(striker, false);
-			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; gunner.CurrentJob = i == 0 ? JobTitle.Index.GunnerMaster : JobTitle.Index.Gunner; c.Gunners.AddMember(gunner); }
-			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; farmer.CurrentJob = i == 0 ? JobTitle.Index.FarmerLeader : JobTitle.Index.FarmerAdmin; c.Farmers.Add(farmer); }
+			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; c.Gunners.AddMember(gunner); }
+			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; c.Farmers.Add(farmer); }
 		}
+		c.Gunners.SetupNewYear();	// ranks, jobs and homes as at a new year
+		c.Farmers.SetupNewYear();
 		c.Traveler.Welcome(ProfileData.SexCode.Unknown);	// one inn room stays free for the player
-		c.Leaders.ResetLeaders30th();
 		c.School.UpdateSchoolTop();
 	}
 

@@ -1,7 +1,7 @@
 using Xunit;
 
 // A new game copies a prebuilt world (src/Resources/InitialData, made by Example.exe --make-initial-data): the title and the
-// character creation lead into a kingdom that already has its king and its temple.
+// character creation lead into a kingdom that already has its king, its temple and its companies.
 [Collection("Game")]
 public class InitialWorldTests
 {
@@ -13,7 +13,8 @@ public class InitialWorldTests
 		HumanData king = WorldData.SaveData.KingData.Data;
 		HumanData priest = WorldData.Companys.Temples.GetPriestMaster ?? WorldData.Companys.Temples.GetPriestSlave;
 		HumanData miko = WorldData.Companys.Temples.GetMikoMaster ?? WorldData.Companys.Temples.GetMikoSlave;
-		foreach (HumanData man in new[] { king, priest, miko })
+		CompanyData c = WorldData.Companys;	// and each company's leader, housed by the area table's homes
+		foreach (HumanData man in new[] { king, priest, miko, c.Knights.Leader, c.Strikers.Leader, c.Gunners.Leader, c.Farmers.Leader })
 		{
 			Assert.NotNull(man);
 			Assert.True(man.IsLiving && !man.IsPlayer);
