@@ -336,7 +336,8 @@ public class CompanyLeaders {
 		if (num > 0) {
 			result.members = new ManID[(int)num];
 			for (int i = 0; i < (int)num; ++i) {
-				result.members[i] = ManID.Load5792();
+				ManID member = ManID.Load5792();
+				result.members[i] = (member.Who != 0) ? member : null;
 			}
 		}
 		// A freshly loaded board matches what was saved, so it starts unchanged even though the
