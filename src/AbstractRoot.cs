@@ -204,20 +204,20 @@ public abstract class AbstractRoot : MonoBehaviour
 
 	//----------------------------------------------------------------
 	// パネルの追加
-	// The prefab is instantiated under the root and named after it. With isUnique, a panel of that
-	// name that is still open is returned instead of a second copy.
+	// The prefab is instantiated under the root and keeps the name Instantiate gives it
+	// ("EventPanel(Clone)"). With isUnique, a panel of that prefab that is still open is returned
+	// instead of a second copy.
 	public GameObject AddPanel(string panelName, bool isUnique = false)
 	{
 		if (isUnique) {
 			foreach (GameObject opened in panels) {
-				if (opened != null && opened.name == panelName) {
+				if (opened != null && opened.name == panelName + "(Clone)") {
 					return opened;
 				}
 			}
 		}
 		GameObject go = ResourceLoad.Panel(panelName);
 		if (go != null) {
-			go.name = panelName;
 			go.transform.parent = transform;
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;

@@ -251,7 +251,7 @@ public class DoorPlatePanel : AbstractPanel
 		{
 			newFriendHouse = true;
 		}
-		playerData.ChangeNewHouse(movingArea, newFriendHouse);
+		playerData.ChangeNewHouse(movingArea, newFriendHouse, true);
 		// Saved before the result alert so the move persists even if the player never presses OK.
 		WorldData.SavePC();
 		// The alert shows the message the move just queued, read back as the last telop message.

@@ -1737,7 +1737,7 @@ public partial class EventData : MonoBehaviour
                 AbstractRoot root = AbstractRoot.Find();
                 if (root != null)
                 {
-                    Transform panelUI = root.gameObject.transform.Find("EventPanel");
+                    Transform panelUI = root.gameObject.transform.Find("EventPanel(Clone)");
                     if (panelUI != null)
                     {
                         refEventPanel = panelUI.gameObject.GetComponent<EventPanel>();

@@ -193,15 +193,6 @@ public class LifeTests
 	public void CalendarEventInThePlayersRoomPlaysAndEnds()
 	{
 		HumanData pc = life();
-		// the event as its prefab is authored: EventData with its label and script (Resources Text/Events/evtCritical_en)
-		GameObject prefab = ResourceLoad.Prefab("Event/evtCritical");
-		if (prefab.GetComponent<EventData>() == null)
-		{
-			EventData authored = prefab.AddComponent<EventData>();
-			authored.EventID = ScheduleSystem.EventLabel.Critical;
-			authored.ScriptFileName = "evtCritical";
-			authored.Actor3 = new EventActor[0];	// a scene without actors: the script's wait, then the end
-		}
 		takeExit();
 		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2_1)));
 		HumanData guest = dyingGuest();

@@ -30,7 +30,7 @@ public class RootTests : IDisposable
 		int taps = 0;
 		GameObject go = root.AddAngelPanel("Welcome!", () => taps++, true);
 		AngelPanel panel = go.GetComponent<AngelPanel>();
-		Assert.Equal("AngelPanel", go.name);
+		Assert.Equal("AngelPanel(Clone)", go.name);
 		Assert.Same(root.transform, go.transform.parent);
 		Assert.Same(panel, root.FindPanels<AngelPanel>()[0]);
 		Assert.Contains("Welcome!", panel.MessageLabel.text);
@@ -46,10 +46,10 @@ public class RootTests : IDisposable
 	[Fact]
 	public void AlertButtonSendsItsMessageAndCloses()
 	{
-		// The alert prefab as authored: a first button (the blank placeholder has none) ...
+		// The alert prefab as authored: a first button with its label (the blank placeholder's has none) ...
 		GameObject prefab = ResourceLoad.Prefab("Panel/AlertPanel");
 		AlertPanel prefabPanel = prefab.GetComponent<AlertPanel>();
-		if (prefabPanel.Buttons[0] == null)
+		if (prefabPanel.Buttons[0].GetComponentInChildren<UILabel>() == null)
 		{
 			var buttonObject = new GameObject("Button1");
 			buttonObject.transform.parent = prefab.transform;

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool m_registered;     // false: a prefab/template outside the scene (no messages, not found)
 		internal bool m_dontDestroy;
 		internal bool m_placeholder;    // a blank prefab placeholder (or a copy of one): Transform.Find gives it the named children it is asked for
+		internal bool m_template;       // a placeholder's cell template (or a copy of one): it carries the cell script (XxxCell) its list asks it for
 		internal LinkedListNode<GameObject> m_node;
 		string m_tag = "Untagged";
 
@@ -128,7 +129,9 @@ namespace UnityEngine
 		Component PlaceholderPiece(Type type)
 		{
 			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
-				|| !typeof(Component).IsAssignableFrom(type) || type.Assembly != typeof(GameObject).Assembly) return null;
+				|| !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.Assembly != typeof(GameObject).Assembly)
+				return m_template && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith("Cell", StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
 			return AddComponent(type);
 		}
 		public Component GetComponent(string type)

@@ -122,8 +122,18 @@ namespace UnityEngine
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			var go = new GameObject(name, false) { m_placeholder = true };
 			Type script = ScriptType(name);
+			// an event prefab (Prefab/Event/evtNAME) without a script of its name carries EventData
+			bool scene = script == null && path.StartsWith("Prefab/Event/", StringComparison.Ordinal);
+			if (scene) script = ScriptType("EventData");
 			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
 			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); }	// with the scripts it requires
+			if (scene && script != null)	// with the script of its name and the label NAME
+			{
+				Component s = go.GetComponent(script);
+				script.GetField("ScriptFileName").SetValue(s, name);
+				FieldInfo label = script.GetField("EventID");
+				if (name.StartsWith("evt", StringComparison.Ordinal) && Enum.IsDefined(label.FieldType, name.Substring(3))) label.SetValue(s, Enum.Parse(label.FieldType, name.Substring(3)));
+			}
 			return go;
 		}
 
@@ -159,20 +169,36 @@ namespace UnityEngine
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
 						&& !ft.IsAbstract && f.GetValue(c) == null && owner.GetComponent(ft) == null) { owner.AddComponent(ft); continue; }
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
-					if (f.GetValue(c) != null) continue;
+					object v = f.GetValue(c);
+					// an array the script sized: its empty elements are filled as single fields are
+					if (v is Array a && depth < 4 && Piece(ft.GetElementType()))
+						for (int i = 0; i < a.Length; i++) { if (a.GetValue(i) == null) a.SetValue(Child(owner, f.Name + i, ft.GetElementType(), depth), i); }
+					if (v != null) continue;
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (depth < 4 && (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)))
-					{
-						var child = new GameObject(f.Name, false) { m_placeholder = true };
-						child.transform.SetParentInternal(owner.transform, false);
-						if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-						Component added = child.AddComponent(ft);
-						f.SetValue(c, added);
-						if (added is MonoBehaviour) Fill(child, added, depth + 1);
-					}
+					else if (depth < 4 && Piece(ft)) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
+		}
+
+		// the script a cell template is asked for, with its fields filled
+		internal static Component Filled(GameObject owner, Component script)
+		{
+			if (script is MonoBehaviour) Fill(owner, script, 1);
+			return script;
+		}
+
+		static bool Piece(Type t) { return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract); }
+
+		// a blank child object, or the piece of that type on it (its own fields filled in turn)
+		static object Child(GameObject owner, string name, Type type, int depth)
+		{
+			var child = new GameObject(name, false) { m_placeholder = true, m_template = name.Contains("Template") };
+			child.transform.SetParentInternal(owner.transform, false);
+			if (type == typeof(GameObject)) return child;
+			Component added = child.AddComponent(type);
+			if (added is MonoBehaviour) Fill(child, added, depth + 1);
+			return added;
 		}
 	}
 }
