@@ -278,16 +278,6 @@ public abstract class AbstractRoot : MonoBehaviour
 		return go;
 	}
 
-	// コンポーネントのない(ソースにない)パネルの閉じるデリゲート
-	private GameObject addPanelWithClose(string panelName, AbstractPanel.CloseDelegate closeDelegate)
-	{
-		GameObject go = addPanel(panelName, out AbstractPanel panel);
-		if (panel != null && closeDelegate != null) {
-			panel.SetCloseDelegate(closeDelegate);
-		}
-		return go;
-	}
-
 	//----------------------------------------------------------------
 	// ロード中パネル
 	public bool IsNowLoadingPanel
@@ -783,36 +773,62 @@ public abstract class AbstractRoot : MonoBehaviour
 	}
 
 	//----------------------------------------------------------------
-	// 専用のコンポーネントがソースにないパネル(プレファブを開き、閉じるときのデリゲートだけつなぐ)
+	// お守りの付け替え(手持ちのお守りから選び、手に持たせる)
 	public GameObject AddAmuletChangeListPanel(AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("AmuletChangeListPanel", closeDelegate);
+		GameObject go = addPanel("AmuletChangeListPanel", out EquipItemSelectListPanel panel);
+		if (panel != null) {
+			ItemData hand = WorldData.PlayerData.HandItem;
+			panel.Initialize(item => item.Type == ItemType.Amulet, SystemTextExt.GetText(SystemText.TitleAmuletChange), SystemTextExt.GetText(SystemText.AmuletSelectMessage),
+				SystemTextExt.GetText(SystemText.EquippedAmulet), true, (uint)ShopData.AmuletChargesShopId, (hand.IsExist && hand.Type == ItemType.Amulet) ? hand : ItemData.None, null, closeDelegate);
+		}
+		return go;
 	}
 
 	public GameObject AddGunnerReceiptPanel()
 	{
-		return AddPanel("GunnerReceiptPanel");
+		GameObject go = addPanel("GunnerReceiptPanel", out GunnerReceiptPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	public GameObject AddKnightReceiptPanel()
 	{
-		return AddPanel("KnightReceiptPanel");
+		GameObject go = addPanel("KnightReceiptPanel", out KnightReceiptPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	public GameObject AddRegisterPanel()
 	{
-		return AddPanel("RegisterPanel");
+		GameObject go = addPanel("RegisterPanel", out RegisterPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	// Closing the prepare panel ends the run with the results so far.
 	public GameObject AddPvpPreparePanel(UserArenaData arenaData, PvpStartDelegate startDelegate, AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("PvpPreparePanel", closeDelegate);
+		GameObject go = addPanel("PvpPreparePanel", out PvpPreparePanel panel);
+		if (panel != null) {
+			panel.Initialize(arenaData, startDelegate, closeDelegate);
+		}
+		return go;
 	}
 
 	public GameObject AddPvpResultPanel(UserArenaData arenaData, AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("PvpResultPanel", closeDelegate);
+		GameObject go = addPanel("PvpResultPanel", out PvpResultPanel panel);
+		if (panel != null) {
+			panel.Initialize(arenaData, closeDelegate);
+		}
+		return go;
 	}
 
 	//----------------------------------------------------------------

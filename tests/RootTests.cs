@@ -46,10 +46,10 @@ public class RootTests : IDisposable
 	[Fact]
 	public void AlertButtonSendsItsMessageAndCloses()
 	{
-		// The alert prefab as authored: a first button with its label (the blank placeholder's has none) ...
+		// The alert prefab as authored: a first button wired to the panel (the blank placeholder's is not) ...
 		GameObject prefab = ResourceLoad.Prefab("Panel/AlertPanel");
 		AlertPanel prefabPanel = prefab.GetComponent<AlertPanel>();
-		if (prefabPanel.Buttons[0].GetComponentInChildren<UILabel>() == null)
+		if (prefabPanel.Buttons[0].onClick.Count == 0)
 		{
 			var buttonObject = new GameObject("Button1");
 			buttonObject.transform.parent = prefab.transform;

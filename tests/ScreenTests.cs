@@ -12,6 +12,10 @@ public class ScreenTests
 	static HumanData port()
 	{
 		GameFixture.EnterPort();
+		if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+		// what other test classes left open, closed as the player closes them
+		foreach (AbstractPanel open in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AbstractPanel>()).Where(p => p != null && !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList())
+			open.Close();
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking), "state " + (AreaController.Instance == null ? "" : AreaController.Instance.CurrentState.ToString()));
 		return WorldData.PlayerData;
 	}

@@ -93,12 +93,14 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		readonly string stateName;
+		readonly bool ended;
 
-		internal AnimatorStateInfo(string stateName) { this.stateName = stateName; }
+		internal AnimatorStateInfo(string stateName, bool ended) { this.stateName = stateName; this.ended = ended; }
 
-		// Matches "State" or "Layer.State".
+		// Matches "State" or "Layer.State"; with no model every motion has ended, and the animator is in the state asked for.
 		public bool IsName(string name)
 		{
+			if (ended && name != null) return true;
 			if (stateName == null || name == null) return false;
 			return name == stateName || name.EndsWith("." + stateName, StringComparison.Ordinal);
 		}
@@ -122,7 +124,7 @@ namespace UnityEngine
 		{
 			string s;
 			currentStates.TryGetValue(layerIndex, out s);
-			return new AnimatorStateInfo(s);
+			return new AnimatorStateInfo(s, gameObject.m_placeholder);	// a blank model has no motions: each ends at once
 		}
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		// Copies the GameObject tree (outside the scene: no messages yet); map gets original -> copy for objects and components.
 		internal static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, m_active = src.m_active, m_placeholder = src.m_placeholder, m_template = src.m_template };
+			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, m_active = src.m_active, m_placeholder = src.m_placeholder, m_carries = src.m_carries };
 			map[src] = go;
 			foreach (Component c in src.m_components)
 			{

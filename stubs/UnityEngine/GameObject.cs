@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal bool m_registered;     // false: a prefab/template outside the scene (no messages, not found)
 		internal bool m_dontDestroy;
 		internal bool m_placeholder;    // a blank prefab placeholder (or a copy of one): Transform.Find gives it the named children it is asked for
-		internal bool m_template;       // a placeholder's cell template (or a copy of one): it carries the cell script (XxxCell) its list asks it for
+		internal string m_carries;      // "Cell" on a placeholder's cell template, "Panel" on a panel placeholder with no script of its name (or a copy): it carries the script of that kind (XxxCell, XxxPanel) its code asks it for
 		internal LinkedListNode<GameObject> m_node;
 		string m_tag = "Untagged";
 
@@ -131,7 +131,7 @@ namespace UnityEngine
 			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
-				return m_template && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith("Cell", StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
+				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
 			return AddComponent(type);
 		}
 		public Component GetComponent(string type)
@@ -150,7 +150,7 @@ namespace UnityEngine
 				foreach (GameObject g in child.m_go.Tree(includeInactive)) yield return g;
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null); }
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

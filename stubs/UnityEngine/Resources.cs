@@ -125,6 +125,7 @@ namespace UnityEngine
 			// an event prefab (Prefab/Event/evtNAME) without a script of its name carries EventData
 			bool scene = script == null && path.StartsWith("Prefab/Event/", StringComparison.Ordinal);
 			if (scene) script = ScriptType("EventData");
+			if (script == null && path.StartsWith("Prefab/Panel/", StringComparison.Ordinal)) go.m_carries = "Panel";	// a panel named for its use carries the panel script its root asks for
 			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
 			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); }	// with the scripts it requires
 			if (scene && script != null)	// with the script of its name and the label NAME
@@ -193,11 +194,11 @@ namespace UnityEngine
 		// a blank child object, or the piece of that type on it (its own fields filled in turn)
 		static object Child(GameObject owner, string name, Type type, int depth)
 		{
-			var child = new GameObject(name, false) { m_placeholder = true, m_template = name.Contains("Template") };
+			var child = new GameObject(name, false) { m_placeholder = true, m_carries = name.Contains("Template") ? "Cell" : null };
 			child.transform.SetParentInternal(owner.transform, false);
 			if (type == typeof(GameObject)) return child;
 			Component added = child.AddComponent(type);
-			if (added is MonoBehaviour) Fill(child, added, depth + 1);
+			foreach (MonoBehaviour m in child.GetComponents<MonoBehaviour>()) Fill(child, m, depth + 1);	// with the scripts it requires
 			return added;
 		}
 	}
