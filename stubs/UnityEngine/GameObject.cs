@@ -55,6 +55,10 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			m_active = value;
 			if (m_registered && was != activeInHierarchy) Activate(value);
+			// A blank piece has no animation to play when it is shown: it ends at once, and its end event
+			// (End<piece>Animation, as the panel names it) reaches the scripts above it.
+			if (value && m_placeholder && activeInHierarchy)
+				for (Transform t = m_transform.m_parent; t != null; t = t.m_parent) t.m_go.SendMessage("End" + name + "Animation", null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// Called when activeInHierarchy of this object (and its active-self subtree) changed.
