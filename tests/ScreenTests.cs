@@ -12,11 +12,14 @@ public class ScreenTests
 	static HumanData port()
 	{
 		GameFixture.EnterPort();
-		if (DailyTests.reportOpen()) DailyTests.readMorningReport();
-		// what other test classes left open, closed as the player closes them
-		foreach (AbstractPanel open in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AbstractPanel>()).Where(p => p != null && !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList())
-			open.Close();
-		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking), "state " + (AreaController.Instance == null ? "" : AreaController.Instance.CurrentState.ToString()));
+		// the morning report, the login bonus and what other test classes left open, closed as the player closes them
+		Assert.True(GameFixture.Until(() =>
+		{
+			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+			foreach (AbstractPanel open in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AbstractPanel>()).Where(p => p != null && !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList())
+				open.Close();
+			return LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking;
+		}));
 		return WorldData.PlayerData;
 	}
 
@@ -41,5 +44,66 @@ public class ScreenTests
 		Assert.Equal(2, talk.GetComponentsInChildren<TalkListCell>().Length);
 		talk.ListBackGroundClick();
 		Assert.True(GameFixture.Until(() => panel<TalkPanel>() == null));
+	}
+
+	/// <summary>A resident player (a house of his own, so he may move) in the port, on the given day of a year without the Dragon Drop cup.</summary>
+	static HumanData resident(int day)
+	{
+		HumanData pc = SocietyTests.FreshWorld(ProfileData.SexCode.Male, true);
+		pc.ChangeCurrentArea(AreaName.area_port1, false);
+		GameFixture.LoadPort();
+		port();
+		GameDate today = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(today.ValueYear % 4 == 1 ? today.ValueYear + 1 : today.ValueYear, day, GameDate.Hour.Morning, GameDate.Koku.Third);
+		return pc;
+	}
+
+	static void tap<T>(string button) where T : Component
+	{
+		T open = panel<T>();
+		Assert.True(open != null, "no " + typeof(T).Name + " for " + button);
+		open.SendMessage(button);
+	}
+
+	// The knights' reception (Human.startReceipt1Action for the player): on an application day the player enters the selection tournament.
+	[Fact]
+	public void PlayerEntersTheKnightsTournamentAtTheReception()
+	{
+		HumanData pc = resident(1);
+		AbstractRoot.Find().AddKnightReceiptPanel();
+		KnightReceiptPanel receipt = panel<KnightReceiptPanel>();
+		Assert.True(receipt.EntryButton.activeSelf);
+		receipt.EntryButtonClick();
+		Assert.True(WorldData.Companys.Knights.IsChoiceEntry(pc));
+		Assert.False(receipt.EntryButton.activeSelf);
+		receipt.CloseButtonClick();
+		// once entered, the reception only says so
+		AbstractRoot.Find().AddKnightReceiptPanel();
+		Assert.False(panel<KnightReceiptPanel>().EntryButton.activeSelf);
+		panel<KnightReceiptPanel>().CloseButtonClick();
+	}
+
+	/// <summary>The plate at a house's door in the residential street (its target house, as the scene's exit zone gives it).</summary>
+	class Plate : ZoneDoorPlate
+	{
+		public override AreaName[] TargetHouses { get { return new[] { AreaName.area_castletown_1_4_1F }; } }
+	}
+
+	// The door plate of a free house (DoorPlatePanel): the move's two confirmations take the house's price.
+	[Fact]
+	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
+	{
+		HumanData pc = resident(5);
+		Assert.NotEqual(AreaName.area_castletown_1_4_1F, pc.HomeArea);
+		int price = AreaData.HomePrice(AreaName.area_castletown_1_4_1F, pc);
+		Assert.Equal(1000, price);
+		pc.AddMoney(price - pc.Money + 200);
+		AbstractRoot.Find().AddDoorPlatePanel(new GameObject("DoorPlate1").AddComponent<Plate>());
+		tap<AlertPanel>("Button2Click");	// move
+		tap<AlertPanel>("Button2Click");	// move, sure
+		Assert.Equal(AreaName.area_castletown_1_4_1F, pc.HomeArea);
+		Assert.Equal(200, pc.Money);
+		panel<AlertPanel>().Close();
+		panel<DoorPlatePanel>().Close();
 	}
 }
