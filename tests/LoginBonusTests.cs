@@ -70,7 +70,6 @@ public class LoginBonusTests : IDisposable
 		// the player's taps through the stamp (the prize animation's end event moves it on), then the other sheets: none today
 		stamp.ScreenButtonClick();
 		stamp.ScreenButtonClick();
-		stamp.EndGetItemAnimation();
 		Engine.Step(1.1f);
 		stamp.ScreenButtonClick();
 		Assert.True(GameFixture.Until(() => root.FindPanels<LoginBonusPanel>().Count == 0));

@@ -2,7 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Screens on blank prefabs (J09 talk, J10 events, J13/J14 receptions, J15/J16 battles by turns, J17 arena, J25 house).
+// Screens on blank prefabs: a talk (J09), the knights' reception (J13/J14) and a house bought at its door plate (J25).
+// (The calendar's event on its EventPanel is LifeTests.CalendarEventInThePlayersRoomPlaysAndEnds.)
 [Collection("Game")]
 public class ScreenTests
 {
@@ -24,13 +25,13 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void TalkToAVillagerOffersChoicesAndAChoiceMakesFriends()
+	public void TalkToAVillagerRunsItsLinesAndTheAnswerMakesFriends()
 	{
 		HumanData pc = port();
 		HumanData bob = SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
 		bob.ChangeCurrentArea(AreaName.area_port1, false);
 		AreaController.Instance.AddCharacter(bob);	// a villager walking in is drawn
-		Assert.True(GameFixture.Until(() => bob.IsView), "view " + bob.NowArea + " " + pc.NowArea);
+		Assert.True(GameFixture.Until(() => bob.IsView));
 		int before = pc.ImpressionYou(bob);
 		((AreaRoot)AbstractRoot.Find()).AddTalkPanel(pc, bob);
 		TalkPanel talk = panel<TalkPanel>();

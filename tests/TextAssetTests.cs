@@ -97,7 +97,7 @@ public class TextAssetTests
 				Zone zone = GameObject.Find("zone" + m.tag).GetComponent<Zone>();
 				Assert.True(pc.IsCanZoneAction(zone), m.tag + " usable");
 				pc.ZoneAction(zone);	// (fishing with no bait asks for it and answers false)
-				Assert.True(root.FindPanels<AbstractPanel>().Any(p => p.name == m.panel), m.tag + " opens " + m.panel);
+				Assert.True(root.FindPanels<AbstractPanel>().Any(p => p.name == m.panel + "(Clone)"), m.tag + " opens " + m.panel);
 				foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) if (!(open is AreaMainPanel)) open.Close();
 				WorldData.PlayerData.ResetAction();
 			}
