@@ -87,7 +87,8 @@ public class ScreenTests
 	/// <summary>The plate at a house's door in the residential street (its target house, as the scene's exit zone gives it).</summary>
 	class Plate : ZoneDoorPlate
 	{
-		public override AreaName[] TargetHouses { get { return new[] { AreaName.area_castletown_1_4_1F }; } }
+		public static AreaName House;
+		public override AreaName[] TargetHouses { get { return new[] { House }; } }
 	}
 
 	// The door plate of a free house (DoorPlatePanel): the move's two confirmations take the house's price.
@@ -95,14 +96,15 @@ public class ScreenTests
 	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
 	{
 		HumanData pc = resident(5);
-		Assert.NotEqual(AreaName.area_castletown_1_4_1F, pc.HomeArea);
-		int price = AreaData.HomePrice(AreaName.area_castletown_1_4_1F, pc);
+		// a house of the street other than his own (the world holds no one else: it is free)
+		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F }.First(h => h != pc.HomeArea);
+		int price = AreaData.HomePrice(Plate.House, pc);
 		Assert.Equal(1000, price);
 		pc.AddMoney(price - pc.Money + 200);
 		AbstractRoot.Find().AddDoorPlatePanel(new GameObject("DoorPlate1").AddComponent<Plate>());
 		tap<AlertPanel>("Button2Click");	// move
 		tap<AlertPanel>("Button2Click");	// move, sure
-		Assert.Equal(AreaName.area_castletown_1_4_1F, pc.HomeArea);
+		Assert.Equal(Plate.House, pc.HomeArea);
 		Assert.Equal(200, pc.Money);
 		panel<AlertPanel>().Close();
 		panel<DoorPlatePanel>().Close();
