@@ -204,20 +204,20 @@ public abstract class AbstractRoot : MonoBehaviour
 
 	//----------------------------------------------------------------
 	// パネルの追加
-	// The prefab is instantiated under the root and named after it. With isUnique, a panel of that
-	// name that is still open is returned instead of a second copy.
+	// The prefab is instantiated under the root and keeps the name Instantiate gives it
+	// ("EventPanel(Clone)"). With isUnique, a panel of that prefab that is still open is returned
+	// instead of a second copy.
 	public GameObject AddPanel(string panelName, bool isUnique = false)
 	{
 		if (isUnique) {
 			foreach (GameObject opened in panels) {
-				if (opened != null && opened.name == panelName) {
+				if (opened != null && opened.name == panelName + "(Clone)") {
 					return opened;
 				}
 			}
 		}
 		GameObject go = ResourceLoad.Panel(panelName);
 		if (go != null) {
-			go.name = panelName;
 			go.transform.parent = transform;
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;
@@ -275,16 +275,6 @@ public abstract class AbstractRoot : MonoBehaviour
 	{
 		GameObject go = AddPanel(panelName);
 		panel = (go != null) ? go.GetComponent<T>() : null;
-		return go;
-	}
-
-	// コンポーネントのない(ソースにない)パネルの閉じるデリゲート
-	private GameObject addPanelWithClose(string panelName, AbstractPanel.CloseDelegate closeDelegate)
-	{
-		GameObject go = addPanel(panelName, out AbstractPanel panel);
-		if (panel != null && closeDelegate != null) {
-			panel.SetCloseDelegate(closeDelegate);
-		}
 		return go;
 	}
 
@@ -783,36 +773,62 @@ public abstract class AbstractRoot : MonoBehaviour
 	}
 
 	//----------------------------------------------------------------
-	// 専用のコンポーネントがソースにないパネル(プレファブを開き、閉じるときのデリゲートだけつなぐ)
+	// お守りの付け替え(手持ちのお守りから選び、手に持たせる)
 	public GameObject AddAmuletChangeListPanel(AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("AmuletChangeListPanel", closeDelegate);
+		GameObject go = addPanel("AmuletChangeListPanel", out EquipItemSelectListPanel panel);
+		if (panel != null) {
+			ItemData hand = WorldData.PlayerData.HandItem;
+			panel.Initialize(item => item.Type == ItemType.Amulet, SystemTextExt.GetText(SystemText.TitleAmuletChange), SystemTextExt.GetText(SystemText.AmuletSelectMessage),
+				SystemTextExt.GetText(SystemText.EquippedAmulet), true, (uint)ShopData.AmuletChargesShopId, (hand.IsExist && hand.Type == ItemType.Amulet) ? hand : ItemData.None, null, closeDelegate);
+		}
+		return go;
 	}
 
 	public GameObject AddGunnerReceiptPanel()
 	{
-		return AddPanel("GunnerReceiptPanel");
+		GameObject go = addPanel("GunnerReceiptPanel", out GunnerReceiptPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	public GameObject AddKnightReceiptPanel()
 	{
-		return AddPanel("KnightReceiptPanel");
+		GameObject go = addPanel("KnightReceiptPanel", out KnightReceiptPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	public GameObject AddRegisterPanel()
 	{
-		return AddPanel("RegisterPanel");
+		GameObject go = addPanel("RegisterPanel", out RegisterPanel panel);
+		if (panel != null) {
+			panel.Initialize();
+		}
+		return go;
 	}
 
 	// Closing the prepare panel ends the run with the results so far.
 	public GameObject AddPvpPreparePanel(UserArenaData arenaData, PvpStartDelegate startDelegate, AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("PvpPreparePanel", closeDelegate);
+		GameObject go = addPanel("PvpPreparePanel", out PvpPreparePanel panel);
+		if (panel != null) {
+			panel.Initialize(arenaData, startDelegate, closeDelegate);
+		}
+		return go;
 	}
 
 	public GameObject AddPvpResultPanel(UserArenaData arenaData, AbstractPanel.CloseDelegate closeDelegate)
 	{
-		return addPanelWithClose("PvpResultPanel", closeDelegate);
+		GameObject go = addPanel("PvpResultPanel", out PvpResultPanel panel);
+		if (panel != null) {
+			panel.Initialize(arenaData, closeDelegate);
+		}
+		return go;
 	}
 
 	//----------------------------------------------------------------

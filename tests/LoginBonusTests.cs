@@ -69,7 +69,6 @@ public class LoginBonusTests : IDisposable
 			Assert.True(GameFixture.Until(() => sheet.gameObject.activeSelf));
 			sheet.ScreenButtonClick();
 			sheet.ScreenButtonClick();
-			sheet.EndGetItemAnimation();
 			Engine.Step(1.1f);
 			sheet.ScreenButtonClick();
 		}

@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool m_registered;     // false: a prefab/template outside the scene (no messages, not found)
 		internal bool m_dontDestroy;
 		internal bool m_placeholder;    // a blank prefab placeholder (or a copy of one): Transform.Find gives it the named children it is asked for
+		internal string m_carries;      // "Cell" on a placeholder's cell template, "Panel" on a panel placeholder with no script of its name (or a copy): it carries the script of that kind (XxxCell, XxxPanel) its code asks it for
 		internal LinkedListNode<GameObject> m_node;
 		string m_tag = "Untagged";
 
@@ -54,6 +55,10 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			m_active = value;
 			if (m_registered && was != activeInHierarchy) Activate(value);
+			// A blank piece has no animation to play when it is shown: it ends at once, and its end event
+			// (End<piece>Animation, as the panel names it) reaches the scripts above it.
+			if (value && m_placeholder && activeInHierarchy)
+				for (Transform t = m_transform.m_parent; t != null; t = t.m_parent) t.m_go.SendMessage("End" + name + "Animation", null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// Called when activeInHierarchy of this object (and its active-self subtree) changed.
@@ -128,7 +133,9 @@ namespace UnityEngine
 		Component PlaceholderPiece(Type type)
 		{
 			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
-				|| !typeof(Component).IsAssignableFrom(type) || type.Assembly != typeof(GameObject).Assembly) return null;
+				|| !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.Assembly != typeof(GameObject).Assembly)
+				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
 			return AddComponent(type);
 		}
 		public Component GetComponent(string type)
@@ -147,7 +154,7 @@ namespace UnityEngine
 				foreach (GameObject g in child.m_go.Tree(includeInactive)) yield return g;
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null); }
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Screens on blank prefabs: a talk (J09), the knights' reception (J13/J14) and a house bought at its door plate (J25).
+// (The calendar's event on its EventPanel is LifeTests.CalendarEventInThePlayersRoomPlaysAndEnds.)
+[Collection("Game")]
+public class ScreenTests
+{
+	static T panel<T>() where T : Component { return LifeTests.panel<T>(); }
+
+	/// <summary>The player in the port, walking.</summary>
+	static HumanData port()
+	{
+		GameFixture.EnterPort();
+		// the morning report, the login bonus and what other test classes left open, closed as the player closes them
+		Assert.True(GameFixture.Until(() =>
+		{
+			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+			foreach (AbstractPanel open in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<AbstractPanel>()).Where(p => p != null && !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList())
+				open.Close();
+			return LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking;
+		}));
+		return WorldData.PlayerData;
+	}
+
+	[Fact]
+	public void TalkToAVillagerRunsItsLinesAndTheAnswerMakesFriends()
+	{
+		HumanData pc = port();
+		HumanData bob = SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
+		bob.ChangeCurrentArea(AreaName.area_port1, false);
+		AreaController.Instance.AddCharacter(bob);	// a villager walking in is drawn
+		Assert.True(GameFixture.Until(() => bob.IsView));
+		int before = pc.ImpressionYou(bob);
+		((AreaRoot)AbstractRoot.Find()).AddTalkPanel(pc, bob);
+		TalkPanel talk = panel<TalkPanel>();
+		Assert.NotNull(talk);
+		// the player's one opening line is chosen at once (a single choice is not offered), shown as the first line
+		Assert.Equal("Nice weather\ntoday.", Assert.Single(talk.GetComponentsInChildren<TalkListCell>()).MessageLabel.text);	// wrapped to the label
+		Assert.True(pc.ImpressionYou(bob) > before);
+		// a tap on the talk goes on to his answer (acquaintance -> friends), the last line ends it
+		talk.ListBackGroundClick();
+		Assert.Equal(FriendRank.Friends, bob.FindFriendRank(pc.ManId));
+		Assert.Equal(2, talk.GetComponentsInChildren<TalkListCell>().Length);
+		talk.ListBackGroundClick();
+		Assert.True(GameFixture.Until(() => panel<TalkPanel>() == null));
+	}
+
+	/// <summary>A resident player (a house of his own, so he may move) in the port, on the given day of a year without the Dragon Drop cup.</summary>
+	static HumanData resident(int day)
+	{
+		HumanData pc = SocietyTests.FreshWorld(ProfileData.SexCode.Male, true);
+		pc.ChangeCurrentArea(AreaName.area_port1, false);
+		GameFixture.LoadPort();
+		port();
+		GameDate today = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(today.ValueYear % 4 == 1 ? today.ValueYear + 1 : today.ValueYear, day, GameDate.Hour.Morning, GameDate.Koku.Third);
+		return pc;
+	}
+
+	static void tap<T>(string button) where T : Component
+	{
+		T open = panel<T>();
+		Assert.True(open != null, "no " + typeof(T).Name + " for " + button);
+		open.SendMessage(button);
+	}
+
+	// The knights' reception (Human.startReceipt1Action for the player): on an application day the player enters the selection tournament.
+	[Fact]
+	public void PlayerEntersTheKnightsTournamentAtTheReception()
+	{
+		HumanData pc = resident(1);
+		AbstractRoot.Find().AddKnightReceiptPanel();
+		KnightReceiptPanel receipt = panel<KnightReceiptPanel>();
+		Assert.True(receipt.EntryButton.activeSelf);
+		receipt.EntryButtonClick();
+		Assert.True(WorldData.Companys.Knights.IsChoiceEntry(pc));
+		Assert.False(receipt.EntryButton.activeSelf);
+		receipt.CloseButtonClick();
+		// once entered, the reception only says so
+		AbstractRoot.Find().AddKnightReceiptPanel();
+		Assert.False(panel<KnightReceiptPanel>().EntryButton.activeSelf);
+		panel<KnightReceiptPanel>().CloseButtonClick();
+	}
+
+	/// <summary>The plate at a house's door in the residential street (its target house, as the scene's exit zone gives it).</summary>
+	class Plate : ZoneDoorPlate
+	{
+		public static AreaName House;
+		public override AreaName[] TargetHouses { get { return new[] { House }; } }
+	}
+
+	// The door plate of a free house (DoorPlatePanel): the move's two confirmations take the house's price.
+	[Fact]
+	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
+	{
+		HumanData pc = resident(5);
+		// a house of the street other than his own (the world holds no one else: it is free)
+		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F }.First(h => h != pc.HomeArea);
+		int price = AreaData.HomePrice(Plate.House, pc);
+		Assert.Equal(1000, price);
+		pc.AddMoney(price - pc.Money + 200);
+		AbstractRoot.Find().AddDoorPlatePanel(new GameObject("DoorPlate1").AddComponent<Plate>());
+		tap<AlertPanel>("Button2Click");	// move
+		tap<AlertPanel>("Button2Click");	// move, sure
+		Assert.Equal(Plate.House, pc.HomeArea);
+		Assert.Equal(200, pc.Money);
+		panel<AlertPanel>().Close();
+		panel<DoorPlatePanel>().Close();
+	}
+}
