@@ -78,7 +78,6 @@ public class LifeTests
 			LoginBonusStampPanel sheet = panel<LoginBonusStampPanel>();
 			sheet.ScreenButtonClick();
 			sheet.ScreenButtonClick();
-			sheet.EndGetItemAnimation();	// the prize animation's end event
 			Engine.Step(1.1f);
 			sheet.ScreenButtonClick();
 			GameFixture.Until(() => panel<LoginBonusStampPanel>() != sheet);
