@@ -13,7 +13,8 @@ public class ItemTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Tonic = 9501, Herb = 9502, Salve = 9503, Shell = 9504, Cloth = 9505, Amber = ItemLabel.Amber;
+	// the shipped tonic, herb (amber points), whetstone made of iron ore and wood at the craft bench, shell fossil and notebook (renameable)
+	const uint Tonic = 3900, Herb = 540, Whetstone = 3300, Ore = ItemLabel.Metal1, Wood = 1, Shell = 750, Notebook = 2600, Amber = ItemLabel.Amber;
 
 	internal static void rows<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> add)
 	{
@@ -25,16 +26,8 @@ public class ItemTests : IDisposable
 		pc = GameFixture.Player();
 		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
 		Engine.Step(0.1f);
-		rows("{\"1\":{\"item_id\":\"9501\",\"name\":\"Tonic\",\"type\":\"FatigueRecovery\",\"attribute\":\"Bag\",\"effect_value\":\"5\",\"price\":\"5\"},"
-			+ "\"2\":{\"item_id\":\"9502\",\"name\":\"Herb\",\"type\":\"Materials\",\"attribute\":\"Bag\",\"point_type\":\"Amber\",\"point\":\"4\",\"flags\":\"1\"},"
-			+ "\"3\":{\"item_id\":\"9503\",\"name\":\"Salve\",\"type\":\"Materials\",\"attribute\":\"Bag\"},"
-			+ "\"4\":{\"item_id\":\"9504\",\"name\":\"Shell\",\"type\":\"Materials\",\"attribute\":\"Bag\",\"dict_type\":\"Fossil\"},"
-			+ "\"5\":{\"item_id\":\"9505\",\"name\":\"Cloth\",\"type\":\"Materials\",\"attribute\":\"Bag\"},"
-			+ "\"6\":{\"item_id\":\"3200\",\"name\":\"Amber\",\"type\":\"Materials\"}}",
-			r => new MasterItem(r), Master.AddItemRecord);
-		rows("{\"1\":{\"id\":\"9601\",\"finished_item_id\":\"9503\",\"material_item_id_1\":\"9502\",\"material_num_1\":\"2\",\"material_item_id_2\":\"9505\",\"material_num_2\":\"1\",\"place\":\"Craft\",\"rank\":\"None\",\"tab\":\"1\"}}",
-			r => new MasterItemFusion(r), Master.AddItemFusionRecord);
-		foreach (uint id in new[] { Tonic, Herb, Salve, Shell, Cloth, Amber }) pc.AddItem(id, -pc.CountItem(id));
+		GameFixture.Masters();
+		foreach (uint id in new[] { Tonic, Herb, Whetstone, Ore, Wood, Shell, Amber }) pc.AddItem(id, -pc.CountItem(id));
 		pc.RemoveHandItem();
 		// the small alert as authored carries the alert script (the blank placeholder guesses scripts by prefab name only)
 		GameObject small = ResourceLoad.Prefab("Panel/SmallAlertPanel");
@@ -87,7 +80,7 @@ public class ItemTests : IDisposable
 		Assert.Equal(ItemData.None.Id, pc.HandItem.Id);	// used up: the hand is empty
 	}
 
-	MasterItemFusion fusion { get { return Master.ItemFusion.Single(f => f.Id == 9601); } }
+	MasterItemFusion fusion { get { return Master.ItemFusion.Single(f => f.Place == FusionPlace.Craft); } }
 
 	// The workshop's list: the recipe's confirmation (from the list's cell) and its Make button.
 	void fuseAtTheCraftBench()
@@ -102,29 +95,29 @@ public class ItemTests : IDisposable
 	[Fact]
 	public void FusionTurnsTheRecipesMaterialsIntoItsItem()
 	{
-		pc.AddItem(Herb, 5);
-		pc.AddItem(Cloth, 1);
+		pc.AddItem(Ore, 5);
+		pc.AddItem(Wood, 1);
 		fuseAtTheCraftBench();
-		Assert.Equal(1, pc.CountItem(Salve));
-		Assert.Equal(3, pc.CountItem(Herb));
-		Assert.Equal(0, pc.CountItem(Cloth));
+		Assert.Equal(1, pc.CountItem(Whetstone));
+		Assert.Equal(3, pc.CountItem(Ore));
+		Assert.Equal(0, pc.CountItem(Wood));
 		Assert.Empty(root.FindPanels<ItemFusionListPanel>());	// the list closes after making
 	}
 
 	[Fact]
 	public void FusionIsRefusedWhenEitherMaterialIsShort()
 	{
-		pc.AddItem(Herb, 5);
-		Assert.False(KitchenData.TestCooking(pc, fusion, 1));	// no cloth
+		pc.AddItem(Ore, 5);
+		Assert.False(KitchenData.TestCooking(pc, fusion, 1));	// no wood
 		fuseAtTheCraftBench();
-		Assert.Equal(0, pc.CountItem(Salve));
-		Assert.Equal(5, pc.CountItem(Herb));
+		Assert.Equal(0, pc.CountItem(Whetstone));
+		Assert.Equal(5, pc.CountItem(Ore));
 
-		pc.AddItem(Herb, -4);
-		pc.AddItem(Cloth, 1);
-		Assert.False(KitchenData.Cooking(pc, fusion, 1));	// one herb of two
-		Assert.Equal(1, pc.CountItem(Herb));
-		Assert.Equal(1, pc.CountItem(Cloth));
+		pc.AddItem(Ore, -4);
+		pc.AddItem(Wood, 1);
+		Assert.False(KitchenData.Cooking(pc, fusion, 1));	// one ore of two
+		Assert.Equal(1, pc.CountItem(Ore));
+		Assert.Equal(1, pc.CountItem(Wood));
 	}
 
 	[Fact]
@@ -150,7 +143,7 @@ public class ItemTests : IDisposable
 	{
 		GameFixture.LoginGuest();
 		User.DictItem = null;
-		pc.AddItem(Herb, 1);
+		pc.AddItem(Tonic, 1);
 		Assert.Null(User.DictItem);	// not a dictionary item
 		pc.AddItem(Shell, 1);
 		Assert.Equal(Shell, User.DictItem.Single().ItemId);
@@ -158,7 +151,7 @@ public class ItemTests : IDisposable
 		pc.AddItem(Shell, 1);
 		Assert.Single(User.DictItem);
 		idle();
-		Assert.Contains("9504", File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), User.GetName(User.Type.Dict) + ".json")));
+		Assert.Contains("750", File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), User.GetName(User.Type.Dict) + ".json")));
 	}
 
 	[Fact]
@@ -167,31 +160,27 @@ public class ItemTests : IDisposable
 		GameFixture.LoginGuest();
 		User.RenameItem = null;
 		Assert.False(User.IsEnableRename(Shell));	// no rename flag
-		Assert.True(User.IsEnableRename(Herb));
-		Assert.True(User.ChangeItemName(Herb, "Mint"));
-		Assert.Equal("Mint", Master.GetItemRecord(Herb).Name);
-		Assert.False(User.IsEnableRename(Herb));
-		Assert.False(User.ChangeItemName(Herb, "Sage"));
+		Assert.True(User.IsEnableRename(Notebook));
+		Assert.True(User.ChangeItemName(Notebook, "Mint"));
+		Assert.Equal("Mint", Master.GetItemRecord(Notebook).Name);
+		Assert.False(User.IsEnableRename(Notebook));
+		Assert.False(User.ChangeItemName(Notebook, "Sage"));
 		idle();
-		Assert.Equal("Mint", Master.GetItemRecord(Herb).Name);	// the server's answer keeps it
+		Assert.Equal("Mint", Master.GetItemRecord(Notebook).Name);	// the server's answer keeps it
 	}
 
 	// --- weapons (J23): the change list and the recycle list, kept in User.Weapon and written to the server (write.php)
 
-	const uint Sword = 9701, Sabre = 9702, Metal = 3202;
+	const uint Sword = 1, Club = 2, Coin = ItemLabel.CurrencyTradeShop3;	// the shipped short sword (no points) and club (10 points)
 
 	void weapons()
 	{
 		GameFixture.LoginGuest();
 		User.Weapon = null;
-		rows("{\"1\":{\"id\":\"9701\",\"name\":\"Sword\",\"attribute\":\"Slash\",\"rarity\":\"1\",\"power\":\"10\"},"
-			+ "\"2\":{\"id\":\"9702\",\"name\":\"Sabre\",\"attribute\":\"Slash\",\"rarity\":\"2\",\"power\":\"12\",\"point\":\"15\"}}",
-			r => new MasterWeapon(r), Master.AddWeaponRecord);
-		rows("{\"1\":{\"item_id\":\"3202\",\"name\":\"Metal\",\"type\":\"Materials\"}}", r => new MasterItem(r), Master.AddItemRecord);
-		pc.AddItem(Metal, -pc.CountItem(Metal));
+		pc.AddItem(Coin, -pc.CountItem(Coin));
 		Assert.True(pc.AddWeapon(Sword));
-		Assert.True(pc.AddWeapon(Sabre));
-		Assert.False(pc.AddWeapon(Sabre));	// held already
+		Assert.True(pc.AddWeapon(Club));
+		Assert.False(pc.AddWeapon(Club));	// held already
 	}
 
 	static WeaponListCell cell(WeaponListPanel list, uint weaponId)
@@ -207,18 +196,18 @@ public class ItemTests : IDisposable
 		weapons();
 		Assert.Equal(Sword, User.EquippedWeapon.WeaponId);	// the first weapon is equipped when none is
 		var list = root.AddWeaponChangeListPanel().GetComponent<WeaponChangeListPanel>();
-		list.SelectCell(cell(list, Sabre));
+		list.SelectCell(cell(list, Club));
 		list.DecisionButtonClick();
-		Assert.Equal(Sabre, pc.WeaponId);
+		Assert.Equal(Club, pc.WeaponId);
 		Assert.Single(User.Weapon, w => w.IsEquipped);
 		idle();
 		var saved = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), User.GetName(User.Type.Weapon) + ".json")));
-		Assert.Equal("1", ((Dictionary<string, object>)saved[Sabre.ToString()])["equip_flag"]);
+		Assert.Equal("1", ((Dictionary<string, object>)saved[Club.ToString()])["equip_flag"]);
 		Assert.Equal("0", ((Dictionary<string, object>)saved[Sword.ToString()])["equip_flag"]);
 	}
 
 	[Fact]
-	public void RecyclePaysTheWeaponsPointsInMetalAndRefusesAWeaponWithoutPoints()
+	public void RecyclePaysTheWeaponsPointsInCoinsAndRefusesAWeaponWithoutPoints()
 	{
 		weapons();
 		var list = root.AddWeaponRecycleListPanel().GetComponent<WeaponRecycleListPanel>();
@@ -228,10 +217,10 @@ public class ItemTests : IDisposable
 		root.FindPanels<WeaponRecycleConfirmPanel>().Single().Close();
 		Engine.Step(0.1f);
 
-		list.SelectCell(cell(list, Sabre));
+		list.SelectCell(cell(list, Club));
 		root.FindPanels<WeaponRecycleConfirmPanel>().Single().DecisionButtonClick();
-		Assert.True(User.Weapon.Single(w => w.WeaponId == Sabre).IsDelete);
-		Assert.Equal(15, pc.CountItem(Metal));
+		Assert.True(User.Weapon.Single(w => w.WeaponId == Club).IsDelete);
+		Assert.Equal(10, pc.CountItem(Coin));
 		Assert.Equal(Sword, User.EquippedWeapon.WeaponId);
 	}
 }

@@ -12,7 +12,7 @@ public class LooksTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Dress = 9933, Uniform = 9934, Suit = 9935;
+	const uint Dress = 5100, Uniform = 5008, Suit = 9935;	// the shipped plain clothes and striker uniform (lent for three days)
 
 	public LooksTests()
 	{
@@ -20,13 +20,9 @@ public class LooksTests : IDisposable
 		WorldData.SaveData.Today = new GameDate(192, 2);	// the world has started: saves are kept
 		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
 		Engine.Step(0.1f);
-		ItemTests.rows("{\"1\":{\"id\":\"9931\",\"target\":\"AdultMale\",\"model_name\":\"adult_male\",\"texture_name\":\"m_dress\",\"licence\":\"\"},"
-			+ "\"2\":{\"id\":\"9932\",\"target\":\"AdultFemale\",\"model_name\":\"adult_female\",\"texture_name\":\"f_dress\",\"licence\":\"\"},"
-			+ "\"3\":{\"id\":\"9936\",\"target\":\"AdultFemale\",\"model_name\":\"adult_female\",\"texture_name\":\"f_uniform\",\"licence\":\"Striker\",\"period\":\"3\"}}",
-			r => new MasterCostume(r), Master.AddCostumeRecord);
-		ItemTests.rows("{\"1\":{\"item_id\":\"9933\",\"name\":\"Dress\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"9932\"},"
-			+ "\"2\":{\"item_id\":\"9934\",\"name\":\"Uniform\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"9936\"},"
-			+ "\"3\":{\"item_id\":\"9935\",\"name\":\"Suit\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"9931\",\"effect_value2\":\"0\"}}",
+		GameFixture.Masters();
+		// a costume cut for men only: no shipped costume and no job needs one, the test's own for that branch
+		ItemTests.rows("{\"1\":{\"item_id\":\"9935\",\"name\":\"Suit\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"62\",\"effect_value2\":\"0\"}}",
 			r => new MasterItem(r), Master.AddItemRecord);
 		// the dressing panel as authored: each change list of its hair-and-face part has its row (a serialized plain object)
 		var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
