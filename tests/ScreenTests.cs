@@ -109,4 +109,25 @@ public class ScreenTests
 		panel<AlertPanel>().Close();
 		panel<DoorPlatePanel>().Close();
 	}
+
+	// An area battle (J15): the shipped cave group 1 meets the armed player; the player's auto button lets the turns run to a result.
+	[Fact]
+	public void AreaBattleRunsByTurnsToItsResult()
+	{
+		GameFixture.Masters();	// before the player is drawn: his costume's model comes from the masters
+		HumanData pc = port();
+		pc.ViewObject.ReloadModel();	// an earlier test may have drawn him before the masters came, with no model
+		GameFixture.Until(() => pc.ViewObject.Animator != null);
+		if (!pc.Weapon.IsExist) pc.AddWeapon(1);
+		if (!pc.Skill1.IsExist) pc.AddSkill(1, SkillSlot.Skill_1);
+		var points = new GamePoint[12];
+		for (int i = 0; i < points.Length; i++) points[i] = new GamePoint(AreaName.area_port1, new Vector3(i, 0f, 2f), Vector3.zero);
+		AreaController.Instance.CreateBattle(pc, 1, points);
+		BattleData battle = AreaController.Instance.CurrentBattleData;
+		Assert.True(GameFixture.Until(() => panel<BattlePanel>() != null && panel<BattlePanel>().IsShowAttackMenu));
+		panel<BattlePanel>().StartAutoBattleButtonClick();
+		for (int i = 0; i < 6 && !GameFixture.Until(() => battle.IsWin || battle.IsLose); i++) { }
+		Assert.True(battle.IsWin || battle.IsLose);
+		Assert.True(battle.Turn > 1);
+	}
 }

@@ -78,9 +78,16 @@ public static class GameServer
 	{
 		string file = ctx.Request.Url.AbsolutePath.TrimEnd('/');
 		file = file.Substring(file.LastIndexOf('/') + 1);
+		if (ctx.Request.Url.AbsolutePath.Contains("/AssetBundle/"))
+		{
+			// An asset bundle (the manifest included) is engine art, which this stand-in has none of: a blank bundle answers each, whose assets the engine stand-in makes blank placeholders.
+			byte[] blank = Encoding.ASCII.GetBytes("UnityFS");
+			ctx.Response.OutputStream.Write(blank, 0, blank.Length);
+			return;
+		}
 		if (!file.EndsWith(".php"))
 		{
-			// Asset bundles and web pages are not served: the client gets 404 and takes its missing-file path.
+			// Web pages are not served: the client gets 404 and takes its missing-file path.
 			ctx.Response.StatusCode = 404;
 			return;
 		}
