@@ -397,14 +397,7 @@ public static class GameServer
 		{
 			claims[sheet] = new JObject { ["days"] = next.ToString(CultureInfo.InvariantCulture), ["last"] = today };
 			writeJson(path, claims);
-			string boxPath = userTable(id, "user_mailbox");
-			JObject box = readJson(boxPath);
-			uint message = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
-			box[message.ToString()] = new JObject {
-				["message_id"] = message.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nLogin bonus\\n" + (string)row["day"],
-				["item_id"] = row["what"], ["item_count"] = row["count"], ["attach_type"] = row["kind"], ["create_date"] = stamp,
-			};
-			writeJson(boxPath, box);
+			mailTo(id, "\\nLogin bonus\\n" + (string)row["day"], row["what"], row["count"], row["kind"], stamp);
 		}
 		var answer = (JObject)row.DeepClone();
 		answer["user_id"] = id;
@@ -443,14 +436,7 @@ public static class GameServer
 		else
 		{
 			File.Delete(path);
-			string boxPath = userTable(id, "user_mailbox");
-			JObject box = readJson(boxPath);
-			uint message = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
-			box[message.ToString()] = new JObject {
-				["message_id"] = message.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nCaravan\\n" + (string)answer["off_name"],
-				["item_id"] = answer["what"], ["item_count"] = answer["count"], ["attach_type"] = answer["kind"], ["create_date"] = stamp,
-			};
-			writeJson(boxPath, box);
+			mailTo(id, "\\nCaravan\\n" + (string)answer["off_name"], answer["what"], answer["count"], answer["kind"], stamp);
 		}
 		answer["user_id"] = id;
 		answer["crypt_key"] = str(arg, "crypt_key");
@@ -559,16 +545,21 @@ public static class GameServer
 		if (reward == null || used[code] != null) throw new ServerError("serial error");
 		used[code] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		writeJson(usedPath, used);
+		mailTo(id, "\\nSerial code\\n" + code, reward["item_id"], reward["item_count"], reward["attach_type"] ?? "Item", (string)used[code]);
+		return new JObject { ["serial_id"] = code };
+	}
+
+	/// <summary>Puts a mail with its attachment in the account's mailbox, under the next message id.</summary>
+	static void mailTo(string id, string text, JToken item, JToken count, JToken kind, string date)
+	{
 		string boxPath = userTable(id, "user_mailbox");
 		JObject box = readJson(boxPath);
 		uint next = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
 		box[next.ToString()] = new JObject {
-			["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = "\\nSerial code\\n" + code,
-			["item_id"] = reward["item_id"], ["item_count"] = reward["item_count"], ["attach_type"] = reward["attach_type"] ?? "Item",
-			["create_date"] = used[code],
+			["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = text,
+			["item_id"] = item, ["item_count"] = count, ["attach_type"] = kind, ["create_date"] = date,
 		};
 		writeJson(boxPath, box);
-		return new JObject { ["serial_id"] = code };
 	}
 
 	/// <summary>
@@ -593,15 +584,8 @@ public static class GameServer
 		{
 			JObject to = findAccount(str(arg, "mail_to"));
 			if (to == null || string.IsNullOrEmpty(str(arg, "mail_msg"))) throw new ServerError("mail error");
-			boxPath = userTable((string)to["user_id"], "user_mailbox");
-			box = readJson(boxPath);
-			uint next = box.Properties().Select(m => uint.Parse((string)m.Value["message_id"])).DefaultIfEmpty(0u).Max() + 1;
-			box[next.ToString()] = new JObject {
-				["message_id"] = next.ToString(), ["readonly_flag"] = "0", ["message_text"] = str(arg, "mail_msg"),
-				["item_id"] = str(arg, "mail_item") ?? "0", ["item_count"] = str(arg, "mail_count") ?? "0", ["attach_type"] = str(arg, "attach_type"),
-				["create_date"] = UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-			};
-			writeJson(boxPath, box);
+			mailTo((string)to["user_id"], str(arg, "mail_msg"), str(arg, "mail_item") ?? "0", str(arg, "mail_count") ?? "0", str(arg, "attach_type"),
+				UtcNow.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
 			return result;
 		}
 		if (cmd != "List") throw new ServerError("mail " + cmd + " not served");
