@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// 銃士受付パネル
-/// The player at the gunners' reception: the application to the chief candidates, made through
-/// CompanyGunner.AddCandidate as an NPC's visit makes it. In a Dragon Drop cup year, without the
-/// qualification or once applied, the reason is shown and only closing is left.
+/// The player at the gunners' reception: the application to join (the candidates SortGunner ranks on
+/// day 28), made through CompanyGunner.AddCandidate as an NPC's visit makes it. Closed for a Dragon
+/// Drop cup year, without the qualification or once applied, the reason is shown and only closing is left.
 /// </summary>
 public class GunnerReceiptPanel : AbstractPanel
 {
@@ -21,7 +21,7 @@ public class GunnerReceiptPanel : AbstractPanel
 		if (gunners.IsCandidate(playerData)) {
 			setText(SystemText.ReceiptGunnerEntryFinishedTitle, SystemText.ReceiptGunnerEntryFinishedMessage, false);
 		}
-		else if (WorldData.SaveData.Today.IsDDCupYear) {
+		else if (WorldData.SaveData.Today.IsDDCupYear && !gunners.IsApplicationPeriod) {
 			setText(SystemText.ReceiptGunnerDDCupYearTitle, SystemText.ReceiptGunnerDDCupYearMessage, false);
 		}
 		else if (!gunners.IsApplicationQualification(playerData)) {

@@ -1,0 +1,75 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The receptions of issue 16 (J13/J14): the gunners' reception zone (Human.startReceipt2Action) and the register of residents
+// the kingdom's board menu opens (BoardMenuPanel.RegisterButtonClick).
+[Collection("Game")]
+public class ReceptionTests
+{
+	static T panel<T>() where T : Component { return LifeTests.panel<T>(); }
+
+	/// <summary>A resident player walking in the port of a fresh world with one villager, Bob Cole (the arrival's save done).</summary>
+	static HumanData resident()
+	{
+		HumanData pc = SocietyTests.FreshWorld(ProfileData.SexCode.Male, true);
+		SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
+		pc.ChangeCurrentArea(AreaName.area_port1, false);
+		GameFixture.LoadPort();
+		Assert.True(GameFixture.Until(() =>
+		{
+			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+			foreach (AbstractPanel open in Object.FindObjectsOfType<AbstractPanel>().Where(p => !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList()) open.Close();
+			return LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking && !AbstractRoot.Find().NowServerSaving;
+		}));
+		return pc;
+	}
+
+	// The gunners take applicants on day 28 of a Dragon Drop cup year (the cup keeps only the turn into the next cup year closed).
+	[Fact]
+	public void PlayerAppliesToTheGunnersAtTheirReception()
+	{
+		HumanData pc = resident();
+		Zone receipt = new GameObject("Receipt2") { tag = "Receipt2" }.AddComponent<Zone>();
+		int year = WorldData.SaveData.Today.ValueYear / 4 * 4 + 5;
+		WorldData.SaveData.Today = new GameDate(year, 0, GameDate.Hour.Morning, GameDate.Koku.Third);
+		Assert.True(pc.HumanObject.ZoneAction(receipt));
+		Assert.False(panel<GunnerReceiptPanel>().EntryButton.activeSelf);	// the cup year's first day is closed
+		Assert.Equal("Dragon cup year", panel<GunnerReceiptPanel>().TitleLabel.text);
+		panel<GunnerReceiptPanel>().CloseButtonClick();
+		WorldData.SaveData.Today = new GameDate(year, 28, GameDate.Hour.Morning, GameDate.Koku.Third);
+		Assert.True(pc.HumanObject.ZoneAction(receipt));
+		GunnerReceiptPanel desk = panel<GunnerReceiptPanel>();
+		Assert.True(desk.EntryButton.activeSelf);
+		desk.EntryButtonClick();
+		Assert.True(WorldData.Companys.Gunners.IsCandidate(pc));
+		Assert.False(desk.EntryButton.activeSelf);
+		desk.CloseButtonClick();
+		Object.Destroy(receipt.gameObject);
+		pc.ResetAction();
+	}
+
+	// The register lists every resident, then those of a name (either part, any case) or of a kind of home ("All houses": everyone).
+	[Fact]
+	public void RegisterOfResidentsFindsThemByNameAndHome()
+	{
+		HumanData pc = resident();
+		panel<AreaMainPanel>().KingdomInfoButtonClick();
+		panel<BoardMenuPanel>().RegisterButtonClick();
+		RegisterPanel register = panel<RegisterPanel>();
+		int all = WorldData.GetHumans().Count;	// the world has gone on a little: newcomers, the king ...
+		Assert.Equal(all, register.CellCount);
+		register.NameInput.value = "cOLe";
+		register.NameSearchButtonClick();
+		Assert.True(GameFixture.Until(() => register.CellCount == 1));
+		AreaData.HomeCategory home = AreaData.GetHomeKeyword(pc.HomeArea);
+		register.HomePullDown.value = AreaData.GetHomeCategoryLabel(home);
+		register.HomeSearchButtonClick();
+		Assert.True(GameFixture.Until(() => register.CellCount == WorldData.GetHumans().Count(h => AreaData.GetHomeKeyword(h.HomeArea) == home)));
+		register.HomePullDown.value = register.HomePullDown.items[0];
+		register.HomeSearchButtonClick();
+		Assert.True(GameFixture.Until(() => register.CellCount == WorldData.GetHumans().Count));
+		register.CloseButtonClick();
+		panel<BoardMenuPanel>().CloseButtonClick();
+	}
+}
