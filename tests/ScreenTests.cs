@@ -129,5 +129,30 @@ public class ScreenTests
 		for (int i = 0; i < 6 && !GameFixture.Until(() => battle.IsWin || battle.IsLose); i++) { }
 		Assert.True(battle.IsWin || battle.IsLose);
 		Assert.True(battle.Turn > 1);
+		// the slide-in of the result waits for the player's tap on the screen; then the area takes the battle's end
+		BattleMember me = battle.FindMember(pc.AnimalId);
+		int ore = pc.CountItem(700), exp = AnimalData.ParamCodes.Sum(c => pc.GetParam(c).TotalExp);
+		Assert.True(GameFixture.Until(() =>
+		{
+			shown<SlideInEffectPanel>()?.ScreenButtonClick();
+			return shown<BattleResultExpPanel>() != null || AreaController.Instance.CurrentBattleData == null;
+		}));
+		if (battle.IsWin)
+		{
+			// the result screen shows the exp earned; its close ends the battle: the exp and the shipped reward row's ore reach the player
+			BattleResultExpPanel result = shown<BattleResultExpPanel>();
+			Assert.Contains(AnimalData.ParamCodes, c => me.GetParamExp(c) > 0 && result.UpArrows[(int)c].activeSelf);
+			result.CloseButtonClick();
+			Assert.Equal(ore + 1, pc.CountItem(700));
+			Assert.True(AnimalData.ParamCodes.Sum(c => pc.GetParam(c).TotalExp) > exp);
+			shown<ItemGetPanel>().Close();
+		}
+		else Assert.Equal(pc.MaxFatigue, pc.NowFatigue);	// a lost fight leaves him worn out, with no reward
+		Assert.Null(AreaController.Instance.CurrentBattleData);
+		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);
+		Assert.True(GameFixture.Until(() => shown<BattlePanel>() == null));
 	}
+
+	/// <summary>The open panel of that script (only one the panel holds: a blank placeholder asked for another script takes it on).</summary>
+	static T shown<T>() where T : Component { return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).LastOrDefault(); }
 }

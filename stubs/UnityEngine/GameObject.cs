@@ -136,7 +136,9 @@ namespace UnityEngine
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
 				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
-			return AddComponent(type);
+			Component piece = AddComponent(type);
+			if (piece is Renderer r) r.sharedMaterial = new Material(Shader.Find("Standard"));	// an authored renderer carries its material
+			return piece;
 		}
 		public Component GetComponent(string type)
 		{

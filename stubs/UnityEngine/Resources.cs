@@ -178,8 +178,15 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (depth < 4 && Piece(ft)) f.SetValue(c, Child(owner, f.Name, ft, depth));
+					else if (depth < 4 && Piece(Concrete(ft))) f.SetValue(c, Child(owner, f.Name, Concrete(ft), depth));
 				}
+		}
+
+		// a field of the game's abstract script type (AbstractGauge) holds one of its scripts, the first by name: which one the prefab holds is not known
+		static Type Concrete(Type t)
+		{
+			if (!t.IsAbstract || t.Assembly == typeof(Object).Assembly || !typeof(MonoBehaviour).IsAssignableFrom(t)) return t;
+			return t.Assembly.GetTypes().Where(x => !x.IsAbstract && t.IsAssignableFrom(x)).OrderBy(x => x.Name, StringComparer.Ordinal).FirstOrDefault() ?? t;
 		}
 
 		// the script a cell template is asked for, with its fields filled
