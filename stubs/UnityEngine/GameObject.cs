@@ -135,7 +135,8 @@ namespace UnityEngine
 			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
-				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
+				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal)
+					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(type)) : null;	// one script of its kind, as the authored prefab
 			return AddComponent(type);
 		}
 		public Component GetComponent(string type)
