@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,9 +14,11 @@ public class PvpTests
 	{
 		string clock = Path.Combine(GameFixture.ServerFolder, "clock.json");
 		File.WriteAllText(clock, "{\"now\":\"2030-02-01 12:00:00\"}");	// the server's present in the weeks of the shipped arena (event 2)
+		var accounts = new uint[2];
 		try
 		{
 			GameFixture.LoginGuest();	// another account's player registered for the arena: the opponent
+			accounts[0] = WorldData.MyAccountNumber;
 			GameFixture.Masters();
 			HumanData pc = SocietyTests.FreshWorld();
 			var other = new UserArenaData(2);
@@ -25,6 +28,7 @@ public class PvpTests
 			pc.ChangeCurrentArea(AreaName.area_port1, false);
 			GameFixture.LoadPort();	// the player's own account, with one ticket
 			Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
+			accounts[1] = WorldData.MyAccountNumber;
 			UserArenaData.AddTicket(1);
 
 			pc.ChangeCurrentArea(AreaName.area_pvp_arena);
@@ -58,6 +62,7 @@ public class PvpTests
 		finally
 		{
 			File.Delete(clock);
+			foreach (uint account in accounts.Where(a => a != 0)) File.Delete(Path.Combine(GameFixture.ServerFolder, account.ToString(), "arena.json"));	// no player left registered for other tests' runs
 			GameFixture.LoginGuest();	// the machine's clock again, for the client too
 		}
 	}

@@ -78,7 +78,8 @@ public class UISprite : UIBasicSprite
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName = "";
 
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	// a blank prefab's sprite draws from a blank atlas (no sprites), as an authored sprite from its atlas
+	public UIAtlas atlas { get { if (mAtlas == null && gameObject.m_placeholder) mAtlas = new GameObject("Atlas", false).AddComponent<UIAtlas>(); return mAtlas; } set { mAtlas = value; } }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
 }
 

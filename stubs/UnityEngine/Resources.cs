@@ -185,7 +185,7 @@ namespace UnityEngine
 		// the script a cell template is asked for, with its fields filled
 		internal static Component Filled(GameObject owner, Component script)
 		{
-			if (script is MonoBehaviour) Fill(owner, script, 1);
+			if (script is MonoBehaviour) foreach (MonoBehaviour m in owner.GetComponents<MonoBehaviour>()) Fill(owner, m, 1);	// with the scripts it requires
 			return script;
 		}
 
