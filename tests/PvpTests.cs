@@ -29,7 +29,7 @@ public class PvpTests
 			GameFixture.LoadPort();	// the player's own account, with one ticket
 			Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 			accounts[1] = WorldData.MyAccountNumber;
-			UserArenaData.AddTicket(1);
+			pc.AddItem(ItemLabel.PvpTicket, 1);
 
 			pc.ChangeCurrentArea(AreaName.area_pvp_arena);
 			Assert.True(GameFixture.Until(() => panel<LimitedEventPortalPanel>() != null));
