@@ -90,7 +90,8 @@ static class Program
 			if (WorldData.IsSceneAreaOrDungeon(sceneName))
 			{
 				new GameObject("AreaController");
-				new GameObject("Field").tag = "Field";	// the ground the area camera and player stand on
+				var field = new GameObject("Field") { tag = "Field" };	// the ground the area camera and player stand on
+				if (sceneName.StartsWith("dungeon_")) new GameObject("stage").transform.SetParent(field.transform);	// a dungeon's floor tile the party walks over
 			}
 			break;
 		}

@@ -136,7 +136,14 @@ namespace UnityEngine
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
 				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal) ? Resources.Filled(this, AddComponent(type)) : null;
-			return AddComponent(type);
+			return Authored(AddComponent(type));
+		}
+		// What an authored piece comes with: a renderer its (blank) material, a sprite its (blank) atlas.
+		internal static Component Authored(Component piece)
+		{
+			if (piece is Renderer r) r.sharedMaterial = new Material((Shader)null);
+			if (piece is UISprite s) s.atlas = new GameObject("Atlas", false).AddComponent<UIAtlas>();
+			return piece;
 		}
 		public Component GetComponent(string type)
 		{

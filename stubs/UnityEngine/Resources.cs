@@ -158,7 +158,7 @@ namespace UnityEngine
 		}
 
 		// Serialized fields of a fresh prefab script hold what the engine would give them:
-		// blank child objects for object references (four levels deep), empty strings, arrays and lists.
+		// blank child objects for object references (four levels deep), or the script of that kind above it, empty strings, arrays and lists.
 		// Fields of the engine's own stand-ins keep their constructor values.
 		static void Fill(GameObject owner, Component c, int depth)
 		{
@@ -178,14 +178,22 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (Up(owner, ft) is Component up) f.SetValue(c, up);	// a part's link back to the script above it (its panel)
 					else if (depth < 4 && Piece(ft)) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
 		}
 
-		// the script a cell template is asked for, with its fields filled
+		static Component Up(GameObject owner, Type t)
+		{
+			if (t.Assembly == typeof(Object).Assembly) return null;
+			for (Transform p = owner.transform.m_parent; p != null; p = p.m_parent) foreach (Component c in p.m_go.m_components) if (t.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		// the script a cell template is asked for, with its fields (and those of the scripts it requires) filled
 		internal static Component Filled(GameObject owner, Component script)
 		{
-			if (script is MonoBehaviour) Fill(owner, script, 1);
+			if (script is MonoBehaviour) foreach (MonoBehaviour m in owner.GetComponents<MonoBehaviour>()) Fill(owner, m, 1);	// with the scripts it requires
 			return script;
 		}
 
@@ -197,7 +205,7 @@ namespace UnityEngine
 			var child = new GameObject(name, false) { m_placeholder = true, m_carries = name.Contains("Template") ? "Cell" : null };
 			child.transform.SetParentInternal(owner.transform, false);
 			if (type == typeof(GameObject)) return child;
-			Component added = child.AddComponent(type);
+			Component added = GameObject.Authored(child.AddComponent(type));
 			foreach (MonoBehaviour m in child.GetComponents<MonoBehaviour>()) Fill(child, m, depth + 1);	// with the scripts it requires
 			return added;
 		}
