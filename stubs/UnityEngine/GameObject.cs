@@ -137,8 +137,12 @@ namespace UnityEngine
 			if (type.Assembly != typeof(GameObject).Assembly)
 				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal)
 					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(type)) : null;	// one script of its kind, as the authored prefab
-			Component piece = AddComponent(type);
-			if (piece is Renderer r) r.sharedMaterial = new Material(Shader.Find("Standard"));	// an authored renderer carries its material
+			return Authored(AddComponent(type));
+		}
+		// What an authored piece comes with: a renderer its (blank) material (a sprite's blank atlas: UISprite.atlas).
+		internal static Component Authored(Component piece)
+		{
+			if (piece is Renderer r) r.sharedMaterial = new Material((Shader)null);
 			return piece;
 		}
 		public Component GetComponent(string type)
