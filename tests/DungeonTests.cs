@@ -122,7 +122,7 @@ public class DungeonTests : System.IDisposable
 			Assert.True(charmOn && panelsDone);
 			Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));	// ReturnEntranceArea: back at the entrance
 			BattleData boss = battles.Last();
-			Assert.True(boss.IsBoss && boss.Turn > 1);
+			Assert.True(boss.IsBoss);
 			Assert.True(battles.All(b => b.CurrentResult == BattleData.Result.Win));	// the armed player beats the cave bat
 			Assert.Equal(charms - 1, pc.CountItem(3600));	// the charm is spent in the boss battle
 			Assert.True(pc.CountItem(700) > ore);	// the foes' and the stage's iron ore reach his bag

@@ -96,8 +96,8 @@ public class ScreenTests
 	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
 	{
 		HumanData pc = resident(5);
-		// a house of the street other than his own (the world holds no one else: it is free)
-		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F }.First(h => h != pc.HomeArea);
+		// a house of the street no one lives in (a newcomer may have taken the other one)
+		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F, AreaName.area_castletown_1_3_1F }.First(h => WorldData.GetHumans().All(m => m.HomeArea != h));
 		int price = AreaData.HomePrice(Plate.House, pc);
 		Assert.Equal(1000, price);
 		pc.AddMoney(price - pc.Money + 200);
@@ -134,25 +134,22 @@ public class ScreenTests
 		int ore = pc.CountItem(700), exp = AnimalData.ParamCodes.Sum(c => pc.GetParam(c).TotalExp);
 		Assert.True(GameFixture.Until(() =>
 		{
-			shown<SlideInEffectPanel>()?.ScreenButtonClick();
-			return shown<BattleResultExpPanel>() != null || AreaController.Instance.CurrentBattleData == null;
+			panel<SlideInEffectPanel>()?.ScreenButtonClick();
+			return panel<BattleResultExpPanel>() != null || AreaController.Instance.CurrentBattleData == null;
 		}));
 		if (battle.IsWin)
 		{
 			// the result screen shows the exp earned; its close ends the battle: the exp and the shipped reward row's ore reach the player
-			BattleResultExpPanel result = shown<BattleResultExpPanel>();
+			BattleResultExpPanel result = panel<BattleResultExpPanel>();
 			Assert.Contains(AnimalData.ParamCodes, c => me.GetParamExp(c) > 0 && result.UpArrows[(int)c].activeSelf);
 			result.CloseButtonClick();
 			Assert.Equal(ore + 1, pc.CountItem(700));
 			Assert.True(AnimalData.ParamCodes.Sum(c => pc.GetParam(c).TotalExp) > exp);
-			shown<ItemGetPanel>().Close();
+			panel<ItemGetPanel>().Close();
 		}
 		else Assert.Equal(pc.MaxFatigue, pc.NowFatigue);	// a lost fight leaves him worn out, with no reward
 		Assert.Null(AreaController.Instance.CurrentBattleData);
 		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);
-		Assert.True(GameFixture.Until(() => shown<BattlePanel>() == null));
+		Assert.True(GameFixture.Until(() => panel<BattlePanel>() == null));
 	}
-
-	/// <summary>The open panel of that script (only one the panel holds: a blank placeholder asked for another script takes it on).</summary>
-	static T shown<T>() where T : Component { return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).LastOrDefault(); }
 }
