@@ -66,7 +66,7 @@ public class DungeonTests : System.IDisposable
 		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && pc.HumanObject != null));
 	}
 
-	static T open<T>() where T : Component { return Engine.Objects.Where(g => g.activeInHierarchy && g.name.EndsWith("(Clone)")).SelectMany(g => g.GetComponents<T>()).LastOrDefault(); }
+	static T open<T>() where T : Component { return LifeTests.panel<T>(); }
 
 	[Fact]
 	public void PartyWalksFightsByTurnsAndTheBossAfterTheAmuletListAndBringsTheRewardBack()

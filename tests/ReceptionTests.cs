@@ -12,16 +12,9 @@ public class ReceptionTests
 	/// <summary>A resident player walking in the port of a fresh world with one villager, Bob Cole (the arrival's save done).</summary>
 	static HumanData resident()
 	{
-		HumanData pc = SocietyTests.FreshWorld(ProfileData.SexCode.Male, true);
+		HumanData pc = ScreenTests.resident(5);
 		SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
-		pc.ChangeCurrentArea(AreaName.area_port1, false);
-		GameFixture.LoadPort();
-		Assert.True(GameFixture.Until(() =>
-		{
-			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
-			foreach (AbstractPanel open in Object.FindObjectsOfType<AbstractPanel>().Where(p => !(p is AreaMainPanel) && !(p is MicroAlertPanel)).ToList()) open.Close();
-			return LifeTests.inArea(AreaName.area_port1) && AreaController.Instance.CurrentState == AreaController.State.Walking && !AbstractRoot.Find().NowServerSaving;
-		}));
+		Assert.True(GameFixture.Until(() => !AbstractRoot.Find().NowServerSaving));
 		return pc;
 	}
 

@@ -48,7 +48,7 @@ public class ScreenTests
 	}
 
 	/// <summary>A resident player (a house of his own, so he may move) in the port, on the given day of a year without the Dragon Drop cup.</summary>
-	static HumanData resident(int day)
+	internal static HumanData resident(int day)
 	{
 		HumanData pc = SocietyTests.FreshWorld(ProfileData.SexCode.Male, true);
 		pc.ChangeCurrentArea(AreaName.area_port1, false);

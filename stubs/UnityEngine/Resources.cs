@@ -179,7 +179,7 @@ namespace UnityEngine
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 					else if (Up(owner, ft) is Component up) f.SetValue(c, up);	// a part's link back to the script above it (its panel)
-					else if (depth < 4 && Piece(Concrete(ft))) f.SetValue(c, Child(owner, f.Name, Concrete(ft), depth));
+					else if (depth < 4 && Piece(ft = Concrete(ft))) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
 		}
 
@@ -209,7 +209,7 @@ namespace UnityEngine
 		// a blank child object, or the piece of that type on it (its own fields filled in turn)
 		static object Child(GameObject owner, string name, Type type, int depth)
 		{
-			var child = new GameObject(name, false) { m_placeholder = true, m_carries = name.Contains("Template") ? "Cell" : null };
+			var child = GameObject.Blank(name);
 			child.transform.SetParentInternal(owner.transform, false);
 			if (type == typeof(GameObject)) return child;
 			Component added = GameObject.Authored(child.AddComponent(type));

@@ -60,7 +60,7 @@ namespace UnityEngine
 				foreach (Transform c in cur.m_children) if (c.m_go.name == part && !c.m_destroyed) { next = c; break; }
 				if (next == null && cur.m_go.m_placeholder)
 				{
-					GameObject blank = new GameObject(part, false) { m_placeholder = true, m_carries = part.Contains("Template") ? "Cell" : null };	// a cell template carries its cell script
+					GameObject blank = GameObject.Blank(part);
 					blank.m_transform.SetParentInternal(cur, false);
 					if (cur.m_go.m_registered) blank.RegisterTree();
 					next = blank.m_transform;
