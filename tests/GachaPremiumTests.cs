@@ -101,5 +101,11 @@ public class GachaPremiumTests : IDisposable
 		Assert.InRange(PremiumData.RemainTotalDays, 29, 30);
 		Assert.Contains("\"gem\": \"200\"", File.ReadAllText(userTable("gem")));
 		Assert.Equal(0, pc.CountItem(Pass));	// premium is a date, not a bag item
+
+		DateTime end = PremiumData.LimitDate;
+		PremiumData.CleanCache();	// the next start: the title forgets it and logs the account in
+		Assert.False(GameFixture.Send(new LoginRequest(WorldData.LoadLocalAccount(), null, null)).IsError);
+		Assert.True(PremiumData.IsPremium);
+		Assert.Equal(end, PremiumData.LimitDate);
 	}
 }

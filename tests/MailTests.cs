@@ -30,7 +30,8 @@ public class MailTests : IDisposable
 
 	SerialCodeInputPanel redeem(string code)
 	{
-		var panel = root.AddSerialCodeInputPanel().GetComponent<SerialCodeInputPanel>();
+		root.AddInfoMenuPanel().GetComponent<InfoMenuPanel>().SerialCodeInputButtonClick();
+		var panel = root.FindPanels<SerialCodeInputPanel>().Last();
 		panel.InputField.value = code;
 		panel.DecisionButtonClick();
 		GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);

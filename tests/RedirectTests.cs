@@ -26,7 +26,7 @@ public class RedirectTests : IDisposable
 
 	public void Dispose()
 	{
-		GameServer.ServerVersion = "1812171733";
+		File.Delete(Path.Combine(GameFixture.ServerFolder, "version.json"));
 		File.Delete(Path.Combine(GameFixture.ServerFolder, "maintenance.json"));
 		GameFixture.System.GoTitle();
 		GameFixture.Until(() => SceneManager.GetActiveScene().name == "Title");
@@ -42,7 +42,7 @@ public class RedirectTests : IDisposable
 	[Fact]
 	public void UnknownServerVersionSendsToVersionUp()
 	{
-		GameServer.ServerVersion = "1901010000";
+		File.WriteAllText(Path.Combine(GameFixture.ServerFolder, "version.json"), "{\"version\":\"1901010000\"}");	// a newer server
 		var check = GameFixture.Send(new MasterCheckRequest());
 		Assert.True(check.IsError);
 		Assert.True(check.IsMaintenance);

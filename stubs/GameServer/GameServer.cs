@@ -12,7 +12,7 @@ using Newtonsoft.Json.Linq;
 
 public static class GameServer
 {
-	/// <summary>The server version sent with every answer; the client accepts the ones in HttpRequest.ok_server_ver.</summary>
+	/// <summary>The server version sent with every answer (version.json of the data folder replaces it); the client accepts the ones in HttpRequest.ok_server_ver.</summary>
 	public static string ServerVersion = "1812171733";
 	const string Done = "Done.";
 
@@ -122,11 +122,12 @@ public static class GameServer
 			if (result is JObject && result["user_id"] != null) arg["user_id"] = result["user_id"];	// a login names its account
 			if (result is JObject && result["crypt_key"] != null) arg["crypt_key"] = result["crypt_key"];
 		}
-		string service;
+		string service, version;
 		lock (gate) service = (string)readJson(Path.Combine(dataFolder, "service.json"))["service"] ?? "Release";	// service.json ({"service":"Pending"}) in the data folder: the state the client takes (WorldData.IsPending)
+		lock (gate) version = (string)readJson(Path.Combine(dataFolder, "version.json"))["version"] ?? ServerVersion;	// version.json ({"version":"1901010000"}) in the data folder: the server version sent while it is there
 		var reply = new JObject();
 		reply["info"] = new JObject {
-			["$_sys_ver_$"] = ServerVersion,
+			["$_sys_ver_$"] = version,
 			["$_sys_time_$"] = new DateTimeOffset(UtcNow).ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
 			["$_sys_result_$"] = error ?? Done,
 			["$_sys_service_$"] = service,
@@ -252,6 +253,7 @@ public static class GameServer
 			["boost_limit_date"] = readJson(Path.Combine(dataFolder, id, "boost.json"))["boost"] ?? "0000-00-00 00:00:00",	// a running boost outlives the session
 			["gem_data"] = gemData(id),
 			["nick_name"] = account["nick_name"],
+			["premium"] = readJson(Path.Combine(dataFolder, id, "premium.json"))["premium"],	// the premium end bought (premium.php) outlives the session
 		};
 	}
 
