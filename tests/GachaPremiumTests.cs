@@ -7,7 +7,7 @@ using Xunit;
 
 // The gacha (J26) and premium (J28) against the server's stand-in: gacha tickets are charged items kept on the server
 // (user_item), a draw (gacha.php) spends them there and mails the prizes; premium is bought as an item of the charges
-// shop and its end date comes only from the server's answer (premium.php).
+// shop and its end date comes only from the server's answer (premium.php, and the login's at the next start).
 [Collection("Game")]
 public class GachaPremiumTests : IDisposable
 {
