@@ -65,10 +65,10 @@ public class AdManager {
 		}
 	}
 
-	public static void BuyItem(MasterShop shop, System.Action ok = null)
+	public static bool BuyItem(MasterShop shop, System.Action ok = null)
 	{
 		if (shop == null)
-			return;
+			return false;
 
 		if (Advertisement.IsReady()) {
 			ShowOptions options = new ShowOptions();
@@ -87,7 +87,9 @@ public class AdManager {
 			};
 
 			Advertisement.Show (null, options);
+			return true;
 		}
+		return false;
 	}
 
 	public static void UpdateAdsInfo(int adLeft)

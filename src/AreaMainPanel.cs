@@ -929,7 +929,7 @@ public class AreaMainPanel : AbstractPanel
         if (isEnableButtons)
         {
             areaRoot.AddItemSelectListPanel(
-                FilterChangeMode.LeftAndRight, 
+                FilterChangeMode.Item, 
 				f => (f.Type == ItemType.Summons),
                 boostItemUsed,
                 true,

@@ -4,6 +4,5 @@
 public enum FilterChangeMode
 {
 	Item,
-	Food,
-	LeftAndRight
+	Food
 }

@@ -31,6 +31,8 @@ public class MailInputPanel : AbstractPanel
 
 	private string notEmptyMark;
 
+	private bool isToListLoaded;
+
 	private int limitSubject
 	{
 		get
@@ -55,20 +57,20 @@ public class MailInputPanel : AbstractPanel
 		// These entries stand until the alliance list has loaded, and are then replaced in Update.
 		this.toList.Add("サポート");
 		this.toList.Add(WorldData.MyAccountName);
+		this.notEmptyMark = SystemTextExt.GetText(SystemText.NotEmptyMark);
 	}
 
 	private void Start()
 	{
-		this.notEmptyMark = SystemTextExt.GetText(SystemText.NotEmptyMark);
 		new UserAllianceRequest(this.allianceMng);
 	}
 
 	private void Update()
 	{
-		// The list is rebuilt on every frame once loading has ended, which also clears the
-		// selected recipient each time.
-		if (this.allianceMng.IsLoadEnd)
+		// The list is rebuilt once, when loading has ended.
+		if (this.allianceMng.IsLoadEnd && !this.isToListLoaded)
 		{
+			this.isToListLoaded = true;
 			this.toList = new List<string>();
 			foreach (AllianceData allianceData in this.allianceMng.AllianceList)
 			{

@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// 闘技場の対戦準備パネル
 /// Shows the arena run so far (tickets left, points, battles won) and starts the next fight: the
-/// start button pays one ticket through the start delegate (AreaController.pvpStartPay). Closing
-/// the panel ends the run with its results (the close delegate).
+/// start button pays one ticket through the start delegate (AreaController.pvpStartPay), and does
+/// nothing with no ticket held. Closing the panel asks first, then ends the run with its results
+/// (the close delegate).
 /// </summary>
 public class PvpPreparePanel : AbstractPanel
 {
@@ -31,20 +32,20 @@ public class PvpPreparePanel : AbstractPanel
 			TicketLabel.text = UserArenaData.CountTickets.ToString();
 		}
 		if (PointLabel != null) {
-			PointLabel.text = arenaData.CurrentScore.ToString();
+			PointLabel.text = string.Format(SystemTextExt.GetText(SystemText.PvpPrepareNowPoint), arenaData.CurrentScore);
 		}
 		if (WinningCountLabel != null) {
-			WinningCountLabel.text = arenaData.CountBattles.ToString();
+			WinningCountLabel.text = (arenaData.CountBattles == 0) ? SystemTextExt.GetText(SystemText.PvpPrepareWinningCountFirst) : string.Format(SystemTextExt.GetText(SystemText.PvpPrepareWinningCountFormat), arenaData.CountBattles);
 		}
 		if (WinningBonusLabel != null) {
-			WinningBonusLabel.text = arenaData.WinBonus(arenaData.CountBattles + 1).ToString();
+			WinningBonusLabel.text = string.Format(SystemTextExt.GetText(SystemText.PvpPrepareWinningBonus), arenaData.WinBonus(arenaData.CountBattles + 1));
 		}
 	}
 
-	// 対戦開始(チケット1枚を支払う)
+	// 対戦開始(チケット1枚を支払う、無ければ何もしない)
 	public void StartButtonClick()
 	{
-		if (startDelegate != null) {
+		if (startDelegate != null && UserArenaData.CountTickets > 0) {
 			playSE("se_ok");
 			AbstractRoot.PvpStartDelegate start = startDelegate;
 			startDelegate = null;
@@ -53,5 +54,21 @@ public class PvpPreparePanel : AbstractPanel
 			Close();
 			start(1, 0, 0, 0);
 		}
+	}
+
+	// 退場の確認
+	public override void CloseButtonClick()
+	{
+		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.PvpPrepareLeaveConfirm), new AlertPanel.ButtonParam[]
+		{
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), null, null, isClose: true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "leaveYesButtonClick", isClose: true, AtlasImage.button_foot_green)
+		}, SystemTextExt.GetText(SystemText.PvpPrepareLeaveMessage));
+		playSE("se_ok");
+	}
+
+	private void leaveYesButtonClick()
+	{
+		base.CloseButtonClick();
 	}
 }

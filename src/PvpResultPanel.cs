@@ -19,7 +19,7 @@ public class PvpResultPanel : AbstractPanel
 		initialize();
 
 		if (PointLabel != null) {
-			PointLabel.text = arenaData.CurrentScore.ToString();
+			PointLabel.text = string.Format(SystemTextExt.GetText(SystemText.PvpBattleScore), arenaData.CurrentScore);
 		}
 		if (WinningCountLabel != null) {
 			WinningCountLabel.text = arenaData.CountBattles.ToString();

@@ -327,11 +327,12 @@ public class ShopData
 					case CurrencyUnit.Ad:
 						if (man.IsPlayer)
 						{
-							AdManager.BuyItem(shop, () =>
+							if (!AdManager.BuyItem(shop, () =>
 								{
 									// アイテムを随時補充しないので常に更新
 									ZoneAdsItem.GetAdsItem();
-								});
+								}))
+								return false;
 						}
 
 						break;

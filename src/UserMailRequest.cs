@@ -245,5 +245,7 @@ public class UserMailRequest : UserRequest {
 	}
 
 	private void sendSuccess() {
+		WorldData.PlayerData.AddItem(uint.Parse(this.Param["mail_item"]), -int.Parse(this.Param["mail_count"]));
+		WorldData.SavePC(false, false);
 	}
 }

@@ -29,13 +29,25 @@ public class PvpTests
 			GameFixture.LoadPort();	// the player's own account, with one ticket
 			Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 			accounts[1] = WorldData.MyAccountNumber;
-			pc.AddItem(ItemLabel.PvpTicket, 1);
 
 			pc.ChangeCurrentArea(AreaName.area_pvp_arena);
 			Assert.True(GameFixture.Until(() => panel<LimitedEventPortalPanel>() != null));
 			panel<LimitedEventPortalCell>().DecisionButtonClick();	// the player himself (slot 0) enters
 			Assert.True(GameFixture.Until(() => panel<PvpPreparePanel>() != null));
-			panel<PvpPreparePanel>().StartButtonClick();
+			PvpPreparePanel prepare = panel<PvpPreparePanel>();
+			Assert.Equal("Points: 0", prepare.PointLabel.text);
+			Assert.Equal("First fight", prepare.WinningCountLabel.text);
+			Assert.StartsWith("Next win bonus: ", prepare.WinningBonusLabel.text);
+			GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
+			prepare.StartButtonClick();	// no ticket: no pay sent, the panel stays
+			Assert.False(GameFixture.System.HttpManager.IsCommunication);
+			prepare.CloseButtonClick();	// asks before leaving; No stays
+			Assert.Contains(SystemText.PvpPrepareLeaveConfirm.GetText(), panel<AlertPanel>().MessageLabel.text.Replace("\n", " "));
+			panel<AlertPanel>().Button1Click();
+			Assert.Same(prepare, panel<PvpPreparePanel>());
+			pc.AddItem(ItemLabel.PvpTicket, 1);
+			GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
+			prepare.StartButtonClick();
 			Assert.True(GameFixture.Until(() => panel<BattlePanel>() != null && panel<BattlePanel>().IsShowAttackMenu));
 			BattleData battle = AreaController.Instance.CurrentBattleData;
 			panel<BattlePanel>().StartAutoBattleButtonClick();
@@ -50,11 +62,12 @@ public class PvpTests
 				Assert.True(GameFixture.Until(() => panel<PvpPreparePanel>() != null));
 				Assert.Equal(UserArenaData.StatusArena.Entry, arena.Status);
 				panel<PvpPreparePanel>().CloseButtonClick();
+				panel<AlertPanel>().Button2Click();	// Yes
 			}
 			Assert.True(GameFixture.Until(() => panel<PvpResultPanel>() != null));
 			Assert.Equal(1, arena.CountBattles);
 			Assert.Equal(won, arena.CurrentScore > 0);	// the opponent's power, when won
-			Assert.Equal(arena.CurrentScore.ToString(), panel<PvpResultPanel>().PointLabel.text);
+			Assert.Equal("Points won: " + arena.CurrentScore, panel<PvpResultPanel>().PointLabel.text);
 			Assert.Equal(0, UserArenaData.CountTickets);	// the fight took the ticket
 			panel<PvpResultPanel>().Close();	// the player leaves the arena
 			Assert.True(GameFixture.Until(() => LifeTests.inArea(pc.NowArea) && !AreaController.Instance.IsPvpArea));
