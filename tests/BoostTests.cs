@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +64,22 @@ public class BoostTests : IDisposable
 		GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1801);
 		Assert.False(WorldData.IsBoost);
 		Assert.Equal(0f, WorldData.LeftBoost);
+	}
+
+	[Fact]
+	public void HeldSummonIsOfferedAndUsedFromTheBoostMenu()
+	{
+		UnityEngine.Object.Destroy(root.gameObject);	// the port's own root instead
+		WorldData.ResumeAllAnimals(WorldData.PauseMode.None);	// the shop pause of a confirm panel left with its root
+		ScreenTests.port();
+		WorldData.PlayerData.AddItem(Summon, 1);
+		LifeTests.panel<AreaMainPanel>().BoostButtonClick();
+		ItemSelectListPanel list = LifeTests.panel<ItemSelectListPanel>();
+		list.SelectCell(list.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == Summon));
+		LifeTests.panel<ItemUseConfirmPanel>().UseButtonClick();
+		idle();
+		Assert.True(WorldData.IsBoost);
+		Assert.Equal(0, WorldData.PlayerData.CountItem(Summon));
 	}
 
 	[Fact]

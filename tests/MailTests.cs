@@ -54,6 +54,48 @@ public class MailTests : IDisposable
 	}
 
 	[Fact]
+	public void MailWithAnItemGoesToAnAllyAndTheItemLeavesTheBag()
+	{
+		// an ally: another account this one asks (alliance.php Allow) and that allows it
+		var ally = WorldData.LoadLocalAccount();
+		uint allyId = WorldData.MyAccountNumber;
+		string allyName = WorldData.MyAccountName;
+		GameFixture.LoginGuest();
+		var me = WorldData.LoadLocalAccount();
+		var alliances = new AllianceManager();
+		GameFixture.Send(new UserAllianceRequest(alliances, new AllianceData(allyId, 0u, AllianceData.IndexLevel.Allow, allyName), UserAllianceRequest.Command.Allow));
+		GameFixture.Send(new LoginRequest(ally, null, null));
+		GameFixture.Send(new UserAllianceRequest(alliances));
+		GameFixture.Send(new UserAllianceRequest(alliances, alliances.AllianceList.Single(), UserAllianceRequest.Command.Allow));
+		GameFixture.Send(new LoginRequest(me, null, null));
+		GameFixture.Masters();
+		HumanData pc = WorldData.PlayerData;
+		MasterItem gift = Master.GetItemRecord(1);
+		pc.AddItem(gift.Id, 2 - pc.CountItem(gift.Id));
+
+		root.AddMailPanel().GetComponent<MailPanel>().CreateButtonClick();
+		MailInputPanel input = root.FindPanels<MailInputPanel>().Single();
+		Assert.Equal("None", input.PopupListAttach.items[0]);
+		Assert.True(GameFixture.Until(() => input.PopupListTo.items.Contains(allyName)));
+		input.PopupListTo.value = allyName;
+		input.PopupListAttach.value = gift.Name;
+		input.transform.Find("SubjectInputField").GetComponent<UIInput>().value = "Hello";
+		input.transform.Find("BodyInputField").GetComponent<UIInput>().value = "A gift.";
+		Engine.Step(0.1f);	// frames on: the pick stays
+		input.SendButtonClick();
+		root.FindPanels<AlertPanel>().Last().Button2Click();	// Yes
+		GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
+		Assert.Equal(1, pc.CountItem(gift.Id));
+
+		GameFixture.Send(new LoginRequest(ally, null, null));
+		User.Mail = null;
+		Assert.False(GameFixture.Send(new UserMailRequest()).IsError);
+		MailData mail = User.Mail.Single();
+		Assert.Equal(gift.Id, mail.ItemId);
+		Assert.Equal(1, mail.Item.Count);
+	}
+
+	[Fact]
 	public void CodeIsCheckedOnTheDeviceAndUnknownCodesAreRefused()
 	{
 		var panel = root.AddSerialCodeInputPanel().GetComponent<SerialCodeInputPanel>();

@@ -7,6 +7,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 // Buying gems with real money (J27) through the billing stand-in: only a paid purchase adds gems and saves them on the server (gem.php).
+// A reward ad (J29) through the ads stand-in, which has no ad to show.
 [Collection("Game")]
 public class PurchaseTests : IDisposable
 {
@@ -60,6 +61,22 @@ public class PurchaseTests : IDisposable
 		buy(Unity5Purchase.ListGems.Last());
 		Assert.Equal(300, ValbenixGem.GetGemCount());
 		Assert.Empty(gemSaves().Except(before));
+	}
+
+	[Fact]
+	public void AdThatCannotShowSaysSoAndGrantsNothing()
+	{
+		GameFixture.Masters();
+		HumanData pc = WorldData.PlayerData;
+		int bait = pc.CountItem(ItemLabel.FishingBait);
+		MasterShop ad = Master.FindMasterShop(10003);	// fishing bait x5 for an ad in the gem shop (100)
+		var list = root.AddPanel("ChargesShopListPanel").GetComponent<ChargesShopListPanel>();	// its cell of the ad, tapped
+		var cell = Resources.Load<GameObject>("ChargesShopListCell").GetComponent<ChargesShopListCell>();
+		cell.Initialize(list, ad);
+		list.SelectCell(cell);
+		Assert.Contains(SystemText.CannotAdShow.GetText(), root.FindPanels<AlertPanel>().Single().MessageLabel.text.Replace("\n", " "));
+		Engine.Step(0.1f);
+		Assert.Equal(bait, pc.CountItem(ItemLabel.FishingBait));
 	}
 
 	[Fact]

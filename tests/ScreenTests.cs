@@ -10,7 +10,7 @@ public class ScreenTests
 	static T panel<T>() where T : Component { return LifeTests.panel<T>(); }
 
 	/// <summary>The player in the port, walking.</summary>
-	static HumanData port()
+	internal static HumanData port()
 	{
 		GameFixture.EnterPort();
 		// the morning report, the login bonus and what other test classes left open, closed as the player closes them
