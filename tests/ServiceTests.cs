@@ -71,7 +71,7 @@ public class ServiceTests : IDisposable
 		HumanData pc = WorldData.PlayerData;
 		int before = pc.CountItem(shop.ArticleId);
 
-		Assert.True(ShopData.Buy(pc, shop, 1));	// no ad to show: nothing happens
+		Assert.False(ShopData.Buy(pc, shop, 1));	// no ad to show: refused, nothing happens
 		Assert.False(AdManager.IsCommunication);
 		Assert.Equal(before, pc.CountItem(shop.ArticleId));
 
