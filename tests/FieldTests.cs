@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot (J20), the limited-time
-// event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it); the rows are the
-// server's shipped ones (the fishing bait's lottery, the wheat, the events).
+// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot and on the family's farm
+// (J20), the limited-time event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it;
+// the farm is in area_castletown_1); the rows are the server's shipped ones (the fishing bait's lottery, the wheat, the events).
 [Collection("Game")]
 public class FieldTests : IDisposable
 {
@@ -161,6 +162,61 @@ public class FieldTests : IDisposable
 		Assert.False(plot.Data.IsCrop);
 		Assert.Equal(GardenStage.None, plot.CurrentStage);
 		UnityEngine.Object.Destroy(plot.gameObject);
+	}
+
+	// The player's family farm in the castle town street (a farm row of Text/FarmData): a seed from the flower shop is sown,
+	// tended and harvested through the soil's zone as the player taps it (Human.ZoneAction, its motion ending in EndWheatAction).
+	[Fact]
+	public void SeedFromTheShopIsSownTendedAndHarvestedOnTheFamilysFarm()
+	{
+		pc.Money = 100;
+		MasterShop offer = new ShopData(ShopData.FlowerShopId, pc).ListShop.Single(s => s.ArticleId == Seed);
+		((AreaRoot)AbstractRoot.Find()).AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.Equal(1, pc.CountItem(Seed));
+		WorldData.FarmDatas.HaveOwn(pc);	// a family's farm, as it is given when the family settles (a villager, a new house, a marriage)
+		AreaName farm = WorldData.FarmDatas.Find(pc, GardenType.Wheat);
+		Assert.Equal(AreaName.area_castletown_1, farm);
+		pc.ChangeCurrentArea(farm, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(farm)));
+		// the scene's farm block and soil as authored: block 2 of the first farm (its wheat) holds soil 1
+		var block = new GameObject("farm_2");
+		var soil = new GameObject("1");
+		soil.transform.SetParent(block.transform);
+		block.AddComponent<ZoneFarm>();
+		Engine.Step(0.1f);
+		ZoneGarden plot = soil.GetComponent<ZoneGarden>();
+		Assert.True(plot.IsMyGarden(pc));
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, 24, GameDate.Hour.Afternoon);	// wheat is sown in winter
+		Func<bool> work = () => { for (int i = 0; i < 200 && pc.IsWorkingMotion; i++) Engine.Step(0.1f); return !pc.IsWorkingMotion; };
+
+		Assert.False(pc.HumanObject.ZoneAction(plot));	// empty hands: the bag's seeds are offered
+		SeedItemListPanel seeds = LifeTests.panel<SeedItemListPanel>();
+		Engine.Step(0.1f);
+		seeds.SelectCell(seeds.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == Seed));
+		LifeTests.panel<ItemUseConfirmPanel>().UseButtonClick();
+		Assert.True(work());
+		Assert.Equal(GardenStage.Seed, plot.CurrentStage);
+		Assert.Equal(0, pc.CountItem(Seed));
+
+		Assert.True(pc.HumanObject.ZoneAction(plot));	// watered
+		Assert.True(work());
+		Assert.Equal(1, plot.Data.CarePoint);
+
+		int start = WorldData.SaveData.Today.Value;
+		for (int day = 1; day <= 2; day++)
+		{
+			WorldData.SaveData.Today = new GameDate(new GameDate(start).AddDay(day));
+			Engine.Step(0.1f);	// the soil looks at its days each frame
+			Engine.Step(0.1f);
+		}
+		Assert.Equal(GardenStage.Harvest, plot.CurrentStage);
+		Assert.True(pc.HumanObject.ZoneAction(plot));
+		Assert.True(work());
+		Assert.Contains(pc.CountItem(Barley), new[] { 1, 3 });	// its fail lottery or its harvest
+		Assert.Equal(GardenStage.None, plot.CurrentStage);
+		UnityEngine.Object.Destroy(block);
+		pc.ChangeCurrentArea(AreaName.area_port1, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 	}
 
 	[Fact]
