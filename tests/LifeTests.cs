@@ -154,6 +154,22 @@ public class LifeTests
 		Assert.True(kokus(() => WorldData.SaveData.Today.Value > paused));
 	}
 
+	[Fact]
+	public void TwoDaysInThePortBringMoreThanOneKindOfWeather()
+	{
+		life();
+		int end = WorldData.SaveData.Today.Value + 2 * 4 * 4;	// two days of four hours of four koku
+		var seen = new System.Collections.Generic.HashSet<WeatherData.WeatherType>();
+		Assert.True(kokus(() =>
+		{
+			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+			seen.Add(WorldData.CurrentWeather);	// the port's (Plain) weather, drawn anew each hour
+			return WorldData.SaveData.Today.Value >= end;
+		}, 50));
+		Assert.DoesNotContain(WeatherData.WeatherType.Unknown, seen);
+		Assert.True(seen.Count > 1);
+	}
+
 	/// <summary>A villager of the inn room who dies tonight (the calendar's Critical event in his bedroom).</summary>
 	static HumanData dyingGuest()
 	{
