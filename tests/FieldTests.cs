@@ -169,24 +169,26 @@ public class FieldTests : IDisposable
 	[Fact]
 	public void SeedFromTheShopIsSownTendedAndHarvestedOnTheFamilysFarm()
 	{
+		// a resident player (a new life with no inn room: CreateAdult gives the house and the family's farm) on a winter
+		// morning: wheat is sown in winter (a traveller's hands are not for fields)
+		HumanData pc = ScreenTests.resident(24);
 		pc.Money = 100;
 		MasterShop offer = new ShopData(ShopData.FlowerShopId, pc).ListShop.Single(s => s.ArticleId == Seed);
 		((AreaRoot)AbstractRoot.Find()).AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		Assert.Equal(1, pc.CountItem(Seed));
-		WorldData.FarmDatas.HaveOwn(pc);	// a family's farm, as it is given when the family settles (a villager, a new house, a marriage)
 		AreaName farm = WorldData.FarmDatas.Find(pc, GardenType.Wheat);
 		Assert.Equal(AreaName.area_castletown_1, farm);
 		pc.ChangeCurrentArea(farm, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(farm)));
-		// the scene's farm block and soil as authored: block 2 of the first farm (its wheat) holds soil 1
-		var block = new GameObject("farm_2");
-		var soil = new GameObject("1");
+		// the scene's farm blocks and soils as authored (farm_BLOCK, its soils by number): the block of the family's wheat
+		GardenData wheat = WorldData.CurrentAreaGardens.First(g => g.Type == GardenType.Wheat && pc.IsMyGarden(g.Type, g.SoilNo, g.BlockNo));
+		var block = new GameObject("farm_" + wheat.BlockNo);
+		var soil = new GameObject(wheat.SoilNo.ToString());
 		soil.transform.SetParent(block.transform);
 		block.AddComponent<ZoneFarm>();
 		Engine.Step(0.1f);
 		ZoneGarden plot = soil.GetComponent<ZoneGarden>();
-		Assert.True(plot.IsMyGarden(pc));
-		WorldData.SaveData.Today = new GameDate(today.ValueYear, 24, GameDate.Hour.Afternoon);	// wheat is sown in winter
+		Assert.Same(wheat, plot.Data);
 		Func<bool> work = () => { for (int i = 0; i < 200 && pc.IsWorkingMotion; i++) Engine.Step(0.1f); return !pc.IsWorkingMotion; };
 
 		Assert.False(pc.HumanObject.ZoneAction(plot));	// empty hands: the bag's seeds are offered

@@ -163,6 +163,8 @@ public class LifeTests
 		Assert.True(kokus(() =>
 		{
 			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
+			TalkPanel talk = panel<TalkPanel>();	// a villager who comes to talk: his lines tapped through
+			if (talk != null) GameFixture.Until(() => { if (talk != null) talk.ListBackGroundClick(); return (talk = panel<TalkPanel>()) == null; });
 			seen.Add(WorldData.CurrentWeather);	// the port's (Plain) weather, drawn anew each hour
 			return WorldData.SaveData.Today.Value >= end;
 		}, 50));
