@@ -127,7 +127,8 @@ namespace UnityEngine
 			if (scene) script = ScriptType("EventData");
 			if (script == null && path.StartsWith("Prefab/Panel/", StringComparison.Ordinal)) go.m_carries = "Panel";	// a panel named for its use carries the panel script its root asks for
 			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
-			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); }	// with the scripts it requires
+			if (script != null && Engine.FindMethod(script, "Tab1ButtonClick", 0) != null && ScriptType("ToggleController") != null) go.AddComponent(ScriptType("ToggleController"));	// a panel with tab buttons carries the ToggleController they switch
+			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); Tabs(go); }	// with the scripts it requires
 			if (scene && script != null)	// with the script of its name and the label NAME
 			{
 				Component s = go.GetComponent(script);
@@ -150,8 +151,9 @@ namespace UnityEngine
 				t = types.FirstOrDefault(x => x.Name == name && !x.IsAbstract && !x.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(x));
 				if (t != null) break;
 			}
-			// a prefab named for its variant (SmallAlertPanel) carries the script its name ends with (AlertPanel)
-			for (int k = 1; t == null && k < name.Length; k++)
+			// a prefab named for its variant (SmallAlertPanel) carries the script its name ends with (AlertPanel); one named for its use after an underscore (SlideInEffectPanel_BigFish), the script before it
+			if (t == null && name.IndexOf('_') > 0) t = ScriptType(name.Substring(0, name.IndexOf('_')));
+			else for (int k = 1; t == null && k < name.Length; k++)
 				if (char.IsUpper(name[k])) { t = ScriptType(name.Substring(k)); break; }
 			s_scripts[name] = t;
 			return t;
@@ -181,6 +183,28 @@ namespace UnityEngine
 					else if (Up(owner, ft) is Component up) f.SetValue(c, up);	// a part's link back to the script above it (its panel)
 					else if (depth < 4 && Piece(ft = Concrete(ft))) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
+		}
+
+		// A tabbed prefab (its ToggleController) has a tab for each panel part of its script: a toggle that shows that part (UIToggledObjects),
+		// the first on at start; the other tabs' parts are saved hidden (ToggleController.Awake hides the first until its toggle starts).
+		static void Tabs(GameObject go)
+		{
+			Type tabs = ScriptType("ToggleController");
+			Component controller = tabs == null ? null : go.m_components.Find(c => c.GetType() == tabs);
+			if (controller == null) return;
+			var toggles = new List<UIToggle>();
+			foreach (Transform part in go.transform.m_children.ToArray())
+			{
+				if (!part.m_go.m_components.Exists(c => c is MonoBehaviour && c.GetType().Assembly != typeof(Object).Assembly && c.GetType().Name.EndsWith("Panel", StringComparison.Ordinal))) continue;
+				var tab = GameObject.Blank("Tab" + (toggles.Count + 1));
+				tab.transform.SetParentInternal(go.transform, false);
+				UIToggle toggle = tab.AddComponent<UIToggle>();
+				toggle.startsActive = toggles.Count == 0;
+				tab.AddComponent<UIToggledObjects>().activate.Add(part.m_go);
+				part.m_go.m_active = toggles.Count == 0;
+				toggles.Add(toggle);
+			}
+			tabs.GetField("Toggles").SetValue(controller, toggles.ToArray());
 		}
 
 		// a field of the game's abstract script type (AbstractGauge) holds one of its scripts, the first by name: which one the prefab holds is not known
@@ -214,6 +238,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject)) return child;
 			Component added = GameObject.Authored(child.AddComponent(type));
 			foreach (MonoBehaviour m in child.GetComponents<MonoBehaviour>()) Fill(child, m, depth + 1);	// with the scripts it requires
+			Tabs(child);
 			return added;
 		}
 	}
