@@ -51,6 +51,28 @@ public class FieldTests : IDisposable
 		Assert.Equal(2, pc.CountItem(Bait));
 	}
 
+	// A bite with strength (a bass) is fought on the fishing panel after its big fish slide-in: pulls bring its strength to 0, the catch is bagged
+	[Fact]
+	public void BassIsFoughtOnTheFishingPanelToItsCatch()
+	{
+		pc.AddItem(Bait, 1);
+		pc.SetFishingBaitItem(Bait);
+		FishingData fishing = new FishingData(pc);
+		for (int i = 0; i < 100 && fishing.LotteryFish.FishId != Bass; i++) fishing = new FishingData(pc);
+		pc.HumanObject.EndFishing(fishing);	// the cast's motion ends on a bite that fights
+		FishingActionPanel fight = LifeTests.panel<FishingActionPanel>();
+		Assert.True(GameFixture.Until(() => LifeTests.panel<SlideInEffectPanel>() != null));
+		Engine.Step(1.1f);	// its slide-in, tapped away
+		LifeTests.panel<SlideInEffectPanel>().ScreenButtonClick();
+		Engine.Step(0.1f);
+		LifeTests.panel<GuidePanel>()?.Close();	// the fishing guide, read
+		for (int i = 0; i < 40 && fight; i++) { fight.ScreenButtonClick(); Engine.Step(0.1f); }
+		Assert.False(fight);	// the fight ended by itself
+		Assert.Equal(FishingData.Result.Success, fishing.GetResult());
+		Assert.Equal(1, pc.CountItem(fishing.LotteryFish.ItemId));
+		foreach (var got in UnityEngine.Object.FindObjectsOfType<ItemGetPanel>()) got.Close();
+	}
+
 	[Fact]
 	public void FishLotteryDrawsFromTheBaitsTableByWeightAndSeason()
 	{

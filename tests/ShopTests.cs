@@ -48,6 +48,30 @@ public class ShopTests : IDisposable
 		Assert.Equal(1, pc.CountItem(Bread));
 	}
 
+	// The shop screen: its buy tab lists the offers once the shop is handed over; a tapped offer, confirmed, is bought
+	[Fact]
+	public void ShopScreenListsItsOffersAndATappedOneIsBought()
+	{
+		var shop = root.AddShopPanel(ShopData.GrocerShopId).GetComponent<ShopPanel>();
+		Engine.Step(0.1f);	// the first frame: the buy tab's toggle shows its list
+		var cells = shop.BuyPanel.GetComponentsInChildren<ShopBuyListCell>();
+		Assert.Equal(shop.ShopData.ListShop.Count, cells.Length);
+		cells.Single(c => c.Shop.ArticleId == Bread).OnClick();
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+		Assert.Equal(70, pc.Money);
+		Assert.Equal(1, pc.CountItem(Bread));
+		shop.Close();
+	}
+
+	[Fact]
+	public void TradeShopScreenListsItsOffers()
+	{
+		var trade = root.AddTradeShopListPanel(Coin).GetComponent<TradeShopListPanel>();
+		Engine.Step(0.1f);
+		Assert.Equal(Tonic, Assert.Single(trade.GetComponentsInChildren<TradeShopListCell>()).ArticleId);
+		trade.Close();
+	}
+
 	[Fact]
 	public void GoldShopRefusesABuyerShortOfMoney()
 	{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 // Living among the villagers: talks (J09), love and family (J11), jobs (J13), competitions (J14) and migrants (J34).
@@ -113,6 +114,37 @@ public class SocietyTests
 		Assert.True(baby.IsParent(cara));
 		Assert.True(baby.IsParent(pc));
 		Assert.True(TalkEffect.TestInfertility(cara));
+	}
+
+	// The friend list (FriendListPanel) shows the player's friends on its first tab.
+	[Fact]
+	public void FriendListShowsThePlayersFriends()
+	{
+		HumanData pc = FreshWorld();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		bob.AddImpression(pc, 1);
+		TalkEffect.Execute(19, bob, pc, 0);	// acquaintance -> friends
+		var root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		var list = root.AddFriendListPanel(pc).GetComponent<FriendListPanel>();
+		Engine.Step(0.1f);
+		Assert.Same(bob, Assert.Single(list.GetComponentsInChildren<FriendListCell>()).Data);
+		Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
+
+	// The migrant code list (MigrantPasswordIssueListPanel) offers the player himself on its first tab, once the server has
+	// told which codes he has issued.
+	[Fact]
+	public void MigrantCodeListOffersThePlayer()
+	{
+		HumanData pc = FreshWorld();
+		GameFixture.LoginGuest();
+		var root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		var list = root.AddMigrantPasswordIssueListPanel().GetComponent<MigrantPasswordIssueListPanel>();
+		Assert.True(GameFixture.Until(() => list.GetComponentsInChildren<MigrantPasswordIssueListCell>().Length > 0));
+		Assert.Equal(pc.FullName, Assert.Single(list.GetComponentsInChildren<MigrantPasswordIssueListCell>()).Character.FullName);
+		Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
 	}
 
 	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing

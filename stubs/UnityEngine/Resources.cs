@@ -160,19 +160,22 @@ namespace UnityEngine
 		}
 
 		// Serialized fields of a fresh prefab script hold what the engine would give them:
-		// blank child objects for object references (four levels deep), or the script of that kind above it, empty strings, arrays and lists.
+		// blank child objects for object references (four levels deep), or the script of that kind above it, empty strings, arrays and lists,
+		// and the game's [Serializable] plain objects, their own fields filled in turn (a script made with new, on no object, is the prefab's part).
 		// Fields of the engine's own stand-ins keep their constructor values.
-		static void Fill(GameObject owner, Component c, int depth)
+		static void Fill(GameObject owner, object c, int depth)
 		{
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
 					// A private cache of the script's own NGUI piece (filled by GetComponent): the prefab carries that piece on the same object.
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
+					if (c is Component && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
 						&& !ft.IsAbstract && f.GetValue(c) == null && owner.GetComponent(ft) == null) { owner.AddComponent(ft); continue; }
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					object v = f.GetValue(c);
+					if (v is Component made && made.m_go == null) v = null;
+					if (v != null && depth < 4 && Plain(ft)) Fill(owner, v, depth + 1);
 					// an array the script sized: its empty elements are filled as single fields are
 					if (v is Array a && depth < 4 && Piece(ft.GetElementType()))
 						for (int i = 0; i < a.Length; i++) { if (a.GetValue(i) == null) a.SetValue(Child(owner, f.Name + i, ft.GetElementType(), depth), i); }
@@ -180,6 +183,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (depth < 4 && Plain(ft)) { object plain = Activator.CreateInstance(ft, true); Fill(owner, plain, depth + 1); f.SetValue(c, plain); }
 					else if (Up(owner, ft) is Component up) f.SetValue(c, up);	// a part's link back to the script above it (its panel)
 					else if (depth < 4 && Piece(ft = Concrete(ft))) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
@@ -226,6 +230,12 @@ namespace UnityEngine
 		{
 			if (script is MonoBehaviour) foreach (MonoBehaviour m in owner.GetComponents<MonoBehaviour>()) Fill(owner, m, 1);	// with the scripts it requires
 			return script;
+		}
+
+		static bool Plain(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t)
+				&& t.Assembly != typeof(Object).Assembly && t.Assembly != typeof(object).Assembly;
 		}
 
 		static bool Piece(Type t) { return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract); }
