@@ -190,6 +190,27 @@ public class ItemTests : IDisposable
 		return c;
 	}
 
+	// Smithing (WeaponFusionPanel): the weapon picked, a whetstone added and the decision's slide-in tapped away give the weapon the
+	// stone's exp; the panel's close takes the stone
+	[Fact]
+	public void SmithingGivesTheWeaponItsMaterialsExp()
+	{
+		const uint Whetstone = 3300;
+		weapons();
+		pc.AddItem(Whetstone, 1 - pc.CountItem(Whetstone));
+		var smith = root.AddWeaponFusionPanel().GetComponent<WeaponFusionPanel>();
+		smith.BaseSelectPanel.SelectCell(cell(smith.BaseSelectPanel, Club));
+		smith.BaseSelectPanel.DecisionButtonClick();
+		smith.ItemSelectPanel.GetComponentsInChildren<WeaponFusionItemSelectCell>().Single(c => c.Item.Id == Whetstone).AddButtonClick();
+		smith.ItemSelectPanel.DecisionButtonClick();
+		smith.ConfirmPanel.DecisionButtonClick();
+		Engine.Step(2.1f);	// its slide-in (a level up's, with particles), tapped away
+		foreach (var effect in root.FindPanels<AbstractPanel>().Where(p => p is SlideInEffectPanel || p is SlideInParticleEffectPanel)) effect.SendMessage("ScreenButtonClick");
+		Assert.Equal(10, User.Weapon.Single(w => w.WeaponId == Club).Exp);	// the shipped whetstone's 10
+		smith.Close();
+		Assert.Equal(0, pc.CountItem(Whetstone));
+	}
+
 	[Fact]
 	public void ChangedWeaponIsTheOnlyOneEquippedAndIsSaved()
 	{

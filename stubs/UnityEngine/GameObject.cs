@@ -136,7 +136,7 @@ namespace UnityEngine
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
 				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal)
-					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(type)) : null;	// one script of its kind, as the authored prefab
+					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(Resources.ListCell(this, type))) : null;	// one script of its kind, as the authored prefab
 			return Authored(AddComponent(type));
 		}
 		// A blank part of a placeholder; a cell template carries its cell script.

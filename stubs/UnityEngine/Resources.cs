@@ -225,6 +225,21 @@ namespace UnityEngine
 			return null;
 		}
 
+		// the cell script a list's template carries: the list's own (WeaponFusionItemSelectPanel's WeaponFusionItemSelectCell) when it is of the kind asked for
+		internal static Type ListCell(GameObject template, Type asked)
+		{
+			if (template.m_carries != "Cell") return asked;
+			for (Transform p = template.transform.m_parent; p != null; p = p.m_parent)
+				foreach (Component c in p.m_go.m_components)
+				{
+					string name = c.GetType().Name;
+					if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(Object).Assembly || !name.EndsWith("Panel", StringComparison.Ordinal)) continue;
+					Type own = ScriptType(name.Substring(0, name.Length - "Panel".Length) + "Cell");
+					return own != null && asked.IsAssignableFrom(own) ? own : asked;
+				}
+			return asked;
+		}
+
 		// the script a cell template is asked for, with its fields (and those of the scripts it requires) filled
 		internal static Component Filled(GameObject owner, Component script)
 		{
