@@ -185,6 +185,32 @@ public class FieldTests : IDisposable
 		UnityEngine.Object.Destroy(plot.gameObject);
 	}
 
+	// The incubator (its zone opens IncubatorPanel): a premium player's empty machine, its Start button, takes a tomato seed from the
+	// bag through the seed list and the confirmation's Yes.
+	[Fact]
+	public void IncubatorTakesASeedFromTheBag()
+	{
+		const uint Tomato = 110;
+		pc.AddItem(Tomato, 1 - pc.CountItem(Tomato));
+		// premium as the server's answer gives it (a purchase of the player's own)
+		PremiumData.UpdatePremium(new Dictionary<string, object> { { "premium", GameSystem.Date2String(GameSystem.Instance.GetNowDateTime.AddDays(10)) } });
+		try
+		{
+			var incubator = AbstractRoot.Find().AddIncubatorPanel().GetComponent<IncubatorPanel>();
+			Engine.Step(0.5f);
+			Assert.True(WorldData.IncubatorDatas.IsEmpty(0));
+			UICamera.Click(incubator.transform.Find("Screen1/Grid").GetChild(0).Find("Start").gameObject);
+			UICamera.Click(incubator.transform.Find("Screen2/Grid").GetChild(0).Find("ItemNode" + Tomato).gameObject);
+			Engine.Step(0.5f);
+			UICamera.Click(LifeTests.panel<CommonPanel>().transform.Find("Right").gameObject);	// Yes
+			Assert.False(WorldData.IncubatorDatas.IsEmpty(0));
+			Assert.Equal(Tomato, WorldData.IncubatorDatas.GetMasterItemData(0).Id);
+			Assert.Equal(0, pc.CountItem(Tomato));
+			incubator.ClosePanel();
+		}
+		finally { PremiumData.CleanCache(); }
+	}
+
 	[Fact]
 	public void OnlyTheEventInItsWindowIsHeldAndItsPointsGoToTheRanking()
 	{

@@ -34,7 +34,7 @@ namespace NguiLayout
 			}
 			Transform current = transform;
 			foreach (string part in name.Split('.')) {
-				current = findDescendant(current, part);
+				current = current.Find(part) ?? findDescendant(current, part);
 				if (current == null) {
 					return null;
 				}

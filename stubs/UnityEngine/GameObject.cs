@@ -135,7 +135,8 @@ namespace UnityEngine
 			if (!m_placeholder || m_destroyed || type.IsAbstract || type.IsInterface || type == typeof(Transform)
 				|| !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly != typeof(GameObject).Assembly)
-				return m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal)
+				return type == Resources.ScriptType("ViewModel") ? Resources.Filled(this, AddComponent(type))	// a node of an authored layout (NguiLayout) carries its ViewModel
+					: m_carries != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Name.EndsWith(m_carries, StringComparison.Ordinal)
 					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(Resources.ListCell(this, type))) : null;	// one script of its kind, as the authored prefab
 			return Authored(AddComponent(type));
 		}
@@ -163,9 +164,15 @@ namespace UnityEngine
 				foreach (GameObject g in child.m_go.Tree(includeInactive)) yield return g;
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return PlaceholderGrid(typeof(T), includeInactive) is T grid ? grid : Tree(includeInactive).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null); }
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-		public Component GetComponentInChildren(Type type, bool includeInactive) { return Tree(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
+		public Component GetComponentInChildren(Type type, bool includeInactive) { return PlaceholderGrid(type, includeInactive) ?? Tree(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null); }
+		// A grid lays out every child of its object: a placeholder's grid, asked for in its children, is a blank child of its own.
+		Component PlaceholderGrid(Type type, bool includeInactive)
+		{
+			if (!m_placeholder || !(typeof(UIGrid).IsAssignableFrom(type) || typeof(UITable).IsAssignableFrom(type)) || Tree(includeInactive).Any(g => g.m_components.Exists(c => type.IsInstanceOfType(c) && !c.m_destroyed))) return null;
+			return m_transform.Find("Grid").gameObject.GetComponent(type);
+		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
 		public T GetComponentInParent<T>()
