@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot (J20), the limited-time
-// event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it); the rows are the
-// server's shipped ones (the fishing bait's lottery, the wheat, the events).
+// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot and the incubator (J20), the
+// limited-time event's dates and its local points (J18), and the barber kit used in hand (J24). The player walks in area_port1
+// (as BattleTests loads it); the rows are the server's shipped ones (the fishing bait's lottery, the wheat, the events).
 [Collection("Game")]
 public class FieldTests : IDisposable
 {
@@ -209,6 +209,24 @@ public class FieldTests : IDisposable
 			incubator.ClosePanel();
 		}
 		finally { PremiumData.CleanCache(); }
+	}
+
+	// The barber kit in hand (HandItemDrawer.UseButtonClick) opens the hair panel (J24): a style stepped to on its row is kept, paid
+	// with the kit.
+	[Fact]
+	public void BarberKitInHandGivesANewHairStyle()
+	{
+		const uint Kit = 2500;
+		pc.AddItem(Kit, 1 - pc.CountItem(Kit));
+		pc.SetHandItem(Kit);
+		AppearanceData.HairType before = pc.Appearance.HairStyle;
+		Assert.True(UiUtility.Item.HandItemUse(pc.HumanObject.gameObject, out GameObject shown));
+		HairChangePanel hair = shown.GetComponent<HairChangePanel>();
+		UICamera.Click(hair.hairStyleChangeList.transform.Find(before > 0 ? "DownButton" : "UpButton").gameObject);	// a plain style: no catalog
+		hair.DecisionButtonClick();
+		Assert.Equal(before > 0 ? before - 1 : before + 1, pc.Appearance.HairStyle);
+		Assert.Equal(0, pc.CountItem(Kit));
+		Assert.True(GameFixture.Until(() => shown == null));
 	}
 
 	[Fact]

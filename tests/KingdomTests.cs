@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -220,6 +221,24 @@ public class KingdomTests
 	}
 
 	// ---- J36 kingdom information --------------------------------------------------------------------------------
+
+	// The kingdom's rankings (KingdomRankingPanel): the richest first on the money tab.
+	[Fact]
+	public void RankingsListTheRichestFirst()
+	{
+		HumanData pc = startedWorld();
+		HumanData bob = SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
+		pc.Money = 300;
+		bob.Money = 900;
+		var root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		var ranking = root.AddKingdomRankingPanel(KingdomRankingPanel.Tab.Money).GetComponent<KingdomRankingPanel>();
+		var cells = ranking.GetComponentsInChildren<KingdomRankingCell>().Where(c => c.HumanData != null).ToList();
+		Assert.Same(bob, cells[0].HumanData);
+		Assert.Same(pc, cells[1].HumanData);
+		ranking.Close();
+		Object.Destroy(root.gameObject);
+		Engine.Step(0.1f);
+	}
 
 	// Gossip (GossipMenuPanel's rankings from WorldData.GetGossip*): the top living, visible human by the measure.
 	[Fact]

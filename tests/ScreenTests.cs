@@ -110,25 +110,6 @@ public class ScreenTests
 		panel<DoorPlatePanel>().Close();
 	}
 
-	// The barber kit in hand (HandItemDrawer.UseButtonClick) opens the hair panel (J24): a style stepped to on its row is kept, paid with the kit.
-	[Fact]
-	public void BarberKitInHandGivesANewHairStyle()
-	{
-		const uint Kit = 2500;
-		GameFixture.Masters();
-		HumanData pc = port();
-		pc.AddItem(Kit, 1 - pc.CountItem(Kit));
-		pc.SetHandItem(Kit);
-		AppearanceData.HairType before = pc.Appearance.HairStyle;
-		Assert.True(UiUtility.Item.HandItemUse(pc.HumanObject.gameObject, out GameObject shown));
-		HairChangePanel hair = shown.GetComponent<HairChangePanel>();
-		UICamera.Click(hair.hairStyleChangeList.transform.Find(before > 0 ? "DownButton" : "UpButton").gameObject);	// a plain style: no catalog
-		hair.DecisionButtonClick();
-		Assert.Equal(before > 0 ? before - 1 : before + 1, pc.Appearance.HairStyle);
-		Assert.Equal(0, pc.CountItem(Kit));
-		Assert.True(GameFixture.Until(() => panel<HairChangePanel>() == null));
-	}
-
 	// An area battle (J15): the shipped cave group 1 meets the armed player; the player's auto button lets the turns run to a result.
 	[Fact]
 	public void AreaBattleRunsByTurnsToItsResult()

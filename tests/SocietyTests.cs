@@ -128,6 +128,7 @@ public class SocietyTests
 		var list = root.AddFriendListPanel(pc).GetComponent<FriendListPanel>();
 		Engine.Step(0.1f);
 		Assert.Same(bob, Assert.Single(list.GetComponentsInChildren<FriendListCell>()).Data);
+		list.Close();
 		Object.Destroy(root.gameObject);
 		Engine.Step(0.1f);
 	}
@@ -143,6 +144,7 @@ public class SocietyTests
 		var list = root.AddMigrantPasswordIssueListPanel().GetComponent<MigrantPasswordIssueListPanel>();
 		Assert.True(GameFixture.Until(() => list.GetComponentsInChildren<MigrantPasswordIssueListCell>().Length > 0));
 		Assert.Equal(pc.FullName, Assert.Single(list.GetComponentsInChildren<MigrantPasswordIssueListCell>()).Character.FullName);
+		list.Close();
 		Object.Destroy(root.gameObject);
 		Engine.Step(0.1f);
 	}

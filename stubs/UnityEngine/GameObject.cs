@@ -140,8 +140,8 @@ namespace UnityEngine
 					&& !m_components.Exists(c => !c.m_destroyed && c.GetType().Name.EndsWith(m_carries, StringComparison.Ordinal)) ? Resources.Filled(this, AddComponent(Resources.ListCell(this, type))) : null;	// one script of its kind, as the authored prefab
 			return Authored(AddComponent(type));
 		}
-		// A blank part of a placeholder; a cell template carries its cell script.
-		internal static GameObject Blank(string name) { return new GameObject(name, false) { m_placeholder = true, m_carries = name.Contains("Template") ? "Cell" : null }; }
+		// A blank part of a placeholder; a cell template (a CellTemplate, a grid's nodeObj) carries its cell script.
+		internal static GameObject Blank(string name) { return new GameObject(name, false) { m_placeholder = true, m_carries = name.Contains("Template") || name.StartsWith("node", StringComparison.Ordinal) ? "Cell" : null }; }
 		// What an authored piece comes with: a renderer its (blank) material (a sprite's blank atlas: UISprite.atlas).
 		internal static Component Authored(Component piece)
 		{

@@ -174,6 +174,7 @@ namespace UnityEngine
 						&& !ft.IsAbstract && f.GetValue(c) == null && owner.GetComponent(ft) == null) { owner.AddComponent(ft); continue; }
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					object v = f.GetValue(c);
+					if (ft == typeof(int) && f.Name.EndsWith("Height", StringComparison.Ordinal) && (int)v == 0) { f.SetValue(c, 100); continue; }	// a layout's cell height left unset: a blank cell's, as tall as a blank widget
 					if (v is Component made && made.m_go == null) v = null;
 					if (v != null && depth < 4 && Plain(ft)) Fill(owner, v, depth + 1);
 					// an array the script sized: its empty elements are filled as single fields are
