@@ -4,9 +4,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot and on the family's farm
-// (J20), the limited-time event's dates and its local points (J18). The player walks in area_port1 (as BattleTests loads it;
-// the farm is in area_castletown_1); the rows are the server's shipped ones (the fishing bait's lottery, the wheat, the events).
+// Work in the field: fishing and the fishing competition (J19), growing a crop in a garden plot, on the family's farm and in
+// the incubator (J20), the limited-time event's dates and its local points (J18), and the barber kit used in hand (J24). The player
+// walks in area_port1 (as BattleTests loads it; the farm is in area_castletown_1); the rows are the server's shipped ones (the
+// fishing bait's lottery, the wheat, the events).
 [Collection("Game")]
 public class FieldTests : IDisposable
 {
@@ -50,6 +51,28 @@ public class FieldTests : IDisposable
 		pc.HumanObject.EndFishing(fishing);	// the cast's motion ends
 		Assert.Equal(1, pc.CountItem(fish.ItemId));
 		Assert.Equal(2, pc.CountItem(Bait));
+	}
+
+	// A bite with strength (a bass) is fought on the fishing panel after its big fish slide-in: pulls bring its strength to 0, the catch is bagged
+	[Fact]
+	public void BassIsFoughtOnTheFishingPanelToItsCatch()
+	{
+		pc.AddItem(Bait, 1);
+		pc.SetFishingBaitItem(Bait);
+		FishingData fishing = new FishingData(pc);
+		for (int i = 0; i < 100 && fishing.LotteryFish.FishId != Bass; i++) fishing = new FishingData(pc);
+		pc.HumanObject.EndFishing(fishing);	// the cast's motion ends on a bite that fights
+		FishingActionPanel fight = LifeTests.panel<FishingActionPanel>();
+		Assert.True(GameFixture.Until(() => LifeTests.panel<SlideInEffectPanel>() != null));
+		Engine.Step(1.1f);	// its slide-in, tapped away
+		LifeTests.panel<SlideInEffectPanel>().ScreenButtonClick();
+		Engine.Step(0.1f);
+		LifeTests.panel<GuidePanel>()?.Close();	// the fishing guide, read
+		for (int i = 0; i < 40 && fight; i++) { fight.ScreenButtonClick(); Engine.Step(0.1f); }
+		Assert.False(fight);	// the fight ended by itself
+		Assert.Equal(FishingData.Result.Success, fishing.GetResult());
+		Assert.Equal(1, pc.CountItem(fishing.LotteryFish.ItemId));
+		foreach (var got in UnityEngine.Object.FindObjectsOfType<ItemGetPanel>()) got.Close();
 	}
 
 	[Fact]
@@ -219,6 +242,50 @@ public class FieldTests : IDisposable
 		UnityEngine.Object.Destroy(block);
 		pc.ChangeCurrentArea(AreaName.area_port1, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
+	}
+
+	// The incubator (its zone opens IncubatorPanel): a premium player's empty machine, its Start button, takes a tomato seed from the
+	// bag through the seed list and the confirmation's Yes.
+	[Fact]
+	public void IncubatorTakesASeedFromTheBag()
+	{
+		const uint Tomato = 110;
+		pc.AddItem(Tomato, 1 - pc.CountItem(Tomato));
+		// premium as the server's answer gives it (a purchase of the player's own)
+		PremiumData.UpdatePremium(new Dictionary<string, object> { { "premium", GameSystem.Date2String(GameSystem.Instance.GetNowDateTime.AddDays(10)) } });
+		try
+		{
+			var incubator = AbstractRoot.Find().AddIncubatorPanel().GetComponent<IncubatorPanel>();
+			Engine.Step(0.5f);
+			Assert.True(WorldData.IncubatorDatas.IsEmpty(0));
+			UICamera.Click(incubator.transform.Find("Screen1/Grid").GetChild(0).Find("Start").gameObject);
+			UICamera.Click(incubator.transform.Find("Screen2/Grid").GetChild(0).Find("ItemNode" + Tomato).gameObject);
+			Engine.Step(0.5f);
+			UICamera.Click(LifeTests.panel<CommonPanel>().transform.Find("Right").gameObject);	// Yes
+			Assert.False(WorldData.IncubatorDatas.IsEmpty(0));
+			Assert.Equal(Tomato, WorldData.IncubatorDatas.GetMasterItemData(0).Id);
+			Assert.Equal(0, pc.CountItem(Tomato));
+			incubator.ClosePanel();
+		}
+		finally { PremiumData.CleanCache(); }
+	}
+
+	// The barber kit in hand (HandItemDrawer.UseButtonClick) opens the hair panel (J24): a style stepped to on its row is kept, paid
+	// with the kit.
+	[Fact]
+	public void BarberKitInHandGivesANewHairStyle()
+	{
+		const uint Kit = 2500;
+		pc.AddItem(Kit, 1 - pc.CountItem(Kit));
+		pc.SetHandItem(Kit);
+		AppearanceData.HairType before = pc.Appearance.HairStyle;
+		Assert.True(UiUtility.Item.HandItemUse(pc.HumanObject.gameObject, out GameObject shown));
+		HairChangePanel hair = shown.GetComponent<HairChangePanel>();
+		UICamera.Click(hair.hairStyleChangeList.transform.Find(before > 0 ? "DownButton" : "UpButton").gameObject);	// a plain style: no catalog
+		hair.DecisionButtonClick();
+		Assert.Equal(before > 0 ? before - 1 : before + 1, pc.Appearance.HairStyle);
+		Assert.Equal(0, pc.CountItem(Kit));
+		Assert.True(GameFixture.Until(() => shown == null));
 	}
 
 	[Fact]

@@ -127,7 +127,8 @@ namespace UnityEngine
 			if (scene) script = ScriptType("EventData");
 			if (script == null && path.StartsWith("Prefab/Panel/", StringComparison.Ordinal)) go.m_carries = "Panel";	// a panel named for its use carries the panel script its root asks for
 			if (name.EndsWith("Camera", StringComparison.Ordinal)) go.AddComponent<Camera>();	// a camera prefab carries its Camera
-			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); }	// with the scripts it requires
+			if (script != null && Engine.FindMethod(script, "Tab1ButtonClick", 0) != null && ScriptType("ToggleController") != null) go.AddComponent(ScriptType("ToggleController"));	// a panel with tab buttons carries the ToggleController they switch
+			if (script != null) { Component s = go.AddComponent(script); s.m_guessed = true; foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) Fill(go, m, 0); Tabs(go); }	// with the scripts it requires
 			if (scene && script != null)	// with the script of its name and the label NAME
 			{
 				Component s = go.GetComponent(script);
@@ -150,27 +151,32 @@ namespace UnityEngine
 				t = types.FirstOrDefault(x => x.Name == name && !x.IsAbstract && !x.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(x));
 				if (t != null) break;
 			}
-			// a prefab named for its variant (SmallAlertPanel) carries the script its name ends with (AlertPanel)
-			for (int k = 1; t == null && k < name.Length; k++)
+			// a prefab named for its variant (SmallAlertPanel) carries the script its name ends with (AlertPanel); one named for its use after an underscore (SlideInEffectPanel_BigFish), the script before it
+			if (t == null && name.IndexOf('_') > 0) t = ScriptType(name.Substring(0, name.IndexOf('_')));
+			else for (int k = 1; t == null && k < name.Length; k++)
 				if (char.IsUpper(name[k])) { t = ScriptType(name.Substring(k)); break; }
 			s_scripts[name] = t;
 			return t;
 		}
 
 		// Serialized fields of a fresh prefab script hold what the engine would give them:
-		// blank child objects for object references (four levels deep), or the script of that kind above it, empty strings, arrays and lists.
+		// blank child objects for object references (four levels deep), or the script of that kind above it, empty strings, arrays and lists,
+		// and the game's [Serializable] plain objects, their own fields filled in turn (a script made with new, on no object, is the prefab's part).
 		// Fields of the engine's own stand-ins keep their constructor values.
-		static void Fill(GameObject owner, Component c, int depth)
+		static void Fill(GameObject owner, object c, int depth)
 		{
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					Type ft = f.FieldType;
 					// A private cache of the script's own NGUI piece (filled by GetComponent): the prefab carries that piece on the same object.
-					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
+					if (c is Component && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && (typeof(UIWidget).IsAssignableFrom(ft) || typeof(UIProgressBar).IsAssignableFrom(ft))
 						&& !ft.IsAbstract && f.GetValue(c) == null && owner.GetComponent(ft) == null) { owner.AddComponent(ft); continue; }
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					object v = f.GetValue(c);
+					if (ft == typeof(int) && f.Name.EndsWith("Height", StringComparison.Ordinal) && (int)v == 0) { f.SetValue(c, 100); continue; }	// a layout's cell height left unset: a blank cell's, as tall as a blank widget
+					if (v is Component made && made.m_go == null) v = null;
+					if (v != null && depth < 4 && Plain(ft)) Fill(owner, v, depth + 1);
 					// an array the script sized: its empty elements are filled as single fields are
 					if (v is Array a && depth < 4 && Piece(ft.GetElementType()))
 						for (int i = 0; i < a.Length; i++) { if (a.GetValue(i) == null) a.SetValue(Child(owner, f.Name + i, ft.GetElementType(), depth), i); }
@@ -178,9 +184,32 @@ namespace UnityEngine
 					if (ft == typeof(string)) f.SetValue(c, "");
 					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (depth < 4 && Plain(ft)) { object plain = Activator.CreateInstance(ft, true); Fill(owner, plain, depth + 1); f.SetValue(c, plain); }
 					else if (Up(owner, ft) is Component up) f.SetValue(c, up);	// a part's link back to the script above it (its panel)
 					else if (depth < 4 && Piece(ft = Concrete(ft))) f.SetValue(c, Child(owner, f.Name, ft, depth));
 				}
+		}
+
+		// A tabbed prefab (its ToggleController) has a tab for each panel part of its script: a toggle that shows that part (UIToggledObjects),
+		// the first on at start; the other tabs' parts are saved hidden (ToggleController.Awake hides the first until its toggle starts).
+		static void Tabs(GameObject go)
+		{
+			Type tabs = ScriptType("ToggleController");
+			Component controller = tabs == null ? null : go.m_components.Find(c => c.GetType() == tabs);
+			if (controller == null) return;
+			var toggles = new List<UIToggle>();
+			foreach (Transform part in go.transform.m_children.ToArray())
+			{
+				if (!part.m_go.m_components.Exists(c => c is MonoBehaviour && c.GetType().Assembly != typeof(Object).Assembly && c.GetType().Name.EndsWith("Panel", StringComparison.Ordinal))) continue;
+				var tab = GameObject.Blank("Tab" + (toggles.Count + 1));
+				tab.transform.SetParentInternal(go.transform, false);
+				UIToggle toggle = tab.AddComponent<UIToggle>();
+				toggle.startsActive = toggles.Count == 0;
+				tab.AddComponent<UIToggledObjects>().activate.Add(part.m_go);
+				part.m_go.m_active = toggles.Count == 0;
+				toggles.Add(toggle);
+			}
+			tabs.GetField("Toggles").SetValue(controller, toggles.ToArray());
 		}
 
 		// a field of the game's abstract script type (AbstractGauge) holds one of its scripts, the first by name: which one the prefab holds is not known
@@ -197,11 +226,32 @@ namespace UnityEngine
 			return null;
 		}
 
+		// the cell script a list's template carries: the list's own (WeaponFusionItemSelectPanel's WeaponFusionItemSelectCell) when it is of the kind asked for
+		internal static Type ListCell(GameObject template, Type asked)
+		{
+			if (template.m_carries != "Cell") return asked;
+			for (Transform p = template.transform.m_parent; p != null; p = p.m_parent)
+				foreach (Component c in p.m_go.m_components)
+				{
+					string name = c.GetType().Name;
+					if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(Object).Assembly || !name.EndsWith("Panel", StringComparison.Ordinal)) continue;
+					Type own = ScriptType(name.Substring(0, name.Length - "Panel".Length) + "Cell");
+					return own != null && asked.IsAssignableFrom(own) ? own : asked;
+				}
+			return asked;
+		}
+
 		// the script a cell template is asked for, with its fields (and those of the scripts it requires) filled
 		internal static Component Filled(GameObject owner, Component script)
 		{
 			if (script is MonoBehaviour) foreach (MonoBehaviour m in owner.GetComponents<MonoBehaviour>()) Fill(owner, m, 1);	// with the scripts it requires
 			return script;
+		}
+
+		static bool Plain(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t)
+				&& t.Assembly != typeof(Object).Assembly && t.Assembly != typeof(object).Assembly;
 		}
 
 		static bool Piece(Type t) { return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract); }
@@ -214,6 +264,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject)) return child;
 			Component added = GameObject.Authored(child.AddComponent(type));
 			foreach (MonoBehaviour m in child.GetComponents<MonoBehaviour>()) Fill(child, m, depth + 1);	// with the scripts it requires
+			Tabs(child);
 			return added;
 		}
 	}
