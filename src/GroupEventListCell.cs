@@ -19,8 +19,8 @@ public class GroupEventListCell : AbstractListCell
     public string Title { get { return schedule.GetTitle(ev); } }
     public string Day { get { return schedule.GetDayString(ev); } }
     /// <summary>
-    /// An area that is not enabled shows as an empty string, so the location format still renders
-    /// with a blank name.
+    /// An area that is not enabled, or one without a name, shows as an empty string, and then no
+    /// place is shown.
     /// </summary>
     public string Area { get { var area = schedule.FindArea(ev); return area.IsEnable() ? AreaData.GetAreaName(area) : string.Empty; } }
     public string Description { get { return schedule.GetDescription(ev); } }
@@ -36,7 +36,7 @@ public class GroupEventListCell : AbstractListCell
         if(TitleLabel != null) TitleLabel.text = Title;
         // Day and area are wrapped in localized format strings; the title is shown unformatted.
         if(DayLabel != null) DayLabel.text = string.Format(SystemTextExt.GetText(SystemText.EventDateFormat), Day);
-        if(AreaLabel != null) AreaLabel.text = string.Format(SystemTextExt.GetText(SystemText.EventLocationFormat), Area);
+        if(AreaLabel != null) AreaLabel.text = string.IsNullOrEmpty(Area) ? string.Empty : string.Format(SystemTextExt.GetText(SystemText.EventLocationFormat), Area);
     }
 
     //-------------------------------------------------------------------------
