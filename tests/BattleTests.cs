@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -65,6 +66,24 @@ public class BattleTests
 		Assert.Null(WorldData.FindAnimal(slime.Who));	// the monster leaves the world
 		Assert.Equal(AreaController.State.Walking, ac.CurrentState);
 		Assert.Null(ac.CurrentBattleData);
+	}
+
+	// A won fight's experience (half the group's to the weapon's stat) raises that stat's level once the level's cost is met.
+	[Fact]
+	public void WonEncounterRaisesTheWeaponsStatOneLevel()
+	{
+		AreaController ac = area();
+		HumanData pc = WorldData.PlayerData;
+		AnimalData.ParamCode code = AnimalData.ParamCodes.First(c => pc.GetParamExpFromWeapon(c, 4) == 2);	// the weapon's stat takes half
+		pc.AddParamExp(code, 1);	// (the fixture's player was made before the tables came: his stored experience counts now)
+		pc.AddParamExp(code, pc.GetParam(code).NextExp - pc.GetParam(code).Exp - 1);	// earlier work left it one short
+		int level = pc.GetParam(code).Now;
+		BattleData battle = encounter(ac);
+		BattleMember slime = battle.EnemyMembers[0];
+		slime.Damage(slime.NowHP);
+		battle.CurrentResult = BattleData.Result.Win;
+		ac.EndBattle();
+		Assert.Equal(level + 1, pc.GetParam(code).Now);
 	}
 
 	[Fact]

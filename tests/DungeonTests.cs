@@ -28,7 +28,7 @@ public class DungeonTests : System.IDisposable
 	{
 		GameFixture.EnterPort();
 		foreach (var got in UnityEngine.Object.FindObjectsOfType<ItemGetPanel>()) got.Close();	// the player taps the catch/reward away
-		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null));
+		Assert.True(GameFixture.Until(() => { LifeTests.panel<GuidePanel>()?.Close(); return AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null; }));	// (the port's first guide closed)
 		Assert.False(WorldData.IsPauseWorld);
 		return WorldData.PlayerData;
 	}
@@ -63,7 +63,7 @@ public class DungeonTests : System.IDisposable
 		pc.SetDungeonFlag(false);
 		pc.NowArea = AreaName.area_port1;	// back at the entrance (the explore took his view away)
 		WorldData.LoadCurrentAreaScene();
-		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && pc.HumanObject != null));
+		Assert.True(GameFixture.Until(() => { LifeTests.panel<GuidePanel>()?.Close(); return AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && pc.HumanObject != null; }));
 	}
 
 	static T open<T>() where T : Component { return LifeTests.panel<T>(); }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +24,7 @@ public class FieldTests : IDisposable
 	{
 		GameFixture.EnterPort();
 		foreach (var got in UnityEngine.Object.FindObjectsOfType<ItemGetPanel>()) got.Close();	// the player taps the catch/reward away
-		Assert.True(GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null));
+		Assert.True(GameFixture.Until(() => { LifeTests.panel<GuidePanel>()?.Close(); return AreaController.Instance != null && AreaController.Instance.CurrentState == AreaController.State.Walking && WorldData.PlayerData.HumanObject != null; }));	// (the port's first guide closed)
 		pc = WorldData.PlayerData;
 		today = WorldData.SaveData.Today;
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, 5, GameDate.Hour.Afternoon);	// a plain spring afternoon (a morning's first koku calls the daily boost)
@@ -131,6 +132,40 @@ public class FieldTests : IDisposable
 		Assert.Same(pc, compe.RankHuman(2));
 		Assert.Null(compe.GetInfo(anglers[0]));
 		compe.FishRanking.Clear();
+	}
+
+	// The counter (a Delivery zone) on the competition's day: its list holds the caught fish, and the fish handed over is ranked.
+	[Fact]
+	public void CaughtFishIsDeliveredAtTheCounterAndRanked()
+	{
+		var compe = WorldData.Companys.FishCompe;
+		compe.FishRanking.Clear();
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, 7, GameDate.Hour.Afternoon);
+		pc.AddItem(BigFish, 1);
+		Zone counter = new GameObject("counter") { tag = "Delivery" }.AddComponent<Zone>();
+		pc.HumanObject.ZoneAction(counter);
+		var list = LifeTests.panel<ItemDeliveryListPanel>();
+		ItemListCell fish = list.GetComponentsInChildren<ItemListCell>().Single();
+		Assert.Equal(BigFish, fish.Item.Id);
+		list.SelectCell(fish);
+		LifeTests.panel<ItemDeliveryConfirmPanel>().DeliveryButtonClick();
+		pc.EndWorkingMotion();	// the delivery motion's end (its animation event)
+		Assert.NotNull(compe.GetInfo(pc));
+		Assert.Equal(0, pc.CountItem(BigFish));
+		LifeTests.panel<FishingRankingListPanel>().Close();	// the ranking the counter shows
+		UnityEngine.Object.Destroy(counter.gameObject);
+		compe.FishRanking.Clear();
+	}
+
+	// The festival's dungeon counts its rewards' event points (the result's "Bonus item points"): a foe's iron ore carries one.
+	[Fact]
+	public void FestivalDungeonCountsTheEventPointsOfAFoesDrop()
+	{
+		WorldData.DungeonPartys.CreateParty(AreaName.dungeon_event_1, pc);
+		MasterRewardLottery drop = Master.GetRewardLotteryResult(Master.GetEnemyGroupRecord(1).RewardLotteryId, pc);
+		WorldData.DungeonPartys.AddReward(pc.ManId, drop.ArticleType, drop.ArticleId, drop.Num, RewardData.TreasureTypes.Monster);	// as a won battle there adds it
+		Assert.Equal(1, WorldData.DungeonPartys.RewardExplorePointTotal(HumanData.PlayerId));
+		WorldData.DungeonPartys.DeadEnd(pc.AnimalId);
 	}
 
 	[Fact]

@@ -68,6 +68,27 @@ public class GachaPremiumTests : IDisposable
 		Assert.Equal(RedScarf, User.Mail.Single().ItemId);	// the only prize with weight
 	}
 
+	// No ticket: the draw opens the ticket shop (114); its ticket is drawn, and after the effect the prize shows and a tap closes.
+	[Fact]
+	public void TicketFromTheTicketShopIsDrawnAndThePrizeShowsAfterTheEffect()
+	{
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "500" } } } });
+		var menu = root.AddGachaMenuPanel().GetComponent<GachaMenuPanel>();
+		Engine.Step(0.1f);
+		menu.Select1ButtonEvent(1);
+		ShopData shop = root.FindPanels<ShopPanel>().Single().ShopData;
+		root.AddShopBuyConfirmPanel(shop.ListShop.Single()).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		idle();
+		Assert.Equal(1, pc.CountItem(Ticket));
+
+		drawOnce();
+		var effect = root.FindPanels<GachaEffectPanel>().Single();
+		for (int i = 0; i < 40; i++) Engine.Step(0.1f);	// the effect's 3 seconds
+		Assert.Equal("Red scarf", effect.GetArticleInfo.NameLabel.text);
+		effect.ScreenButtonClick();
+		Assert.Empty(root.FindPanels<GachaEffectPanel>());
+	}
+
 	[Fact]
 	public void TicketsAreSpentOnlyWhenTheServerDraws()
 	{

@@ -138,6 +138,41 @@ public class ItemTests : IDisposable
 		Assert.Equal(20, pc.CountItem(Amber));	// 5 herbs at 4
 	}
 
+	// Where the herb and the fossil come from: the flower shop sells the herb (for the amber exchange), the cave's treasure
+	// holds the shell fossil (for the dictionary).
+	[Fact]
+	public void HerbIsBoughtAtTheFlowerShopAndTheCavesTreasureHoldsTheFossil()
+	{
+		pc.Money = 100;
+		MasterShop herb = new ShopData(ShopData.FlowerShopId, pc).ListShop.Single(s => s.ArticleId == Herb);
+		root.AddShopBuyConfirmPanel(herb).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.True(pc.FindBagItem(Herb).IsCanDelivery(ItemPointType.Amber));
+		MasterDungeonStage cave = Master.GetDungeonStageRecord(1, 1);
+		Assert.Contains(Shell, Enumerable.Range(0, 50).Select(i => Master.GetRewardLotteryResult(cave.RewardLotteryId, pc).ArticleId));
+	}
+
+	// The glasses a new character may wear (CompanyTraveler, one in four) are named in the bag's equipped list.
+	[Fact]
+	public void BagNamesTheGlassesANewCharacterWears()
+	{
+		pc.SetAccessory(AccessoryType.Glass, ItemLabel.InitialGlass, false);
+		var bag = root.AddItemBagPanel().GetComponent<ItemBagPanel>();
+		Assert.Contains("Glasses", bag.EquipItemPanel.GetComponentsInChildren<ItemListCell>().Select(c => c.Item.Name));
+		pc.RemoveAccessory(AccessoryType.Glass);
+		pc.AddItem(ItemLabel.InitialGlass, -pc.CountItem(ItemLabel.InitialGlass));
+	}
+
+	// The bookshelf (BookListPanel) holds the chronicle, which opens the kingdom's history.
+	[Fact]
+	public void ChronicleOnTheShelfOpensTheHistory()
+	{
+		var shelf = root.AddBookListPanel().GetComponent<BookListPanel>();
+		ItemListCell book = shelf.GetComponentsInChildren<ItemListCell>().Single();
+		Assert.Equal("Chronicle of the kingdom", book.Item.Name);
+		shelf.SelectCell(book);
+		Assert.Single(root.FindPanels<HistoryListPanel>());
+	}
+
 	[Fact]
 	public void DictionaryRecordsANewDictionaryItemOnceAndOnTheServer()
 	{

@@ -277,6 +277,31 @@ public class KingdomTests
 		return texts;
 	}
 
+	// The knights' event list names the day once and leaves out a place it has no name for; the slot list and the ending
+	// read whole (J12, J13).
+	[Fact]
+	public void EventListSlotListAndEndingReadRight()
+	{
+		HumanData pc = startedWorld();
+		var root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		try
+		{
+			Engine.Step(0.1f);
+			var cells = root.AddGroupEventListPanel(HumanData.Group.Knight).GetComponentsInChildren<GroupEventListCell>();
+			Assert.NotEmpty(cells);
+			Assert.All(cells, c => Assert.Matches("^When: Day \\d", c.DayLabel.text));
+			Assert.All(cells, c => Assert.NotEqual("At ", c.AreaLabel.text));
+			Assert.Equal("Generation 1 ended 0 years after the story began.", root.AddTheEndPanel().GetComponent<TheEndPanel>().MessageLabel.text);
+			pc.AppendSlotPC();	// the succession's slot list (AreaRoot.swapPlayerInfoCloseButtonClick)
+			Assert.StartsWith("Current character: Ann", root.AddCharacterSlotListPanel(() => { }).GetComponent<CharacterSlotListPanel>().MessageLabel.text);
+		}
+		finally
+		{
+			UnityEngine.Object.Destroy(root.gameObject);
+			Engine.Step(0.1f);
+		}
+	}
+
 	// The calendar (AreaMainPanel.CalendarButtonClick -> CalendarPanel; its today/tomorrow tabs are CalendarListPanels):
 	// the schedule's events of that day, here the player's wedding and the harvest festival of ValueDay 7.
 	[Fact]

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Progress the player sees: achievements (J35), the player's log (J36) and tutorials (J37). Entries come from
@@ -37,6 +38,33 @@ public class ProgressTests
 		Assert.Contains(AchievementData.Kind.Friend, WorldData.Achievement.WaitViewList);	// AchievementGetPanel's queue
 		Assert.Equal("You made your first friend!", WorldData.Achievement.GetFinishMessage(AchievementData.Kind.Friend));
 		Assert.False(WorldData.Achievement.SetComplete(AchievementData.Kind.Friend));	// once only
+	}
+
+	// Opening the guide list completes the first-guide achievement, queued for its notice with its texts; the first tutorial
+	// step opens its guide.
+	[Fact]
+	public void FirstGuideAchievementAndTheFirstTutorialsGuideHaveTheirTexts()
+	{
+		HumanData pc = startedWorld();
+		GameFixture.Masters();
+		var root = new UnityEngine.GameObject("UI Root").AddComponent<MaintenanceRoot>();
+		UnityEngine.Engine.Step(0.1f);
+		try
+		{
+			root.AddGuideListPanel();
+			Assert.Contains(AchievementData.Kind.FirstGuide, WorldData.Achievement.WaitViewList);
+			Assert.Equal("Reader of Guides", WorldData.Achievement.GetTitle(AchievementData.Kind.FirstGuide));
+			Assert.Equal("You opened the guides!", WorldData.Achievement.GetFinishMessage(AchievementData.Kind.FirstGuide));
+
+			WorldData.TutorialInfo.EnterArea(pc);	// the port's first step
+			Assert.Contains(root.FindPanels<GuidePanel>().Single().GetComponentsInChildren<UILabel>(true), l => l.text.Replace("\n", " ").StartsWith("Welcome to the kingdom!"));
+		}
+		finally
+		{
+			foreach (AbstractPanel open in root.FindPanels<AbstractPanel>()) open.Close();
+			UnityEngine.Object.Destroy(root.gameObject);
+			UnityEngine.Engine.Step(0.1f);
+		}
 	}
 
 	[Fact]
