@@ -29,7 +29,7 @@ public class TextAssetTests
 			&& WorldData.PlayerData.HumanObject != null && !GameSystem.Instance.IsSceneChangeNow);
 		DailyTests.readMorningReport();	// a new day's report, when the day rolled over on the way
 		foreach (var got in Object.FindObjectsOfType<ItemGetPanel>()) got.Close();
-		return there && GameFixture.Until(() => AreaController.Instance.CurrentState == AreaController.State.Walking && !WorldData.IsPauseWorld);
+		return there && GameFixture.Until(() => { LifeTests.panel<GuidePanel>()?.Close(); return AreaController.Instance.CurrentState == AreaController.State.Walking && !WorldData.IsPauseWorld; });	// (the port's first guide closed)
 	}
 
 	/// <summary>The player steps into the exit zone that leads to the area (the engine's trigger on his collider).</summary>
