@@ -84,6 +84,7 @@ public class GameFixture
 	/// <summary>A logged-in player in a fresh world, and the area_port1 scene loaded with the objects the host builds.</summary>
 	public static void LoadPort()
 	{
+		foreach (GuidePanel guide in Object.FindObjectsOfType<GuidePanel>()) guide.Close();	// a guide left open is closed, not unloaded (its pause would stay)
 		LoginGuest();
 		Player();
 		WorldData.UpdateGiftCheckDate(BonusRequest.GiftMode.MonthlyCheck);	// today's login bonus seen already (LoginBonusTests opens it)
