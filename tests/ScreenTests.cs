@@ -128,7 +128,7 @@ public class ScreenTests
 		panel<BattlePanel>().StartAutoBattleButtonClick();
 		for (int i = 0; i < 6 && !GameFixture.Until(() => battle.IsWin || battle.IsLose); i++) { }
 		Assert.True(battle.IsWin || battle.IsLose);
-		Assert.True(battle.Turn > 1);
+		Assert.True(battle.Turn >= 1);	// (a player whose stats stand near 100 may end it in his first turn)
 		// the slide-in of the result waits for the player's tap on the screen; then the area takes the battle's end
 		BattleMember me = battle.FindMember(pc.AnimalId);
 		int ore = pc.CountItem(700), exp = AnimalData.ParamCodes.Sum(c => pc.GetParam(c).TotalExp);
