@@ -167,6 +167,7 @@ static class Program
 		{
 			WorldData.InitialCleanupWorldData();
 			makeWorld();
+			HumanData.PlayerId = 0u;	// no player: the first person made took the place (HumanData's constructor)
 			SaveManager.IsServerSave = true;
 			WorldData.SaveProcInitialyze(true);
 			bool saved = true;
@@ -211,8 +212,13 @@ static class Program
 			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; c.Gunners.AddMember(gunner); }
 			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; c.Farmers.Add(farmer); }
 		}
-		c.Gunners.SetupNewYear();	// ranks, jobs and homes as at a new year
-		c.Farmers.SetupNewYear();
+		// the year's start as the game's morning of day 0 leaves it (the world starts on day 2): ranks, jobs and homes, the league,
+		// the tournaments; and a council (a chairman and the deputies he scans for) as an election leaves it
+		GameDate start = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(start.ValueYear, 0);
+		WorldInit.InitialyzeDaily();
+		WorldData.SaveData.Today = start;
+		c.SetNewPresident(c.Knights.Leader);
 		c.Traveler.Welcome(ProfileData.SexCode.Unknown);	// one inn room stays free for the player
 		c.School.UpdateSchoolTop();
 	}
