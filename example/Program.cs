@@ -214,6 +214,7 @@ static class Program
 		}
 		// the year's start as the game's morning of day 0 leaves it (the world starts on day 2): ranks, jobs and homes, the league,
 		// the tournaments; and a council (a chairman and the deputies he scans for) as an election leaves it
+		c.CleanupListHuman();	// the morning's list of the living, the children born above among them
 		GameDate start = WorldData.SaveData.Today;
 		WorldData.SaveData.Today = new GameDate(start.ValueYear, 0);
 		WorldInit.InitialyzeDaily();
@@ -242,8 +243,7 @@ static class Program
 			kid.Profile.ImpersonationBirthdayForNewWorld(years, true);
 			kid.Profile.IncDay();
 			kid.ChangeToBaby();
-			if (kid.Age >= ProfileData.AgeStudent) kid.ChangeToStudent();
-			else if (kid.Age >= 1) kid.ChangeToToddler();
+			if (kid.Age >= 1) kid.ChangeToToddler();	// the school enrols its students at the year's start (day 0)
 		}
 	}
 

@@ -1,3 +1,6 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // A new game copies a prebuilt world (src/Resources/InitialData, made by Example.exe --make-initial-data): the title and the
@@ -23,5 +26,49 @@ public class InitialWorldTests
 		// the first morning's report runs through in that world
 		Assert.True(GameFixture.Until(DailyTests.reportOpen));
 		Assert.True(DailyTests.readMorningReport());
+	}
+
+	// The league board (LeaguePanel) and the council's screen (ParliamentaryPanel) of a new game: the world as the year's start left
+	// it, the league's entrants set for their match days and a chairman with his deputies.
+	[Fact]
+	public void NewGamesLeagueNamesItsTeamsAndTheCouncilShowsItsMembers()
+	{
+		LifeTests.NewLife("Alan", "Brook");
+		AbstractRoot root = AbstractRoot.Find();
+		LeaguePanel league = root.AddLeaguePanel().GetComponent<LeaguePanel>();
+		string none = SystemText.None.GetText();	// a side with no entrant
+		Assert.Contains(league.GetComponentsInChildren<LeagueCell>(), c => c.name.StartsWith("cell_") && c.LeftFighterLabel.text != none && c.RightFighterLabel.text != none);
+		league.Close();
+		ParliamentaryPanel council = root.AddParliamentaryPanel().GetComponent<ParliamentaryPanel>();
+		Assert.Equal(WorldData.Companys.Leaders.Leader.AutoNameLong, council.LeaderNameLabel.text);
+		Assert.NotEmpty(WorldData.Companys.Leaders.Members);
+		council.Close();
+	}
+
+	// A new player's home is an inn room of the area table: its scene loads, and there (at home) the kitchen zone opens the cooking.
+	[Fact]
+	public void NewPlayersInnRoomLoadsAndItsKitchenOpens()
+	{
+		HumanData pc = LifeTests.NewLife("Alan", "Brook");
+		AreaName room = pc.HomeArea;
+		Assert.Contains(room, AreaData.TravelerHomes);
+		SceneManager.sceneBuilder = name => { if (WorldData.IsSceneAreaOrDungeon(name)) { new GameObject("AreaController"); new GameObject("Field").tag = "Field"; new GameObject("kitchen").tag = "Kitchen"; } };
+		pc.ChangeCurrentArea(room);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(room)));
+		Zone kitchen = GameObject.Find("kitchen").GetComponent<Zone>();
+		Assert.True(pc.HumanObject.IsCanZoneAction(kitchen));
+		pc.HumanObject.ZoneAction(kitchen);
+		Assert.NotNull(LifeTests.panel<ItemFusionListPanel>());
+		LifeTests.panel<ItemFusionListPanel>().Close();
+	}
+
+	// The map (MapPanel) of a new game: the player's marker at the place the area table gives his area.
+	[Fact]
+	public void MapMarkerSitsAtThePlayersArea()
+	{
+		LifeTests.NewLife("Alan", "Brook");
+		MapPanel map = AbstractRoot.Find().AddMapPanel().GetComponent<MapPanel>();
+		Assert.Equal(new Vector3(0f, -200f), map.PlayerMarker.transform.localPosition);	// the port's row
+		map.Close();
 	}
 }

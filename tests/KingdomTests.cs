@@ -123,10 +123,10 @@ public class KingdomTests
 	public void GunnersElectTheirNextChiefFromTheNextRanking()
 	{
 		HumanData pc = startedWorld();
-		// the player and every villager a free house allows join the gunners, ranked by exploration points
+		// the player and every villager a free house allows join the gunners' ranked places, ranked by exploration points
 		var gunners = new List<HumanData> { pc };
 		HumanData man;
-		while ((man = WorldData.CreateAdult("Gun" + gunners.Count, "Cole", ProfileData.SexCode.Male)) != null)
+		while (gunners.Count < CompanyGunner.CountExective + CompanyGunner.CountMember && (man = WorldData.CreateAdult("Gun" + gunners.Count, "Cole", ProfileData.SexCode.Male)) != null)
 			gunners.Add(man);
 		Assert.True(gunners.Count >= 3, gunners.Count.ToString());
 		for (int i = 0; i < gunners.Count; i++)

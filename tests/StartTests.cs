@@ -7,7 +7,7 @@ using Xunit;
 [Collection("Game")]
 public class StartTests
 {
-	static string start(string dataFolder, int port)
+	static string start(string dataFolder, int port, string input)
 	{
 		var info = new ProcessStartInfo("mono", "Example.exe \"" + dataFolder + "\" " + port)
 		{
@@ -21,7 +21,7 @@ public class StartTests
 		using (Process p = Process.Start(info))
 		{
 			var error = p.StandardError.ReadToEndAsync();
-			p.StandardInput.Write("tap ScreenButtonClick\ntap DecisionButtonClick\nwait 12\nquit\n");
+			p.StandardInput.Write(input);
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(120000));
@@ -29,17 +29,21 @@ public class StartTests
 		}
 	}
 
+	// The first start makes a character and quits before the new game's first save (the login bonus still open): the prebuilt
+	// world copied holds no player, so the second start offers character creation again, on the same account.
 	[Fact]
 	public void TitleTapLogsInAsGuestAndOffersCharacterCreationOnTheSameAccountTwice()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		string first = start(data, GameFixture.ServerPort + 1);
+		string first = start(data, GameFixture.ServerPort + 1, "tap ScreenButtonClick\ntap DecisionButtonClick\nwait 12\ntap AutoMaleButtonClick\n"
+			+ "type NameInputField Alan\ntype FamilyInputField Brook\ntap NextButtonClick\ntap NextButtonClick\nwait 10\nquit\n");
 		Assert.Contains("-- scene Title", first);
 		Assert.Contains("-- scene CharacterCreate", first);
+		Assert.Contains("-- scene area_port1", first);
 		string[] accounts = Directory.GetDirectories(Path.Combine(data, "server"));
 		Assert.Single(accounts);
 
-		string second = start(data, GameFixture.ServerPort + 2);
+		string second = start(data, GameFixture.ServerPort + 2, "tap ScreenButtonClick\nwait 12\nquit\n");
 		Assert.Contains("-- scene CharacterCreate", second);
 		Assert.Equal(accounts, Directory.GetDirectories(Path.Combine(data, "server")));
 		Directory.Delete(data, true);
