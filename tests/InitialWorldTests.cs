@@ -71,4 +71,22 @@ public class InitialWorldTests
 		Assert.Equal(new Vector3(0f, -200f), map.PlayerMarker.transform.localPosition);	// the port's row
 		map.Close();
 	}
+
+	// A new game's world leaves houses of the street free: its guest, settled as the head of his family (the honorary post's change
+	// of a guest into a resident), buys one at its door plate (DoorPlatePanel, the move's two confirmations).
+	[Fact]
+	public void SettledPlayerOfANewGameBuysAFreeHouseAtItsDoorPlate()
+	{
+		HumanData pc = LifeTests.NewLife("Alan", "Brook");
+		Assert.True(WorldData.Companys.Traveler.ChangeTraveler2People(pc));
+		ScreenTests.Plate.House = AreaData.HomeAreas.First(h => h != pc.HomeArea && AreaData.HomePrice(h, pc) == 1000 && WorldData.GetHumans().All(m => m.HomeArea != h));
+		pc.AddMoney(1000 - pc.Money);
+		AbstractRoot.Find().AddDoorPlatePanel(new GameObject("DoorPlate1").AddComponent<ScreenTests.Plate>());
+		LifeTests.panel<AlertPanel>().Button2Click();	// move
+		LifeTests.panel<AlertPanel>().Button2Click();	// move, sure
+		Assert.Equal(ScreenTests.Plate.House, pc.HomeArea);
+		Assert.Equal(0, pc.Money);
+		LifeTests.panel<AlertPanel>().Close();
+		LifeTests.panel<DoorPlatePanel>().Close();
+	}
 }

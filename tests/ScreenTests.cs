@@ -85,21 +85,19 @@ public class ScreenTests
 	}
 
 	/// <summary>The plate at a house's door in the residential street (its target house, as the scene's exit zone gives it).</summary>
-	class Plate : ZoneDoorPlate
+	internal class Plate : ZoneDoorPlate
 	{
 		public static AreaName House;
 		public override AreaName[] TargetHouses { get { return new[] { House }; } }
 	}
 
-	// The door plate of a free house (DoorPlatePanel) in a new game's world: the player, settled as the head of his family (the
-	// honorary post's change of a guest into a resident), takes a free house of the street; the move's two confirmations take its price.
+	// The door plate of a free house (DoorPlatePanel): the move's two confirmations take the house's price.
 	[Fact]
 	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
 	{
-		LifeTests.NewLife("Alan", "Brook");
-		HumanData pc = port();
-		Assert.True(WorldData.Companys.Traveler.ChangeTraveler2People(pc));
-		Plate.House = AreaData.HomeAreas.First(h => h != pc.HomeArea && AreaData.HomePrice(h, pc) == 1000 && WorldData.GetHumans().All(m => m.HomeArea != h));
+		HumanData pc = resident(5);
+		// a house of the street no one lives in (a newcomer may have taken the other one)
+		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F, AreaName.area_castletown_1_3_1F }.First(h => WorldData.GetHumans().All(m => m.HomeArea != h));
 		int price = AreaData.HomePrice(Plate.House, pc);
 		Assert.Equal(1000, price);
 		pc.AddMoney(price - pc.Money + 200);
