@@ -167,7 +167,7 @@ static class Program
 		{
 			WorldData.InitialCleanupWorldData();
 			makeWorld();
-			HumanData.PlayerId = 0u;	// no player: the first person made took the place (HumanData's constructor)
+			HumanData.PlayerId = 0u;	// a prebuilt world holds no player (HumanData's constructor made the first person made one)
 			SaveManager.IsServerSave = true;
 			WorldData.SaveProcInitialyze(true);
 			bool saved = true;

@@ -68,6 +68,7 @@ public class InitialWorldTests
 	{
 		LifeTests.NewLife("Alan", "Brook");
 		MapPanel map = AbstractRoot.Find().AddMapPanel().GetComponent<MapPanel>();
+		Assert.True(GameFixture.Until(() => map.PlayerMarker.activeSelf));	// shown once the map's picture is in
 		Assert.Equal(new Vector3(0f, -200f), map.PlayerMarker.transform.localPosition);	// the port's row
 		map.Close();
 	}
@@ -88,5 +89,27 @@ public class InitialWorldTests
 		Assert.Equal(0, pc.Money);
 		LifeTests.panel<AlertPanel>().Close();
 		LifeTests.panel<DoorPlatePanel>().Close();
+	}
+
+	// A new game's inn keeps rooms free for guests: a character shared by its code (MigrantData.Append) comes in through the
+	// password panel (open while two rooms are free) and its profile's decision (Traveler.MakeGuest) as a traveller.
+	[Fact]
+	public void MigrantsCodeBringsTheCharacterIntoANewGameAsATraveller()
+	{
+		HumanData pc = LifeTests.NewLife("Alan", "Brook");
+		MigrantData shared = MigrantData.Append(new MigrantData.MigrantCharacter(pc));
+		Assert.True(GameFixture.Until(() => shared.ListMigrants != null), "shared");
+		MigrantPasswordInputPanel input = AbstractRoot.Find().AddMigrantPasswordInputPanel().GetComponent<MigrantPasswordInputPanel>();
+		Assert.True(input.DecisionButton.gameObject.activeSelf, "input open");
+		input.PasswordInputField.value = shared.ListMigrants[0].Code;
+		input.DecisionButtonClick();
+		Assert.True(GameFixture.Until(() => LifeTests.panel<MigrantCharacterProfilePanel>() != null), "profile");
+		LifeTests.panel<MigrantCharacterProfilePanel>().DecisionButtonClick();
+		HumanData guest = null;
+		Assert.True(GameFixture.Until(() => (guest = WorldData.Companys.DictHumans.Values.FirstOrDefault(m => m.IsMigrantFlag)) != null), "import");
+		Assert.Equal(pc.FullName, guest.FullName);
+		Assert.True(guest.IsTraveler);
+		Assert.Contains(guest.HomeArea, AreaData.TravelerHomes);
+		foreach (AbstractPanel open in AbstractRoot.Find().FindPanels<AbstractPanel>()) if (!(open is AreaMainPanel)) open.Close();
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 // Living among the villagers: talks (J09), love and family (J11), jobs (J13), competitions (J14) and migrants (J34).
@@ -116,12 +115,13 @@ public class SocietyTests
 		Assert.True(TalkEffect.TestInfertility(cara));
 	}
 
-	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing in a new game (the password
-	// panel, open while two inn rooms are free, then MigrantCharacterProfilePanel: Traveler.MakeGuest with the code) through migrant.php.
+	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
+	// (MigrantCharacterProfilePanel: Traveler.MakeGuest with the code) through migrant.php.
 	[Fact]
 	public void SharedCharacterComesBackByItsCodeAsATraveller()
 	{
-		HumanData pc = LifeTests.NewLife("Alan", "Brook");
+		HumanData pc = FreshWorld();
+		GameFixture.LoginGuest();
 		MigrantData shared = MigrantData.Append(new MigrantData.MigrantCharacter(pc));
 		Assert.True(GameFixture.Until(() => shared.ListMigrants != null), "shared");
 		string code = shared.ListMigrants[0].Code;
@@ -134,17 +134,15 @@ public class SocietyTests
 		Assert.True(GameFixture.Until(() => done), "unknown done");
 		Assert.Null(guest);
 
-		MigrantPasswordInputPanel input = AbstractRoot.Find().AddMigrantPasswordInputPanel().GetComponent<MigrantPasswordInputPanel>();
-		Assert.True(input.DecisionButton.gameObject.activeSelf, "input open");
-		input.PasswordInputField.value = code;
-		input.DecisionButtonClick();
-		Assert.True(GameFixture.Until(() => LifeTests.panel<MigrantCharacterProfilePanel>() != null), "profile");
-		LifeTests.panel<MigrantCharacterProfilePanel>().DecisionButtonClick();
-		Assert.True(GameFixture.Until(() => (guest = WorldData.Companys.DictHumans.Values.FirstOrDefault(m => m.IsMigrantFlag)) != null), "import");
+		done = false;
+		Assert.True(WorldData.Companys.Traveler.MakeGuest(code, m => { guest = m; done = true; }), "make");
+		Assert.False(WorldData.Companys.Traveler.MakeGuest(code));	// one request at a time
+		Assert.True(GameFixture.Until(() => done), "import");
+		Assert.NotNull(guest);
+		Assert.True(guest.IsMigrantFlag, "flag");
 		Assert.Equal(pc.FullName, guest.FullName);
-		Assert.True(guest.IsTraveler);
 		Assert.Contains(guest.HomeArea, AreaData.TravelerHomes);
-		foreach (AbstractPanel open in AbstractRoot.Find().FindPanels<AbstractPanel>()) if (!(open is AreaMainPanel)) open.Close();
+		Assert.Same(guest, WorldData.FindAnimal(guest.ManId));
 
 		// refused at once: a code of the wrong length, or (the inn's rooms taken by arriving guests) no room for a guest
 		for (int i = 0; i < 500 && WorldData.Companys.Traveler.CountFreeHome > 0; i++) WorldData.Companys.Traveler.Welcome(ProfileData.SexCode.Male);
