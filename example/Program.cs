@@ -167,6 +167,7 @@ static class Program
 		{
 			WorldData.InitialCleanupWorldData();
 			makeWorld();
+			HumanData.PlayerId = 0u;	// a prebuilt world holds no player (HumanData's constructor made the first person made one)
 			SaveManager.IsServerSave = true;
 			WorldData.SaveProcInitialyze(true);
 			bool saved = true;
@@ -211,8 +212,14 @@ static class Program
 			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; c.Gunners.AddMember(gunner); }
 			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; c.Farmers.Add(farmer); }
 		}
-		c.Gunners.SetupNewYear();	// ranks, jobs and homes as at a new year
-		c.Farmers.SetupNewYear();
+		// the year's start as the game's morning of day 0 leaves it (the world starts on day 2): ranks, jobs and homes, the league,
+		// the tournaments; and a council (a chairman and the deputies he scans for) as an election leaves it
+		c.CleanupListHuman();	// the morning's list of the living, the children born above among them
+		GameDate start = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(start.ValueYear, 0);
+		WorldInit.InitialyzeDaily();
+		WorldData.SaveData.Today = start;
+		c.SetNewPresident(c.Knights.Leader);
 		c.Traveler.Welcome(ProfileData.SexCode.Unknown);	// one inn room stays free for the player
 		c.School.UpdateSchoolTop();
 	}
@@ -236,8 +243,7 @@ static class Program
 			kid.Profile.ImpersonationBirthdayForNewWorld(years, true);
 			kid.Profile.IncDay();
 			kid.ChangeToBaby();
-			if (kid.Age >= ProfileData.AgeStudent) kid.ChangeToStudent();
-			else if (kid.Age >= 1) kid.ChangeToToddler();
+			if (kid.Age >= 1) kid.ChangeToToddler();	// the school enrols its students at the year's start (day 0)
 		}
 	}
 

@@ -85,7 +85,7 @@ public class ScreenTests
 	}
 
 	/// <summary>The plate at a house's door in the residential street (its target house, as the scene's exit zone gives it).</summary>
-	class Plate : ZoneDoorPlate
+	internal class Plate : ZoneDoorPlate
 	{
 		public static AreaName House;
 		public override AreaName[] TargetHouses { get { return new[] { House }; } }

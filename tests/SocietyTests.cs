@@ -178,7 +178,8 @@ public class SocietyTests
 		Assert.Contains(guest.HomeArea, AreaData.TravelerHomes);
 		Assert.Same(guest, WorldData.FindAnimal(guest.ManId));
 
-		// refused at once: a code of the wrong length, or (the only inn room now taken) no room for a guest
+		// refused at once: a code of the wrong length, or (the inn's rooms taken by arriving guests) no room for a guest
+		for (int i = 0; i < 500 && WorldData.Companys.Traveler.CountFreeHome > 0; i++) WorldData.Companys.Traveler.Welcome(ProfileData.SexCode.Male);
 		foreach (string refused in new[] { "SHORT", code })
 		{
 			done = false;
