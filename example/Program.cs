@@ -191,7 +191,9 @@ static class Program
 
 	static HumanData adult(ProfileData.SexCode sex)
 	{
-		return WorldData.CreateAdult(NameData.Name(sex), NameData.Family, sex);
+		HumanData man = WorldData.CreateAdult(NameData.Name(sex), NameData.Family, sex);
+		if (man != null) man.Profile.BackInitAge(1);	// past school age: day 0's enrolment (School.RecoverStudents) takes a 6-year-old born on day 0
+		return man;
 	}
 
 	/// <summary>The king, the temple, families with children, each company's leader and members, a traveller: as many as the area
@@ -212,6 +214,7 @@ static class Program
 			if (gunner != null) { gunner.Company = HumanData.Group.Gunner; c.Gunners.AddMember(gunner); }
 			if (farmer != null) { farmer.Company = HumanData.Group.Farmer; c.Farmers.Add(farmer); }
 		}
+		for (int i = 0; i < 4; i++) { HumanData striker = adult(WorldData.SaveData.NextSex); if (striker != null) c.Strikers.AddStriker(striker, false); }	// four more: a striker for each of the six striker homes
 		// the year's start as the game's morning of day 0 leaves it (the world starts on day 2): ranks, jobs and homes, the league,
 		// the tournaments; and a council (a chairman and the deputies he scans for) as an election leaves it
 		c.CleanupListHuman();	// the morning's list of the living, the children born above among them

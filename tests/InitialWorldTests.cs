@@ -29,7 +29,7 @@ public class InitialWorldTests
 	}
 
 	// The league board (LeaguePanel) and the council's screen (ParliamentaryPanel) of a new game: the world as the year's start left
-	// it, the league's entrants set for their match days and a chairman with his deputies.
+	// it, the league's six entrants (a striker family for each striker home) set for their match days and a chairman with his deputies.
 	[Fact]
 	public void NewGamesLeagueNamesItsTeamsAndTheCouncilShowsItsMembers()
 	{
@@ -37,7 +37,9 @@ public class InitialWorldTests
 		AbstractRoot root = AbstractRoot.Find();
 		LeaguePanel league = root.AddLeaguePanel().GetComponent<LeaguePanel>();
 		string none = SystemText.None.GetText();	// a side with no entrant
-		Assert.Contains(league.GetComponentsInChildren<LeagueCell>(), c => c.name.StartsWith("cell_") && c.LeftFighterLabel.text != none && c.RightFighterLabel.text != none);
+		LeagueCell[] days = league.GetComponentsInChildren<LeagueCell>().Where(c => c.name.StartsWith("cell_")).ToArray();
+		Assert.NotEmpty(days);
+		Assert.All(days, c => Assert.DoesNotContain(none, new[] { c.LeftFighterLabel.text, c.RightFighterLabel.text }));	// every match day names both teams
 		league.Close();
 		ParliamentaryPanel council = root.AddParliamentaryPanel().GetComponent<ParliamentaryPanel>();
 		Assert.Equal(WorldData.Companys.Leaders.Leader.AutoNameLong, council.LeaderNameLabel.text);
