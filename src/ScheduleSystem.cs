@@ -1002,6 +1002,15 @@ public class ScheduleSystem : MonoBehaviour
             }
             break;
 
+        case EventLabel.MarriagePartA:
+            {
+                WeddingData.Info info = WorldData.WeddingSchedules.Today;
+                if (info != null && info.Male != null && info.Female != null) {
+                    WorldData.MarriageHumans(info.Male, info.Female);
+                }
+            }
+            break;
+
         case EventLabel.Coronation:
             if (!WorldData.SaveData.KingData.IsCoronation && WorldData.SaveData.KingData.Data != null) {
                 WorldData.SaveData.KingData.CompleteCoronation();

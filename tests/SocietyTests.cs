@@ -20,6 +20,8 @@ public class SocietyTests
 		{
 			pc = WorldData.CreateAdult("Ann", "Bell", sex);
 			HumanData.PlayerId = pc.ManId;
+			// the player's log as a life begun as a newcomer has it (MakePlayer's first entry), which a marriage is written to
+			WorldData.SaveData.PlayersLog.ListPlayersLog.Add(new PlayersLogData.LogInfo());
 		}
 		else
 			pc = WorldData.Companys.Traveler.MakePlayer("Ann", "Bell", sex, null, null, false);
@@ -93,9 +95,10 @@ public class SocietyTests
 		Assert.Equal(FriendRank.Fiance, cara.FindFriendRank(pc.ManId));
 		Assert.Null(WorldData.WeddingSchedules.SetWedding(pc, cara));	// booked once only
 
-		// the wedding's end (AreaController.finishFamilyName): one family in a house of theirs
+		// the wedding on its day, unwatched (no area on screen): the calendar marries them, one family in a house of theirs
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
-		Assert.True(WorldData.MarriageHumans(wedding.Male, wedding.Female));
+		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.Second);
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
 		Assert.True(pc.IsMarriaged);
 		Assert.Equal(pc.FamilyId, cara.FamilyId);
 		Assert.False(WorldData.MarriageHumans(pc, Villager("Dora", ProfileData.SexCode.Female)));	// never twice
@@ -113,6 +116,34 @@ public class SocietyTests
 		Assert.True(baby.IsParent(cara));
 		Assert.True(baby.IsParent(pc));
 		Assert.True(TalkEffect.TestInfertility(cara));
+	}
+
+	// The wedding watched at the altar: its end (Panel "marriage") asks for the house and the family name, then marries the two.
+	[Fact]
+	public void WeddingAtTheAltarAsksTheFamilyNameAndMarriesTheCouple()
+	{
+		HumanData pc = ScreenTests.resident(5);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		TalkEffect.Execute(8, pc, cara, 0);
+		TalkEffect.Execute(8, cara, pc, 0);
+		TalkEffect.Execute(9, pc, cara, 0);
+		TalkEffect.OpenProposePanel(pc, cara);
+		LifeTests.panel<WeddingReservationPanel>().Close();
+		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
+		pc.ChangeCurrentArea(AreaName.area_altar, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_altar)), "at the altar");
+		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.First);
+		for (int i = 0; i < 3 && !AreaController.Instance.IsEvent; i++)
+			UnityEngine.Engine.Step(GameDate.KokuSec + 1f);
+		Assert.True(AreaController.Instance.IsEvent, "the wedding plays");
+		Assert.True(GameFixture.Until(() => LifeTests.panel<HouseSelectListPanel>() != null), "its end asks for the house");
+		LifeTests.panel<HouseSelectListCell>().OnClick();
+		LifeTests.panel<MarriageFamilyNameSelectPanel>().FemaleFamilyNameButtonClick();
+		LifeTests.panel<AlertPanel>().SendMessage("Button1Click");	// Yes
+		Assert.Same(cara, pc.GetHusband);
+		Assert.Equal("Cole", pc.FamilyName);
+		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the wedding's second part ended");
+		Assert.False(WorldData.IsPauseWorld);
 	}
 
 	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
