@@ -118,16 +118,21 @@ public class SocietyTests
 		Assert.True(TalkEffect.TestInfertility(cara));
 	}
 
-	// The wedding watched at the altar: its end (Panel "marriage") asks for the house and the family name, then marries the two.
+	// A family's events as the player watches them: the proposal's, the wedding at the altar (its end, Panel "marriage", asks
+	// for the house and the family name, then marries the two) and the birth in their bedroom.
 	[Fact]
-	public void WeddingAtTheAltarAsksTheFamilyNameAndMarriesTheCouple()
+	public void ProposalWeddingAndBirthPlayAsEventsThatAskTheNames()
 	{
 		HumanData pc = ScreenTests.resident(5);
 		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
 		TalkEffect.Execute(8, pc, cara, 0);
 		TalkEffect.Execute(8, cara, pc, 0);
 		TalkEffect.Execute(9, pc, cara, 0);
-		TalkEffect.OpenProposePanel(pc, cara);
+		// the proposal (talk effect 12) starts its event as the talk ends; the event's end books the wedding (panel "propose")
+		TalkEffect.Execute(12, pc, cara, 0);
+		TalkData.FinishedTalk(pc, cara);
+		Assert.True(AreaController.Instance.IsEvent);
+		Assert.True(GameFixture.Until(() => LifeTests.panel<WeddingReservationPanel>() != null), "the proposal's event ended");
 		LifeTests.panel<WeddingReservationPanel>().Close();
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
 		pc.ChangeCurrentArea(AreaName.area_altar, true);
@@ -143,6 +148,24 @@ public class SocietyTests
 		Assert.Same(cara, pc.GetHusband);
 		Assert.Equal("Cole", pc.FamilyName);
 		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the wedding's second part ended");
+		Assert.False(WorldData.IsPauseWorld);
+
+		// their child, on its birthday (the morning report's SetHaveBaby): the birth at home at night asks its name (Panel "babyName")
+		for (int i = 0; i < 30 && WorldData.SaveData.TodayBaby == 0; i++)
+			TalkEffect.Execute(14, pc, cara, 0);
+		HumanData baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
+		pc.ChangeCurrentArea(cara.BedArea, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea)), "in their bedroom");
+		WorldData.SaveData.Today = new GameDate(baby.BirthDay.ValueYear, baby.BirthDay.ValueDay, GameDate.Hour.Evening, GameDate.Koku.Fourth);
+		cara.SetHaveBaby();
+		for (int i = 0; i < 3 && !AreaController.Instance.IsEvent; i++)
+			UnityEngine.Engine.Step(GameDate.KokuSec + 1f);
+		Assert.True(GameFixture.Until(() => LifeTests.panel<NameInputPanel>() != null), "the baby's name asked");
+		LifeTests.panel<NameInputPanel>().InputValue = "Dina";
+		LifeTests.panel<NameInputPanel>().DecisionButtonClick();
+		LifeTests.panel<AlertPanel>().SendMessage("Button2Click");	// Yes
+		Assert.Equal("Dina", baby.Name);
+		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the birth's second part ended");
 		Assert.False(WorldData.IsPauseWorld);
 	}
 
