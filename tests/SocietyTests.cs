@@ -13,6 +13,7 @@ public class SocietyTests
 	{
 		Assert.NotNull(GameFixture.System);
 		WorldData.InitialCleanupWorldData();
+		ScheduleSystem.ResetTitle();	// the calendar as the title leaves it (TitlePanel.Initialize)
 		// what CharacterCreatePanel's decision runs: the newcomer takes an inn room as a guest; with no room
 		// (MakePlayer's other branch) a resident with a house of the player's own
 		HumanData pc;
@@ -124,6 +125,7 @@ public class SocietyTests
 	public void ProposalWeddingAndBirthPlayAsEventsThatAskTheNames()
 	{
 		HumanData pc = ScreenTests.resident(5);
+		int start = WorldData.SaveData.Today.Value;
 		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
 		TalkEffect.Execute(8, pc, cara, 0);
 		TalkEffect.Execute(8, cara, pc, 0);
@@ -167,6 +169,10 @@ public class SocietyTests
 		Assert.Equal("Dina", baby.Name);
 		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the birth's second part ended");
 		Assert.False(WorldData.IsPauseWorld);
+		// back in the port on the day the test began, for the tests after
+		WorldData.SaveData.Today = new GameDate(start);
+		pc.ChangeCurrentArea(AreaName.area_port1, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 	}
 
 	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
@@ -187,6 +193,7 @@ public class SocietyTests
 		Assert.True(WorldData.Companys.Traveler.MakeGuest(new string('A', 28), m => { guest = m; done = true; }), "unknown");
 		Assert.True(GameFixture.Until(() => done), "unknown done");
 		Assert.Null(guest);
+		GameSystem.Instance.IsHttpFailed = GameSystem.HttpErrorCode.NoError;	// the refused code's error notice
 
 		done = false;
 		Assert.True(WorldData.Companys.Traveler.MakeGuest(code, m => { guest = m; done = true; }), "make");
