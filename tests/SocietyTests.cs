@@ -138,10 +138,10 @@ public class SocietyTests
 		LifeTests.panel<WeddingReservationPanel>().Close();
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
 		pc.ChangeCurrentArea(AreaName.area_altar, true);
-		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_altar)), "at the altar");
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_altar) && AreaController.Instance.CurrentState == AreaController.State.Walking), "at the altar");
 		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.First);
-		for (int i = 0; i < 3 && !AreaController.Instance.IsEvent; i++)
-			UnityEngine.Engine.Step(GameDate.KokuSec + 1f);
+		for (int i = 0; i < 200 && !AreaController.Instance.IsEvent; i++)
+			UnityEngine.Engine.Step(1f);
 		Assert.True(AreaController.Instance.IsEvent, "the wedding plays");
 		Assert.True(GameFixture.Until(() => LifeTests.panel<HouseSelectListPanel>() != null), "its end asks for the house");
 		LifeTests.panel<HouseSelectListCell>().OnClick();
@@ -157,7 +157,7 @@ public class SocietyTests
 			TalkEffect.Execute(14, pc, cara, 0);
 		HumanData baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
 		pc.ChangeCurrentArea(cara.BedArea, true);
-		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea)), "in their bedroom");
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea) && AreaController.Instance.CurrentState == AreaController.State.Walking), "in their bedroom");
 		WorldData.SaveData.Today = new GameDate(baby.BirthDay.ValueYear, baby.BirthDay.ValueDay, GameDate.Hour.Evening, GameDate.Koku.Fourth);
 		cara.SetHaveBaby();
 		for (int i = 0; i < 3 && !AreaController.Instance.IsEvent; i++)
