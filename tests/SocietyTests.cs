@@ -139,9 +139,9 @@ public class SocietyTests
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
 		pc.ChangeCurrentArea(AreaName.area_altar, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_altar) && AreaController.Instance.CurrentState == AreaController.State.Walking), "at the altar");
-		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.First);
-		for (int i = 0; i < 200 && !AreaController.Instance.IsEvent; i++)
-			UnityEngine.Engine.Step(1f);
+		// the wedding's hour comes (the koku's turn runs the calendar's Check)
+		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.Second);
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
 		Assert.True(AreaController.Instance.IsEvent, "the wedding plays");
 		Assert.True(GameFixture.Until(() => LifeTests.panel<HouseSelectListPanel>() != null), "its end asks for the house");
 		LifeTests.panel<HouseSelectListCell>().OnClick();
@@ -158,10 +158,9 @@ public class SocietyTests
 		HumanData baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
 		pc.ChangeCurrentArea(cara.BedArea, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea) && AreaController.Instance.CurrentState == AreaController.State.Walking), "in their bedroom");
-		WorldData.SaveData.Today = new GameDate(baby.BirthDay.ValueYear, baby.BirthDay.ValueDay, GameDate.Hour.Evening, GameDate.Koku.Fourth);
+		WorldData.SaveData.Today = new GameDate(baby.BirthDay.ValueYear, baby.BirthDay.ValueDay, GameDate.Hour.Night, GameDate.Koku.First);
 		cara.SetHaveBaby();
-		for (int i = 0; i < 3 && !AreaController.Instance.IsEvent; i++)
-			UnityEngine.Engine.Step(GameDate.KokuSec + 1f);
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
 		Assert.True(GameFixture.Until(() => LifeTests.panel<NameInputPanel>() != null), "the baby's name asked");
 		LifeTests.panel<NameInputPanel>().InputValue = "Dina";
 		LifeTests.panel<NameInputPanel>().DecisionButtonClick();
