@@ -14,6 +14,7 @@ public class SocietyTests
 	{
 		Assert.NotNull(GameFixture.System);
 		WorldData.InitialCleanupWorldData();
+		ScheduleSystem.ResetTitle();	// the calendar as the title leaves it (TitlePanel.Initialize)
 		// what CharacterCreatePanel's decision runs: the newcomer takes an inn room as a guest; with no room
 		// (MakePlayer's other branch) a resident with a house of the player's own
 		HumanData pc;
@@ -21,6 +22,8 @@ public class SocietyTests
 		{
 			pc = WorldData.CreateAdult("Ann", "Bell", sex);
 			HumanData.PlayerId = pc.ManId;
+			// the player's log as a life begun as a newcomer has it (MakePlayer's first entry), which a marriage is written to
+			WorldData.SaveData.PlayersLog.ListPlayersLog.Add(new PlayersLogData.LogInfo());
 		}
 		else
 			pc = WorldData.Companys.Traveler.MakePlayer("Ann", "Bell", sex, null, null, false);
@@ -94,9 +97,10 @@ public class SocietyTests
 		Assert.Equal(FriendRank.Fiance, cara.FindFriendRank(pc.ManId));
 		Assert.Null(WorldData.WeddingSchedules.SetWedding(pc, cara));	// booked once only
 
-		// the wedding's end (AreaController.finishFamilyName): one family in a house of theirs
+		// the wedding on its day, unwatched (no area on screen): the calendar marries them, one family in a house of theirs
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
-		Assert.True(WorldData.MarriageHumans(wedding.Male, wedding.Female));
+		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.Second);
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
 		Assert.True(pc.IsMarriaged);
 		Assert.Equal(pc.FamilyId, cara.FamilyId);
 		Assert.False(WorldData.MarriageHumans(pc, Villager("Dora", ProfileData.SexCode.Female)));	// never twice
@@ -149,6 +153,61 @@ public class SocietyTests
 		Engine.Step(0.1f);
 	}
 
+	// A family's events as the player watches them: the proposal's, the wedding at the altar (its end, Panel "marriage", asks
+	// for the house and the family name, then marries the two) and the birth in their bedroom.
+	[Fact]
+	public void ProposalWeddingAndBirthPlayAsEventsThatAskTheNames()
+	{
+		HumanData pc = ScreenTests.resident(5);
+		int start = WorldData.SaveData.Today.Value;
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		TalkEffect.Execute(8, pc, cara, 0);
+		TalkEffect.Execute(8, cara, pc, 0);
+		TalkEffect.Execute(9, pc, cara, 0);
+		// the proposal (talk effect 12) starts its event as the talk ends; the event's end books the wedding (panel "propose")
+		TalkEffect.Execute(12, pc, cara, 0);
+		TalkData.FinishedTalk(pc, cara);
+		Assert.True(AreaController.Instance.IsEvent);
+		Assert.True(GameFixture.Until(() => LifeTests.panel<WeddingReservationPanel>() != null), "the proposal's event ended");
+		LifeTests.panel<WeddingReservationPanel>().Close();
+		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
+		pc.ChangeCurrentArea(AreaName.area_altar, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_altar) && AreaController.Instance.CurrentState == AreaController.State.Walking), "at the altar");
+		// the wedding's hour comes (the koku's turn runs the calendar's Check)
+		WorldData.SaveData.Today = new GameDate(wedding.Year, wedding.Day, GameDate.Hour.Afternoon, GameDate.Koku.Second);
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
+		Assert.True(AreaController.Instance.IsEvent, "the wedding plays");
+		Assert.True(GameFixture.Until(() => LifeTests.panel<HouseSelectListPanel>() != null), "its end asks for the house");
+		LifeTests.panel<HouseSelectListCell>().OnClick();
+		LifeTests.panel<MarriageFamilyNameSelectPanel>().FemaleFamilyNameButtonClick();
+		LifeTests.panel<AlertPanel>().SendMessage("Button1Click");	// Yes
+		Assert.Same(cara, pc.GetHusband);
+		Assert.Equal("Cole", pc.FamilyName);
+		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the wedding's second part ended");
+		Assert.False(WorldData.IsPauseWorld);
+
+		// their child, on its birthday (the morning report's SetHaveBaby): the birth at home at night asks its name (Panel "babyName")
+		for (int i = 0; i < 30 && WorldData.SaveData.TodayBaby == 0; i++)
+			TalkEffect.Execute(14, pc, cara, 0);
+		HumanData baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
+		pc.ChangeCurrentArea(cara.BedArea, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea) && AreaController.Instance.CurrentState == AreaController.State.Walking), "in their bedroom");
+		WorldData.SaveData.Today = new GameDate(baby.BirthDay.ValueYear, baby.BirthDay.ValueDay, GameDate.Hour.Night, GameDate.Koku.First);
+		cara.SetHaveBaby();
+		GameFixture.System.ScheduleManager.Check(WorldData.SaveData.Today);
+		Assert.True(GameFixture.Until(() => LifeTests.panel<NameInputPanel>() != null), "the baby's name asked");
+		LifeTests.panel<NameInputPanel>().InputValue = "Dina";
+		LifeTests.panel<NameInputPanel>().DecisionButtonClick();
+		LifeTests.panel<AlertPanel>().SendMessage("Button2Click");	// Yes
+		Assert.Equal("Dina", baby.Name);
+		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the birth's second part ended");
+		Assert.False(WorldData.IsPauseWorld);
+		// back in the port on the day the test began, for the tests after
+		WorldData.SaveData.Today = new GameDate(start);
+		pc.ChangeCurrentArea(AreaName.area_port1, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
+	}
+
 	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
 	// (MigrantCharacterProfilePanel: Traveler.MakeGuest with the code) through migrant.php.
 	[Fact]
@@ -167,6 +226,7 @@ public class SocietyTests
 		Assert.True(WorldData.Companys.Traveler.MakeGuest(new string('A', 28), m => { guest = m; done = true; }), "unknown");
 		Assert.True(GameFixture.Until(() => done), "unknown done");
 		Assert.Null(guest);
+		GameSystem.Instance.IsHttpFailed = GameSystem.HttpErrorCode.NoError;	// the refused code's error notice
 
 		done = false;
 		Assert.True(WorldData.Companys.Traveler.MakeGuest(code, m => { guest = m; done = true; }), "make");
