@@ -163,13 +163,19 @@ public class LifeTests
 		Assert.True(kokus(() =>
 		{
 			if (DailyTests.reportOpen()) DailyTests.readMorningReport();
-			TalkPanel talk = panel<TalkPanel>();	// a villager who comes to talk: his lines tapped through
-			if (talk != null) GameFixture.Until(() => { if (talk != null) talk.ListBackGroundClick(); return (talk = panel<TalkPanel>()) == null; });
+			talkTappedThrough();
 			seen.Add(WorldData.CurrentWeather);	// the port's (Plain) weather, drawn anew each hour
 			return WorldData.SaveData.Today.Value >= end;
 		}, 50));
 		Assert.DoesNotContain(WeatherData.WeatherType.Unknown, seen);
 		Assert.True(seen.Count > 1);
+	}
+
+	/// <summary>A villager who came to talk to the player: his lines tapped through.</summary>
+	internal static void talkTappedThrough()
+	{
+		TalkPanel talk = panel<TalkPanel>();
+		if (talk != null) GameFixture.Until(() => { if (talk != null) talk.ListBackGroundClick(); return (talk = panel<TalkPanel>()) == null; });
 	}
 
 	/// <summary>A villager of the inn room who dies tonight (the calendar's Critical event in his bedroom).</summary>

@@ -32,6 +32,7 @@ public class ScreenTests
 		bob.ChangeCurrentArea(AreaName.area_port1, false);
 		AreaController.Instance.AddCharacter(bob);	// a villager walking in is drawn
 		Assert.True(GameFixture.Until(() => bob.IsView));
+		LifeTests.talkTappedThrough();	// a villager who came to talk first
 		int before = pc.ImpressionYou(bob);
 		((AreaRoot)AbstractRoot.Find()).AddTalkPanel(pc, bob);
 		TalkPanel talk = panel<TalkPanel>();
