@@ -647,9 +647,16 @@ public abstract class AbstractRoot : MonoBehaviour
 		return go;
 	}
 
-	// ショップ(番号から、プレイヤーの品ぞろえで)
+	// ショップ(番号から、プレイヤーの品ぞろえで): ジェムのショップは ChargesShopListPanel
 	public GameObject AddShopPanel(uint shopId, AbstractPanel.CloseDelegate closeDelegate = null)
 	{
+		if (ShopData.IsChargesShop(shopId)) {
+			GameObject charges = addPanel("ChargesShopListPanel", out ChargesShopListPanel list);
+			if (list != null) {
+				list.Initialize(new ShopData(shopId, WorldData.PlayerData), closeDelegate);
+			}
+			return charges;
+		}
 		GameObject go = addPanel("ShopPanel", out ShopPanel panel);
 		if (panel != null) {
 			panel.Initialize(new ShopData(shopId, WorldData.PlayerData), closeDelegate);

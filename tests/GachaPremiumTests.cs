@@ -24,7 +24,7 @@ public class GachaPremiumTests : IDisposable
 		User.Item = null;
 		User.Mail = null;
 		PremiumData.CleanCache();
-		foreach (Master.Type table in new[] { Master.Type.Item, Master.Type.Gacha, Master.Type.Premium, Master.Type.Shop })
+		foreach (Master.Type table in new[] { Master.Type.Item, Master.Type.Gacha, Master.Type.Premium, Master.Type.Shop, Master.Type.Effect })
 			Assert.False(GameFixture.Send(new MasterRequest(table)).IsError);
 		pc.RefreshBagCache();
 		// the small alert as authored carries the alert script (the blank placeholder guesses scripts by prefab name only)
@@ -76,9 +76,13 @@ public class GachaPremiumTests : IDisposable
 		var menu = root.AddGachaMenuPanel().GetComponent<GachaMenuPanel>();
 		Engine.Step(0.1f);
 		menu.Select1ButtonEvent(1);
-		ShopData shop = root.FindPanels<ShopPanel>().Single().ShopData;
-		root.AddShopBuyConfirmPanel(shop.ListShop.Single()).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
+		var shop = root.FindPanels<ChargesShopListPanel>().Single();
+		Engine.Step(0.1f);
+		shop.SelectCell(shop.GetComponentsInChildren<ChargesShopListCell>().Single());
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
 		idle();
+		root.FindPanels<AlertPanel>().Last().Button1Click();
+		shop.Close();
 		Assert.Equal(1, pc.CountItem(Ticket));
 
 		drawOnce();

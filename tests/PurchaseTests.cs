@@ -69,11 +69,9 @@ public class PurchaseTests : IDisposable
 		GameFixture.Masters();
 		HumanData pc = WorldData.PlayerData;
 		int bait = pc.CountItem(ItemLabel.FishingBait);
-		MasterShop ad = Master.FindMasterShop(10003);	// fishing bait x5 for an ad in the gem shop (100)
-		var list = root.AddPanel("ChargesShopListPanel").GetComponent<ChargesShopListPanel>();	// its cell of the ad, tapped
-		var cell = Resources.Load<GameObject>("ChargesShopListCell").GetComponent<ChargesShopListCell>();
-		cell.Initialize(list, ad);
-		list.SelectCell(cell);
+		var list = root.AddShopPanel(ShopData.DefaultChargesShopId).GetComponent<ChargesShopListPanel>();	// the gem shop (100)
+		Engine.Step(0.1f);
+		list.SelectCell(list.GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.IsAdCurrency));	// its cell of the ad (fishing bait x5), tapped
 		Assert.Contains(SystemText.CannotAdShow.GetText(), root.FindPanels<AlertPanel>().Single().MessageLabel.text.Replace("\n", " "));
 		Engine.Step(0.1f);
 		Assert.Equal(bait, pc.CountItem(ItemLabel.FishingBait));

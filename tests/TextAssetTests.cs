@@ -81,7 +81,7 @@ public class TextAssetTests
 		(WorldData.Tag.FarmPlate, "FarmPlateListPanel"), (WorldData.Tag.BookShelf, "BookListPanel"), (WorldData.Tag.Shop1, "ShopPanel"),
 		(WorldData.Tag.League, "LeaguePanel"), (WorldData.Tag.Engage, "WeddingReservationPanel"),
 		(WorldData.Tag.Map, "MapPanel"), (WorldData.Tag.CostumeGacha, "CostumeGachaPanel"), (WorldData.Tag.FightGacha, "FightGachaPanel"),
-		(WorldData.Tag.ItemRecycle, "ItemToAmberListPanel"), (WorldData.Tag.AdsItem, "ShopPanel"), (WorldData.Tag.DoorPlate1, "DoorPlatePanel"),
+		(WorldData.Tag.ItemRecycle, "ItemToAmberListPanel"), (WorldData.Tag.AdsItem, "ChargesShopListPanel"), (WorldData.Tag.DoorPlate1, "DoorPlatePanel"),
 		(WorldData.Tag.Fishing, "ItemSelectListPanel"), (WorldData.Tag.Feed, "ItemSelectListPanel"),
 	};
 
