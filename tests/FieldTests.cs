@@ -205,13 +205,7 @@ public class FieldTests : IDisposable
 		Assert.True(plot.Care());
 		Assert.False(plot.Care());	// once a day
 
-		int start = WorldData.SaveData.Today.Value;
-		for (int day = 0; day <= 2; day++)
-		{
-			WorldData.SaveData.Today = new GameDate(new GameDate(start).AddDay(day));
-			Engine.Step(0.1f);	// the plot looks at its days each frame
-			Engine.Step(0.1f);
-		}
+		daysPass(0);
 		Assert.Equal(GardenStage.Harvest, plot.CurrentStage);
 		ItemData crop = plot.Harvest(pc);
 		Assert.Equal(Barley, crop.Id);
@@ -219,6 +213,18 @@ public class FieldTests : IDisposable
 		Assert.False(plot.Data.IsCrop);
 		Assert.Equal(GardenStage.None, plot.CurrentStage);
 		UnityEngine.Object.Destroy(plot.gameObject);
+	}
+
+	/// <summary>The days from today + first to today + 2 come, two frames each: a plot looks at its days each frame.</summary>
+	static void daysPass(int first)
+	{
+		int start = WorldData.SaveData.Today.Value;
+		for (int day = first; day <= 2; day++)
+		{
+			WorldData.SaveData.Today = new GameDate(new GameDate(start).AddDay(day));
+			Engine.Step(0.1f);
+			Engine.Step(0.1f);
+		}
 	}
 
 	// The player's family farm in the castle town street (a farm row of Text/FarmData): a seed from the flower shop is sown,
@@ -261,13 +267,7 @@ public class FieldTests : IDisposable
 		Assert.True(work());
 		Assert.Equal(1, plot.Data.CarePoint);
 
-		int start = WorldData.SaveData.Today.Value;
-		for (int day = 1; day <= 2; day++)
-		{
-			WorldData.SaveData.Today = new GameDate(new GameDate(start).AddDay(day));
-			Engine.Step(0.1f);	// the soil looks at its days each frame
-			Engine.Step(0.1f);
-		}
+		daysPass(1);
 		Assert.Equal(GardenStage.Harvest, plot.CurrentStage);
 		Assert.True(pc.HumanObject.ZoneAction(plot));
 		Assert.True(work());
