@@ -448,6 +448,8 @@ public static class GameServer
 	/// <summary>
 	/// A charged item bought with gems (master_shop_id, buy_count; zandaka: the client's balance): the row's price times the count
 	/// is taken from the balance the server keeps (gem.json, else the client's), refused when short; the sets go to user_item.
+	/// A master_sale row of the shop row still under its limit_sale for the account (the lowest sale_id, as MasterShop picks it)
+	/// sets the price to its limit_price; user_sale keeps the account's count of it (buy_count), sent back as sale_id and sale_cnt.
 	/// The answer (pay, left, what, count: the count now held) is what the client applies.
 	/// </summary>
 	static JToken sale(string id, JObject arg)
@@ -456,7 +458,12 @@ public static class GameServer
 		int sets, balance;
 		if (row == null || (string)row["currency"] != "Gem" || !int.TryParse(str(arg, "buy_count"), out sets) || sets <= 0
 			|| !int.TryParse((string)readJson(Path.Combine(dataFolder, id, "gem.json"))["gem"] ?? str(arg, "zandaka"), out balance)) throw new ServerError("sale error");
-		int pay = int.Parse((string)row["price"]) * sets;
+		string salePath = userTable(id, "user_sale");
+		JObject sales = readJson(salePath);
+		Func<JToken, int> bought = s => sales[(string)s["sale_id"]] == null ? 0 : int.Parse((string)sales[(string)s["sale_id"]]["buy_count"]);
+		JToken sold = readJson(masterTable("master_sale")).Properties().Select(p => p.Value)
+			.Where(s => (string)s["master_shop_id"] == (string)row["id"] && int.Parse((string)s["limit_sale"]) > bought(s)).OrderBy(s => int.Parse((string)s["sale_id"])).FirstOrDefault();
+		int pay = int.Parse((string)(sold == null ? row["price"] : sold["limit_price"])) * sets;
 		if (pay <= 0 || pay > balance) throw new ServerError("sale error");
 		string what = (string)row["article_id"], itemPath = userTable(id, "user_item");
 		JObject items = readJson(itemPath);
@@ -467,7 +474,16 @@ public static class GameServer
 		writeJson(itemPath, items);
 		string left = (balance - pay).ToString(CultureInfo.InvariantCulture);
 		writeJson(Path.Combine(dataFolder, id, "gem.json"), new JObject { ["gem"] = left });
-		return new JObject { ["pay"] = pay.ToString(CultureInfo.InvariantCulture), ["left"] = left, ["cgi_key"] = Guid.NewGuid().ToString("N"), ["what"] = what, ["count"] = count };
+		var answer = new JObject { ["pay"] = pay.ToString(CultureInfo.InvariantCulture), ["left"] = left, ["cgi_key"] = Guid.NewGuid().ToString("N"), ["what"] = what, ["count"] = count };
+		if (sold != null)
+		{
+			string saleId = (string)sold["sale_id"], cnt = (bought(sold) + sets).ToString(CultureInfo.InvariantCulture);
+			sales[saleId] = new JObject { ["id"] = saleId, ["sale_id"] = saleId, ["buy_count"] = cnt };
+			writeJson(salePath, sales);
+			answer["sale_id"] = saleId;
+			answer["sale_cnt"] = cnt;
+		}
+		return answer;
 	}
 
 	/// <summary>A boost (now_boost: the end the client knows, new_boost: the end it asks for) is kept in boost.json; it is refused
@@ -652,8 +668,9 @@ public static class GameServer
 	/// arena.json keeps the account's tickets (left_*) and per event its run: status, points, counts, the player it registered
 	/// (myData) and its opponent (enemyData). init adds the tickets bought (buy_ticket, add_*) and answers the run (pvp_cancel ends
 	/// every run); entry registers myData and starts a run; pay spends use_ticket (one at least) and the other tickets used and
-	/// starts the battle; win adds the opponent's power to the points, lose ends the run, both count the battle; next, like entry,
-	/// picks an opponent among the players the other accounts registered for the event; abort ends the run.
+	/// starts the battle; win counts the wins in a row (counts) and adds the opponent's power and the bonus of the streak it reaches
+	/// (WinBonus, sent as win_bonus with every answer) to the points; lose ends the run; next, like entry, picks an opponent among the
+	/// players the other accounts registered for the event; abort ends the run.
 	/// </summary>
 	static JToken pvp(string id, JObject arg)
 	{
@@ -696,8 +713,12 @@ public static class GameServer
 		case "win":
 		case "lose":
 			if (status != "Start") throw new ServerError("pvp " + cmd + " refused");
-			run["counts"] = (int.Parse((string)run["counts"]) + 1).ToString(CultureInfo.InvariantCulture);
-			if (cmd == "win") run["points"] = (int.Parse((string)run["points"]) + int.Parse((string)run["enemyData"]["power"])).ToString(CultureInfo.InvariantCulture);
+			if (cmd == "win")
+			{
+				int wins = int.Parse((string)run["counts"]) + 1;
+				run["counts"] = wins.ToString(CultureInfo.InvariantCulture);
+				run["points"] = (int.Parse((string)run["points"]) + int.Parse((string)run["enemyData"]["power"]) + int.Parse((string)WinBonus[wins.ToString(CultureInfo.InvariantCulture)])).ToString(CultureInfo.InvariantCulture);
+			}
 			run["status"] = cmd == "win" ? "Next" : "Unknown";	// a lost run is over: the next entry starts another
 			answer["status"] = cmd == "win" ? "Next" : "Lose";
 			run.Remove("enemyData");
@@ -720,8 +741,12 @@ public static class GameServer
 		foreach (string key in new[] { "ticket", "complimentary", "preferential", "killyou", "experience" }) answer["left_" + key] = held(key).ToString(CultureInfo.InvariantCulture);
 		foreach (JProperty p in run.Properties()) if (answer[p.Name] == null) answer[p.Name] = p.Value;
 		if (answer["status"] == null) answer["status"] = "Unknown";
+		answer["win_bonus"] = WinBonus.DeepClone();
 		return answer;
 	}
+
+	/// <summary>The bonus points of a win by the wins in a row it reaches: 10 a win, up to the 15 of a run (UserArenaData.LimitCountBattles).</summary>
+	static readonly JObject WinBonus = new JObject(Enumerable.Range(1, 15).Select(n => new JProperty(n.ToString(CultureInfo.InvariantCulture), (n * 10).ToString(CultureInfo.InvariantCulture))));
 
 	/// <summary>An opponent for the run (kept while it has one): a player another account registered for the event, at random; false when none.</summary>
 	static bool pickOpponent(string id, string eventId, JObject run)
