@@ -77,6 +77,32 @@ public class PurchaseTests : IDisposable
 		Assert.Equal(bait, pc.CountItem(ItemLabel.FishingBait));
 	}
 
+	// The gem shop's summon bell on sale (master_sale 1: once at 50, the row's price 100) bought through its cell, as the player buys
+	[Fact]
+	public void SaleSellsAtItsPriceUpToItsLimitThenAtTheFullPrice()
+	{
+		GameFixture.Masters();
+		GameFixture.LoginGuest();	// a new account: nothing bought on sale yet
+		User.Sale = null;
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "400" } } } });
+		var shop = root.AddShopPanel(ShopData.DefaultChargesShopId).GetComponent<ChargesShopListPanel>();
+		Engine.Step(0.1f);
+		ChargesShopListCell bell = shop.GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.Id == 10001);
+		foreach (int left in new[] { 350, 250 })
+		{
+			shop.SelectCell(bell);
+			root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+			GameFixture.Until(() => !GameFixture.System.HttpManager.IsCommunication);
+			root.FindPanels<AlertPanel>().Last().Button1Click();
+			Assert.Equal(left, ValbenixGem.GetGemCount());
+		}
+		Assert.Equal(1, User.CountSale(1));
+		User.Sale = null;
+		GameFixture.Send(new UserSaleRequest());	// the next start's load: the server kept the count
+		Assert.Equal(1, User.CountSale(1));
+		Assert.False(bell.Shop.IsSpecialPrice);
+	}
+
 	[Fact]
 	public void PaidPurchaseAddsItsGemsAndSavesThem()
 	{
