@@ -160,8 +160,8 @@ public class ServerAnswerTests : IDisposable
 		run.StartWin(arena, ok);
 		Assert.True(done());
 		Assert.Equal(UserArenaData.StatusArena.Next, run.Status);
-		Assert.Equal(run.EnemyPower(), run.CurrentScore);
-		Assert.NotEqual(0, run.CurrentScore);
+		Assert.Equal(run.EnemyPower() + run.WinBonus(1), run.CurrentScore);	// the opponent's power and the first win's bonus
+		Assert.NotEqual(0, run.WinBonus(1));
 		run.StartNext(arena, ok);
 		Assert.True(done());
 		run.StartPay(arena, 1, ok, null, 0, 0);
@@ -169,7 +169,7 @@ public class ServerAnswerTests : IDisposable
 		run.StartLose(arena, ok);
 		Assert.True(done());
 		Assert.Equal(UserArenaData.StatusArena.Lose, run.Status);
-		Assert.Equal(2, run.CountBattles);
+		Assert.Equal(1, run.CountBattles);	// the wins in a row
 		Assert.Equal(0, UserArenaData.CountTickets);
 
 		run = new UserArenaData(arena, ok);	// the run is over: entered again from the portal
