@@ -331,8 +331,7 @@ public class ShopArticleInfoDrawer : ArticleInfoDrawer {
 	}
 
 	/// <summary>
-	/// Both special-price values load on first use and stay cached for the drawer's lifetime, so a
-	/// purchase made later is not counted in them.
+	/// Both special-price values load on first use and stay cached until the drawer shows a shop row again.
 	/// </summary>
 	int SpPurchased{
 		get{
@@ -366,6 +365,7 @@ public class ShopArticleInfoDrawer : ArticleInfoDrawer {
 	public void Initialize(MasterShop shop)
 	{
 		this.shop = shop;
+		spPurchased = null;
 		Initialize(shop.ArticleType, shop.ArticleId, shop.Num);
 
 		// Ad purchases hide the objects in AdDisableObject; nothing shown turns them back on.

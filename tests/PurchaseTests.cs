@@ -101,6 +101,7 @@ public class PurchaseTests : IDisposable
 		GameFixture.Send(new UserSaleRequest());	// the next start's load: the server kept the count
 		Assert.Equal(1, User.CountSale(1));
 		Assert.False(bell.Shop.IsSpecialPrice);
+		Assert.True(string.IsNullOrEmpty(bell.GetComponent<ShopArticleInfoDrawer>().WarningLabel.text));	// the redrawn cell shows no spent sale
 	}
 
 	[Fact]
