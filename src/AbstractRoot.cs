@@ -776,7 +776,7 @@ public abstract class AbstractRoot : MonoBehaviour
 	public GameObject AddGoMeetConfirmPanel(AnimalData target, ItemData item, ItemUseConfirmPanel.UseDelegate useDelegate)
 	{
 		string message = string.Format(SystemText.GoMeetMessage.GetText(), (target != null) ? target.FullName : null);
-		return AddItemUseConfirmPanel(item, useDelegate, SystemText.GoMeetWarning.GetText(), null, null, null, message);
+		return AddItemUseConfirmPanel(item, useDelegate, SystemText.GoMeetWarning.GetText(), SystemText.Use.GetText(), null, null, message);
 	}
 
 	//----------------------------------------------------------------

@@ -72,6 +72,58 @@ public class ShopTests : IDisposable
 		trade.Close();
 	}
 
+	// The gem shops the code opens where an item is lacking (ShopData's ids): each lists the article its name says, priced in gems;
+	// without gems its buy is refused (the shortage alert), with gems (a serial code's) it is bought.
+	[Fact]
+	public void ChargesShopsListTheArticleTheirNameSaysForGems()
+	{
+		var article = new Dictionary<int, Func<MasterItem, bool>> {
+			{ ShopData.RewindChargesShopId, i => i.Type == ItemType.Rewind },
+			{ ShopData.GrowFarmChargesShopId, i => i.Type == ItemType.GrowFarm && i.EffectValue == (int)GardenType.Wheat },
+			{ ShopData.DungeonBoostChargesShopId, i => i.IsDungeonBoost },
+			{ ShopData.AmuletChargesShopId, i => i.IsAmulet },
+			{ ShopData.DungeonMemberKeepChargesShopId, i => i.Id == ItemLabel.DungeonMemberKeep },
+			{ ShopData.AnnihilationMonsterChargesShopId, i => i.Type == ItemType.Annihilation && i.EffectValue == 1 },
+			{ ShopData.AnnihilationBossChargesShopId, i => i.Type == ItemType.Annihilation && i.EffectValue == 2 },
+			{ ShopData.AnnihilationMatchChargesShopId, i => i.Type == ItemType.Annihilation && i.EffectValue == 3 },
+			{ ShopData.AnnihilationPvPChargesShopId, i => i.Id == ItemLabel.PvpAnnihilation && i.EffectValue == 4 },
+			{ ShopData.CharacterSlotChargesShopId, i => i.Type == ItemType.CharacterSlot },
+			{ ShopData.FriendListSlotChargesShopId, i => i.Id == ItemLabel.FriendListSlot },
+			{ ShopData.WarpAreaAddSlotChargesShopId, i => i.Id == ItemLabel.WarpAreaAddSlot },
+			{ ShopData.WarpAreaRegistrationChargesShopId, i => i.Id == ItemLabel.WarpAreaRegistration },
+			{ (int)ShopData.EnchantAddLimitChargesShopId, i => i.Id == ItemLabel.EnchantAddLimit },
+			{ ShopData.LicenseCostumeChargesShopId, i => ItemLabel.IsCostumeLicences(i.Id) },
+		};
+		foreach (var shop in article)
+		{
+			var list = root.AddShopPanel((uint)shop.Key).GetComponent<ChargesShopListPanel>();
+			Engine.Step(0.1f);
+			ChargesShopListCell cell = Assert.Single(list.GetComponentsInChildren<ChargesShopListCell>());
+			Assert.True(shop.Value(cell.Shop.Item), shop.Key + " sells " + cell.Shop.Item.Name);
+			Assert.True(cell.Shop.IsGemCurrency && cell.Shop.Price > 0);
+			Assert.Equal(cell.Shop.Price.ToString(), cell.GetComponent<ShopArticleInfoDrawer>().PriceLabel.text);
+			list.Close();
+		}
+
+		GameFixture.LoginGuest();
+		uint keep = ItemLabel.DungeonMemberKeep;
+		var keepShop = root.AddShopPanel((uint)ShopData.DungeonMemberKeepChargesShopId).GetComponent<ChargesShopListPanel>();
+		Engine.Step(0.1f);
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "0" } } } });
+		keepShop.SelectCell(keepShop.GetComponentsInChildren<ChargesShopListCell>().Single());
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+		Assert.Contains(SystemText.ShopGemShortageMessage.GetText(), root.FindPanels<AlertPanel>().Single().MessageLabel.text.Replace("\n", " "));
+		Assert.Equal(0, pc.CountItem(keep));
+		root.FindPanels<AlertPanel>().Single().Close();
+		root.FindPanels<ShopBuyConfirmPanel>().Single().Close();
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "60" } } } });
+		keepShop.SelectCell(keepShop.GetComponentsInChildren<ChargesShopListCell>().Single());
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+		Assert.True(GameFixture.Until(() => pc.CountItem(keep) == 1));
+		Assert.Equal(10, ValbenixGem.GetGemCount());
+		keepShop.Close();
+	}
+
 	[Fact]
 	public void GoldShopRefusesABuyerShortOfMoney()
 	{
