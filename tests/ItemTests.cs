@@ -278,5 +278,22 @@ public class ItemTests : IDisposable
 		Assert.True(User.Weapon.Single(w => w.WeaponId == Club).IsDelete);
 		Assert.Equal(10, pc.CountItem(Coin));
 		Assert.Equal(Sword, User.EquippedWeapon.WeaponId);
+
+		// the coins buy a skill at the coin exchange of the equipment menu; its medal exchange lists its goods
+		const uint Bash = 2;
+		User.Skill = null;
+		var menu = root.AddEquipmentMenuPanel().GetComponent<EquipmentMenuPanel>();
+		menu.TradeShop2ButtonClick();
+		Engine.Step(0.1f);
+		var medals = root.FindPanels<TradeShopListPanel>().Single();
+		Assert.Contains(medals.GetComponentsInChildren<TradeShopListCell>(), c => c.ArticleType == ArticleType.Skill && c.ArticleId == Bash);	// the club is held
+		medals.Close();
+		menu.TradeShop3ButtonClick();
+		Engine.Step(0.1f);
+		var coins = root.FindPanels<TradeShopListPanel>().Single();
+		coins.SelectCell(coins.GetComponentsInChildren<TradeShopListCell>().Single(c => c.ArticleType == ArticleType.Skill && c.ArticleId == Bash));
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+		Assert.True(pc.IsHaveSkill(Bash));
+		Assert.Equal(0, pc.CountItem(Coin));
 	}
 }

@@ -63,11 +63,19 @@ public class ShopTests : IDisposable
 		shop.Close();
 	}
 
+	// The shop menu's two amber exchanges (their shops named by the running Amber1/Amber2 gacha rows) list their offers
 	[Fact]
-	public void TradeShopScreenListsItsOffers()
+	public void AmberExchangesOpenFromTheShopMenuWithTheirOffers()
 	{
-		var trade = root.AddTradeShopListPanel(Coin).GetComponent<TradeShopListPanel>();
+		var menu = root.AddShopMenuPanel().GetComponent<ShopMenuPanel>();
+		menu.TradeAmberShop1ButtonClick();
 		Engine.Step(0.1f);
+		var trade = root.FindPanels<TradeShopListPanel>().Single();
+		Assert.Equal(5100u, Assert.Single(trade.GetComponentsInChildren<TradeShopListCell>()).ArticleId);	// plain clothes
+		trade.Close();
+		menu.TradeAmberShop2ButtonClick();
+		Engine.Step(0.1f);
+		trade = root.FindPanels<TradeShopListPanel>().Single();
 		Assert.Equal(Tonic, Assert.Single(trade.GetComponentsInChildren<TradeShopListCell>()).ArticleId);
 		trade.Close();
 	}
