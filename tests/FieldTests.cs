@@ -278,13 +278,15 @@ public class FieldTests : IDisposable
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 	}
 
-	// The incubator (its zone opens IncubatorPanel): a premium player's empty machine, its Start button, takes a tomato seed from the
-	// bag through the seed list and the confirmation's Yes.
+	// The incubator (its zone opens IncubatorPanel): a premium player's empty machine, its Start button, takes a tomato seed bought
+	// at the flower shop from the bag through the seed list and the confirmation's Yes.
 	[Fact]
 	public void IncubatorTakesASeedFromTheBag()
 	{
 		const uint Tomato = 110;
-		pc.AddItem(Tomato, 1 - pc.CountItem(Tomato));
+		pc.AddItem(Tomato, -pc.CountItem(Tomato));
+		pc.Money = 20;
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.FlowerShopId, pc).ListShop.Single(s => s.ArticleId == Tomato), 1));	// the flower shop's seed
 		// premium as the server's answer gives it (a purchase of the player's own)
 		PremiumData.UpdatePremium(new Dictionary<string, object> { { "premium", GameSystem.Date2String(GameSystem.Instance.GetNowDateTime.AddDays(10)) } });
 		try

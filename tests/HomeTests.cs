@@ -25,6 +25,33 @@ public class HomeTests
 
 	static string account() { return File.ReadAllText(Path.Combine(GameFixture.ServerFolder, WorldData.MyAccountNumber.ToString(), "account.json")); }
 
+	// A potted plant from the flower shop is put on the plant stand at home (J25: the stand's zone, tapped, offers the bag's
+	// interior items; the one picked is set there when the motion ends)
+	[Fact]
+	public void PlantFromTheFlowerShopIsPutOnThePlantStandAtHome()
+	{
+		const uint Plant = 6000;
+		HumanData pc = ScreenTests.resident(5);
+		GameFixture.Masters();
+		pc.Money = 80;
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.FlowerShopId, pc).ListShop.Single(s => s.ArticleId == Plant), 1));
+		pc.ChangeCurrentArea(pc.HomeArea, true);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(pc.HomeArea)));
+		var stand = new GameObject("stand") { tag = "InteriorPlant" };
+		new GameObject("1").transform.SetParent(stand.transform);
+		ZoneInterior zone = stand.AddComponent<ZoneInterior>();
+		Engine.Step(0.1f);
+		pc.HumanObject.ZoneAction(zone);
+		ItemSelectListPanel list = LifeTests.panel<ItemSelectListPanel>();
+		Engine.Step(0.1f);
+		list.SelectCell(list.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == Plant));
+		LifeTests.panel<ItemUseConfirmPanel>().UseButtonClick();
+		Assert.True(GameFixture.Until(() => zone.Info != null));
+		Assert.Equal(Plant, zone.Info.ItemId);
+		Assert.Equal(0, pc.CountItem(Plant));
+		Object.Destroy(stand);
+	}
+
 	[Fact]
 	public void SkipSpendsOneSkipOnTheServerAndRunsToTheEndOfTheHour()
 	{

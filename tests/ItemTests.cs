@@ -208,6 +208,24 @@ public class ItemTests : IDisposable
 
 	const uint Sword = 1, Club = 2, Coin = ItemLabel.CurrencyTradeShop3;	// the shipped short sword (no points) and club (10 points)
 
+	// Bought in town: the face catalogue (workshop) in hand opens the face panel (J24), the strength stone (weapon shop) is listed
+	// by the enchant list (J23)
+	[Fact]
+	public void FaceCatalogueOpensTheFacePanelAndAStrengthStoneIsListedToEnchant()
+	{
+		const uint Stone = 3700;
+		pc.Money = 400;
+		pc.AddItem(Stone, -pc.CountItem(Stone));
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.WorkShopId, pc).ListShop.Single(s => s.ArticleId == ItemLabel.FaceChange), 1));
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.WeaponShopId, pc).ListShop.Single(s => s.ArticleId == Stone), 1));
+		Assert.True(pc.SetHandItem(ItemLabel.FaceChange));
+		useHandItem();
+		Assert.Single(root.FindPanels<FaceChangePanel>());
+		var enchant = root.AddEnchantChangeListPanel(pc).GetComponent<EnchantChangeListPanel>();
+		Engine.Step(0.1f);
+		Assert.Equal(Stone, Assert.Single(enchant.GetComponentsInChildren<ItemListCell>()).Item.Id);
+	}
+
 	void weapons()
 	{
 		GameFixture.LoginGuest();
