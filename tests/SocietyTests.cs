@@ -137,6 +137,26 @@ public class SocietyTests
 		Engine.Step(0.1f);
 	}
 
+	// The friend list's Go (FriendListPanel.GoMeetConfirm) asks with a Use button; with a guide butterfly (the gem shop's) held,
+	// Use sets the player walking to the friend and spends it.
+	[Fact]
+	public void FriendListGoAsksToUseAButterflyThatStartsTheWalk()
+	{
+		HumanData pc = ScreenTests.port();
+		GameFixture.Masters();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		bob.AddImpression(pc, 1);
+		TalkEffect.Execute(19, bob, pc, 0);
+		pc.AddItem(ItemLabel.FriendListAutoMove, 1 - pc.CountItem(ItemLabel.FriendListAutoMove));
+		AbstractRoot.Find().AddFriendListPanel(pc).GetComponent<FriendListPanel>().GoMeetConfirm(bob);
+		ItemUseConfirmPanel ask = LifeTests.panel<ItemUseConfirmPanel>();
+		Assert.True(ask.UseButton.gameObject.activeSelf && ask.UseButton.isEnabled);
+		Assert.Equal(SystemText.Use.GetText(), ask.UseButton.GetComponentInChildren<UILabel>().text);
+		ask.UseButtonClick();
+		Assert.Same(bob, pc.TalkYou);
+		Assert.Equal(0, pc.CountItem(ItemLabel.FriendListAutoMove));
+	}
+
 	// The migrant code list (MigrantPasswordIssueListPanel) offers the player himself on its first tab, once the server has
 	// told which codes he has issued.
 	[Fact]
