@@ -269,29 +269,4 @@ public class LifeTests
 		Assert.Equal(money, heir.Money);
 		Assert.False(WorldData.IsPauseWorld);
 	}
-
-	// The warp button (AreaMainPanel) opens the warp list once mission 212 is done; the mission's warp stone registers the place
-	// the player stands in a slot (WarpMoveListPanel.RegisterButtonClick, then Yes).
-	[Fact]
-	public void WarpListOpensAfterItsMissionAndItsStoneRegistersThePlace()
-	{
-		HumanData pc = ScreenTests.port();
-		GameFixture.Masters();
-		pc.AddItem(ItemLabel.WarpAreaRegistration, -pc.CountItem(ItemLabel.WarpAreaRegistration));
-		Assert.True(GameFixture.Until(() => { if (DailyTests.reportOpen()) DailyTests.readMorningReport(); return !WorldData.IsPauseWorld; }));	// the morning report read
-		panel<AreaMainPanel>().WarpMoveButtonClick();
-		Assert.Null(panel<WarpMoveListPanel>());	// locked
-		pc.Money = 200;
-		pc.BeginQuest(QuestData.UnlockWarpButtonQuestId, null);	// taken (or the day's board took it already)
-		Assert.NotNull(pc.ExecCompleteQuest(QuestData.UnlockWarpButtonQuestId));
-		Assert.Equal(1, pc.CountItem(ItemLabel.WarpAreaRegistration));
-		panel<AreaMainPanel>().WarpMoveButtonClick();
-		WarpMoveListPanel warp = panel<WarpMoveListPanel>();
-		Engine.Step(0.1f);
-		warp.RegisterButtonClick(warp.GetComponentsInChildren<WarpMoveListCell>().First(c => c.Index == 0));
-		panel<AlertPanel>().Button2Click();	// Yes
-		Assert.Equal(AreaName.area_port1, WorldData.SaveData.GetWarpArea(0));
-		Assert.Equal(0, pc.CountItem(ItemLabel.WarpAreaRegistration));
-		warp.Close();
-	}
 }

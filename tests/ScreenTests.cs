@@ -153,4 +153,29 @@ public class ScreenTests
 		Assert.Equal(AreaController.State.Walking, AreaController.Instance.CurrentState);
 		Assert.True(GameFixture.Until(() => panel<BattlePanel>() == null));
 	}
+
+	// The warp button (AreaMainPanel) opens the warp list once mission 212 is done; the mission's warp stone registers the place
+	// the player stands in a slot (WarpMoveListPanel.RegisterButtonClick, then Yes).
+	[Fact]
+	public void WarpListOpensAfterItsMissionAndItsStoneRegistersThePlace()
+	{
+		HumanData pc = port();
+		GameFixture.Masters();
+		pc.AddItem(ItemLabel.WarpAreaRegistration, -pc.CountItem(ItemLabel.WarpAreaRegistration));
+		Assert.True(GameFixture.Until(() => { if (DailyTests.reportOpen()) DailyTests.readMorningReport(); LifeTests.talkTappedThrough(); return !WorldData.IsPauseWorld; }));	// the morning report read, a villager's talk tapped through
+		panel<AreaMainPanel>().WarpMoveButtonClick();
+		Assert.Null(panel<WarpMoveListPanel>());	// locked
+		pc.Money = 200;
+		pc.BeginQuest(QuestData.UnlockWarpButtonQuestId, null);	// taken (or the day's board took it already)
+		Assert.NotNull(pc.ExecCompleteQuest(QuestData.UnlockWarpButtonQuestId));
+		Assert.Equal(1, pc.CountItem(ItemLabel.WarpAreaRegistration));
+		panel<AreaMainPanel>().WarpMoveButtonClick();
+		WarpMoveListPanel warp = panel<WarpMoveListPanel>();
+		Engine.Step(0.1f);
+		warp.RegisterButtonClick(warp.GetComponentsInChildren<WarpMoveListCell>().First(c => c.Index == 0));
+		panel<AlertPanel>().Button2Click();	// Yes
+		Assert.Equal(AreaName.area_port1, WorldData.SaveData.GetWarpArea(0));
+		Assert.Equal(0, pc.CountItem(ItemLabel.WarpAreaRegistration));
+		warp.Close();
+	}
 }
