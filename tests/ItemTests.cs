@@ -208,6 +208,24 @@ public class ItemTests : IDisposable
 
 	const uint Sword = 1, Club = 2, Coin = ItemLabel.CurrencyTradeShop3;	// the shipped short sword (no points) and club (10 points)
 
+	// Bought in town: the face catalogue (workshop) in hand opens the face panel (J24), the strength stone (weapon shop) is listed
+	// by the enchant list (J23)
+	[Fact]
+	public void FaceCatalogueOpensTheFacePanelAndAStrengthStoneIsListedToEnchant()
+	{
+		const uint Stone = 3700;
+		pc.Money = 400;
+		pc.AddItem(Stone, -pc.CountItem(Stone));
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.WorkShopId, pc).ListShop.Single(s => s.ArticleId == ItemLabel.FaceChange), 1));
+		Assert.True(ShopData.Buy(pc, new ShopData(ShopData.WeaponShopId, pc).ListShop.Single(s => s.ArticleId == Stone), 1));
+		Assert.True(pc.SetHandItem(ItemLabel.FaceChange));
+		useHandItem();
+		Assert.Single(root.FindPanels<FaceChangePanel>());
+		var enchant = root.AddEnchantChangeListPanel(pc).GetComponent<EnchantChangeListPanel>();
+		Engine.Step(0.1f);
+		Assert.Equal(Stone, Assert.Single(enchant.GetComponentsInChildren<ItemListCell>()).Item.Id);
+	}
+
 	void weapons()
 	{
 		GameFixture.LoginGuest();
@@ -278,5 +296,22 @@ public class ItemTests : IDisposable
 		Assert.True(User.Weapon.Single(w => w.WeaponId == Club).IsDelete);
 		Assert.Equal(10, pc.CountItem(Coin));
 		Assert.Equal(Sword, User.EquippedWeapon.WeaponId);
+
+		// the coins buy a skill at the coin exchange of the equipment menu; its medal exchange lists its goods
+		const uint Bash = 2;
+		User.Skill = null;
+		var menu = root.AddEquipmentMenuPanel().GetComponent<EquipmentMenuPanel>();
+		menu.TradeShop2ButtonClick();
+		Engine.Step(0.1f);
+		var medals = root.FindPanels<TradeShopListPanel>().Single();
+		Assert.Contains(medals.GetComponentsInChildren<TradeShopListCell>(), c => c.ArticleType == ArticleType.Skill && c.ArticleId == Bash);	// the club is held
+		medals.Close();
+		menu.TradeShop3ButtonClick();
+		Engine.Step(0.1f);
+		var coins = root.FindPanels<TradeShopListPanel>().Single();
+		coins.SelectCell(coins.GetComponentsInChildren<TradeShopListCell>().Single(c => c.ArticleType == ArticleType.Skill && c.ArticleId == Bash));
+		root.FindPanels<ShopBuyConfirmPanel>().Single().BuyButtonClick();
+		Assert.True(pc.IsHaveSkill(Bash));
+		Assert.Equal(0, pc.CountItem(Coin));
 	}
 }
