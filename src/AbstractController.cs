@@ -939,7 +939,8 @@ public class AbstractController : MonoBehaviour
     private bool openMissionDetailsPanel()
     {
         if (missionPanel == null) {
-            QuestData.Current q = WorldData.PlayerData.ListCurrentQuest.Find( c => (c.QuestID == currentQuestId));
+            List<QuestData.Current> currents = WorldData.PlayerData.ListCurrentQuest;
+            QuestData.Current q = (currents == null) ? null : currents.Find( c => (c.QuestID == currentQuestId));
             if (q != null && q.Mode == MasterQuest.Mode.Tutorial) {
                 missionPanel = AbstractRoot.Find().AddMissionDetailsPanel(q, false, null,
                     new MissionDetailsPanel.AutoMoveDelegate( closeMissionDetailsPanel ),
