@@ -53,7 +53,7 @@ public class MasterDataTests : IDisposable
 	{
 		var board = open<MissionListPanel>(root.AddMissionListPanel(null));
 		board.UpdateButtonClick();
-		Assert.Equal(new uint[] { 1, 2 }, pc.ListCurrentQuest.Select(q => q.QuestID).OrderBy(id => id));
+		Assert.Equal(new uint[] { 1, 2, 205 }, pc.ListCurrentQuest.Select(q => q.QuestID).OrderBy(id => id));
 	}
 
 	[Fact]

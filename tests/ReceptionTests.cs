@@ -42,6 +42,41 @@ public class ReceptionTests
 		pc.ResetAction();
 	}
 
+	// A new game's traveller becomes a citizen through the mission board: the citizenship mission (205, the People achievement its
+	// reward) paid and reported on the first day gives him a house and a farm of his family, and the gunners' reception takes him.
+	[Fact]
+	public void TravellerBecomesACitizenByTheBoardsMissionAndTheReceptionTakesHim()
+	{
+		GameFixture.Masters();
+		HumanData pc = LifeTests.NewLife("Alan", "Brook");
+		Assert.True(GameFixture.Until(DailyTests.reportOpen));	// the first morning
+		DailyTests.readMorningReport();
+		Assert.True(pc.IsTraveler);
+		Assert.False(WorldData.FarmDatas.Find(pc, GardenType.Wheat).IsEnable());
+		MissionListPanel board = ((AreaRoot)AbstractRoot.Find()).AddMissionListPanel(null).GetComponent<MissionListPanel>();
+		board.UpdateButtonClick();
+		panel<AlertPanel>().Close();
+		Engine.Step(0.1f);
+		board.SelectCell(board.GetComponentsInChildren<MissionListCell>().Single(c => c.Quest.QuestID == 205));
+		panel<MissionDetailsPanel>().ReportButtonClick();
+		panel<MissionReportPanel>().Close();
+		board.Close();
+		Assert.False(pc.IsTraveler);
+		Assert.Equal(HumanData.Group.People, pc.Company);
+		Assert.Equal(500 - 300, pc.Money);
+		Assert.Equal(AreaName.area_castletown_1, WorldData.FarmDatas.Find(pc, GardenType.Wheat));
+
+		// day 28 of a Dragon Drop cup year: the gunners take applicants
+		WorldData.SaveData.Today = new GameDate(WorldData.SaveData.Today.ValueYear / 4 * 4 + 5, 28, GameDate.Hour.Morning, GameDate.Koku.Third);
+		Zone receipt = new GameObject("Receipt2") { tag = "Receipt2" }.AddComponent<Zone>();
+		Assert.True(pc.HumanObject.ZoneAction(receipt));
+		panel<GunnerReceiptPanel>().EntryButtonClick();
+		Assert.True(WorldData.Companys.Gunners.IsCandidate(pc));
+		panel<GunnerReceiptPanel>().CloseButtonClick();
+		Object.Destroy(receipt.gameObject);
+		pc.ResetAction();
+	}
+
 	// The register lists every resident, then those of a name (either part, any case) or of a kind of home ("All houses": everyone).
 	[Fact]
 	public void RegisterOfResidentsFindsThemByNameAndHome()
