@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,22 @@ public class SocietyTests
 		HumanData man = WorldData.CreateAdult(name, "Cole", sex);
 		Assert.NotNull(man);
 		return man;
+	}
+
+	/// <summary>
+	/// A talk the player opens with the villager, as TalkPanel runs it: his line from the opening list (the step the lines'
+	/// conditions now offer, unless only a compliment is wanted), then the answers each side's conditions pick, to the talk's end.
+	/// </summary>
+	internal static int Court(HumanData pc, HumanData npc, bool step = true)
+	{
+		List<int> start = TalkData.CreateTalkStartList(pc, npc);
+		int line = start.GetRange(0, start.Count - 1).FindAll(l => step && l != 1 && l != 6).DefaultIfEmpty(start.Contains(6) ? 6 : 1).Max();
+		TalkData.ExecuteEffect(line, pc, npc);
+		for (HumanData spk = npc, lsn = pc; TalkData.FindAnswerList(lsn, line, spk).Count > 1; spk = lsn, lsn = spk == pc ? npc : pc)
+			TalkData.ExecuteEffect(line = TalkData.Choice(TalkData.FindAnswerList(lsn, line, spk)), spk, lsn);
+		TalkData.FinishedTalk(pc, npc);
+		if (AreaController.Instance != null) Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the talk's event ended");
+		return line;
 	}
 
 	// What TalkPanel runs: the opening list, the player's choice and its effect, the villager's answer and its effect.
@@ -153,22 +170,24 @@ public class SocietyTests
 		Engine.Step(0.1f);
 	}
 
-	// A family's events as the player watches them: the proposal's, the wedding at the altar (its end, Panel "marriage", asks
-	// for the house and the family name, then marries the two) and the birth in their bedroom.
+	// A courtship in talks (Text/TalkData: friends, compliments, good friends, lovers, hands, a kiss, forever, the proposal) and the
+	// family's events as the player watches them: the proposal's, the wedding at the altar (its end, Panel "marriage", asks
+	// for the house and the family name, then marries the two) and, asked for in a talk, the birth in their bedroom.
 	[Fact]
 	public void ProposalWeddingAndBirthPlayAsEventsThatAskTheNames()
 	{
 		HumanData pc = ScreenTests.resident(5);
 		int start = WorldData.SaveData.Today.Value;
 		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
-		TalkEffect.Execute(8, pc, cara, 0);
-		TalkEffect.Execute(8, cara, pc, 0);
-		TalkEffect.Execute(9, pc, cara, 0);
-		// the proposal (talk effect 12) starts its event as the talk ends; the event's end books the wedding (panel "propose")
-		TalkEffect.Execute(12, pc, cara, 0);
-		TalkData.FinishedTalk(pc, cara);
-		Assert.True(AreaController.Instance.IsEvent);
-		Assert.True(GameFixture.Until(() => LifeTests.panel<WeddingReservationPanel>() != null), "the proposal's event ended");
+		cara.ChangeCurrentArea(AreaName.area_port1, false);
+		// each step is offered once he thinks enough of her, taken once she thinks enough of him (compliments between), in order
+		var steps = new List<int>();
+		for (int i = 0, said = 0; i < 150 && said != 28; i++)
+			if ((said = Court(pc, cara, said != 10)) != 7 && said != 10) steps.Add(said);
+		Assert.Equal(new List<int> { 3, 9, 13, 17, 20, 23, 26, 28 }, steps);
+		// the proposal accepted (talk effect 12) played its event, whose end books the wedding (panel "propose")
+		Assert.NotNull(LifeTests.panel<WeddingReservationPanel>());
+		Assert.Equal(FriendRank.Fiance, cara.FindFriendRank(pc.ManId));
 		LifeTests.panel<WeddingReservationPanel>().Close();
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(pc);
 		pc.ChangeCurrentArea(AreaName.area_altar, true);
@@ -186,9 +205,11 @@ public class SocietyTests
 		Assert.True(GameFixture.Until(() => !AreaController.Instance.IsEvent), "the wedding's second part ended");
 		Assert.False(WorldData.IsPauseWorld);
 
-		// their child, on its birthday (the morning report's SetHaveBaby): the birth at home at night asks its name (Panel "babyName")
+		// their child (asked for in a talk), on its birthday (the morning report's SetHaveBaby): the birth at home at night asks its
+		// name (Panel "babyName")
+		cara.ChangeCurrentArea(pc.NowArea, false);	// with him at the altar
 		for (int i = 0; i < 30 && WorldData.SaveData.TodayBaby == 0; i++)
-			TalkEffect.Execute(14, pc, cara, 0);
+			Assert.Equal(30, Court(pc, cara));
 		HumanData baby = WorldData.FindAnimal(WorldData.SaveData.TodayBaby).GetHuman;
 		pc.ChangeCurrentArea(cara.BedArea, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(cara.BedArea) && AreaController.Instance.CurrentState == AreaController.State.Walking), "in their bedroom");
