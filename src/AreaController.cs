@@ -1305,6 +1305,7 @@ public class AreaController : AbstractController
 						else
 						{
 							gianVoteNPC();
+							gianVoteClose();
 							return;
 						}
 						break;

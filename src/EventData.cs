@@ -645,9 +645,14 @@ public partial class EventData : MonoBehaviour
                 }
 
                 // Closes the WaitBattle pause from Start. Only the last event of each paired chain
-                // is listed here, so the pause lasts across the earlier parts.
+                // is listed here, so the pause lasts across the earlier parts. An opening ends its
+                // own pause: the day's first bout comes hours later, with the world running.
                 switch (EventID)
                 {
+                    case ScheduleSystem.EventLabel.OpenDDCup:
+                    case ScheduleSystem.EventLabel.OpenKnight:
+                    case ScheduleSystem.EventLabel.OpenChoose:
+                    case ScheduleSystem.EventLabel.OpenStrikersLeague:
                     case ScheduleSystem.EventLabel.CloseDDCup:
                     case ScheduleSystem.EventLabel.DragonDropCup2:
                     case ScheduleSystem.EventLabel.DragonBattle1:

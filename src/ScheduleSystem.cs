@@ -798,7 +798,28 @@ public class ScheduleSystem : MonoBehaviour
         if (player == null || player.IsDungeon) {
             return false;
         }
+        if (isLedToFuneral(check, player)) {
+            return eventArea(check).IsEnable();
+        }
         return eventArea(check).IsEnable() && player.NowArea.IsEqual(eventArea(check));
+    }
+
+    /// <summary>
+    /// 死んだプレイヤーを見送る者は自分では歩けない（移動はすべて断られる）ので、葬儀の会場へ連れて行く
+    /// </summary>
+    private static bool isLedToFuneral(EventCheck check, HumanData player)
+    {
+        return check.What == EventLabel.Funeral && player.IsDeadViewPC && check.IsProtagonistPC;
+    }
+
+    /// <summary>
+    /// 会場へ連れて行ったイベントは、その画面が出来てから始める
+    /// </summary>
+    void Update()
+    {
+        if (reservedEvent != null && WorldData.IsWarpEvent) {
+            startReservedEvent();
+        }
     }
 
     /// <summary>
@@ -811,7 +832,7 @@ public class ScheduleSystem : MonoBehaviour
 
     private bool canOpenPanel()
     {
-        if (WorldData.IsGuideView) {
+        if (WorldData.IsGuideView || WorldData.IsWarpEvent) {
             return false;
         }
         AreaController ac = AreaController.Instance;
@@ -832,6 +853,17 @@ public class ScheduleSystem : MonoBehaviour
         }
         AreaController ac = AreaController.Instance;
         HumanData player = WorldData.PlayerData;
+        if (WorldData.IsWarpEvent && (ac == null || GameSystem.Instance.IsSceneChangeNow || !ac.CurrentArea.IsEqual(player.NowArea))) {
+            // The place the player is taken to is still loading.
+            return;
+        }
+        if (ac != null && player != null && !player.NowArea.IsEqual(eventArea(check)) && isLedToFuneral(check, player)) {
+            // The event warp: the world waits while the place loads, and the event starts there (Update).
+            WorldData.PauseEventWarp();
+            GameSystem.Instance.SetEventWarpPlayer();
+            player.ChangeCurrentArea(eventArea(check), true);
+            return;
+        }
         if (ac == null || player == null || player.IsDungeon || !player.NowArea.IsEqual(eventArea(check))) {
             // The player has left the place: the event is held without them.
             reservedEvent = null;

@@ -1,9 +1,11 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Label = ScheduleSystem.EventLabel;
 
-// The kingdom's calendar (issue 5): which event falls on which day, year and time. Check itself needs a living world
-// (WorldData.PlayerData, the areas' houses from the AreaData table), which cannot be built here, so the day rule is
-// tested through the calendar's public readers.
+// The kingdom's calendar (issue 5): which event falls on which day, year and time, through the calendar's public readers;
+// and its events at their venues (AreaData_en, LinkArea), held by Check as the world's turn runs it.
 [Collection("Game")]
 public class ScheduleTests
 {
@@ -39,5 +41,92 @@ public class ScheduleTests
 		Assert.StartsWith("Day 3, Day 11, Day 19, Day 27", schedule.GetDayString(Label.Assembly));
 		Assert.Equal(string.Empty, schedule.GetDayString(Label.Birthday));
 		Assert.Equal(AreaName.area_parliament, schedule.FindArea(Label.Assembly));
+	}
+
+	/// <summary>The calendar's turn at this time of the year (Check, as each koku's step runs it).</summary>
+	void turn(int day, GameDate.Hour hour, GameDate.Koku koku)
+	{
+		GameDate today = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, day, hour, koku);
+		schedule.Check(WorldData.SaveData.Today);
+	}
+
+	/// <summary>The event on screen played to its end (a bout, if it holds one, fought out), the world running again.</summary>
+	static bool watchedToItsEnd()
+	{
+		return AreaController.Instance.IsEvent && GameFixture.Until(() => !AreaController.Instance.IsEvent
+			&& AreaController.Instance.CurrentState == AreaController.State.Walking) && !WorldData.IsPauseWorld;
+	}
+
+	// From a new game, the player walks through the exits to the venues and watches there the knights' new year in the
+	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
+	// the arena the tournament's opening and, that afternoon, the day's bout.
+	[Fact]
+	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
+	{
+		LifeTests.NewLife("Alan", "Brook");
+		GameDate start = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(start.ValueYear % 4 == 1 ? start.ValueYear + 1 : start.ValueYear, 0, GameDate.Hour.Morning, GameDate.Koku.First);	// a year of the knights' tournament
+		SceneManager.sceneBuilder = TextAssetTests.sceneWithExits;
+		WorldData.LoadCurrentAreaScene();
+		try
+		{
+			Assert.True(TextAssetTests.arrived(AreaName.area_port1));
+			foreach (AreaName area in new[] { AreaName.area_castletown_1, AreaName.area_kinghome, AreaName.area_castlegarden })
+				TextAssetTests.walkThrough(area);
+			turn(1, GameDate.Hour.Morning, GameDate.Koku.Second);
+			Assert.True(watchedToItsEnd(), "the knights' new year");
+
+			TextAssetTests.walkThrough(AreaName.area_kinghome);
+			TextAssetTests.walkThrough(AreaName.area_parliament);
+			turn(2, GameDate.Hour.Afternoon, GameDate.Koku.First);
+			Assert.True(watchedToItsEnd(), "the council");
+
+			TextAssetTests.walkThrough(AreaName.area_kinghome);
+			TextAssetTests.walkThrough(AreaName.area_arena1);
+			turn(4, GameDate.Hour.Morning, GameDate.Koku.Second);
+			Assert.True(watchedToItsEnd(), "the tournament's opening");
+			turn(4, GameDate.Hour.Afternoon, GameDate.Koku.First);
+			Assert.True(watchedToItsEnd(), "the day's bout");
+			Assert.NotNull(WorldData.Companys.Knights.GetTodayLeftFighter(CompanyKnight.Category.Chivalric));
+		}
+		finally
+		{
+			WorldData.SaveData.Today = start;
+			GameFixture.LoadPort();
+		}
+	}
+
+	// A player who dies (his deathbed's end: Kill) is viewed by his heir, who cannot walk: the calendar's call names the
+	// funeral's place, takes him there, and the funeral's end leads through the player's log, the history and the end to
+	// the title.
+	[Fact]
+	public void DeadPlayersFuneralLeadsToTheEndingAndTheTitle()
+	{
+		HumanData pc = ScreenTests.resident(10);
+		HumanData heir = SocietyTests.Villager("Cara", ProfileData.SexCode.Female);
+		WorldData.SaveData.TomorrowDead = new ManID(pc);
+		pc.Kill();
+		Assert.Same(heir, WorldData.PlayerData);
+		Assert.True(heir.IsDeadViewPC);
+		WorldData.SaveData.TomorrowDead = null;	// the next morning's report: he is the day's dead
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(heir.NowArea)));
+
+		turn(11, GameDate.Hour.Morning, GameDate.Koku.Fourth);	// the call, the hour before
+		schedule.PrintDelayPanel(null);
+		Assert.Contains("Catacombs", LifeTests.panel<AlertPanel>()?.MessageLabel.text);
+		LifeTests.panel<AlertPanel>().SendMessage("Button1Click");
+		turn(11, GameDate.Hour.Afternoon, GameDate.Koku.First);
+		Assert.True(GameFixture.Until(() => AreaController.Instance?.CurrentArea == AreaName.area_catacombe && AreaController.Instance.IsEvent), "taken to the funeral");
+		Assert.True(GameFixture.Until(() => LifeTests.panel<PlayerLogPanel>() != null), "the funeral's end");
+		Assert.True(GameFixture.Until(() =>
+		{
+			LifeTests.panel<PlayerLogPanel>()?.Close();	// (the stand-in's list never scrolls to its end)
+			LifeTests.panel<HistoryLogPanel>()?.Close();
+			LifeTests.panel<TheEndPanel>()?.ScreenButtonClick();
+			LifeTests.panel<AlertPanel>()?.SendMessage("Button1Click");
+			LifeTests.panel<CharacterSlotListPanel>()?.SendMessage("finishedButtonClick");
+			return SceneManager.GetActiveScene().name == "Title";
+		}), "the ending and the title");
 	}
 }

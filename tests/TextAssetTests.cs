@@ -9,7 +9,7 @@ using Xunit;
 public class TextAssetTests
 {
 	/// <summary>An area scene as its asset is authored: the roots the host builds and an exit zone for each link (Exit1, Exit2 ...).</summary>
-	static void sceneWithExits(string name)
+	internal static void sceneWithExits(string name)
 	{
 		if (!WorldData.IsSceneAreaOrDungeon(name)) return;
 		new GameObject("AreaController");
@@ -23,7 +23,7 @@ public class TextAssetTests
 	}
 
 	/// <summary>The player walking in the area, the reward of his arrival (if any) tapped away.</summary>
-	static bool arrived(AreaName area)
+	internal static bool arrived(AreaName area)
 	{
 		bool there = GameFixture.Until(() => AreaController.Instance != null && AreaController.Instance.CurrentArea == area
 			&& WorldData.PlayerData.HumanObject != null && !GameSystem.Instance.IsSceneChangeNow);
@@ -33,7 +33,7 @@ public class TextAssetTests
 	}
 
 	/// <summary>The player steps into the exit zone that leads to the area (the engine's trigger on his collider).</summary>
-	static void walkThrough(AreaName to)
+	internal static void walkThrough(AreaName to)
 	{
 		ZoneExit exit = Object.FindObjectsOfType<ZoneExit>().FirstOrDefault(z => z.LinkAreaName == to);
 		Assert.True(exit != null, "an exit to " + to + " in " + WorldData.LoadCurrentAreaName);
