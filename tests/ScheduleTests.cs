@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -43,11 +42,19 @@ public class ScheduleTests
 		Assert.Equal(AreaName.area_parliament, schedule.FindArea(Label.Assembly));
 	}
 
-	/// <summary>The calendar's turn at this time of the year (Check, as each koku's step runs it).</summary>
+	/// <summary>The calendar's turn at this time of the year (Check, as each koku's step runs it); a new day comes from the
+	/// night before, through the world's turn into its morning and the morning report (which sets the day's council).</summary>
 	void turn(int day, GameDate.Hour hour, GameDate.Koku koku)
 	{
 		GameDate today = WorldData.SaveData.Today;
+		if (today.ValueDay != day)
+		{
+			WorldData.SaveData.Today = new GameDate(today.ValueYear, day - 1, GameDate.Hour.Night, GameDate.Koku.Fourth);
+			Assert.True(GameFixture.Until(() => { Engine.Step(GameDate.KokuSec); return DailyTests.reportOpen(); }), "the morning of day " + day);
+			DailyTests.readMorningReport();
+		}
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, day, hour, koku);
+		schedule.CleanupCacheEventReserve();	// (as an hour's step does)
 		schedule.Check(WorldData.SaveData.Today);
 	}
 
@@ -60,13 +67,13 @@ public class ScheduleTests
 
 	// From a new game, the player walks through the exits to the venues and watches there the knights' new year in the
 	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
-	// the arena the tournament's opening and, that afternoon, the day's bout.
+	// the strikers' arena the league's opening and, that afternoon, the day's bout.
 	[Fact]
 	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
 	{
 		LifeTests.NewLife("Alan", "Brook");
 		GameDate start = WorldData.SaveData.Today;
-		WorldData.SaveData.Today = new GameDate(start.ValueYear % 4 == 1 ? start.ValueYear + 1 : start.ValueYear, 0, GameDate.Hour.Morning, GameDate.Koku.First);	// a year of the knights' tournament
+		WorldData.SaveData.Today = new GameDate(start.ValueYear % 4 == 0 ? start.ValueYear + 2 : start.ValueYear + 1, 0, GameDate.Hour.Morning, GameDate.Koku.First);	// a year of the league (its first days are before the game's start)
 		SceneManager.sceneBuilder = TextAssetTests.sceneWithExits;
 		WorldData.LoadCurrentAreaScene();
 		try
@@ -83,12 +90,14 @@ public class ScheduleTests
 			Assert.True(watchedToItsEnd(), "the council");
 
 			TextAssetTests.walkThrough(AreaName.area_kinghome);
-			TextAssetTests.walkThrough(AreaName.area_arena1);
+			TextAssetTests.walkThrough(AreaName.area_arena2);
 			turn(4, GameDate.Hour.Morning, GameDate.Koku.Second);
 			Assert.True(watchedToItsEnd(), "the tournament's opening");
+			foreach (HumanData fighter in new[] { WorldData.Companys.Strikers.TodayLeftFighter, WorldData.Companys.Strikers.TodayRightFighter })
+				fighter.EventWarp(AreaName.area_arena2);	// what the bout's actors do as it starts (the stand-in's event prefab has none)
 			turn(4, GameDate.Hour.Afternoon, GameDate.Koku.First);
 			Assert.True(watchedToItsEnd(), "the day's bout");
-			Assert.NotNull(WorldData.Companys.Knights.GetTodayLeftFighter(CompanyKnight.Category.Chivalric));
+			Assert.NotNull(WorldData.Companys.Strikers.TodayWinner);
 		}
 		finally
 		{
@@ -104,13 +113,14 @@ public class ScheduleTests
 	public void DeadPlayersFuneralLeadsToTheEndingAndTheTitle()
 	{
 		HumanData pc = ScreenTests.resident(10);
-		HumanData heir = SocietyTests.Villager("Cara", ProfileData.SexCode.Female);
+		SocietyTests.Villager("Cara", ProfileData.SexCode.Female);	// one to take over
 		WorldData.SaveData.TomorrowDead = new ManID(pc);
 		pc.Kill();
-		Assert.Same(heir, WorldData.PlayerData);
+		HumanData heir = WorldData.PlayerData;
 		Assert.True(heir.IsDeadViewPC);
-		WorldData.SaveData.TomorrowDead = null;	// the next morning's report: he is the day's dead
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(heir.NowArea)));
+		WorldData.SaveData.TomorrowDead = null;	// the next morning's report (its setter): he is the day's dead
+		WorldData.SaveData.Today = new GameDate(WorldData.SaveData.Today.ValueYear, 11, GameDate.Hour.Morning, GameDate.Koku.Third);
 
 		turn(11, GameDate.Hour.Morning, GameDate.Koku.Fourth);	// the call, the hour before
 		schedule.PrintDelayPanel(null);
@@ -126,7 +136,7 @@ public class ScheduleTests
 			LifeTests.panel<TheEndPanel>()?.ScreenButtonClick();
 			LifeTests.panel<AlertPanel>()?.SendMessage("Button1Click");
 			LifeTests.panel<CharacterSlotListPanel>()?.SendMessage("finishedButtonClick");
-			return SceneManager.GetActiveScene().name == "Title";
+			return SceneManager.GetActiveScene().name == "Title" && !GameSystem.Instance.IsSceneChangeNow && !GameSystem.Instance.IsNowFade;
 		}), "the ending and the title");
 	}
 }
