@@ -31,7 +31,7 @@ public class LifeTests
 		return Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).LastOrDefault(p => p != null);
 	}
 
-	static void tap<T>(string button) where T : Component
+	internal static void tap<T>(string button) where T : Component
 	{
 		Engine.Step(0.03f);
 		T open = panel<T>();

@@ -41,12 +41,12 @@ public class SocietyTests
 
 	/// <summary>
 	/// A talk the player opens with the villager, as TalkPanel runs it: his line from the opening list (the step the lines'
-	/// conditions now offer, unless only a compliment is wanted), then the answers each side's conditions pick, to the talk's end.
+	/// conditions now offer, unless only a compliment is wanted; the swap, 31, is no step), then the answers each side's conditions pick, to the talk's end.
 	/// </summary>
 	internal static int Court(HumanData pc, HumanData npc, bool step = true)
 	{
 		List<int> start = TalkData.CreateTalkStartList(pc, npc);
-		int line = start.GetRange(0, start.Count - 1).FindAll(l => step && l != 1 && l != 6).DefaultIfEmpty(start.Contains(6) ? 6 : 1).Max();
+		int line = start.GetRange(0, start.Count - 1).FindAll(l => step && l != 1 && l != 6 && l != 31).DefaultIfEmpty(start.Contains(6) ? 6 : 1).Max();
 		TalkData.ExecuteEffect(line, pc, npc);
 		for (HumanData spk = npc, lsn = pc; TalkData.FindAnswerList(lsn, line, spk).Count > 1; spk = lsn, lsn = spk == pc ? npc : pc)
 			TalkData.ExecuteEffect(line = TalkData.Choice(TalkData.FindAnswerList(lsn, line, spk)), spk, lsn);
@@ -247,6 +247,38 @@ public class SocietyTests
 		WorldData.SaveData.Today = new GameDate(start);
 		pc.ChangeCurrentArea(AreaName.area_port1, true);
 		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
+	}
+
+	// The swap in a talk (Text/TalkData 31-33: effect 17 opens AreaRoot's swap alerts in their Talk mode) is offered by a newcomer
+	// to a good friend, an adult who is no traveller nor near blood; its alerts tapped through, the friend is the player.
+	[Fact]
+	public void GoodFriendBecomesThePlayerThroughATalk()
+	{
+		HumanData pc = FreshWorld(ProfileData.SexCode.Male);
+		pc.ChangeCurrentArea(AreaName.area_port1, false);
+		GameFixture.LoadPort();
+		ScreenTests.port();
+		GameDate today = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, today.ValueDay, GameDate.Hour.Morning, GameDate.Koku.Third);	// no new day while they talk
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		bob.ChangeCurrentArea(AreaName.area_port1, false);
+		AreaController.Instance.AddCharacter(bob);
+		Assert.True(GameFixture.Until(() => bob.IsView));
+		Assert.DoesNotContain(31, TalkData.CreateTalkStartList(pc, bob));	// not to a stranger
+		for (int i = 0; i < 100 && !pc.TestOverFriend(bob, FriendRank.GoodFriend); i++) Court(pc, bob);
+		((AreaRoot)AbstractRoot.Find()).AddTalkPanel(pc, bob);
+		TalkPanel talk = LifeTests.panel<TalkPanel>();
+		talk.ChoiceButtons.First(b => b.gameObject.activeSelf && b.Choice == 31).OnClick();	// "Switch"
+		talk.ListBackGroundClick();	// his answer
+		talk.ListBackGroundClick();	// the player's last line asks
+		LifeTests.tap<AlertPanel>("Button1Click");	// switch
+		LifeTests.tap<AlertPanel>("Button1Click");	// the note on slots: OK
+		LifeTests.tap<CharacterSlotListPanel>("finishedButtonClick");	// the slot list: done
+		LifeTests.tap<AlertPanel>("Button1Click");	// as it is
+		Assert.Same(bob, WorldData.PlayerData);
+		Assert.False(pc.IsPlayer);
+		Assert.Same(bob, ScreenTests.port());	// the port reloaded around him (the guide to slots read)
+		Assert.False(WorldData.IsPauseWorld);
 	}
 
 	// Sharing (MigrantPasswordIssueConfirmPanel.IssueButtonClick: MigrantData.Append) and importing
