@@ -74,11 +74,12 @@ public static partial class WorldData {
 
 	/// <summary>
 	/// Scene loading waits on this: true once the player's view is ready, or when there is no player
-	/// or the player is not in the area being loaded.
+	/// or the player is not in the area being loaded, or that area is a dungeon (the player is drawn
+	/// there only with the party, after the party panel the dungeon opens with).
 	/// </summary>
 	public static bool TestFinishedDrawPC() {
 		HumanData pc = PlayerData;
-		if(pc == null || pc.IsView) {
+		if(pc == null || pc.IsView || AreaData.IsDungeon(LoadCurrentAreaName)) {
 			return true;
 		}
 		return !pc.NowArea.IsEqual(LoadCurrentAreaName);

@@ -4,23 +4,19 @@ using UnityEngine;
 using Xunit;
 
 // Exploring a dungeon (J16): from area_port1 the player walks towards dungeon_1 (a row added to AreaData_en.txt); the
-// entrance checks the dungeon's licence (the shipped Master Dungeon row, given a licence by the test), and the party is made for the dungeon's first stage;
-// then the player goes in, walks the stage's steps, fights by turns and, after the amulet list, the boss, and comes back with the reward.
+// entrance checks the dungeon's licence (the shipped Master Dungeon rows: the strikers' dungeon_1_s beside the quarry cave), and the party is made for the
+// dungeon's first stage; then the player goes in, walks the stage's steps, fights by turns and, after the amulet list, the boss, and comes back with the reward.
 [Collection("Game")]
 public class DungeonTests : System.IDisposable
 {
 	readonly GameDate today = WorldData.SaveData.Today;
 	public void Dispose() { WorldData.SaveData.Today = today; }
 
-	static Dictionary<string, object> row(string json) { return (Dictionary<string, object>)MiniJSON.Json.Deserialize(json); }
-
-	/// <summary>The shipped cave (dungeon_1) with the licence the test puts on it.</summary>
-	static void dungeon(string licence)
+	/// <summary>The shipped dungeons: the cave (dungeon_1) open to all, the quarry's depths (dungeon_1_s) to strikers.</summary>
+	static void dungeon()
 	{
-		GameFixture.Send(new MasterRequest(Master.Type.Dungeon));	// the shipped cave, open to all
+		GameFixture.Send(new MasterRequest(Master.Type.Dungeon));
 		GameFixture.Masters();
-		if (licence != "All")
-			Master.AddDungeonRecord(new MasterDungeon(row("{\"id\":\"1\",\"area\":\"dungeon_1\",\"name\":\"Cave\",\"stage_num\":\"1\",\"first_stage_id\":\"1\",\"difficulty\":\"1\",\"license\":\"" + licence + "\"}")));
 	}
 
 	/// <summary>The player walking at the dungeon's entrance (area_port1).</summary>
@@ -38,15 +34,41 @@ public class DungeonTests : System.IDisposable
 	{
 		HumanData pc = entrance();
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, 5, GameDate.Hour.Afternoon);	// no entry at midnight
-		dungeon("Knight");
-		Assert.False(AreaData.IsDungeonLicense(AreaName.dungeon_1, pc));	// checked against the dungeon, not where he stands
-		Assert.False(AreaData.TestDungeonLicense(pc, AreaName.dungeon_1, false));
-		pc.HumanObject.JumpNextArea(AreaName.dungeon_1);
-		Assert.Equal(AreaName.area_port1, pc.NowArea);
-		Assert.NotNull(Object.FindObjectOfType<AlertPanel>());	// "cannot enter" with the shop button
-		pc.HumanObject.SendMessage("cannotExploreOk");
+		dungeon();
+		const uint Uniform = 5008;	// the striker uniform (a licence costume, lent for three days)
+		pc.HumanObject.JumpNextArea(AreaName.area_cave1);	// (the exit zones' handler)
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_cave1)));
+		pc.HumanObject.JumpNextArea(AreaName.dungeon_1_s);	// the strikers' dungeon beside the quarry cave
+		Assert.Equal(AreaName.area_cave1, pc.NowArea);
+		AlertPanel refused = open<AlertPanel>();	// "cannot enter" with the shop button
+		Assert.Contains(SystemText.DungeonLicenseStriker.GetText(), refused.MessageLabel.text);
+		refused.Button2Click();	// Shop: the licence costumes (123), bought with a serial code's gems
+		ChargesShopListPanel shop = open<ChargesShopListPanel>();
+		Engine.Step(0.1f);
+		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "100" } } } });
+		shop.SelectCell(shop.GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.ArticleId == Uniform));
+		open<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.True(GameFixture.Until(() => pc.CountItem(Uniform) == 1));
+		open<AlertPanel>().Button1Click();	// "bought": Close
+		shop.CloseButtonClick();
+		Engine.Step(0.1f);
+		open<AreaMainPanel>().ItemBagButtonClick();	// put on from the bag
+		ItemBagPanel bag = open<ItemBagPanel>();
+		Engine.Step(0.1f);
+		bag.SelectCell(bag.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == Uniform));
+		bag.HandItemUseButtonClick();
+		bag.CloseButtonClick();
+		Assert.Equal(Uniform, pc.CurrentCostumeItemId);
+		pc.HumanObject.JumpNextArea(AreaName.dungeon_1_s);
+		Assert.True(GameFixture.Until(() => open<DungeonPartyPanel>() != null));	// admitted: the party is made
+		Assert.False(GameSystem.Instance.IsSceneChangeNow);	// on the opened scene, not under the loading screen
+		open<DungeonPartyPanel>().CloseButtonClick();	// and back out to the quarry cave
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_cave1)));
+		WorldData.SaveData.Today = new GameDate(today.ValueYear, 9, GameDate.Hour.Afternoon);	// the lending is over
+		Assert.True(pc.TestOutLicence());
+		pc.HumanObject.JumpNextArea(AreaName.area_port1);
+		Assert.True(GameFixture.Until(() => LifeTests.inArea(AreaName.area_port1)));
 
-		dungeon("All");
 		Assert.True(AreaData.IsDungeonLicense(AreaName.dungeon_1, pc));
 		Assert.True(AreaData.TestDungeonLicense(pc, AreaName.dungeon_1, false));
 		// (going in through JumpNextArea and the party panels, and back by ReturnEntranceArea, is the next test's route; here the
@@ -73,7 +95,7 @@ public class DungeonTests : System.IDisposable
 	{
 		HumanData pc = entrance();
 		WorldData.SaveData.Today = new GameDate(today.ValueYear, 5, GameDate.Hour.Afternoon);
-		dungeon("All");
+		dungeon();
 		if (!pc.Weapon.IsExist) pc.AddWeapon(1);
 		if (!pc.Skill1.IsExist) pc.AddSkill(1, SkillSlot.Skill_1);
 		pc.AddItem(3600, 1);	// the shipped charm (an amulet)

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Changing looks (J24): a costume the player owns is put on from the dressing panel (CostumeChangePanel), worn instead of kept
-// in the bag; licensed costumes ask first; a costume cut for the other sex is not offered.
+// in the bag; licensed costumes ask first; a costume cut for the other sex is not offered; the slot card adds a character slot.
 // Costume items name their costume per sex (effect_value male, effect_value2 female, Master Costume rows).
 [Collection("Game")]
 public class LooksTests : IDisposable
@@ -99,5 +99,18 @@ public class LooksTests : IDisposable
 		Assert.False(pc.SetCostume(pc, Suit));
 		Assert.Equal(1, pc.CountItem(Suit));
 		Assert.Equal(0u, pc.CurrentCostumeItemId);
+	}
+
+	// The slot card (4020, shop 112) used at the slot list's add cell: one more character slot, the card spent.
+	[Fact]
+	public void SlotCardAddsOneSlotAndIsSpent()
+	{
+		pc.AddItem(4020, 1);
+		int slots = WorldData.SaveData.LimitSlot, cards = pc.CountItem(4020);
+		var list = root.AddCharacterSlotListPanel(null).GetComponent<CharacterSlotListPanel>();
+		list.SelectCell(list.GetComponentsInChildren<CharacterSlotListCell>().Single(c => c.IsAddSlot));
+		root.FindPanels<ItemUseConfirmPanel>().Single().UseButtonClick();
+		Assert.Equal(slots + 1, WorldData.SaveData.LimitSlot);
+		Assert.Equal(cards - 1, pc.CountItem(4020));
 	}
 }
