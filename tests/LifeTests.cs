@@ -202,7 +202,7 @@ public class LifeTests
 		Assert.True(pc.IsLiving);
 	}
 
-	/// <summary>The inn room's exit in the port: the controller's link to the next area (Human.ZoneExit calls it).</summary>
+	/// <summary>The inn's exit in the port, the port's in the inn: the controller's link to the next area (Human.ZoneExit calls it).</summary>
 	static void takeExit()
 	{
 		typeof(AbstractController).GetMethod("changeLinkArea", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
@@ -213,11 +213,11 @@ public class LifeTests
 	public void ExitLeadsToTheLinkedAreaAndBack()
 	{
 		HumanData pc = life();
-		Assert.Equal(AreaName.area_tavern2_1, AreaController.Instance.LinkArea);
+		Assert.Equal(AreaName.area_tavern2, AreaController.Instance.LinkArea);
 		takeExit();
-		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2_1)));
-		Assert.Equal(AreaName.area_tavern2_1, pc.NowArea);
-		Assert.Equal(AreaName.area_tavern2_1, WorldData.LoadCurrentAreaName);
+		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2)));
+		Assert.Equal(AreaName.area_tavern2, pc.NowArea);
+		Assert.Equal(AreaName.area_tavern2, WorldData.LoadCurrentAreaName);
 		Assert.Contains(pc, WorldData.CurrentAreaAnimals);
 		takeExit();
 		Assert.True(GameFixture.Until(() => inArea(AreaName.area_port1)));
@@ -228,6 +228,8 @@ public class LifeTests
 	{
 		HumanData pc = life();
 		takeExit();
+		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2)));
+		pc.ChangeCurrentArea(AreaName.area_tavern2_1, true);	// (what the inn's exit to the room calls)
 		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2_1)));
 		HumanData guest = dyingGuest();
 		Assert.True(kokus(() => WorldData.SaveData.Today.ValueHour == GameDate.Hour.Evening));
@@ -240,6 +242,8 @@ public class LifeTests
 		Assert.False(guest.IsLiving);
 		Assert.False(WorldData.IsEventPause);
 		Assert.True(pc.IsLiving);
+		takeExit();
+		Assert.True(GameFixture.Until(() => inArea(AreaName.area_tavern2)));
 		takeExit();
 		Assert.True(GameFixture.Until(() => inArea(AreaName.area_port1)));
 	}

@@ -67,7 +67,8 @@ public class ScheduleTests
 
 	// From a new game, the player walks through the exits to the venues and watches there the knights' new year in the
 	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
-	// the strikers' arena the league's opening and, that afternoon, the day's bout.
+	// the strikers' arena the league's opening and, that afternoon, the day's bout; that evening, through Castle Town's
+	// second street and the suburb, the wheat harvest's end in the farm street.
 	[Fact]
 	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
 	{
@@ -98,6 +99,11 @@ public class ScheduleTests
 			turn(4, GameDate.Hour.Afternoon, GameDate.Koku.First);
 			Assert.True(watchedToItsEnd(), "the day's bout");
 			Assert.NotNull(WorldData.Companys.Strikers.TodayWinner);
+
+			foreach (AreaName area in new[] { AreaName.area_kinghome, AreaName.area_castletown_1, AreaName.area_castletown_2, AreaName.area_suburb1, AreaName.area_farmstreet })
+				TextAssetTests.walkThrough(area);
+			turn(4, GameDate.Hour.Evening, GameDate.Koku.First);
+			Assert.True(watchedToItsEnd(), "the wheat harvest's end");
 		}
 		finally
 		{

@@ -74,6 +74,20 @@ public class TextAssetTests
 			Assert.NotEqual(0u, ZoneData.GetEnemyLotteryId(WorldData.Tag.Mine, AreaName.area_cave1));
 		});
 	}
+
+	// Places past the ten exits of the old layout (the last inn room, a house on the third street, the hall, the school) reached
+	// exit by exit, each step the one a villager bound there takes (LinkAreaData.Adjoin), and the way back to the port.
+	[Fact]
+	public void InnRoomStreetHouseAndVenuesAreWalkedToExitByExit()
+	{
+		inPort(sceneWithExits, () =>
+		{
+			foreach (AreaName goal in new[] { AreaName.area_tavern2_8, AreaName.area_castletown_3_4_1F, AreaName.area_hall, AreaName.area_school, AreaName.area_port1 })
+				while (WorldData.LoadCurrentAreaName != goal)
+					walkThrough(LinkAreaData.Adjoin(WorldData.LoadCurrentAreaName, goal));
+		});
+	}
+
 	/// <summary>Zones whose use has no rule of its own beyond their ZoneHelp row, and the menu each opens for the player.</summary>
 	static readonly (WorldData.Tag tag, string panel)[] menus = {
 		(WorldData.Tag.Board1, "KnightsMenuPanel"), (WorldData.Tag.Board2, "StrikersMenuPanel"), (WorldData.Tag.Board3, "GunnersMenuPanel"),
