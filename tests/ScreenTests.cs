@@ -97,8 +97,8 @@ public class ScreenTests
 	public void BuyingAHouseAtItsDoorPlateTakesItsPrice()
 	{
 		HumanData pc = resident(5);
-		// a house of the street no one lives in (a newcomer may have taken the other one)
-		Plate.House = new[] { AreaName.area_castletown_1_1_1F, AreaName.area_castletown_1_2_1F, AreaName.area_castletown_1_3_1F }.First(h => WorldData.GetHumans().All(m => m.HomeArea != h));
+		// a house of the streets no one lives in (newcomers may have taken others)
+		Plate.House = AreaData.HomeAreas.First(h => AreaData.HomePrice(h, pc) == 1000 && WorldData.GetHumans().All(m => m.HomeArea != h));
 		int price = AreaData.HomePrice(Plate.House, pc);
 		Assert.Equal(1000, price);
 		pc.AddMoney(price - pc.Money + 200);
