@@ -42,7 +42,7 @@ public class DungeonTests : System.IDisposable
 		Assert.Equal(AreaName.area_cave1, pc.NowArea);
 		AlertPanel refused = open<AlertPanel>();	// "cannot enter" with the shop button
 		Assert.Contains(SystemText.DungeonLicenseStriker.GetText(), refused.MessageLabel.text);
-		refused.Button2Click();	// Shop: the licence costumes (123), bought with a serial code's gems
+		refused.Button2Click();	// Shop: the licence costumes (123), bought with the gems the login answers
 		ChargesShopListPanel shop = open<ChargesShopListPanel>();
 		Engine.Step(0.1f);
 		ValbenixGem.Login(new Dictionary<string, object> { { "gem_data", new Dictionary<string, object> { { "gem", "100" } } } });
