@@ -226,7 +226,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// the cell script a list's template carries: the list's own (WeaponFusionItemSelectPanel's WeaponFusionItemSelectCell) when it is of the kind asked for
+		// the cell script a list's template carries: the list's own (WeaponFusionItemSelectPanel's WeaponFusionItemSelectCell, ItemBagPanel's ItemBagListCell) when it is of the kind asked for
 		internal static Type ListCell(GameObject template, Type asked)
 		{
 			if (template.m_carries != "Cell") return asked;
@@ -235,7 +235,8 @@ namespace UnityEngine
 				{
 					string name = c.GetType().Name;
 					if (!(c is MonoBehaviour) || c.GetType().Assembly == typeof(Object).Assembly || !name.EndsWith("Panel", StringComparison.Ordinal)) continue;
-					Type own = ScriptType(name.Substring(0, name.Length - "Panel".Length) + "Cell");
+					string list = name.Substring(0, name.Length - "Panel".Length);
+					Type own = ScriptType(list + "Cell") ?? ScriptType(list + "ListCell");
 					return own != null && asked.IsAssignableFrom(own) ? own : asked;
 				}
 			return asked;
