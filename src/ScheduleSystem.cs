@@ -169,7 +169,7 @@ public class ScheduleSystem : MonoBehaviour
         "* 3,11,19,27 Afternoon First area_parliament Assembly Leaders",
         "* 30 Afternoon First area_parliament President Leaders",
         // 小麦の収穫（ValueDay 4）
-        "* 5 Morning First area_farmstreet FarmerWheatCropBeg Farm",
+        "* 5 Morning Second area_farmstreet FarmerWheatCropBeg Farm",
         "* 5 Evening First area_farmstreet FarmerWheatCropEnd Farm",
         // 収穫祭（ValueDay 7）: fishing prizes after the competition, then the festival
         "* 8 Evening Second area_altar Festival1 Public",
@@ -178,10 +178,10 @@ public class ScheduleSystem : MonoBehaviour
         "* 20 Afternoon First area_arena1 Contest Public",
         "* 20 Night First area_altar StarDay Public",
         // 果物の収穫（ValueDay 21）
-        "* 22 Morning First area_farmstreet FarmerFruitCropBeg Farm",
+        "* 22 Morning Second area_farmstreet FarmerFruitCropBeg Farm",
         "* 22 Evening First area_farmstreet FarmerFruitCropEnd Farm",
         // 小麦の種まき（ValueDay 24）
-        "* 25 Morning First area_farmstreet FarmerWheatPlantBeg Farm",
+        "* 25 Morning Second area_farmstreet FarmerWheatPlantBeg Farm",
         "* 25 Evening First area_farmstreet FarmerWheatPlantEnd Farm",
         // 番長選挙
         "* 26 Afternoon First area_hall GunnerElection Gunner",
