@@ -68,7 +68,8 @@ public class ScheduleTests
 	// From a new game, the player walks through the exits to the venues and watches there the knights' new year in the
 	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
 	// the strikers' arena the league's opening and, that afternoon, the day's bout; that evening, through Castle Town's
-	// second street and the suburb, the wheat harvest's end in the farm street.
+	// second street and the suburb, the wheat harvest's end in the farm street, and there the next year's harvest beginning
+	// (this year that morning was the league's opening).
 	[Fact]
 	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
 	{
@@ -104,6 +105,10 @@ public class ScheduleTests
 				TextAssetTests.walkThrough(area);
 			turn(4, GameDate.Hour.Evening, GameDate.Koku.First);
 			Assert.True(watchedToItsEnd(), "the wheat harvest's end");
+
+			WorldData.SaveData.Today = new GameDate(WorldData.SaveData.Today.ValueYear + 1, 0, GameDate.Hour.Morning, GameDate.Koku.First);
+			turn(4, GameDate.Hour.Morning, GameDate.Koku.Second);
+			Assert.True(watchedToItsEnd(), "the next year's wheat harvest's beginning");
 		}
 		finally
 		{
