@@ -75,16 +75,41 @@ public class TextAssetTests
 		});
 	}
 
-	// Places past the ten exits of the old layout (the last inn room, a house on the third street, the hall, the school) reached
-	// exit by exit, each step the one a villager bound there takes (LinkAreaData.Adjoin), and the way back to the port.
+	// Places past the ten exits of the old layout (the last inn room, a house on the third street, the hall, the school) and the
+	// market street and its tavern (the code's MarketArea and PubArea) reached exit by exit, each step the one a villager bound
+	// there takes (LinkAreaData.Adjoin), and the way back to the port.
 	[Fact]
 	public void InnRoomStreetHouseAndVenuesAreWalkedToExitByExit()
 	{
 		inPort(sceneWithExits, () =>
 		{
-			foreach (AreaName goal in new[] { AreaName.area_tavern2_8, AreaName.area_castletown_3_4_1F, AreaName.area_hall, AreaName.area_school, AreaName.area_port1 })
+			Assert.Equal(AreaName.area_marketstreet, AreaData.MarketArea);
+			Assert.Equal(AreaName.area_tavern1, AreaData.PubArea);
+			foreach (AreaName goal in new[] { AreaName.area_tavern2_8, AreaName.area_castletown_3_4_1F, AreaName.area_hall, AreaName.area_school, AreaName.area_marketstreet, AreaName.area_tavern1, AreaName.area_port1 })
 				while (WorldData.LoadCurrentAreaName != goal)
 					walkThrough(LinkAreaData.Adjoin(WorldData.LoadCurrentAreaName, goal));
+		});
+	}
+
+	// Fishing with no bait: the bait list's "To the market" (ItemSelectListPanel.ShopButtonClick) asks to go to the market street,
+	// and Yes sets the player walking there, to the port's exit to it, through which he comes to the market street.
+	[Fact]
+	public void BaitListMarketButtonSendsThePlayerToTheMarketStreet()
+	{
+		inPort(name => { sceneWithExits(name); new GameObject("pond").tag = "Fishing"; }, () =>
+		{
+			HumanData pc = WorldData.PlayerData;
+			pc.HumanObject.ZoneAction(GameObject.Find("pond").GetComponent<Zone>());
+			LifeTests.panel<ItemSelectListPanel>().ShopButtonClick();
+			AlertPanel ask = LifeTests.panel<AlertPanel>();
+			Assert.Contains("Go to Market Street", ask.MessageLabel.text.Replace("\n", " "));	// (in the alert's colour)
+			ask.Button2Click();	// Yes
+			Engine.Step(0.1f);	// the controller's frame: the player's next step
+			Assert.Equal(AreaName.area_marketstreet, pc.GoalArea);
+			Assert.Equal(AreaName.area_marketstreet, pc.RemainGoal.goal.GetComponent<ZoneExit>().LinkAreaName);
+			walkThrough(AreaName.area_marketstreet);
+			Assert.True(GameFixture.Until(() => pc.IsManual), "the walk ends there");
+			walkThrough(AreaName.area_port1);
 		});
 	}
 
