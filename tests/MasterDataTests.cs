@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -87,6 +88,25 @@ public class MasterDataTests : IDisposable
 		open<LimitedEventPortalPanel>(root.AddLimitedEventPortalPanel(running, q => quit = q));
 		Assert.Null(quit);	// the running event's portal stays open for its party
 		Assert.NotNull(root.FindPanels<LimitedEventPortalPanel>().SingleOrDefault());
+	}
+
+	// a first start, a buy and a draw on the shipped rows read only labels their enums know: the version table the buy
+	// confirmation loads again asks for no cache clear (MasterRequest asks for one once EnumUtility has met an unknown label)
+	[Fact]
+	public void StartBuyAndDrawLeaveTheCacheWhole()
+	{
+		typeof(EnumUtility).GetField("errorEnum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);	// EnumUtility never clears it: one left by other classes' own rows
+		GameFixture.System.SaveDataInfo.IsNeedCacheClear = false;
+		GameFixture.System.FileManager.DeleteFiles("c_*");	// every table loaded from the server, as at a first start
+		Master.Initialize();
+		GameFixture.LoginGuest();
+		GameFixture.Masters();
+		MasterShop bait = new ShopData(ShopData.WialaShopId, pc).ListShop.Single(s => s.ArticleId == ItemLabel.FishingBait);
+		open<ShopBuyConfirmPanel>(root.AddShopBuyConfirmPanel(bait)).BuyButtonClick();
+		Assert.True(pc.UseItem(ItemLabel.FishingBait));	// on the rod
+		Assert.NotNull(new FishingData(pc).LotteryFish);
+		Assert.True(GameFixture.Until(() => ValbenixGem.refCheckMaintenance.IsFinished));
+		Assert.False(GameFixture.System.SaveDataInfo.IsNeedCacheClear);
 	}
 
 	// every id a shipped row names is held by its table, so each job's lookups find their rows
