@@ -45,7 +45,7 @@ public class MasterDataTests : IDisposable
 
 		// the charges shops list only their gem and ad rows; the trade shops only their exchanges
 		Assert.All(new ShopData(ShopData.DefaultChargesShopId, pc).ListShop, s => Assert.True(s.IsChargesPay));
-		Assert.Equal(ItemLabel.Amber, new ShopData(ShopData.TradeShopItemId, pc).ListShop.Single().MaterialItemId_1);
+		Assert.All(new ShopData(ShopData.TradeShopItemId, pc).ListShop, s => Assert.Equal(ItemLabel.Amber, s.MaterialItemId_1));
 	}
 
 	[Fact]

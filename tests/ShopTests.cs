@@ -76,7 +76,7 @@ public class ShopTests : IDisposable
 		menu.TradeAmberShop2ButtonClick();
 		Engine.Step(0.1f);
 		trade = root.FindPanels<TradeShopListPanel>().Single();
-		Assert.Equal(Tonic, Assert.Single(trade.GetComponentsInChildren<TradeShopListCell>()).ArticleId);
+		Assert.Equal(new[] { Tonic, 2502u }, trade.GetComponentsInChildren<TradeShopListCell>().Select(c => c.ArticleId));	// and the hair catalogue
 		trade.Close();
 	}
 
@@ -145,7 +145,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void TradeShopPaysInMaterialsAndRefusesWhenTheyAreShort()
 	{
-		MasterShop offer = new ShopData(ShopData.TradeShopItemId, pc).ListShop.Single();
+		MasterShop offer = new ShopData(ShopData.TradeShopItemId, pc).ListShop.Single(s => s.ArticleId == Tonic);
 		pc.AddItem(Coin, 5);
 		root.AddShopBuyConfirmPanel(offer).GetComponent<ShopBuyConfirmPanel>().BuyButtonClick();
 		Assert.Equal(1, pc.CountItem(Tonic));	// one tonic
