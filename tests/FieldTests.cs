@@ -307,12 +307,13 @@ public class FieldTests : IDisposable
 	}
 
 	// The barber kit in hand (HandItemDrawer.UseButtonClick) opens the hair panel (J24): a style stepped to on its row is kept, paid
-	// with the kit.
+	// with the kit. A style past the plain ones (style 9) also costs the hair catalogue: lacking it, the alert's Shop opens the amber
+	// exchange (shop 211), where it is bought; the style is then taken and the catalogue spent.
 	[Fact]
 	public void BarberKitInHandGivesANewHairStyle()
 	{
-		const uint Kit = 2500;
-		pc.AddItem(Kit, 1 - pc.CountItem(Kit));
+		const uint Kit = 2500, Catalogue = 2502;
+		pc.AddItem(Kit, 2 - pc.CountItem(Kit));
 		pc.SetHandItem(Kit);
 		AppearanceData.HairType before = pc.Appearance.HairStyle;
 		Assert.True(UiUtility.Item.HandItemUse(pc.HumanObject.gameObject, out GameObject shown));
@@ -320,6 +321,29 @@ public class FieldTests : IDisposable
 		UICamera.Click(hair.hairStyleChangeList.transform.Find(before > 0 ? "DownButton" : "UpButton").gameObject);	// a plain style: no catalog
 		hair.DecisionButtonClick();
 		Assert.Equal(before > 0 ? before - 1 : before + 1, pc.Appearance.HairStyle);
+		Assert.Equal(1, pc.CountItem(Kit));
+		Assert.True(GameFixture.Until(() => shown == null));
+
+		pc.AddItem(Catalogue, -pc.CountItem(Catalogue));
+		pc.AddItem(ItemLabel.Amber, 20 - pc.CountItem(ItemLabel.Amber));
+		Assert.True(UiUtility.Item.HandItemUse(pc.HumanObject.gameObject, out shown));
+		hair = shown.GetComponent<HairChangePanel>();
+		for (int style = (int)pc.Appearance.HairStyle; style < 9; style++) UICamera.Click(hair.hairStyleChangeList.transform.Find("UpButton").gameObject);
+		hair.DecisionButtonClick();
+		AlertPanel lack = LifeTests.panel<AlertPanel>();
+		Assert.Contains("You have no Hair catalogue.", lack.MessageLabel.text.Replace("\n", " "));
+		lack.Button2Click();	// Shop
+		var trade = LifeTests.panel<TradeShopListPanel>();
+		trade.SelectCell(trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.ArticleId == Catalogue));
+		LifeTests.panel<ShopBuyConfirmPanel>().BuyButtonClick();
+		Assert.Equal(1, pc.CountItem(Catalogue));
+		Assert.Equal(0, pc.CountItem(ItemLabel.Amber));
+		foreach (var open in new AbstractPanel[] { LifeTests.panel<AlertPanel>(), LifeTests.panel<ShopBuyConfirmPanel>(), trade }) open.Close();
+		Engine.Step(0.1f);
+		hair.DecisionButtonClick();
+		LifeTests.panel<ItemUseConfirmPanel>().UseButtonClick();
+		Assert.Equal(AppearanceData.HairType.HairStyle10, pc.Appearance.HairStyle);	// style 9
+		Assert.Equal(0, pc.CountItem(Catalogue));
 		Assert.Equal(0, pc.CountItem(Kit));
 		Assert.True(GameFixture.Until(() => shown == null));
 	}
