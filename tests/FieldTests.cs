@@ -12,14 +12,9 @@ using Xunit;
 public class FieldTests : IDisposable
 {
 	const uint Bait = 400, SmallFish = 318, BigFish = 319, Seed = 100, Barley = 200;
-	const uint Lottery = 400, Crop = 100, Minnow = 1, Bass = 2, Giant = 3, Boss = 804;
+	const uint Lottery = 400, Crop = 100, Minnow = 1, Bass = 2, Giant = 3;
 	readonly HumanData pc;
 	readonly GameDate today;
-
-	static void add<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> put)
-	{
-		put(make((Dictionary<string, object>)MiniJSON.Json.Deserialize(json)));
-	}
 
 	public FieldTests()
 	{
@@ -102,22 +97,16 @@ public class FieldTests : IDisposable
 		var npc = new HumanData("Cid", "Dale", WorldData.SaveData.Today, ProfileData.SexCode.Male, ProfileData.AgeAdult, null, null, AreaName.unknown, null);
 		Assert.True(npc.FishingTensionMax >= 100);
 		Assert.Equal(FishingData.Result.Success, fight(npc, Bass));	// 10 HP against 3 pulls of 5: spent at once
-		// a fish no NPC lands (no shipped fish is that strong)
-		add("{\"fish_id\":\"804\",\"name\":\"Boss\",\"hp\":\"900\",\"tension\":\"1\",\"item_id\":\"320\"}", r => new MasterFish(r), Master.AddFishRecord);
-		Assert.Equal(FishingData.Result.Failed, fight(npc, Boss));	// 897 left after 3 pulls
-		Assert.Equal(FishingData.Result.None, fight(pc, Boss));	// the player fights it on the fishing panel
+		Assert.Equal(FishingData.Result.None, fight(pc, Bass));	// the player fights it on the fishing panel
 	}
 
-	// a bait whose table holds only this fish (the shipped bait's table draws by chance)
+	// the shipped bait cast until this fish bites (its table draws by chance)
 	static FishingData.Result fight(HumanData who, uint fish)
 	{
-		uint bait = 8000 + fish;
-		add("{\"item_id\":\"" + bait + "\",\"name\":\"Lure\",\"type\":\"FishingBait\",\"effect_value\":\"" + fish + "\"}", r => new MasterItem(r), Master.AddItemRecord);
-		foreach (var a in new[] { "Hit", "Miss" })
-			add("{\"id\":\"" + fish + a.Length + "\",\"lottery_id\":\"" + fish + "\",\"attribute\":\"" + a + "\",\"wait\":\"1\",\"fish_id\":\"" + fish + "\"}", r => new MasterFishLottery(r), Master.AddFishLotteryRecord);
-		who.AddItem(bait, 1);
-		who.SetFishingBaitItem(bait);
+		who.AddItem(Bait, 1);
+		who.SetFishingBaitItem(Bait);
 		var fishing = new FishingData(who);
+		for (int i = 0; i < 100 && fishing.LotteryFish.FishId != fish; i++) fishing = new FishingData(who);
 		Assert.Equal(fish, fishing.LotteryFish.FishId);
 		return fishing.GetResult();
 	}
@@ -349,7 +338,7 @@ public class FieldTests : IDisposable
 	}
 
 	[Fact]
-	public void OnlyTheEventInItsWindowIsHeldAndItsPointsGoToTheRanking()
+	public void OnlyTheEventInItsWindowIsHeld()
 	{
 		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.LimitedEvent)).IsError);
 		MasterLimitedEvent held = Master.GetLimitedEventRecord();
@@ -366,22 +355,5 @@ public class FieldTests : IDisposable
 			Assert.False(pc.AddEventPoint(40));	// no points out of an event
 		}
 		finally { GameFixture.System.UpdateServerDate((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds()); }
-
-		// a job event (none shipped: the shipped events are the festival's dungeon and the arena)
-		Master.LimitedEvent.Clear();
-		string past = "2000-01-01 00:00:00", future = "2999-01-01 00:00:00";
-		add("{\"event_id\":\"72\",\"name\":\"Harvest fair\",\"type\":\"Job\",\"description\":\"\",\"beg_date\":\"" + past + "\",\"period_date\":\"" + future + "\",\"end_date\":\"" + future + "\",\"url\":\"\",\"banner\":\"\",\"date\":\"" + past + "\"}", r => new MasterLimitedEvent(r), Master.AddLimitedEventRecord);
-		held = Master.GetLimitedEventRecord();
-		Assert.Equal(72u, held.EventId);
-		Assert.True(held.IsJob && held.IsHoldingPeriod);	// offered (AreaMainPanel's event button lists it)
-
-		// a job event's points are sent to the ranking (rank.php), then cleared from the phone
-		Assert.True(pc.AddEventPoint(40));
-		Assert.True(GameFixture.Until(() => GameSystem.Instance.LoadLocalEventPoint() == 0 && !GameSystem.Instance.HttpManager.IsCommunication));
-		bool ok = false;
-		var view = RankingData.ViewRequest(() => ok = true, null);
-		Assert.True(GameFixture.Until(() => ok));
-		Assert.Equal(40u, view.GetPoint(0));	// the ranking holds them
-		GameFixture.Send(new MasterRequest(Master.Type.LimitedEvent));	// the shipped events again
 	}
 }

@@ -16,11 +16,6 @@ public class ItemTests : IDisposable
 	// the shipped tonic, herb (amber points), whetstone made of iron ore and wood at the craft bench, shell fossil and notebook (renameable)
 	const uint Tonic = 3900, Herb = 540, Whetstone = 3300, Ore = ItemLabel.Metal1, Wood = 1, Shell = 750, Notebook = 2600, Amber = ItemLabel.Amber;
 
-	internal static void rows<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> add)
-	{
-		foreach (var row in ((Dictionary<string, object>)MiniJSON.Json.Deserialize(json)).Values) add(make((Dictionary<string, object>)row));
-	}
-
 	public ItemTests()
 	{
 		pc = GameFixture.Player();

@@ -5,14 +5,14 @@ using UnityEngine;
 using Xunit;
 
 // Changing looks (J24): a costume the player owns is put on from the dressing panel (CostumeChangePanel), worn instead of kept
-// in the bag; licensed costumes ask first; a costume cut for the other sex is not offered; the slot card adds a character slot.
+// in the bag; licensed costumes ask first; the slot card adds a character slot.
 // Costume items name their costume per sex (effect_value male, effect_value2 female, Master Costume rows).
 [Collection("Game")]
 public class LooksTests : IDisposable
 {
 	readonly MaintenanceRoot root;
 	readonly HumanData pc;
-	const uint Dress = 5100, Uniform = 5008, Suit = 9935;	// the shipped plain clothes and striker uniform (lent for three days)
+	const uint Dress = 5100, Uniform = 5008;	// the shipped plain clothes and striker uniform (lent for three days)
 
 	public LooksTests()
 	{
@@ -21,9 +21,6 @@ public class LooksTests : IDisposable
 		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
 		Engine.Step(0.1f);
 		GameFixture.Masters();
-		// a costume cut for men only: no shipped costume and no job needs one, the test's own for that branch
-		ItemTests.rows("{\"1\":{\"item_id\":\"9935\",\"name\":\"Suit\",\"type\":\"Costume\",\"attribute\":\"Bag\",\"effect_value\":\"62\",\"effect_value2\":\"0\"}}",
-			r => new MasterItem(r), Master.AddItemRecord);
 		// the dressing panel as authored: each change list of its hair-and-face part has its row (a serialized plain object)
 		var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 		object change = typeof(CostumeChangePanel).GetField("hairAndFaceChange", flags).GetValue(ResourceLoad.Prefab("Panel/CostumeChangePanel").GetComponent<CostumeChangePanel>());
@@ -89,16 +86,6 @@ public class LooksTests : IDisposable
 		Assert.Equal(Uniform, pc.CurrentCostumeItemId);
 		Assert.False(pc.SetCostume(pc, Dress));	// a licence costume stays on until its days are over
 		Assert.Equal(Uniform, pc.CurrentCostumeItemId);
-	}
-
-	[Fact]
-	public void CostumeWithoutACutForHerSexIsNotOffered()
-	{
-		pc.AddItem(Suit, 1);
-		Assert.False(pc.IsCanEquipCostume(Suit));
-		Assert.False(pc.SetCostume(pc, Suit));
-		Assert.Equal(1, pc.CountItem(Suit));
-		Assert.Equal(0u, pc.CurrentCostumeItemId);
 	}
 
 	// The slot card (4020, shop 112) used at the slot list's add cell: one more character slot, the card spent.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -95,7 +94,6 @@ public class MasterDataTests : IDisposable
 	[Fact]
 	public void StartBuyAndDrawLeaveTheCacheWhole()
 	{
-		typeof(EnumUtility).GetField("errorEnum", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);	// EnumUtility never clears it: one left by other classes' own rows
 		GameFixture.System.SaveDataInfo.IsNeedCacheClear = false;
 		GameFixture.System.FileManager.DeleteFiles("c_*");	// every table loaded from the server, as at a first start
 		Master.Initialize();

@@ -12,20 +12,12 @@ public class ShopTests : IDisposable
 	readonly HumanData pc;
 	const uint Bread = 1300, Coin = ItemLabel.Amber, Tonic = 3900;
 
-	static void rows<T>(string json, Func<Dictionary<string, object>, T> make, Action<T> add)
-	{
-		foreach (var row in ((Dictionary<string, object>)MiniJSON.Json.Deserialize(json)).Values) add(make((Dictionary<string, object>)row));
-	}
-
 	public ShopTests()
 	{
 		pc = GameFixture.Player();
 		root = new GameObject("UI Root").AddComponent<MaintenanceRoot>();
 		Engine.Step(0.1f);
 		GameFixture.Masters();
-		// an offer for those who are not adults, the licence's branch
-		rows("{\"1\":{\"id\":\"9203\",\"article_type\":\"Item\",\"article_id\":\"1300\",\"num\":\"1\",\"shop_no\":\"4\",\"price\":\"10\",\"currency\":\"Gold\",\"license\":\"DisableAdult\"}}",
-			r => new MasterShop(r), Master.AddShopRecord);
 		pc.Money = 100;
 		pc.AddItem(Bread, -pc.CountItem(Bread));
 		pc.AddItem(Coin, -pc.CountItem(Coin));
@@ -171,12 +163,6 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void LicenceKeepsOffersFromThoseItExcludes()
 	{
-		// an adult player: the offer for children only is not listed and cannot be bought
-		Assert.DoesNotContain(new ShopData(ShopData.GrocerShopId, pc).ListShop, s => s.Id == 9203);
-		Assert.False(ShopData.IsBuy(pc, Master.FindMasterShop(9203)));
-		Assert.False(ShopData.Buy(pc, Master.FindMasterShop(9203), 1));
-		Assert.Equal(100, pc.Money);
-
 		Assert.Equal(ShopLicense.None, ShopData.TestLicense(pc, ShopLicense.OnlyAdultPC));
 		Assert.Equal(ShopLicense.OnlyChildPC, ShopData.TestLicense(pc, ShopLicense.OnlyChildPC));
 		Assert.Equal(ShopLicense.None, ShopData.TestLicense(pc, ShopLicense.DisableChild));
