@@ -52,10 +52,7 @@ public class FieldTests : IDisposable
 	[Fact]
 	public void BassIsFoughtOnTheFishingPanelToItsCatch()
 	{
-		pc.AddItem(Bait, 1);
-		pc.SetFishingBaitItem(Bait);
-		FishingData fishing = new FishingData(pc);
-		for (int i = 0; i < 100 && fishing.LotteryFish.FishId != Bass; i++) fishing = new FishingData(pc);
+		FishingData fishing = bite(pc, Bass);
 		pc.HumanObject.EndFishing(fishing);	// the cast's motion ends on a bite that fights
 		FishingActionPanel fight = LifeTests.panel<FishingActionPanel>();
 		Assert.True(GameFixture.Until(() => LifeTests.panel<SlideInEffectPanel>() != null));
@@ -100,15 +97,20 @@ public class FieldTests : IDisposable
 		Assert.Equal(FishingData.Result.None, fight(pc, Bass));	// the player fights it on the fishing panel
 	}
 
-	// the shipped bait cast until this fish bites (its table draws by chance)
 	static FishingData.Result fight(HumanData who, uint fish)
+	{
+		return bite(who, fish).GetResult();
+	}
+
+	// the shipped bait cast until this fish bites (its table draws by chance)
+	static FishingData bite(HumanData who, uint fish)
 	{
 		who.AddItem(Bait, 1);
 		who.SetFishingBaitItem(Bait);
 		var fishing = new FishingData(who);
 		for (int i = 0; i < 100 && fishing.LotteryFish.FishId != fish; i++) fishing = new FishingData(who);
 		Assert.Equal(fish, fishing.LotteryFish.FishId);
-		return fishing.GetResult();
+		return fishing;
 	}
 
 	[Fact]
