@@ -194,6 +194,8 @@ public class OfflineList : MonoBehaviour {
 											},
 											delegate (HttpRequest req)
 											{
+												// The list is enabled again so the alert's OK reaches errorAlertCloseButtonClick.
+												parentPanel.PanelEnabled = true;
 												root.AddAlertPanel(
 													AbstractRoot.AlertType.Normal,
 													SystemText.OfflineActionError.GetText(),
@@ -251,6 +253,15 @@ public class OfflineList : MonoBehaviour {
 				true // ローカルセーブ成功ならばサーバーサイドのセーブが失敗しても続行を許可
 			);
 		}
+	}
+	
+	//============================
+	// エラーアラートを閉じる
+	//============================
+	private void errorAlertCloseButtonClick()
+	{
+		GameSystem.Instance.AudioManager.PlaySE( "se_cancel" );
+		parentPanel.Close();
 	}
 	
 	//============================

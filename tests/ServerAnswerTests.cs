@@ -182,10 +182,24 @@ public class ServerAnswerTests : IDisposable
 	[Fact]
 	public void CaravanSentComesBackWithItsReward()
 	{
-		Assert.False(GameFixture.Send(new MasterRequest(Master.Type.Loginbonus)).IsError);
-		var offer = new OfflineData.OfflineInfo(Master.OfflineList.Single(r => r.Id == 31));
-		Assert.False(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// OfflineActionListPanel's order
-		Assert.True(GameFixture.Send(new BonusRequest(offer.ID, offer.GetFinishedTime, null, null)).IsError);	// one caravan at a time
+		GameFixture.Masters();
+		HumanData pc = SocietyTests.FreshWorld();
+		int gold = pc.Money;
+		// the list as the shop opens it (the cave sorted first, then the river), an offer picked and confirmed
+		Func<OfflineActionAndMissionListPanel> list = () => root.FindPanels<OfflineActionAndMissionListPanel>().SingleOrDefault();
+		Action<int> order = n =>
+		{
+			Assert.True(GameFixture.Until(() => list()?.IsEnableButtons == true));
+			list().GetComponentInChildren<OfflineList>().OfflineSelect(n);
+			root.FindPanels<OfflineActionConfirmPanel>().Single().DecisionButtonClick();
+			idle();
+		};
+		root.OpenOfflineActionList(false);
+		order(1);	// the river: sent, saved, the list opened again
+		order(0);	// the cave: one caravan at a time
+		Assert.Equal(gold - 100, pc.Money);	// the river paid, the cave not
+		root.FindPanels<AlertPanel>().Single().SendMessage("Button1Click");	// its OK
+		Assert.Null(list());	// the list closed
 
 		var bonus = new LoginbonusData();
 		bonus.OfflineCheckRequest();
@@ -206,6 +220,10 @@ public class ServerAnswerTests : IDisposable
 		bonus.OfflineCheckRequest();	// back once: nothing more
 		idle();
 		Assert.True(bonus.IsWarningOffline);
+		root.OpenOfflineActionList(false);
+		order(1);	// opened again, the list takes an order
+		Assert.Equal(gold - 200, pc.Money);
+		Assert.True(GameFixture.Until(() => list()?.IsEnableButtons == true));	// saved, the list opened again
 	}
 
 	[Fact]
