@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -68,8 +69,9 @@ public class ScheduleTests
 	// From a new game, the player walks through the exits to the venues and watches there the knights' new year in the
 	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
 	// the strikers' arena the league's opening and, that afternoon, the day's bout; that evening, through Castle Town's
-	// second street and the suburb, the wheat harvest's end in the farm street, and there the next year's harvest beginning
-	// (this year that morning was the league's opening).
+	// second street and the suburb, the wheat harvest's end in the farm street; on the fishing contest's day, the player's catch
+	// ranked first and two villagers' second and third, the awards at the altar (the title and each place's prize); and back
+	// in the farm street the next year's harvest beginning (this year that morning was the league's opening).
 	[Fact]
 	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
 	{
@@ -105,6 +107,23 @@ public class ScheduleTests
 				TextAssetTests.walkThrough(area);
 			turn(4, GameDate.Hour.Evening, GameDate.Koku.First);
 			Assert.True(watchedToItsEnd(), "the wheat harvest's end");
+
+			foreach (AreaName area in new[] { AreaName.area_suburb1, AreaName.area_castletown_2, AreaName.area_altar })
+				TextAssetTests.walkThrough(area);
+			turn(7, GameDate.Hour.Afternoon, GameDate.Koku.First);	// the fishing contest (its ranking new that morning)
+			FishingCompetition compe = WorldData.Companys.FishCompe;
+			HumanData[] ranked = { WorldData.PlayerData, SocietyTests.Villager("Ned", ProfileData.SexCode.Male), SocietyTests.Villager("Ian", ProfileData.SexCode.Male) };
+			for (int i = 0; i < 3; i++)
+				Assert.True(compe.UpdateRank(ranked[i], 300 - i));	// each one's heaviest catch, as the counter ranks it
+			int[] money = ranked.Select(h => h.Money).ToArray(), bait = ranked.Select(h => h.CountItem(400)).ToArray();
+			turn(7, GameDate.Hour.Evening, GameDate.Koku.Second);
+			Assert.True(watchedToItsEnd(), "the fishing contest's awards");
+			Assert.True(ranked[0].IsFishMaster);
+			Assert.Equal(new[] { money[0] + 1000, money[1] + 500, money[2] + 300 }, ranked.Select(h => h.Money));
+			Assert.Equal(new[] { bait[0] + 10, bait[1] + 5, bait[2] + 3 }, ranked.Select(h => h.CountItem(400)));
+
+			foreach (AreaName area in new[] { AreaName.area_castletown_2, AreaName.area_suburb1, AreaName.area_farmstreet })
+				TextAssetTests.walkThrough(area);
 
 			WorldData.SaveData.Today = new GameDate(WorldData.SaveData.Today.ValueYear + 1, 0, GameDate.Hour.Morning, GameDate.Koku.First);
 			turn(4, GameDate.Hour.Morning, GameDate.Koku.Second);
