@@ -199,8 +199,9 @@ public class ScheduleSystem : MonoBehaviour
         "%4!1 " + matchDays + " Afternoon First area_arena3 ChooseCup1 Personal",
         "%4!1 23 Evening First area_arena3 CloseChoose Public",
         "%4!1 5 Morning Second area_arena2 OpenStrikersLeague Personal",
-        "%4!1 " + matchDays + " Afternoon First area_arena2 StrikersLeague1 Personal",
-        "%4!1 23 Evening First area_arena2 CloseStrikersLeague Public",
+        "%4!1 5,6,7,9,10,11,13,14,15,17,18,19,21,22 Afternoon First area_arena2 StrikersLeague1 Personal",
+        "%4!1 23 Evening First area_arena2 StrikersLeague1 Personal",
+        "%4!1 23 Evening Second area_arena2 CloseStrikersLeague Public",
 
         // ドラゴンドロップ杯（大会の年）
         "%4=1 5 Morning Second area_arena1 OpenDDCup Public",

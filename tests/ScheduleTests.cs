@@ -170,4 +170,31 @@ public class ScheduleTests
 			return SceneManager.GetActiveScene().name == "Title" && !GameSystem.Instance.IsSceneChangeNow && !GameSystem.Instance.IsNowFade;
 		}), "the ending and the title");
 	}
+
+	// The strikers' league's last day (ValueDay 22) in a year of the league, the player away at the port: the calendar runs
+	// the day koku by koku, and the league's final (that evening, once the league counts as finished) gives the league's
+	// winner the title and the champion's prize (3 medals, 1000 G), and its second the second's (1 medal, 500 G).
+	[Fact]
+	public void LeaguesFinalPaysItsWinnerAndSecond()
+	{
+		LifeTests.NewLife("Alan", "Brook");
+		GameDate start = WorldData.SaveData.Today;
+		WorldData.SaveData.Today = new GameDate(start.ValueYear % 4 == 0 ? start.ValueYear + 2 : start.ValueYear + 1, 21, GameDate.Hour.Night, GameDate.Koku.Fourth);
+		try
+		{
+			turn(22, GameDate.Hour.Morning, GameDate.Koku.First);
+			HumanData[] fighters = WorldData.Companys.Strikers.LeagueFighters.ToArray();
+			var before = fighters.Select(h => (h.Money, h.CountItem(3201))).ToArray();
+			for (int k = 1; k < 16; k++)
+				turn(22, (GameDate.Hour)(k / 4), (GameDate.Koku)(k % 4));
+			var gains = fighters.Select((h, i) => (h.Money - before[i].Item1, h.CountItem(3201) - before[i].Item2)).ToList();
+			Assert.Equal(new[] { (1000, 3), (500, 1) }, gains.Where(g => g != (0, 0)).OrderByDescending(g => g.Item1));
+			Assert.True(fighters[gains.IndexOf((1000, 3))].TestTitles(HumanData.Titles.MasterAxe));
+		}
+		finally
+		{
+			WorldData.SaveData.Today = start;
+			GameFixture.LoadPort();
+		}
+	}
 }
