@@ -70,7 +70,7 @@ public class ScheduleTests
 	// castle garden, the council in the parliament (the player no member: its four parts follow one another), and in
 	// the strikers' arena the league's opening and, that afternoon, the day's bout; that evening, through Castle Town's
 	// second street and the suburb, the wheat harvest's end in the farm street; on the fishing contest's day, the player's catch
-	// ranked first and two villagers' second and third, the awards at the altar (the title and each place's prize); and back
+	// ranked first and two villagers' own deliveries second and third, the awards at the altar (the title and each place's prize); and back
 	// in the farm street the next year's harvest beginning (this year that morning was the league's opening).
 	[Fact]
 	public void VenuesAreWalkedToAndTheirEventsWatchedToTheEnd()
@@ -112,9 +112,17 @@ public class ScheduleTests
 				TextAssetTests.walkThrough(area);
 			turn(7, GameDate.Hour.Afternoon, GameDate.Koku.First);	// the fishing contest (its ranking new that morning)
 			FishingCompetition compe = WorldData.Companys.FishCompe;
-			HumanData[] ranked = { WorldData.PlayerData, SocietyTests.Villager("Ned", ProfileData.SexCode.Male), SocietyTests.Villager("Ian", ProfileData.SexCode.Male) };
-			for (int i = 0; i < 3; i++)
-				Assert.True(compe.UpdateRank(ranked[i], 300 - i));	// each one's heaviest catch, as the counter ranks it
+			compe.FishRanking.Clear();	// (what a villager of the world may have handed in that morning left out)
+			HumanData[] villagers = { SocietyTests.Villager("Ned", ProfileData.SexCode.Male), SocietyTests.Villager("Ian", ProfileData.SexCode.Male) };
+			foreach (HumanData man in villagers)
+			{
+				man.AddItem(320, 1);	// his catch
+				man.ItemDelivery(WorldData.Tag.Delivery);	// handed in right after the cast, as a villager's fishing does; its weight rolled
+				Assert.Equal(0, man.CountItem(320));
+			}
+			Assert.True(compe.UpdateRank(WorldData.PlayerData, compe.RankWeight(0) + 1));	// the player's heaviest catch, as the counter ranks it, above both
+			HumanData[] ranked = { WorldData.PlayerData, compe.RankHuman(1), compe.RankHuman(2) };
+			Assert.Equal(villagers.OrderBy(h => h.ManId), ranked.Skip(1).OrderBy(h => h?.ManId));	// second and third as their weights fell
 			int money = ranked[0].Money;
 			int[] bait = ranked.Select(h => h.CountItem(400)).ToArray();
 			turn(7, GameDate.Hour.Evening, GameDate.Koku.Second);
