@@ -866,7 +866,7 @@ public class AbstractController : MonoBehaviour
         if (currentQuestId != 0) {
             bool opened = openMissionGuidePanel();
             if (! opened) {
-                openMissionDetailsPanel();
+                if (! openMissionDetailsPanel()) closeMissionPanel();
             }
         }
     }
