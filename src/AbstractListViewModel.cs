@@ -85,7 +85,7 @@ public class AbstractListViewModel : MonoBehaviour
             this.resetPositionBusy = true;
             if (this.scrollViewTable != null)
             {
-                if (0 < this.cellList.Count)
+                if ((this.cellList != null) && (0 < this.cellList.Count))
                 {
                     // Waits until every created cell is parented under the table before laying
                     // out, so late cells are not left out.
@@ -106,17 +106,22 @@ public class AbstractListViewModel : MonoBehaviour
         this.resetPositionFlag = true;
         // A coroutine cannot start on an inactive object; the LateUpdate flag still covers the
         // layout then.
-        if (base.enabled && base.gameObject.activeSelf) {
-            base.StartCoroutine(this.resetPosition());
+        if (base.enabled && base.gameObject.activeSelf && !this.resetPositionBusy) {
+            this.resetPositionHandle = base.StartCoroutine(this.resetPosition());
         }
     }
 
     protected void stopPositionCoroutine()
     {
-        base.StopCoroutine(this.resetPosition());
+        if (this.resetPositionHandle != null) {
+            base.StopCoroutine(this.resetPositionHandle);
+            this.resetPositionHandle = null;
+            this.resetPositionBusy = false;
+        }
     }
 
     private bool resetPositionBusy;
+    private Coroutine resetPositionHandle;
 
     //----------------------------------------------------------------
     //セル一覧の管理

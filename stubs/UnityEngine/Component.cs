@@ -82,6 +82,7 @@ namespace UnityEngine
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, c => c.m_root == routine); }
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, c => c == routine); }
 		public void StopAllCoroutines() { Engine.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
