@@ -513,17 +513,19 @@ public abstract class AbstractPanel : AbstractWidget
         switch (fade) {
             case FadeType.FadeOut:
                 if (fadeOutFinishDelegate != null) {
-                    fadeOutFinishDelegate();
-                    // The delegate is cleared after the call, so a delegate set by a new fade from
-                    // inside the callback is wiped.
+                    FadeFinishDelegate outCallback = fadeOutFinishDelegate;
+                    // The delegate is cleared before the call, so a delegate set by a new fade from
+                    // inside the callback is kept.
                     fadeOutFinishDelegate = null;
+                    outCallback();
                 }
                 break;
 
             case FadeType.FadeIn:
                 if (fadeInFinishDelegate != null) {
-                    fadeInFinishDelegate();
+                    FadeFinishDelegate inCallback = fadeInFinishDelegate;
                     fadeInFinishDelegate = null;
+                    inCallback();
                 }
                 break;
         }
