@@ -61,6 +61,9 @@ public class AccessoryData {
 			}
 			if(what == 0){
 				this.dicCurrent.Remove((byte)aType);
+				if(this.dicMasterAccessory != null){
+					this.dicMasterAccessory.Remove(aType);
+				}
 			}else{
 				this.dicCurrent[(byte)aType] = what;
 				// The cache is updated only once it exists; otherwise ModelName builds it from
