@@ -41,6 +41,7 @@ public class AccountInputPanel : AbstractPanel {
 				break;
 			case LoadUserData.Result.Error:
 				loadUserData = null;
+				finished = false;
 				Root.AddAlertPanel(AbstractRoot.AlertType.Normal
 								   , SystemText.CommunicationError.GetText()
 								   , new AlertPanel.ButtonParam(SystemText.Back.GetText(), gameObject, "alreadyBackButton", true, AtlasImage.button_foot_green));
