@@ -20,12 +20,12 @@ public class ActionDictionary<T1, T2>
     {
         get { return dictionary[key]; }
         // The setter never adds: an assignment to a missing key is silently dropped, and an equal
-        // value raises no replace event. A null stored value makes Equals throw.
+        // value raises no replace event. A null stored value is compared without throwing.
         set
         {
             if (dictionary.ContainsKey(key))
             {
-                if (!dictionary[key].Equals(value))
+                if (!EqualityComparer<T2>.Default.Equals(dictionary[key], value))
                 {
                     dictionary[key] = value;
 
