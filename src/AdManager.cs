@@ -185,7 +185,7 @@ public class AdShowRequest : HttpRequest
 									{
 										// With Num 1 the amount part is left out.
 										if(shop.Num > 1)
-											text = string.Format("{0}Ｘ{1}{2}",shop.Name, SystemTextExt.GetText(SystemText.AmountFormat), SystemTextExt.GetText(SystemText.LoginBonusItemGet));
+											text = string.Format("{0}Ｘ{1}{2}",shop.Name, string.Format(SystemTextExt.GetText(SystemText.AmountFormat), shop.Num), SystemTextExt.GetText(SystemText.LoginBonusItemGet));
 										else
 											text = string.Format("{0}{1}", shop.Name, SystemTextExt.GetText(SystemText.LoginBonusItemGet));
 									}
