@@ -789,6 +789,7 @@ public class Animal : MonoBehaviour
 				agent.obstacleAvoidanceType = UnityEngine.AI.ObstacleAvoidanceType.MedQualityObstacleAvoidance;
 			}
 			oldDistance = 0.0f;
+			backDistance = 0;
 			agent.SetDestination(position);
 			return true;
 		}
