@@ -4505,7 +4505,7 @@ public class AnimalData
 						{
 							foreach(FriendInfo fd in huma.ListFriends)
 							{
-								if(fd.Data.IsLiving && fd.Who != p.ManId)
+								if(fd.Data != null && fd.Data.IsLiving && fd.Who != p.ManId)
 								{	// 自分が話しかける価値のある状態
 									if(fd.IsAlreadyTalk)	// 二回は話しかけない
 										continue;
@@ -4521,7 +4521,7 @@ public class AnimalData
 						{
 							foreach(FriendInfo fd in p.ListFriends)
 							{
-								if(fd.Data.IsLiving && fd.Who != huma.ManId)
+								if(fd.Data != null && fd.Data.IsLiving && fd.Who != huma.ManId)
 								{
 									bool isMindTalked = false;
 									if(huma.ListFriends != null)
