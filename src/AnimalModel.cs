@@ -503,7 +503,7 @@ public class AnimalModel : MonoBehaviour
     {
         // The delegate is cleared before it is invoked so that a callback which starts a new load
         // can install its own delegate without it being wiped.
-        if (this.loadedDelegate != null && !this.isLoadingModel)
+        if (this.loadedDelegate != null && !this.isLoadingModel && !this.markCancel)
         {
             this.removeOldModel();
             this.SetEnableModel(true);
@@ -512,11 +512,11 @@ public class AnimalModel : MonoBehaviour
             func(this.rootModel);
         }
         // Cancellation waits until every load has finished so no callback lands on a destroyed
-        // object; the delegate is then not called because markCancel was already checked by the
-        // callbacks.
-        if (this.markCancel && this.IsLoadedModel)
+        // object; the delegate is then dropped without being called.
+        if (this.markCancel && !this.isLoadingModel)
         {
             this.markCancel = false;
+            this.loadedDelegate = null;
             this.RemoveAmbients();
             Destroy(this.gameObject);
         }
