@@ -359,8 +359,8 @@ public class AreaCamera : MonoBehaviour
     {
        
         Type nextCameraType = GetCameraType();
-        // Nothing is reapplied, including the option, unless the type changes.
-        if (currentType != nextCameraType)
+        // Nothing is reapplied unless the type or the effect option changes.
+        if (currentType != nextCameraType || currentOption != GetOption(nextCameraType))
         {
            
             // 現在の状態を更新.
