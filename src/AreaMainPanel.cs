@@ -1193,7 +1193,7 @@ public class AreaMainPanel : AbstractPanel
         }
         // SetActive is called only when the wanted state differs, so the onEnable tween added in
         // setFishing is not restarted every frame.
-        if (FishingObject.gameObject.activeSelf != f)
+        if (FishingObject != null && FishingObject.gameObject.activeSelf != f)
         {
             FishingObject.gameObject.SetActive(f);
         }
