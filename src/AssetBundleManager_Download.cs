@@ -87,10 +87,11 @@ public partial class AssetBundleManager : MonoBehaviour {
 
       if(error == null) {
         manifestBundle = www.assetBundle;
-        // A manifest request that succeeds but returns no bundle makes manifestBundle null, and
-        // this line then throws, leaving downloadingManifest true.
-        manifest = manifestBundle.LoadAsset("AssetBundleManifest") as AssetBundleManifest;
-      } else {
+        // A manifest request that succeeds but returns no bundle leaves manifest null, which ends
+        // the download like an error.
+        manifest = manifestBundle != null ? manifestBundle.LoadAsset("AssetBundleManifest") as AssetBundleManifest : null;
+      }
+      if(manifest == null) {
         end = true;
       }
       if(www != null) {
