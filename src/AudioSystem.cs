@@ -687,7 +687,9 @@ public class AudioSystem : MonoBehaviour {
 		{
 			// OFF.
 			// 全てのBGMを停止.
+			string bn = this.currentBgmName;
 			this.stopAllBGM();
+			this.curBgmName = bn;
 		}
 		else if (audioSourceBGM.Count > 0)
 		{
