@@ -404,7 +404,7 @@ public class BattleCamera : MonoBehaviour
 				character = GameObject.Find ("Characters");
 			}
 
-			if (cameraEnabled)
+			if (cameraEnabled && player != null)
 			{
 				// プレイヤーを見るように
 				cameraLookPosition = player.transform.position;
