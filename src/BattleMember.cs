@@ -1441,7 +1441,8 @@ public class BattleMember
 		}
 
 		// 攻撃時にリストに入っていた死亡キャラを死亡アニメに切り替える
-		foreach (var target in this.comboTargets) { if (target.IsDead) target.dieAnimation(); }
+		if (this.comboTargets != null)
+			foreach (var target in this.comboTargets) { if (target.IsDead) target.dieAnimation(); }
 		// コンボ終了時に死亡ならアニメ切り替え
 		if (this.IsDead) this.dieAnimation();
 
@@ -1825,9 +1826,9 @@ public class BattleMember
 		int totalValueBonus;
 		if (!this.isPvp)
 		{
-			// Outside PvP, this adds attackPower*25/Average3S. The integer division fails if all
-			// three stats are 0, because Average3S is then 0.
-			totalValueBonus = attackPower * 25 / this.AverageValue3S;
+			// Outside PvP, this adds attackPower*25/Average3S. The divisor is never below 1, even
+			// when Average3S is 0.
+			totalValueBonus = attackPower * 25 / Mathf.Max(1, this.AverageValue3S);
 			damage += totalValueBonus;
 		}
 		else
