@@ -360,9 +360,10 @@ public class BattlePanel : AbstractPanel
 							if (cameraTarget == null)
 								cameraTarget = currentAttacker;
 						}
-						// cameraTarget must be non-null here. In a non-player battle with no ally
-						// at the center, it comes from currentAttacker.
-						battleCamera.SetCameraTargetPosition(cameraTarget.ViewObject.transform.position);
+						// In a non-player battle with no ally at the center, cameraTarget comes
+						// from currentAttacker and may be null, leaving the camera where it is.
+						if (cameraTarget != null)
+							battleCamera.SetCameraTargetPosition(cameraTarget.ViewObject.transform.position);
 						battleCamera.SetCommandState();
 					}
 				}
