@@ -539,12 +539,23 @@ public static class BloodData {
 		// 従兄弟
 			List<uint> myParent=mypkg.myInfo.prof.Parents;
 			List<uint> youParent=mypkg.youInfo.prof.Parents;
-			// Any single parent in common counts. Because this runs after the sibling checks,
-			// people who share a parent but were not caught earlier are labelled as cousins.
+			// Any single parent in common makes them siblings. Cousins share a grandparent
+			// instead.
 			if(myParent!=null && youParent!=null && myParent.Count>0 && youParent.Count>0){
 				foreach(uint mp in myParent){
 					foreach(uint yp in youParent){
 						if(mp==yp){
+							return getBrother(mypkg,mypkg.youInfo.prof.Sex);
+						}
+					}
+				}
+			}
+			List<uint> myGrand=grandParents(myParent);
+			List<uint> youGrand=grandParents(youParent);
+			if(myGrand!=null && youGrand!=null){
+				foreach(uint mg in myGrand){
+					foreach(uint yg in youGrand){
+						if(mg==yg){
 							return switchSexIndex(mypkg.youInfo.prof.Sex,Relation.FemaleCousin,Relation.MaleCousin);
 						}
 					}
