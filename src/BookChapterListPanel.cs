@@ -26,6 +26,9 @@ public class BookChapterListPanel : AbstractListPanel
 	/// </summary>
 	protected override void createCellList()
 	{		
+		if( bookData.CurrentChapterList == null ){
+			return;
+		}
 		for( int i = 0; i < bookData.CurrentChapterList.Count; ++i ){
 			GameObject cell = createCell();
 			if( cell != null ){
