@@ -375,7 +375,7 @@ public static class CalendarData
                                         // return of 0 means neither.
                                         uint with = testFamilyMarriage(player, wi.Male, wi.Female);
                                         if (with != 0)
-                                            view.Add(new CalendarInfo(cYear, i, sd, with));
+                                            view.Add(new CalendarInfo(year, i, sd, with));
                                     }
                                     break;
                                 }
