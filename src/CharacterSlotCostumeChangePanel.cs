@@ -317,11 +317,11 @@ public class CharacterSlotCostumeChangePanel : ItemListPanel
 			reloadAccessory();
 			break;
 		// With no None cell in this mode, the missing-item branch never occurs, and the model
-		// reloads only when the dye differs from the slot's saved colour.
+		// reloads only when the dye differs from the previewed colour.
 		case Modes.HairColor:
 			if( data.IsExist == true )
 			{
-				if( data.EffectValue != ( uint )( slotPC.Appearance.CustomHairColor ) )
+				if( data.EffectValue != ( uint )( appearance.CustomHairColor ) )
 				{
 					appearance.CustomHairColor	= ( int )( data.EffectValue );
 				
