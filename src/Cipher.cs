@@ -80,15 +80,20 @@ public class Cipher : MonoBehaviour
 		byte[] rst = System.Convert.FromBase64String(prm_text_to_decrypt);
 
 		byte[] resultBytes = new byte[rst.Length];
+		int total = 0;
 
 		using (MemoryStream decryptingStream = new MemoryStream(rst))
 		{
 			CryptoStream decrStream = new CryptoStream(decryptingStream, decryptor, CryptoStreamMode.Read);
 
-			decrStream.Read(resultBytes, 0, resultBytes.Length);
+			int n;
+			while ((n = decrStream.Read(resultBytes, total, resultBytes.Length - total)) > 0)
+			{
+				total += n;
+			}
 		}
 	
-		return	 (System.Text.Encoding.UTF8.GetString(resultBytes));
+		return	 (System.Text.Encoding.UTF8.GetString(resultBytes, 0, total));
 	}
 
 	/// <summary>
