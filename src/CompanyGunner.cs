@@ -192,6 +192,7 @@ public class CompanyGunner
         DelCandidate(man);
         // Keeps the designated next chief from pointing at someone who has left the roster.
         if ((nextChief != null) && (nextChief.Who == man.ManId)) nextChief = null;
+        if (listVoteMember != null) listVoteMember.RemoveAll(delegate(HumanData v) {return v.ManId == man.ManId;});
     }
 
     /// <summary>正規団員に追加する</summary>
