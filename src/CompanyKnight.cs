@@ -1041,7 +1041,7 @@ public class CompanyKnight
 	private List<ManID> guardStriker2513()
 	{
 		List<ManID> list = new List<ManID>();
-		List<ManID> nextList = this.GetNextList();
+		List<ManID> nextList = new List<ManID>(this.GetNextList());
 		// Each single striker kept raises the need passed to isEnableKnight by one. Later
 		// candidates then face a stricter test, which limits how many single strikers are taken.
 		int num = 4;
@@ -1249,7 +1249,7 @@ public class CompanyKnight
 		foreach (uint key in target.Familys.ListFamilys)
 		{
 			HumanData humanData = WorldData.FindLifeHuman(key);
-			if (humanData != null && target.HomeArea == humanData.HomeArea && target.Company == HumanData.Group.Knight)
+			if (humanData != null && target.HomeArea == humanData.HomeArea && humanData.Company == HumanData.Group.Knight)
 			{
 				return true;
 			}
