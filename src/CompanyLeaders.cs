@@ -149,7 +149,7 @@ public class CompanyLeaders {
 					preferences = (Groups)UnityUtility.RangeRandom(0, (int)Groups.Limit);
 				}
 				ManID member = getMember(preferences);
-				if (member != null) {
+				if (member != null && member.Data != null && member.Data.IsLiving) {
 					changed = true;
 					var selectList = new List<HumanData>();
 					if (leader != null && leader.Data != null) {
