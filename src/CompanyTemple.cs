@@ -648,6 +648,10 @@ public class CompanyTemple
             // another group is refused.
             if (HumanData.Group.People == to.Company || HumanData.Group.Farmer == to.Company)
             {
+                // The successor has to qualify for the post being handed over before anyone leaves.
+                TempleRank rank = findRank(from.ManId);
+                if (rank != TempleRank.Limit && !testJoin(rank, to)) return false;
+
                 AreaName freeHouse = AreaName.unknown;
                 // Only the junior posts live in the temple homes, so only they need a free house
                 // found before leaving; if none is free, nothing is changed.
