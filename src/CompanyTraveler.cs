@@ -298,9 +298,8 @@ public class CompanyTraveler
                 WorldData.DeleteHuman(delWho.Id);
                 leftTravel.RemoveAll((PackTravel r) =>
                 {
-                    // Matches on delWho.Data; if that entry no longer resolves to a human after
-                    // deletion, TestWho with null matches nothing and the entry may stay.
-                    return r.TestWho(delWho.Data);
+                    // Matches on the stored id, which stays valid after the human is deleted.
+                    return r.Id == delWho.Id;
                 });
 
                 home = ScanFreeHome(false);
