@@ -576,7 +576,7 @@ public class ConvertMessage
      */
     public bool testMsgPersonYoungerFemale(HumanData me, HumanData you)
     {
-        return (me.IsFetus && 
+        return (me.IsFemale && 
              me.Profile.IsElder(you.Profile));
     }
     /** 恋人
