@@ -254,8 +254,9 @@ public class DragonData : AnimalData {
 					dragonData.param[i] = new AnimalData.Param(dragonData2.param[i]);
 				}
 				AnimalData.changeFlag = true;
-				// The stored dragon's weapon and active skills are added on top of the current
-				// ones; nothing is removed first.
+				// Current weapons are cleared before the stored dragon's weapon is added; its
+				// active skills are added on top of the current ones.
+				dragonData.RemoveWeaponAll();
 				dragonData.AddWeapon(dragonData2.Weapon.WeaponId);
 				foreach (object obj2 in Enum.GetValues(typeof(SkillSlot))) {
 					SkillSlot slot = (SkillSlot)obj2;
