@@ -618,12 +618,12 @@ public class DungeonData
 		{
 			num = this.EnemyWait;
 		}
-		int num2 = 0;
+		int num2 = num;
 		if (this.RewardLimit == 0u || (long)this.eventCounts[2] < (long)((ulong)this.RewardLimit))
 		{
 			num2 = this.RewardWait + num;
 		}
-		int num3 = 0;
+		int num3 = num2;
 		if (this.TrapLimit == 0u || (long)this.eventCounts[3] < (long)((ulong)this.TrapLimit))
 		{
 			num3 = this.TrapWait + num2;
