@@ -51,6 +51,7 @@ public class DungeonPartyConfirmCell : AbstractListCell
         RefleshWeaponInfo();
         if (this.ImuIcon != null)
         {
+            this.ImuIcon.enabled = (ad != null && ad.IsImu);
             const string ImuImageName = "icon_imu";
             // The icon is loaded for every cell whatever the data; the texture is set
             // asynchronously in the callback.
