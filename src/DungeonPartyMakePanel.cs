@@ -55,6 +55,8 @@ public class DungeonPartyMakePanel : AbstractListPanel
 	/// </summary>
 	private bool autoAddEnable = true;
 	private bool isArrivedWith;
+	// 自動追加で断られたキャラ（有効化ごとにリセット）
+	private List<HumanData> refusedMembers = new List<HumanData>();
 	// プロフィール表示
 	private GameObject profilePanel;
 	#endregion
@@ -74,6 +76,7 @@ public class DungeonPartyMakePanel : AbstractListPanel
 			// 初期化
 			autoAddEnable = true;
 			waitTimer = 0f;
+			refusedMembers.Clear();
 			// Read once per enable; if the player did not arrive with a dungeon party, Update does
 			// nothing until the panel is enabled again.
 			isArrivedWith = WorldData.PlayerData.IsArrivedWithDungeon;
@@ -121,8 +124,9 @@ public class DungeonPartyMakePanel : AbstractListPanel
 							// skipped, so each tick goes on to the next character not yet invited.
 							if( chara.IsPlayer ){ continue; }
 							if( IsPartyMember( chara ) ){ continue; }
+							if( refusedMembers.Contains( chara ) ){ continue; }
 	
-							InvitationMember( chara );
+							if( !InvitationMember( chara ) && IsAddMember( chara ) ){ refusedMembers.Add( chara ); }
 							break; // 一人だけ
 						}
 					}
