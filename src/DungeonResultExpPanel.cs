@@ -95,7 +95,7 @@ public class DungeonResultExpPanel : AbstractPanel
 					d.InitializeLevelAndExp( skills[i] );
 				}
 			}
-			else{ d.gameObject.SetActive( false ); }
+			else if( d != null ){ d.gameObject.SetActive( false ); }
 		}
 	}
 	#endregion
