@@ -1002,7 +1002,10 @@ public class EventCheck
                                     listHumans = addResult(null, chkAct.priest | chkAct.miko | chkAct.prince | chkAct.knight | chkAct.gunner | chkAct.striker | chkAct.farmer, eLabel);  //王子様が出ます
                                     listHumans = addHomeFamily(listHumans, WorldData.SaveData.KingData.Data);
                                     listHumans = addHomeFamily(listHumans, WorldData.SaveData.KingData.PrinceData);
-                                    listHumans = addParents(listHumans, WorldData.SaveData.KingData.PrinceData, allowHaveBaby: false);
+                                    if (WorldData.SaveData.KingData.PrinceData != null)
+                                    {
+                                        listHumans = addParents(listHumans, WorldData.SaveData.KingData.PrinceData, allowHaveBaby: false);
+                                    }
                                 }
                             }
                         }
@@ -1012,7 +1015,7 @@ public class EventCheck
                             result.enableFlag = true;
                             // listPtr stays 0 here, so protagonist status comes only from holding
                             // the king, priest or miko post.
-                            if (WorldData.SaveData.KingData.IsKingPC || getPriest().IsPlayer || getMiko().IsPlayer)
+                            if (WorldData.SaveData.KingData.IsKingPC || (getPriest() != null && getPriest().IsPlayer) || (getMiko() != null && getMiko().IsPlayer))
                             {
                                 result.isProtagonistPC = true;
                             }
@@ -1171,7 +1174,7 @@ public class EventCheck
 
                             result.area = getEventArea(eLabel, AreaName.area_hall);
                             result.enableFlag = true;
-                            if (getPriest().IsPlayer)
+                            if (getPriest() != null && getPriest().IsPlayer)
                             { /* 司会神官=>反応する */
                                 result.isProtagonistPC = true;
                             }
