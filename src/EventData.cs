@@ -901,8 +901,8 @@ public partial class EventData : MonoBehaviour
     }
 
     /// <summary>
-    /// True while any populated actor is still loading its model. An empty array slot would throw
-    /// here.
+    /// True while any populated actor is still loading its model. Empty array slots are passed
+    /// over.
     /// </summary>
     bool testLoadingList(EventActor[] list)
     {
@@ -910,7 +910,7 @@ public partial class EventData : MonoBehaviour
         {
             foreach (EventActor ea in list)
             {
-                if (ea.AnimalData != null && ea.IsLoadingModel)
+                if (ea != null && ea.AnimalData != null && ea.IsLoadingModel)
                 {
                     return true;
                 }
@@ -3308,6 +3308,11 @@ public partial class EventData : MonoBehaviour
                     // CameraMove needs a Camera key and throws without one. A Time of 0 snaps the
                     // move and reads the next block in the same frame.
                     int EndCameraNo = int.Parse (json[Keys.Camera]);
+                    if (cameraType < 0)
+                    {
+                        cameraType = AreaData.GetEventCameraType(CurrentArea);
+                    }
+                    EndCameraNo += cameraType;
 
                     ExEvent.SetEndCameraPosiiton(EndCameraNo, MoveValue);
                     ExEvent.SetCameraMoveTime(getTimeVal(json));
@@ -3812,9 +3817,9 @@ public partial class EventData : MonoBehaviour
                 return isTodayMarriage();
             case needCond.NotMarry:
                 return !isTodayMarriage();
-            // PcLeader is always true.
+            // PcLeader holds only when the PC is a leader.
             case needCond.PcLeader:
-                return true;
+                return WorldData.Companys.Leaders.IsMember(pc);
             case needCond.PcNotLeader:
                 return !WorldData.Companys.Leaders.IsMember(pc);
             case needCond.NewLeaderK:
@@ -4516,7 +4521,10 @@ public partial class EventData : MonoBehaviour
         {
             foreach (Transform cam in OriginalCameras)
             {
-                Destroy(cam.gameObject);
+                if (cam != null)
+                {
+                    Destroy(cam.gameObject);
+                }
             }
             OriginalCameras.Clear();
             ExFov.Clear();
@@ -4531,8 +4539,8 @@ public partial class EventData : MonoBehaviour
         }
 
         /// <summary>
-        /// Backs up each camera's transform and FOV. A null slot is skipped without adding, so
-        /// later indices shift and OriginalCameras[i] no longer matches i.
+        /// Backs up each camera's transform and FOV. A null slot gets placeholder entries, so
+        /// OriginalCameras[i] still matches i.
         /// </summary>
         public void OriginalBackup(Camera[] cameras)
         {
@@ -4550,6 +4558,14 @@ public partial class EventData : MonoBehaviour
                     NoShakeCameraPosition.Add(cameras[i].transform.position);
                     cameraMoving.Add(false);
                     ExEvent.endCameraPosition.Add(cameras[i].transform.position);
+                }
+                else
+                {
+                    OriginalCameras.Add(null);
+                    ExFov.Add(new ExpansionFov());
+                    NoShakeCameraPosition.Add(Vector3.zero);
+                    cameraMoving.Add(false);
+                    ExEvent.endCameraPosition.Add(Vector3.zero);
                 }
             }
         }
