@@ -68,6 +68,10 @@ public class FamilyData
                 break;
             }
         }
+        else
+        {
+            familyId = this.NewSerialID;
+        }
 
         name        = fname;
         // The marriage date is always today; the marryDay argument is not read here.
