@@ -30,9 +30,9 @@ public class Fish : MonoBehaviour {
 				iTween.MoveTo (this.gameObject, iTween.Hash("x", position.x, "y", position.y, "z", position.z, "time", time, "easetype", iTween.EaseType.easeInOutQuad));				
 				iTween.LookTo (this.gameObject, position, 3.5f);
 			}			
-				// Distance moved this frame divided by the fixed step drives the animation rate,
+				// Distance moved this frame divided by the frame time drives the animation rate,
 				// so the swim cycle slows as the ease curve slows the fish.
-				aniSpeed = Vector3.Distance ( this.transform.position, prevPos ) / Time.fixedDeltaTime;
+				aniSpeed = Time.deltaTime > 0f ? Vector3.Distance ( this.transform.position, prevPos ) / Time.deltaTime : 0f;
 				animator.speed = aniSpeed;
 				prevPos = this.transform.position;
 	}
