@@ -902,9 +902,9 @@ public class FishMove : MonoBehaviour {
             }
         }
 
-        // Pleco uses its own thin band; others bounce at the fixed tank height, wider than their
+        // Ground movers use their own floor band; others bounce at the fixed tank height, wider than their
         // type limits, which only steer new velocities.
-        if (objFish.name.Contains("Pleco_"))
+        if (objFish.name.Contains("Pleco_") || isGroundMove)
         {
             ReverseCheckY(LimitTop, LimitBottom);
         }else{
