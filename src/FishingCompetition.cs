@@ -246,7 +246,7 @@ public class FishingCompetition
 			var h = SaveManager.ReadUInt();
 			if (h != 0)
 			{
-				who = new ManID(WorldData.FindHuman(h));
+				who = new ManID(h);
 				weight = SaveManager.ReadInt();
 			}
 		}
@@ -263,7 +263,7 @@ public class FishingCompetition
 		{
 			get
 			{
-				return who.Data;
+				return (who == null) ? null : who.Data;
 			}
 		}
 

@@ -14,14 +14,14 @@ public class FishingRankingListCell : AbstractListCell {
 	{
 		if (RankLabel != null) {
 			RankLabel.text = string.Format(SystemText.RankFormat.GetText(), rank);
-			if (info.Human.IsPlayer) {
+			if (info.Human != null && info.Human.IsPlayer) {
 				RankLabel.color = Color.red;
 			}
 		}
 
 		if (NameLabel != null) {
-			NameLabel.text = info.Name;
-			if (info.Human.IsPlayer) {
+			NameLabel.text = (info.Human != null) ? info.Name : null;
+			if (info.Human != null && info.Human.IsPlayer) {
 				NameLabel.color = Color.red;
 			}
 		}
@@ -30,7 +30,7 @@ public class FishingRankingListCell : AbstractListCell {
 			// The same format is used by the panel's own record label, with the Record text as the
 			// first value.
 			WeightLabel.text = string.Format(SystemText.FishWaitFormat.GetText(), SystemText.Record.GetText(), info.Weight);
-			if (info.Human.IsPlayer) {
+			if (info.Human != null && info.Human.IsPlayer) {
 				WeightLabel.color = Color.red;
 			}
 		}
