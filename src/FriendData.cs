@@ -746,8 +746,7 @@ public struct FriendInfo
     {
         get
         {
-            // Hair style is the only check that guards against a null Data; the others read Data
-            // and assume it is present.
+            // Each appearance check guards against a null Data and then returns false.
             if (this.Data != null && this.Data.IsHuman && (int)this.Data.GetHuman.HairStyle != this.hair) return true;
             return false;
         }
@@ -759,7 +758,7 @@ public struct FriendInfo
     {
         get
         {
-            if (this.Data.IsHuman && this.Data.GetHuman.CustomHairColor != this.hairCol)
+            if (this.Data != null && this.Data.IsHuman && this.Data.GetHuman.CustomHairColor != this.hairCol)
             {
 				// デフォルトが漆黒なのでそれを踏んだ場合にスルーする
 				if(this.Data.GetHuman.CustomHairColor==0 && this.Data.GetHuman.IsOld) return false;
@@ -775,7 +774,7 @@ public struct FriendInfo
     {
         get
         {
-            HumanData hd = this.Data.GetHuman;
+            HumanData hd = this.Data == null ? null : this.Data.GetHuman;
             // Beard changes count only for adult males.
             if (hd != null && hd.IsMale && hd.IsAdult && (int)this.Data.GetHuman.CurrentBeard != this.beard) return true;
             return false;
@@ -788,7 +787,7 @@ public struct FriendInfo
     {
         get
         {
-            if (this.Data.CurrentCostumeItemId != this.costume) return true;
+            if (this.Data != null && this.Data.CurrentCostumeItemId != this.costume) return true;
             return false;
         }
     }
@@ -799,7 +798,7 @@ public struct FriendInfo
     {
         get
         {
-            if (this.glass != this.Data.GetCurrentAccessory(AccessoryType.Glass)) return true;
+            if (this.Data != null && this.glass != this.Data.GetCurrentAccessory(AccessoryType.Glass)) return true;
             return false;
         }
     }
