@@ -53,7 +53,7 @@ public class GachaData
 		get
 		{
 			// Once finished() clears the request, the state falls back to the locally stored
-			// condition; onError sets it to Error first, while a success path leaves it at Wait.
+			// condition; onError sets it to Error first, and a success path sets it to Done.
 			return (request == null) ? condition : request.Condition;
 		}
 	}
@@ -192,6 +192,7 @@ public class GachaData
 	
 				// Clears both callbacks and the request so neither delegate can fire a second time
 				// for this draw.
+				condition = HttpRequest.ReqCondition.Done;
 				finished();
 				return;
 			}
