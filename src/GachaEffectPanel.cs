@@ -81,10 +81,13 @@ public class GachaEffectPanel : AbstractPanel {
 
 		updateCloseButton();
 
-		// If Effect.Create returns null, isGachaEffect stays false, but the panel is still
-		// disabled just below and the first prize is not shown by Update.
+		// If Effect.Create returns null, isGachaEffect stays false, so the panel stays enabled
+		// and the first prize is shown at once instead of by Update.
 		startGachaEffect();
-		PanelEnabled = false;
+		PanelEnabled = ! isGachaEffect;
+		if( ! isGachaEffect ) {
+			showItem( 0, false );
+		}
 
 		// The ambient colour is saved before being forced to white so Close can put it back.
 		orgAmbientColor = RenderSettings.ambientLight;
