@@ -718,9 +718,9 @@ public class GameDate {
             if (!this.IsMorning) {
                 WorldData.TutorialInfo.ChangeTime();
             }
-            // hour is the hour before the step, so the rivals' daily adjustment runs on each
-            // change except the one that leaves Night.
-            if (hour != Hour.Night) {
+            // hour is the hour before the step, so the rivals' daily adjustment runs only on
+            // the change that leaves Night.
+            if (hour == Hour.Night) {
                 WorldData.Companys.Rivals.HoseiDaily();
             }
         }
