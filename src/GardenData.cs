@@ -247,6 +247,8 @@ public class GardenData
         copy.carePoint = 0;
         careDate = copy.careDate;
         copy.careDate = null;
+        _masterCrop = null;
+        copy._masterCrop = null;
     }
 
 
