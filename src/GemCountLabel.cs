@@ -58,9 +58,10 @@ public class GemCountLabel : MonoBehaviour
             // Only increases are added to the achievement. Decreases, such as spending gems, are
             // not counted.
             var diff = count - gemCount;
+            var wasInitialized = isInitialized;
             gemCount = count;
 
-            if (isInitialized && diff > 0)
+            if (wasInitialized && diff > 0)
             {
                 WorldData.Achievement.UpdateCount(AchievementData.Condition.Gem, diff);
             }
