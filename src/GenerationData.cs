@@ -279,8 +279,11 @@ public class KingData
 	public HumanData PrinceData
 	{
 		get {
-			// The cached heir is not re-checked for death here; it is cleared on succession in
+			// A cached heir who has died is dropped here; the cache is also cleared on succession in
 			// KillKing and setupNewKing.
+			if(cachePrince!=null && !cachePrince.IsLiving) {
+				cachePrince = null;
+			}
 			if(cachePrince==null) {
 				uint next = SuccessorId;
 				if(next!=0) {
@@ -419,6 +422,7 @@ public class KingData
 			if(brothers!=null)
 			{
 				// 自分を除外
+					brothers = new List<uint>(brothers);
 					brothers.RemoveAll(delegate(uint b) {
 						return b==Data.ManId;
 					});
