@@ -65,6 +65,7 @@ public class HairAndFaceChangeConfirm : MonoBehaviour
         // Missing input skips straight to the next step without showing anything.
         if (UnityUtility.AnyNull(nodeArray, table, message, target, appearanceData, itemIdList, notHaveList, finalAction))
         {
+            this.finalAction = finalAction;
             finalAct();
         }
         else
