@@ -511,7 +511,7 @@ public partial class HumanData : AnimalData {
           foreach (Titles flag in System.Enum.GetValues(typeof(Titles))) {
               if (flag == Titles.None) continue;
               string strTitle = GetStringTitle(flag);
-              if (null != strTitle) {
+              if (null != strTitle && TestTitles(flag)) {
                   return strTitle;
               }
           }
