@@ -1171,10 +1171,10 @@ public partial class HumanData : AnimalData
 		{	
 			// A pregnancy has already been recorded today; it is cleared by ResetDailyPregnancy.
 			if ( WorldData.SaveData.PregnancyTodayID != 0 ) return false;
-			if ( IsPregnancy || IsCriticalCondition ) return false;
+			if ( IsPregnancy || IsHaveBaby || IsCriticalCondition ) return false;
 			var husband = GetHusband;
 			if ( husband == null ) return false;
-			if ( husband.IsHaveBaby || husband.IsCriticalCondition ) return false;
+			if ( husband.IsPregnancy || husband.IsHaveBaby || husband.IsCriticalCondition ) return false;
 
 			HumanData lady, man;
 			if ( IsMale ) { man = this; lady = husband; }
