@@ -360,21 +360,24 @@ public partial class HumanData : AnimalData {
                                  }
 
 	/// <summary>
-	/// Clears this person's first lover entry, then looks in the same list for an entry whose Who
-	/// equals this person's own id. That inner search matches only a self entry, so it returns true
-	/// only in that case.
+	/// Clears this person's first lover entry, then clears the matching lover entry in that
+	/// partner's list. Returns true once a lover entry has been cleared.
 	/// </summary>
 	public bool ClearLover() {
                               if(this.ListFriends != null) {
                                   for(int i = 0; i < this.ListFriends.Length; i++) {
                                       if(this.ListFriends[i].IsExist == true && this.ListFriends[i].IsLover == true) {
                                           this.ListFriends[i].ClearLover();
-                                          for(int j = 0; j < this.ListFriends.Length; j++) {
-                                              if(this.ListFriends[j].Who == this.AnimalId && this.ListFriends[j].IsLover == true) {
-                                                  this.ListFriends[j].ClearLover();
-                                                  return true;
+                                          HumanData partner = this.ListFriends[i].Data.GetHuman;
+                                          if(partner != null && partner.ListFriends != null) {
+                                              for(int j = 0; j < partner.ListFriends.Length; j++) {
+                                                  if(partner.ListFriends[j].Who == this.AnimalId && partner.ListFriends[j].IsLover == true) {
+                                                      partner.ListFriends[j].ClearLover();
+                                                      break;
+                                                  }
                                               }
                                           }
+                                          return true;
                                       }
                                   }
                               }
