@@ -569,7 +569,7 @@ public class HumanModel : AnimalModel
 		hairPrefab = null;
 		aData.HairStyle = hairStyle;
 		string fileName = getHairModelName(costumeId, aData.HairStyle);
-		hairTextureName = fileName;
+		hairModelName = fileName;
 		if( fileName != null )
 		{
 			isLoadingHairPrefab = true;
