@@ -314,7 +314,7 @@ public class IncubatorData {
                         catch { }
                     }
                     else {
-                        return 100;
+                        return 1.0f;
                     }
                 }
             }
