@@ -134,9 +134,9 @@ public class IncubatorPanel : AbstractPanel
                     {
                         // Only a growing machine shows its real hours and minutes; a finished one
                         // always shows zero.
-                        int hour = Status.Value == IncubatorStatus.InUse ? span.Hours : 0;
+                        int hour = Status.Value == IncubatorStatus.InUse ? (int)span.TotalHours : 0;
                         // Hours are zero-padded to two digits below 100, e.g. 7 becomes "07".
-                        string hourText = span.Hours < 100 ? 
+                        string hourText = hour < 100 ? 
                             string.Format("{0:D2}", hour) : hour.ToString();
                         hourText = string.Format(SystemText.CultureLeftHourFormat.GetText(), hourText);
                         hourText += string.Format(SystemText.CultureLeftMinuteFormat.GetText(), 
