@@ -5,7 +5,12 @@ public class ItemListPanel : AbstractListPanel
 {
 	public UILabel MessageLabel;
 
-	protected ItemListCell selectCell;
+	private ItemListCell selectCellValue;
+
+	// The selected item is kept when the cell is set, since a refill reuses cells for other items.
+	protected ItemListCell selectCell { get { return selectCellValue; } set { selectCellValue = value; selectCellItem = (value != null) ? value.Item : ItemData.None; } }
+
+	private ItemData selectCellItem = ItemData.None;
 
 	protected bool NguiFilterPopupDisabe = false;
 	protected bool NguiSortPopupDisabe = false;
@@ -14,7 +19,7 @@ public class ItemListPanel : AbstractListPanel
 	{
 		get
 		{
-			return (selectCell != null) ? selectCell.Item : ItemData.None;
+			return (selectCell != null) ? selectCellItem : ItemData.None;
 		}
 	}
 
@@ -176,7 +181,9 @@ public class ItemListPanel : AbstractListPanel
 
 	public virtual void SelectCell(ItemListCell selectCell)
 	{
+		ItemListCell prevCell = this.selectCell;
 		this.selectCell = selectCell;
+		if (prevCell != null && prevCell != selectCell) prevCell.UpdateSelectedMark();
 		selectCell.UpdateSelectedMark();
 	}
 
