@@ -33,12 +33,12 @@ public class ItemPageListPanel : ItemListPanel
 		if (list != null && list.Count > 0)
 		{
 			if (SortPullDown != null) list.Sort(pulldownSortFunc);
-			// Steps back one page when the current page has become empty, for example after its
+			// Moves back to the last page when the current page has become empty, for example after its
 			// last item was removed. With 20 per page and 40 items reduced to 39, page 1 stays;
 			// reduced to 40 from 41 on page 2, it drops to page 1.
 			if (pageNow > 0 && pageNow * cellLimit >= list.Count)
 			{
-				--pageNow;
+				pageNow = (list.Count - 1) / cellLimit;
 			}
 			for (int i = 0; i < cellLimit; ++i)
 			{
@@ -65,6 +65,7 @@ public class ItemPageListPanel : ItemListPanel
 		else
 		{
 			pageMax = 0;
+			pageNow = 0;
 		}
 		// Runs on both branches, so an empty list also clears old cells and resets the page
 		// controls.
