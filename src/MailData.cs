@@ -309,7 +309,12 @@ public class MailData
 	{
 		get
 		{
-			return this.dicMsg[MailData.IndexKey.Sender];
+			string sender = this.dicMsg[MailData.IndexKey.Sender];
+			if (string.IsNullOrEmpty(sender) && this.readonlyFlag)
+			{
+				return SystemTextExt.GetText(SystemText.Notice);
+			}
+			return sender;
 		}
 	}
 
