@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -59,9 +60,9 @@ public class MasterDungeonStage : ISerializable {
 		trapLimit = json.ContainsKey("trap_limit") ? uint.Parse((string)json["trap_limit"]) : 0U;
 		bossGroupId = json.ContainsKey("boss_group_id") ? uint.Parse((string)json["boss_group_id"]) : 0U;
 		clearPoint = json.ContainsKey("clear_point") ? uint.Parse((string)json["clear_point"]) : 0U;
-		// float.Parse uses the current culture, so a decimal such as "1.5" can fail or misread on
-		// a device whose locale uses a comma separator.
-		elapsedTime = json.ContainsKey("elapsed_time") ? float.Parse((string)json["elapsed_time"]) : 0f;
+		// float.Parse uses the invariant culture, so a decimal such as "1.5" reads the same on
+		// every device locale.
+		elapsedTime = json.ContainsKey("elapsed_time") ? float.Parse((string)json["elapsed_time"], CultureInfo.InvariantCulture) : 0f;
 		exitRate = json.ContainsKey("exit_rate") ? int.Parse((string)json["exit_rate"]) : 0;
 		date = json.ContainsKey("date") ? (string)json["date"] : null;
 	}
