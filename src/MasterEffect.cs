@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using System.Globalization;
 using System.Collections.Generic;
 
 
@@ -23,11 +24,11 @@ public class MasterEffect : ISerializable {
 	public MasterEffect(Dictionary<string, object> json) {
 		id = json.ContainsKey("id") ? uint.Parse((string)json["id"]) : 0U;
 		name = json.ContainsKey("name") ? (string)json["name"] : null;
-		duration = json.ContainsKey("duration") ? float.Parse((string)json["duration"]) : 0f;
+		duration = json.ContainsKey("duration") ? float.Parse((string)json["duration"], CultureInfo.InvariantCulture) : 0f;
 		se = json.ContainsKey("se") ? (string)json["se"] : null;
-		// Parsed with the current culture, like duration, so decimal separators depend on device
-		// locale.
-		seDelay = json.ContainsKey("se_delay") ? float.Parse((string)json["se_delay"]) : 0f;
+		// Parsed with the invariant culture, like duration, so decimal separators do not depend on
+		// the device locale.
+		seDelay = json.ContainsKey("se_delay") ? float.Parse((string)json["se_delay"], CultureInfo.InvariantCulture) : 0f;
 		flag = json.ContainsKey("flag") ? uint.Parse((string)json["flag"]) : 0U;
 		date = json.ContainsKey("date") ? (string)json["date"] : null;
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using System.Globalization;
 
 [System.Serializable]
 public class MasterItem : ISerializable
@@ -66,8 +67,8 @@ public class MasterItem : ISerializable
 		type        = (!json.ContainsKey("type"))         ? ItemType.None  : EnumUtility.Parse<ItemType>((string)json["type"]);
 		category    = (!json.ContainsKey("category"))     ? ArticleCategory.None  : EnumUtility.Parse<ArticleCategory>((string)json["category"]);
 		attribute   = (!json.ContainsKey("attribute"))    ? ItemAttribute.None : EnumUtility.Parse<ItemAttribute>((string)json["attribute"]);
-		effectValue   = (!json.ContainsKey("effect_value"))   ? 0           : float.Parse((string)json["effect_value"]);
-		effectValue2   = (!json.ContainsKey("effect_value2")) ? 0           : float.Parse((string)json["effect_value2"]);
+		effectValue   = (!json.ContainsKey("effect_value"))   ? 0           : float.Parse((string)json["effect_value"], CultureInfo.InvariantCulture);
+		effectValue2   = (!json.ContainsKey("effect_value2")) ? 0           : float.Parse((string)json["effect_value2"], CultureInfo.InvariantCulture);
 		rarity       = (!json.ContainsKey("rarity"))        ? (byte)0       : byte.Parse((string)json["rarity"]);
 		price       = (!json.ContainsKey("price"))        ? 0           : int.Parse((string)json["price"]);
 		pointType   = (!json.ContainsKey("point_type"))   ? ItemPointType.None : EnumUtility.Parse<ItemPointType>((string)json["point_type"]);

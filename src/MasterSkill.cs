@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.Serialization;
+using System.Globalization;
 
 /// <summary>
 /// Skill master record. It is built either from server JSON or from a cached serialized copy. Both
@@ -26,11 +27,11 @@ public class MasterSkill : ISerializable
 		rarity  = !json.ContainsKey("rarity")    ? (byte)0 : Byte.Parse((string)json["rarity"]);
 		levelMax= !json.ContainsKey("level_max") ? 0 : int.Parse((string)json["level_max"]);
 		expId   = !json.ContainsKey("exp_id")    ? 0 : uint.Parse((string)json["exp_id"]);
-		// float.Parse uses the current culture's number format, so the decimal separator depends
-		// on the device locale.
-		effectValue = !json.ContainsKey("effect_value") ? 0f : float.Parse((string)json["effect_value"]);
-		riseEffectValue = !json.ContainsKey("rise_effect_value") ? 0f : float.Parse((string)json["rise_effect_value"]);
-		effectValue2    = !json.ContainsKey("effect_value2") ? 0f    : float.Parse((string)json["effect_value2"]);
+		// float.Parse uses the invariant culture's number format, so the decimal separator does not
+		// depend on the device locale.
+		effectValue = !json.ContainsKey("effect_value") ? 0f : float.Parse((string)json["effect_value"], CultureInfo.InvariantCulture);
+		riseEffectValue = !json.ContainsKey("rise_effect_value") ? 0f : float.Parse((string)json["rise_effect_value"], CultureInfo.InvariantCulture);
+		effectValue2    = !json.ContainsKey("effect_value2") ? 0f    : float.Parse((string)json["effect_value2"], CultureInfo.InvariantCulture);
 		hit             = !json.ContainsKey("hit")      ? (sbyte)0 : sbyte.Parse((string)json["hit"]);
 		critical        = !json.ContainsKey("critical") ? (sbyte)0 : sbyte.Parse((string)json["critical"]);
 		cost    = !json.ContainsKey("cost")      ? (byte)0 : Byte.Parse((string)json["cost"]);
@@ -46,9 +47,9 @@ public class MasterSkill : ISerializable
 		iconName  = !json.ContainsKey("icon")   ? null : (string)json["icon"];
 		description = !json.ContainsKey("description")   ? null : (string)json["description"];
         // eventMag defaults to 1 rather than 0 in both constructors.
-        eventMag = !json.ContainsKey("event_mag")   ? 1f : float.Parse((string)json["event_mag"]);
+        eventMag = !json.ContainsKey("event_mag")   ? 1f : float.Parse((string)json["event_mag"], CultureInfo.InvariantCulture);
         eventIconName = !json.ContainsKey("event_icon")   ? null : (string)json["event_icon"];
-        endTime = !json.ContainsKey("end_time")   ? 0f : float.Parse((string)json["end_time"]);
+        endTime = !json.ContainsKey("end_time")   ? 0f : float.Parse((string)json["end_time"], CultureInfo.InvariantCulture);
 		cameraType = !json.ContainsKey("camera_type")  ? SkillCamera.Types.None : EnumUtility.Parse<SkillCamera.Types>((string)json["camera_type"]);
 		date    = !json.ContainsKey("date")      ? null : (string)json["date"];
 	}

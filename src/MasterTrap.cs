@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.Serialization;
+using System.Globalization;
 
 /// <summary>
 /// Dungeon trap master record, built from server JSON or restored from the serialized cache.
@@ -19,7 +20,7 @@ public class MasterTrap : ISerializable
 		name    = !json.ContainsKey("name")  ? null : (string)json["name"];
 		type    = !json.ContainsKey("type")  ? TrapType.AddHPVal : EnumUtility.Parse<TrapType>((string)json["type"]);
 		range   = !json.ContainsKey("range") ? TrapRange.All : EnumUtility.Parse<TrapRange>((string)json["range"]);
-		value   = !json.ContainsKey("value") ? 0f : float.Parse((string)json["value"]);
+		value   = !json.ContainsKey("value") ? 0f : float.Parse((string)json["value"], CultureInfo.InvariantCulture);
 		count   = !json.ContainsKey("count")  ? (byte)0 : byte.Parse((string)json["count"]);
 		difficulty  = !json.ContainsKey("difficulty")  ? (ushort)0 : ushort.Parse((string)json["difficulty"]);
 		paramator   = !json.ContainsKey("paramator")   ? TrapParamator.Agility : EnumUtility.Parse<TrapParamator>((string)json["paramator"]);

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization;
+using System.Globalization;
 
 /// <summary>
 /// Read-only catalogue entry for one weapon; every field is set once in a constructor and exposed
@@ -37,9 +38,9 @@ public class MasterWeapon : ISerializable
 		leftModelName = json.ContainsKey("left_model_name") ? (string)json["left_model_name"] : null;
 		iconName = json.ContainsKey("icon") ? (string)json["icon"] : null;
 		description = json.ContainsKey("description") ? (string)json["description"] : null;
-		// float.Parse uses the current culture, so a decimal such as "1.5" may fail to parse where
-		// the culture uses a comma separator.
-		eventMag = json.ContainsKey("event_mag") ? float.Parse((string)json["event_mag"]) : 0;
+		// float.Parse uses the invariant culture, so a decimal such as "1.5" reads the same on
+		// every device locale.
+		eventMag = json.ContainsKey("event_mag") ? float.Parse((string)json["event_mag"], CultureInfo.InvariantCulture) : 0;
 		eventRightModelName = json.ContainsKey("event_right_model_name") ? (string)json["event_right_model_name"] : null;
 		eventLeftModelName = json.ContainsKey("event_left_model_name") ? (string)json["event_left_model_name"] : null;
 		point = json.ContainsKey("point") ? uint.Parse((string)json["point"]) : 0;
