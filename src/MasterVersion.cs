@@ -43,5 +43,6 @@ public class MasterVersion : ISerializable
 	public void GetObjectData(SerializationInfo info, StreamingContext context)
 	{
 		info.AddValue("assetbundle_version", assetbundleVersion, typeof(int));
+		info.AddValue("date", date, typeof(string));
 	}
 }
