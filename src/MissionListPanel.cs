@@ -95,7 +95,7 @@ public class MissionListPanel : AbstractListPanel
 		// Unlimited quests sort after all limited ones. Two limited quests with 3 and 7 days left
 		// give -4, so 3 comes first.
 		if( x.Unlimited ) {
-			return 1;//後でいい
+			return y.Unlimited ? 0 : 1;//後でいい
 		}
 		if( y.Unlimited ) {
 			return -1;//先でいい
@@ -111,7 +111,7 @@ public class MissionListPanel : AbstractListPanel
 		// Unlimited quests sort first, then limited quests with the most days left; 7 and 3 give
 		// -4 for x=7.
 		if( x.Unlimited ) {
-			return -1;//先でいい
+			return y.Unlimited ? 0 : -1;//先でいい
 		}
 		if( y.Unlimited ) {
 			return 1;//後でいい
