@@ -111,16 +111,19 @@ public class NicknameSettingPanel : AbstractPanel
 		// both success and failure.
 		if (this.request == null)
 		{
-			// Sends the raw field value, not the trimmed or converted name shown in the
-			// confirmation.
-			this.request = RankingData.NicknameRequest(newNickName, new RankingData.OkCB(this.requestOK), new RankingData.NgCB(this.requestNG));
+			// Sends the trimmed and converted name, as shown in the confirmation.
+			string err;
+			string sendName = checkName(newNickName, out err);
+			this.request = RankingData.NicknameRequest(sendName, new RankingData.OkCB(this.requestOK), new RankingData.NgCB(this.requestNG));
 			this.playSE("se_ok");
 		}
 	}
 
 	private void requestOK()
 	{
-		string message = string.Format(SystemTextExt.GetText(SystemText.NicknameSettingFinished), newNickName);
+		string err;
+		string checkedName = checkName(newNickName, out err);
+		string message = string.Format(SystemTextExt.GetText(SystemText.NicknameSettingFinished), checkedName);
 
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam[]
 		{
@@ -128,9 +131,9 @@ public class NicknameSettingPanel : AbstractPanel
 		});
 
 		this.request = null;
-		// The stored nickname is read from the input field again, so edits made while the request
-		// was pending are saved here.
-		WorldData.MyNickname = newNickName;
+		// The stored nickname is read from the input field again and checked like the sent name,
+		// so edits made while the request was pending are saved here.
+		WorldData.MyNickname = checkedName;
 	}
 
 	private void requestNG()
