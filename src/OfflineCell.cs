@@ -26,6 +26,7 @@ public class OfflineCell : MonoBehaviour {
 	
 	private int number = 0;
 	private OfflineList parent = null;
+	private bool hasInfo = false;
 	
 	private UiUtility.IconLoadInfo iconLoad;
 	private UiUtility.IconLoadInfo icon1Load;
@@ -48,6 +49,7 @@ public class OfflineCell : MonoBehaviour {
 			if (info != null) {
 				this.parent = parent;
 				this.number = index;
+				this.hasInfo = true;
 				
 				// Children are turned back on because a cell recycled for a blank index had them
 				// turned off.
@@ -77,6 +79,7 @@ public class OfflineCell : MonoBehaviour {
 				NGUIUtility.SetButtonEvent(NodeButton, Click);
 			} else {
 				// Grid slots past the end of the list show nothing.
+				this.hasInfo = false;
 				NGUITools.SetActiveChildren(gameObject, false);
 			}
 		}
@@ -103,7 +106,9 @@ public class OfflineCell : MonoBehaviour {
 	
 	private void OnBecameVisible()
 	{
-		NGUITools.SetActiveChildren(gameObject, true);
+		if (hasInfo) {
+			NGUITools.SetActiveChildren(gameObject, true);
+		}
 	}
 	
 	/// <summary>
