@@ -57,6 +57,7 @@ public class ParamDrawer : MonoBehaviour
 			// At the level limit the gauge is hidden and the experience text is cleared.
 			if(!param.IsLimitLevel)
 			{
+				this.ExpGauge.gameObject.SetActive(true);
 				this.ExpGauge.SetValue( this.param.Exp, this.param.NextExp, false );
 			}
 			else
