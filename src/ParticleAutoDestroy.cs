@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class ParticleAutoDestroy : MonoBehaviour
 {
+	private bool hasEmitted;
+
 	/// <summary>
 	/// Runs each frame; the object is removed only once a non-looping system has started playing
 	/// and has no live particles left, so it is never destroyed before its first emission.
@@ -10,7 +12,11 @@ public class ParticleAutoDestroy : MonoBehaviour
 	private void Update()
 	{
 		ParticleSystem component = base.GetComponent<ParticleSystem>();
-		if (component != null && component.isPlaying && !component.loop && component.particleCount == 0)
+		if (component != null && component.particleCount > 0)
+		{
+			hasEmitted = true;
+		}
+		if (component != null && hasEmitted && !component.loop && component.particleCount == 0)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
