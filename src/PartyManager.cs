@@ -87,7 +87,7 @@ public class PartyManager
 		{
 			PartyData pd = Find(leader.ManId);
 			// A leader already in an unfinished party gets that party back instead of a new one.
-			if (pd == null) { pd = new PartyData(area, leader); listPartys.Add(pd); _changeFlag = true; }
+			if (pd == null) { pd = new PartyData(area, leader); if (pd.Data == null) return null; listPartys.Add(pd); _changeFlag = true; }
 			return pd;
 		}
 		return null;
@@ -675,7 +675,7 @@ public class PartyManager
 			if (pm != null)
 			{
 				pm.FinishStage(Condition.Dead);
-				if (pm.GetData.NowArea == Data.AreaName) WorldData.DungeonPartys.AddWaitReturns(pm.Who);
+				if (pm.GetData != null && pm.GetData.NowArea == Data.AreaName) WorldData.DungeonPartys.AddWaitReturns(pm.Who);
 				if (IsEmpty) EndExplore();
 				return true;
 			}
