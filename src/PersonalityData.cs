@@ -35,8 +35,8 @@ public class PersonalityData
 
 	/// <summary>
 	/// Rows are indexed by the gentle rank. Column 0 is a per-mille threshold for the self or
-	/// top-scorer branch, and column 1 is the threshold for the friend branch. Both are compared
-	/// directly against the same roll.
+	/// top-scorer branch, and column 1 is the per-mille share of the friend branch, which follows
+	/// column 0. Both are checked against the same roll.
 	/// </summary>
 	[System.NonSerialized]
 	protected static readonly int[][] leaderRate = 
@@ -351,7 +351,7 @@ public class PersonalityData
 						return idx;
 					}
 				}
-			} else if (rnd < rate[1]) {
+			} else if (rnd < rate[0] + rate[1]) {
 				// 自分が信頼ランク３なら
 				if (me.ListFriends != null) {
 					// The loop stops at the first existing friend whose rank is below 3. Friends
