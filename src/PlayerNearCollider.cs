@@ -154,9 +154,9 @@ public class PlayerNearCollider : MonoBehaviour
             for (int i = 0; i < this.targets.Count; i++)
             {
                 Animal animal = targets[i];
-                // Unlike TalkTarget, this does not skip null entries. A destroyed animal that
-                // never fired OnTriggerExit would throw here.
-                if (animal.Data.IsMofu == true)
+                // Like TalkTarget, this skips null entries, such as a destroyed animal that
+                // never fired OnTriggerExit.
+                if ((animal != null) && (animal.Data.IsMofu == true))
                 {
                     Mofu lada = animal as Mofu;
                     if ((lada != null) && this.playerObject.IsCanShearing(lada))
@@ -182,7 +182,7 @@ public class PlayerNearCollider : MonoBehaviour
                 for (int i = 0; i < this.targets.Count; i++)
                 {
                     Animal animal = targets[i];
-                    if (animal.Data.IsLada == true)
+                    if ((animal != null) && (animal.Data.IsLada == true))
                     {
                         Lada lada = animal as Lada;
                         if ((lada != null) && this.playerObject.IsCanBrushing(lada))
@@ -209,7 +209,7 @@ public class PlayerNearCollider : MonoBehaviour
                 for (int i = 0; i < this.targets.Count; i++)
                 {
                     Animal animal = targets[i];
-                    if (animal.Data.IsLada == true)
+                    if ((animal != null) && (animal.Data.IsLada == true))
                     {
                         Lada lada = animal as Lada;
                         if ((lada != null) && this.playerObject.IsCanMilking(lada))
