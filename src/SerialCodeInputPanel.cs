@@ -130,7 +130,8 @@ public class SerialCodeInputPanel : AbstractPanel {
 	/// Clearing the request after the state change allows another submit and allows Close again.
 	/// </summary>
 	private void success( HttpRequest request ){
-		changeState( State.Success );
+		SerialCodeRequest serial = request as SerialCodeRequest;
+		changeState( ( serial != null && !serial.IsDone ) ? State.ServerError : State.Success );
 		this.request = null;
 	}
 	
