@@ -99,6 +99,10 @@ public class ShopMissionList : MonoBehaviour {
 							// lists in the grid.
 							removeNode();
 							
+							if (windowDoublePanel != null) {
+								windowDoublePanel.gameObject.SetActive(false);
+							}
+							
 							List<uint> quests = WorldData.PlayerData.ScanShopQuest(UiUtility.ShopIdToQuestOwnerType(Shop.ShopId));
 							
 							MasterQuest mr;
