@@ -27,6 +27,7 @@ public class SlideInParticleEffectPanel : AbstractPanel {
 			timer += Time.deltaTime;
 			if (timer >= animationTime) {
 				isAnimation = false;
+				timer = 0;
 				if (animationFinishedDelegate != null) {
 					animationFinishedDelegate();
 					// Cleared after the call so the callback fires at most once per Initialize.
