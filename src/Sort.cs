@@ -144,10 +144,10 @@ public class Sort {
 	/// </summary>
 	private int weaponSortCheck( WeaponData x, WeaponData y, Func<WeaponData, WeaponData, int> sortfunc ) {
 		// 最初にキャラクターに装備している武器をチェックします(フィルタには無い条件)
-		if ( x.DefaultMark ) {
+		if ( x.DefaultMark && !y.DefaultMark ) {
 			return 1;
 		}
-		if ( y.DefaultMark ) {
+		if ( y.DefaultMark && !x.DefaultMark ) {
 			return -1;
 		}
 
