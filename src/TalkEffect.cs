@@ -997,6 +997,7 @@ public static class TalkEffect
 				if (sellPrice > 0 && lsn.Money >= sellPrice) {
 					lsn.AddMoney(-sellPrice);
 					spk.AddMoney(sellPrice);
+					spk.AddItem(id.Id, -1);
 					spk.RemoveHandItem();
 					lsn.AddItem(id.Id, 1);
 				}
@@ -1773,8 +1774,7 @@ public static class TalkEffect
 			fee	= 75 - fr.Money;
 			sel.AddMoney(-fee);
 		}
-		fr.AddMoney(-75);
-		listener.GetHuman.AddMoney(-75);
+		fr.AddMoney(fee - 75);
 		makeEvent(ScheduleSystem.EventLabel.PlayFriend, listener, speaker);
 		exitDate(speaker.GetHuman, listener.GetHuman);
 	}
