@@ -219,6 +219,7 @@ public static class TalkMessage
 							// Title1 to Title3 all share one handler, which reads the index from
 							// the key text itself.
 							cvtStr = replaceHumanQuestTitle(false, speaker.GetHuman, listener.GetHuman, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
@@ -231,6 +232,7 @@ public static class TalkMessage
 							// of this group, or when no quest matches. Any other tags replaced so
 							// far in this pass are lost in that case.
 							cvtStr = replaceStewardNew(false, StewardData.Group.Library, speaker, listener, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
@@ -240,6 +242,7 @@ public static class TalkMessage
 						case msgKeys.TavTitle3:
 						case msgKeys.TavTitle4:
 							cvtStr = replaceStewardNew(false, StewardData.Group.Tavern, speaker, listener, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
@@ -248,6 +251,7 @@ public static class TalkMessage
 						case msgKeys.FinTitle2:
 						case msgKeys.FinTitle3:
 							cvtStr = replaceHumanQuestTitle(true, speaker.GetHuman, listener.GetHuman, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
@@ -257,6 +261,7 @@ public static class TalkMessage
 						case msgKeys.FinLibTitle3:
 						case msgKeys.FinLibTitle4:
 							cvtStr = replaceStewardNew(true, StewardData.Group.Library, speaker, listener, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
@@ -266,6 +271,7 @@ public static class TalkMessage
 						case msgKeys.FinTavTitle3:
 						case msgKeys.FinTavTitle4:
 							cvtStr = replaceStewardNew(true, StewardData.Group.Tavern, speaker, listener, cvtStr, old);
+							if (cvtStr == null)	return null;
 							flag = true;
 							break;
 
