@@ -766,15 +766,15 @@ public class TitlePanel : AbstractPanel
         {
             if (erroeCount > 0)
             {
-                // Only the last failing index is reported, and the state is reset to None while
-                // true is still returned to the caller.
+                // Only the last failing index is reported, the state is reset to None and false
+                // is returned to the caller.
                 requestErrorAlert(((Master.Type)errorCode).ToString());
                 this.changeState(LoadingState.None);
             }
         }
         this.updateLoadingGauge(now, max, !isFinished);
 
-		return isFinished;
+		return isFinished && erroeCount == 0;
 	}
 
 	/// <summary>
