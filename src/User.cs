@@ -653,9 +653,14 @@ public class User {
 	public static uint FindLastMailID()
 	{
 		if(Mail != null && Mail.Count > 0) {
-			// This returns the last element. After SaveMail sorts the list newest-first, that
-			// element has the smallest id, not the most recent.
-			return Mail[Mail.Count-1].MessageId;
+			// The largest id is the most recent, whatever order the list is in.
+			uint last = 0;
+			foreach(var m in Mail) {
+				if(m.MessageId > last) {
+					last = m.MessageId;
+				}
+			}
+			return last;
 		}
 		return 0;
 	}
