@@ -224,14 +224,14 @@ public class WeaponListPanel : AbstractListPanel
 	/// </summary>
 	private	int	pulldownSortFunc( WeaponData a, WeaponData b )
 	{
-		// Default-marked weapons are pushed after all others whenever either side carries the
+		// Default-marked weapons are pushed after all others whenever only one side carries the
 		// mark.
-		if ( a.DefaultMark )
+		if ( a.DefaultMark && !b.DefaultMark )
 		{
 			return	1;
 		}
 
-		if ( b.DefaultMark )
+		if ( b.DefaultMark && !a.DefaultMark )
 		{
 			return	-1;
 		}
