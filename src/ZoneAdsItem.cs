@@ -195,8 +195,11 @@ public class ZoneAdsItem : Zone
             }
         }
 
+        // With no triangles of this area there is nothing to draw from, so no position is returned.
+        if (verticesIndices.Count == 0)
+            return null;
+
         // Dividing by 3 turns a random vertex slot into its triangle; slot 7 gives triangle 2.
-        // With no triangles of this area the list is empty and the index lookups below throw.
         index = Random.Range(0, verticesIndices.Count) / 3;
 
         var index0 = verticesIndices[index * 3];
