@@ -204,7 +204,8 @@ public class ZoneDoorPlate : Zone
 					{
 						// Removes members flagged not living, which only the dead-man additions
 						// can be.
-						mans.RemoveAll( d => d.IsLiving != true );
+						if( mans.Exists( d => d.IsLiving == true ) )
+							mans.RemoveAll( d => d.IsLiving != true );
 
 						mans.Sort( (x,y) => (int)x.BirthDay.Value - (int)y.BirthDay.Value );
 					}
@@ -215,7 +216,8 @@ public class ZoneDoorPlate : Zone
 				{
 					if( wifes.Count >= 2 )
 					{
-						wifes.RemoveAll( d => d.IsLiving != true );
+						if( wifes.Exists( d => d.IsLiving == true ) )
+							wifes.RemoveAll( d => d.IsLiving != true );
 
 						wifes.Sort( (x,y) => (int)x.BirthDay.Value - (int)y.BirthDay.Value );
 					}
@@ -225,7 +227,8 @@ public class ZoneDoorPlate : Zone
 				{
 					if( childrens.Count >= 2 )
 					{
-						childrens.RemoveAll( d => d.IsLiving != true );
+						if( childrens.Exists( d => d.IsLiving == true ) )
+							childrens.RemoveAll( d => d.IsLiving != true );
 
 						childrens.Sort( (x,y) => (int)x.BirthDay.Value - (int)y.BirthDay.Value );
 					}
