@@ -16,4 +16,11 @@ public class CipherTests
 		byte[] data = { 0, 1, 2, 250, 251, 252 };
 		Assert.Equal(data, Cipher.DecryptArray(Cipher.EncryptArray(data)));
 	}
+
+	[Fact]
+	public void DecryptedTextHasNoPaddingLeft()
+	{
+		string json = "{\"user_id\":\"12\"}";
+		Assert.Equal(json, Cipher.DecryptRJ256(Cipher.EncryptRJ256(json)));
+	}
 }
