@@ -145,6 +145,28 @@ public class KingdomTests
 		Assert.Contains(chief, standing);
 	}
 
+	// A gunner standing for the election who dies before the vote (HumanData.Kill) is no longer on the ballot.
+	[Fact]
+	public void AGunnerWhoDiesBeforeTheVoteNoLongerStands()
+	{
+		HumanData pc = startedWorld();
+		var gunners = new List<HumanData> { pc };
+		HumanData man;
+		while (gunners.Count < 4 && (man = WorldData.CreateAdult("Gun" + gunners.Count, "Cole", ProfileData.SexCode.Male)) != null)
+			gunners.Add(man);
+		Assert.True(gunners.Count >= 2, gunners.Count.ToString());
+		for (int i = 0; i < gunners.Count; i++)
+		{
+			gunners[i].ChangeToGunner(i);
+			WorldData.Companys.Gunners.AddMember(gunners[i]);
+			gunners[i].AddExplorePoint(100 * (i + 1), false);
+		}
+		WorldData.Companys.Gunners.SortGunner(null);
+		HumanData dead = WorldData.Companys.Gunners.VoteMember().First(m => !m.IsPlayer);
+		dead.Kill();
+		Assert.DoesNotContain(dead, WorldData.Companys.Gunners.VoteMember());
+	}
+
 	// The chair election (AreaController's President event, day 30, prepared on ValueDay 29): the council's members are
 	// the groups' next chiefs; each names a member, the last (the king's) vote goes with the majority, and the one most
 	// named chairs the council.
