@@ -346,4 +346,17 @@ public class SocietyTests
 		pc.Company = HumanData.Group.People;
 		Assert.NotEqual(pay, WorldData.Companys.CalcPayroll());
 	}
+
+	// The knights' new year (CompanyKnight.NewYear): the roster is drawn from the next list, and that list is still there after.
+	[Fact]
+	public void KnightsNextListStaysAfterTheNewYear()
+	{
+		FreshWorld();
+		for (int i = 0; i < 3; i++)
+			Assert.True(WorldData.Companys.Knights.AddKnight(Villager("Kay" + i, ProfileData.SexCode.Male)));
+		List<uint> next = WorldData.Companys.Knights.GetNextList().Select(k => k.Who).ToList();
+		Assert.NotEmpty(next);
+		WorldData.Companys.Knights.NewYear();
+		Assert.Equal(next, WorldData.Companys.Knights.GetNextList().Select(k => k.Who).ToList());
+	}
 }
