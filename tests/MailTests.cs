@@ -55,6 +55,15 @@ public class MailTests : IDisposable
 	}
 
 	[Fact]
+	public void NoticeKeepsItsSenderWhenTheMailboxIsReadBack()
+	{
+		redeem(Code);
+		Assert.False(GameFixture.Send(new UserMailRequest()).IsError);
+		User.LoadMail();	// what the next start reads from pl_mbox
+		Assert.Equal(SystemText.Notice.GetText(), User.Mail.Single().Sender);
+	}
+
+	[Fact]
 	public void MailWithAnItemGoesToAnAllyAndTheItemLeavesTheBag()
 	{
 		// an ally: another account this one asks (alliance.php Allow) and that allows it
