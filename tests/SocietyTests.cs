@@ -359,4 +359,24 @@ public class SocietyTests
 		WorldData.Companys.Knights.NewYear();
 		Assert.Equal(next, WorldData.Companys.Knights.GetNextList().Select(k => k.Who).ToList());
 	}
+
+	// A villager sells the item in his hand to another who can pay (TalkEffect code 36): at 70 % of its price, the copy
+	// leaving his bag.
+	[Fact]
+	public void SellingTheHeldItemMovesOneCopyToTheBuyer()
+	{
+		FreshWorld();
+		GameFixture.Masters();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		bob.AddItem(319, 2 - bob.CountItem(319));	// two bass, one in hand (price 10)
+		Assert.True(bob.SetHandItem(319));
+		cara.Money = 100;
+		int money = bob.Money;
+		TalkEffect.Execute(36, bob, cara, 0);
+		Assert.Equal(93, cara.Money);
+		Assert.Equal(money + 7, bob.Money);
+		Assert.Equal(1, cara.CountItem(319));
+		Assert.Equal(1, bob.CountItem(319));
+	}
 }
