@@ -379,4 +379,22 @@ public class SocietyTests
 		Assert.Equal(1, cara.CountItem(319));
 		Assert.Equal(1, bob.CountItem(319));
 	}
+
+	// Best friends go out together (TalkEffect code 76): the outing costs the listener 75, the speaker paying what she lacks.
+	[Fact]
+	public void BestFriendsOutingCostsTheListener75Once()
+	{
+		FreshWorld();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		bob.Money = 100;
+		cara.Money = 100;
+		TalkEffect.Execute(76, bob, cara, 0);
+		Assert.Equal(25, cara.Money);
+		Assert.Equal(100, bob.Money);
+		cara.Money = 50;
+		TalkEffect.Execute(76, bob, cara, 0);
+		Assert.Equal(0, cara.Money);
+		Assert.Equal(75, bob.Money);
+	}
 }
