@@ -397,4 +397,17 @@ public class SocietyTests
 		Assert.Equal(0, cara.Money);
 		Assert.Equal(75, bob.Money);
 	}
+
+	// A villager waiting at an area with no dungeon of its own (HumanData's party founding, CreateParty) founds no party,
+	// and the parties' list stays searchable.
+	[Fact]
+	public void NoPartyIsFoundedWhereThereIsNoDungeon()
+	{
+		FreshWorld();
+		GameFixture.Send(new MasterRequest(Master.Type.Dungeon));
+		GameFixture.Masters();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		Assert.Null(WorldData.DungeonPartys.CreateParty(AreaName.area_port1, bob));
+		Assert.Null(WorldData.DungeonPartys.Find(bob.ManId));
+	}
 }
