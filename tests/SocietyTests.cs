@@ -346,4 +346,68 @@ public class SocietyTests
 		pc.Company = HumanData.Group.People;
 		Assert.NotEqual(pay, WorldData.Companys.CalcPayroll());
 	}
+
+	// The knights' new year (CompanyKnight.NewYear): the roster is drawn from the next list, and that list is still there after.
+	[Fact]
+	public void KnightsNextListStaysAfterTheNewYear()
+	{
+		FreshWorld();
+		for (int i = 0; i < 3; i++)
+			Assert.True(WorldData.Companys.Knights.AddKnight(Villager("Kay" + i, ProfileData.SexCode.Male)));
+		List<uint> next = WorldData.Companys.Knights.GetNextList().Select(k => k.Who).ToList();
+		Assert.NotEmpty(next);
+		WorldData.Companys.Knights.NewYear();
+		Assert.Equal(next, WorldData.Companys.Knights.GetNextList().Select(k => k.Who).ToList());
+	}
+
+	// A villager sells the item in his hand to another who can pay (TalkEffect code 36): at 70 % of its price, the copy
+	// leaving his bag.
+	[Fact]
+	public void SellingTheHeldItemMovesOneCopyToTheBuyer()
+	{
+		FreshWorld();
+		GameFixture.Masters();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		bob.AddItem(319, 2 - bob.CountItem(319));	// two bass, one in hand (price 10)
+		Assert.True(bob.SetHandItem(319));
+		cara.Money = 100;
+		int money = bob.Money;
+		TalkEffect.Execute(36, bob, cara, 0);
+		Assert.Equal(93, cara.Money);
+		Assert.Equal(money + 7, bob.Money);
+		Assert.Equal(1, cara.CountItem(319));
+		Assert.Equal(1, bob.CountItem(319));
+	}
+
+	// Best friends go out together (TalkEffect code 76): the outing costs the listener 75, the speaker paying what she lacks.
+	[Fact]
+	public void BestFriendsOutingCostsTheListener75Once()
+	{
+		FreshWorld();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		HumanData cara = Villager("Cara", ProfileData.SexCode.Female);
+		bob.Money = 100;
+		cara.Money = 100;
+		TalkEffect.Execute(76, bob, cara, 0);
+		Assert.Equal(25, cara.Money);
+		Assert.Equal(100, bob.Money);
+		cara.Money = 50;
+		TalkEffect.Execute(76, bob, cara, 0);
+		Assert.Equal(0, cara.Money);
+		Assert.Equal(75, bob.Money);
+	}
+
+	// A villager waiting at an area with no dungeon of its own (HumanData's party founding, CreateParty) founds no party,
+	// and the parties' list stays searchable.
+	[Fact]
+	public void NoPartyIsFoundedWhereThereIsNoDungeon()
+	{
+		FreshWorld();
+		GameFixture.Send(new MasterRequest(Master.Type.Dungeon));
+		GameFixture.Masters();
+		HumanData bob = Villager("Bob", ProfileData.SexCode.Male);
+		Assert.Null(WorldData.DungeonPartys.CreateParty(AreaName.area_port1, bob));
+		Assert.Null(WorldData.DungeonPartys.Find(bob.ManId));
+	}
 }
