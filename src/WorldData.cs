@@ -833,7 +833,7 @@ public static partial class WorldData
 	
 	//////////////
 	// save functions
-	// The step tables are filled by the static constructor (WorldData.6.cs).
+	// The step tables are filled by the static constructor (WorldData.Types.cs).
 	private static funcSaveProc[] functionsSaveProc;
 	private static funcSaveProc[] functionsLocalSavePC;
 	private static funcSaveProc[] functionsDungeonSaveProc;
