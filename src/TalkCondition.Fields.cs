@@ -1,7 +1,7 @@
 public partial class TalkCondition
 {
     /// <summary>
-    /// Delegate caches the static constructor (TalkCondition.6.cs) fills, one per condition slot, in slot order.
+    /// Delegate caches the static constructor (TalkCondition.Table.cs) fills, one per condition slot, in slot order.
     /// </summary>
     private static funcDelegate fncTrue, fncSpkFemale, fncSpkMale, fncLsnFemale, fncLsnMale, fncOtherSex, fncSimpleLover, fncNewLover, fncDontLike, fncFriend;
     private static funcDelegate fncDisagreeable, fncGoodFriend, fncRival, fncBestFriend, fncFreshLover, fncHandLover, fncKissLover, fncOldLover, fncFiance, fncHusband;
