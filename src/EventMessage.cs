@@ -169,7 +169,7 @@ public static class EventMessage
             {
                 // Actor tokens go first, because their replacement text comes from TalkMessage
                 // with a specific actor as listener rather than the event listener.
-                msg = redmine2150( msg, speaker.GetHuman, evtData );
+                msg = replaceActorTokens( msg, speaker.GetHuman, evtData );
                 if( string.IsNullOrEmpty(msg) ) break;
             }
 
@@ -219,7 +219,7 @@ public static class EventMessage
     /// "$(" are the actor key, and "$(" + key + ")$" makes the 11. An unknown actor, a failure, or
     /// an empty address makes the whole message null.
     /// </summary>
-    private static string redmine2150( string msg, HumanData speaker, EventData evtData)
+    private static string replaceActorTokens( string msg, HumanData speaker, EventData evtData)
     {
         while (!string.IsNullOrEmpty(msg) && speaker != null && evtData != null)
         {
