@@ -357,15 +357,15 @@ public class CompanyStriker
 		return AreaName.unknown;
 	}
 
-	public bool AddStriker(HumanData man, bool redmine4166)
+	public bool AddStriker(HumanData man, bool rescued)
 	{
 		switch (man.Company)
 		{
 			case HumanData.Group.Striker:
-				// Redmine4166 is true only when ScanNewStriker rescued a resident of a striker
+				// rescued is true only when ScanNewStriker rescued a resident of a striker
 				// home who already belongs to the Striker group; such a person keeps their home
 				// and is never made captain.
-				if (redmine4166)
+				if (rescued)
 				{
 					changed = true;
 					man.CurrentJob = JobTitle.Index.StrikerLeader;
