@@ -192,20 +192,20 @@ public class DoorPlatePanel : AbstractPanel
 		movingArea = doorPlate.GetTargetHouse(currentIndex);
 		movingPrice = AreaData.HomePrice(movingArea, playerData);
 		MovingErrorCode checkMovingError = this.checkMovingError;
-		bool flag = checkMovingError == MovingErrorCode.OK;
-		bool flag2 = playerData.Money >= movingPrice;
+		bool isMovable = checkMovingError == MovingErrorCode.OK;
+		bool isMoneyEnough = playerData.Money >= movingPrice;
 		string areaName = AreaData.GetAreaName(movingArea);
 		string message;
-		if (flag)
+		if (isMovable)
 		{
 			// The [ff0000]...[-] wrapper is NGUI colour markup, giving red text.
-			message = string.Format(SystemTextExt.GetText(SystemText.MovingConfirmFormat), movingPriceText, (!flag2) ? SystemTextExt.GetText(SystemText.WarningMoneyShortage) : SystemTextExt.GetText(SystemText.MovingOKConfirm), flag2 ? moneyText : ("[ff0000]" + moneyText + "[-]"));
+			message = string.Format(SystemTextExt.GetText(SystemText.MovingConfirmFormat), movingPriceText, (!isMoneyEnough) ? SystemTextExt.GetText(SystemText.WarningMoneyShortage) : SystemTextExt.GetText(SystemText.MovingOKConfirm), isMoneyEnough ? moneyText : ("[ff0000]" + moneyText + "[-]"));
 		}
 		else
 		{
 			message = getMovingErrorText(checkMovingError);
 		}
-		if (flag && flag2)
+		if (isMovable && isMoneyEnough)
 		{
 			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, message, new AlertPanel.ButtonParam[2]
 			{
