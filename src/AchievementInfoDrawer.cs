@@ -17,14 +17,14 @@ public class AchievementInfoDrawer : MonoBehaviour
 
     public void Initialize(AchievementData.Kind kind)
     {
-        bool flag = WorldData.Achievement.IsCompleted(kind);
+        bool isCompleted = WorldData.Achievement.IsCompleted(kind);
         if (this.Icon != null)
         {
             string text = null;
             // Kind.None shows no icon, so empty list slots stay blank.
             if (kind != AchievementData.Kind.None)
             {
-                if (flag)
+                if (isCompleted)
                 {
                     text = WorldData.Achievement.GetIconName(kind);
                 }
@@ -49,7 +49,7 @@ public class AchievementInfoDrawer : MonoBehaviour
         }
         if (this.TitleLabel != null)
         {
-            if (flag)
+            if (isCompleted)
             {
                 this.TitleLabel.text = WorldData.Achievement.GetTitle(kind);
             }
@@ -61,7 +61,7 @@ public class AchievementInfoDrawer : MonoBehaviour
         if (this.DescriptionLabel != null)
         {
             string text;
-            if (flag)
+            if (isCompleted)
             {
                 text = WorldData.Achievement.GetFinishMessage(kind);
             }
