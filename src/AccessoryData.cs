@@ -131,7 +131,7 @@ public class AccessoryData {
 	/// Format: a count byte, then each slot byte and uint id. An empty or null map writes a single
 	/// 0. The count is cast to a byte.
 	/// </summary>
-	public void Save5792() {
+	public void SaveToStream() {
 		if (this.dicCurrent != null && this.dicCurrent.Count > 0) {
 			SaveManager.Write ((byte)this.dicCurrent.Count);
 			foreach (KeyValuePair<byte,uint> kvp in this.dicCurrent) {
@@ -144,10 +144,10 @@ public class AccessoryData {
 	}
 
 	/// <summary>
-	/// Reads the format written by Save5792. A count of 0 leaves dicCurrent null, which counts as
+	/// Reads the format written by SaveToStream. A count of 0 leaves dicCurrent null, which counts as
 	/// nothing equipped.
 	/// </summary>
-	public static AccessoryData Load5792() {
+	public static AccessoryData LoadFromStream() {
 		AccessoryData ad = new AccessoryData ();
 		int count = SaveManager.ReadByte (false);
 		if (count > 0) {

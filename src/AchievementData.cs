@@ -936,10 +936,10 @@ public class AchievementData
 #region Disk I/O
 	/// <summary>
 	/// Record layout, each section led by a ushort count: wait-view kinds as ushort, completed
-	/// kinds as ushort, cooked ids as uint, then counters as byte key plus int value. Load5792
+	/// kinds as ushort, cooked ids as uint, then counters as byte key plus int value. LoadFromStream
 	/// reads the same order, so any change here must be mirrored there.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if (this.listWaitView != null && this.listWaitView.Count > 0) {
 			// Kind values are written as ushort, so the Kind enum must stay below 65536 entries,
@@ -971,7 +971,7 @@ public class AchievementData
 		if (this.saveCount != null && this.saveCount.Count > 0) {
 			SaveManager.Write((ushort)this.saveCount.Count);
 			foreach (KeyValuePair<Condition, int> kvp in this.saveCount) {
-				// Written as a byte to match Load5792; Condition must stay within 0..255.
+				// Written as a byte to match LoadFromStream; Condition must stay within 0..255.
 				SaveManager.Write((byte)kvp.Key);
 				SaveManager.Write(kvp.Value);
 			}
@@ -979,7 +979,7 @@ public class AchievementData
 			SaveManager.Write((ushort)0);
 		}
 	}
-	public static AchievementData Load5792()
+	public static AchievementData LoadFromStream()
 	{
 		AchievementData ac = new AchievementData();
 		int cnt = SaveManager.ReadUShort();

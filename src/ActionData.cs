@@ -131,7 +131,7 @@ public class ActionData {
 	}
 
 	/// <summary>
-	/// Load path. The reads must match the order and sizes in Save5792 exactly, or every later
+	/// Load path. The reads must match the order and sizes in SaveToStream exactly, or every later
 	/// value in the save stream shifts. The talk cache, the PC wait counter and the pause timer
 	/// keep their defaults.
 	/// </summary>
@@ -3576,14 +3576,14 @@ public class ActionData {
 	/// <summary>
 	/// The write order must match the load constructor's read order.
 	/// </summary>
-	public void Save5792() {
+	public void SaveToStream() {
 		SaveManager.Write(result);
 		SaveManager.Write(action);
 		SaveManager.Write(targetArea);
 		SaveManager.Write(talkWho);
 	}
 
-	public static ActionData Load5792() {
+	public static ActionData LoadFromStream() {
 		return new ActionData();
 	}
 

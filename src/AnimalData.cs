@@ -428,9 +428,9 @@ public class AnimalData
 	{
 		tribe = (byte)iniTrib;
 
-		// The tribe is passed in rather than read here, so the tribe byte that Save5792 writes
+		// The tribe is passed in rather than read here, so the tribe byte that SaveToStream writes
 		// first must already be consumed before this constructor runs. Every read below must stay
-		// in the same order and width as the matching write in Save5792.
+		// in the same order and width as the matching write in SaveToStream.
 		animalId = SaveManager.ReadUInt();
 		// An id of zero means nothing else was saved for this record, so all remaining fields keep
 		// their defaults.
@@ -447,7 +447,7 @@ public class AnimalData
 				friendInfos = new FriendInfo[readCount];
 				for(int i = 0; i < readCount; i++)
 				{
-					friendInfos[i] = FriendInfo.Load5792();
+					friendInfos[i] = FriendInfo.LoadFromStream();
 				}
 			}
 
@@ -475,7 +475,7 @@ public class AnimalData
 			marker = SaveManager.ReadByte();
 			curEvt = SaveManager.ReadByte();
 
-			equipWeapon = WeaponData.Load5792();
+			equipWeapon = WeaponData.LoadFromStream();
 
 			readCount = SaveManager.ReadByte();
 			if(readCount > 0)
@@ -483,25 +483,25 @@ public class AnimalData
 				equipSkills = new SkillData[readCount];
 				for(int i = 0; i < readCount; i++)
 				{
-					equipSkills[i] = SkillData.Load5792();
+					equipSkills[i] = SkillData.LoadFromStream();
 				}
 			}
 
 			lastActionDate = SaveManager.ReadGameDate();
 
-			// A leading bool tells whether a GamePoint follows; Save5792 writes false when
+			// A leading bool tells whether a GamePoint follows; SaveToStream writes false when
 			// nowPoint is null.
 			if(SaveManager.ReadBool())
-				nowPoint = GamePoint.Load5792();
+				nowPoint = GamePoint.LoadFromStream();
 
 			if(SaveManager.ReadBool())
-				actionData = ActionData.Load5792();
+				actionData = ActionData.LoadFromStream();
 
 			enchantData = SaveManager.ReadEnchantData();
 		}
 	}
 
-	public virtual bool Save5792()
+	public virtual bool SaveToStream()
 	{
 		// The tribe is written before the id, even when the id is zero, so a loader can always
 		// read one byte and one uint.
@@ -521,7 +521,7 @@ public class AnimalData
 				// The length is cast to byte; the loader reads it back with ReadByte.
 				SaveManager.Write((byte)friendInfos.Length);
 				foreach(FriendInfo friend in friendInfos)
-					friend.Save5792();
+					friend.SaveToStream();
 			}
 			else
 				SaveManager.Write((byte)0);
@@ -546,13 +546,13 @@ public class AnimalData
 
 			// equipWeapon is written unconditionally, so it must hold a value (WeaponData.None
 			// when empty) and not be left unset.
-			equipWeapon.Save5792();
+			equipWeapon.SaveToStream();
 
 			if(equipSkills != null && equipSkills.Length > 0)
 			{
 				SaveManager.Write((byte)equipSkills.Length);
 				foreach(SkillData skill in equipSkills)
-					skill.Save5792();
+					skill.SaveToStream();
 			}
 			else
 				SaveManager.Write((byte)0);
@@ -562,7 +562,7 @@ public class AnimalData
 			if(nowPoint != null)
 			{
 				SaveManager.Write(true);
-				nowPoint.Save5792();
+				nowPoint.SaveToStream();
 			}
 			else
 				SaveManager.Write(false);
@@ -570,7 +570,7 @@ public class AnimalData
 			if(actionData != null)
 			{
 				SaveManager.Write(true);
-				actionData.Save5792();
+				actionData.SaveToStream();
 			}
 			else
 				SaveManager.Write(false);

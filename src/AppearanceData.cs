@@ -199,7 +199,7 @@ public class AppearanceData {
 	}
 	
 	/// <summary>
-	/// Load path. Hair is read before hairCol, and Save5792 must keep the same order.
+	/// Load path. Hair is read before hairCol, and SaveToStream must keep the same order.
 	/// </summary>
 	protected AppearanceData() {
 		this.orgHairCol = SaveManager.ReadByte(false);
@@ -459,7 +459,7 @@ public class AppearanceData {
 		return Json.Serialize (d);
 	}
 
-	public void Save5792() {
+	public void SaveToStream() {
 		SaveManager.Write (this.orgHairCol);
 		SaveManager.Write (this.skinCol);
 		SaveManager.Write (this.eyes);
@@ -470,7 +470,7 @@ public class AppearanceData {
 		SaveManager.Write (this.beard);
 	}
 
-	public static AppearanceData Load5792() {
+	public static AppearanceData LoadFromStream() {
 		return new AppearanceData ();
 	}
 }

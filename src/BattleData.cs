@@ -73,7 +73,7 @@ public class BattleData
 	}
 
 	/// <summary>
-	/// Load constructor: fields are read in exactly the order Save5792 writes them, so both must
+	/// Load constructor: fields are read in exactly the order SaveToStream writes them, so both must
 	/// change together.
 	/// </summary>
 	protected BattleData()
@@ -93,7 +93,7 @@ public class BattleData
 		// 報酬
 		if (SaveManager.ReadBool())
 		{
-			this.rewardData = RewardData.Load5792();
+			this.rewardData = RewardData.LoadFromStream();
 		}
 
 		// 参加者
@@ -105,7 +105,7 @@ public class BattleData
 			this.members = new List<BattleMember>();
 			for (int i = 0; i < count; ++i)
 			{
-				this.members.Add(BattleMember.Load5792());
+				this.members.Add(BattleMember.LoadFromStream());
 			}
 		}
 
@@ -120,7 +120,7 @@ public class BattleData
 				// index.
 				if (SaveManager.ReadBool())
 				{
-					this.points[i] = GamePoint.Load5792();
+					this.points[i] = GamePoint.LoadFromStream();
 				}
 			}
 		}
@@ -665,7 +665,7 @@ public class BattleData
 		return (this.points == null || this.points.Length <= index ? null : this.points[index]);
 	}
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(this.battleId);
 		SaveManager.Write((byte)this.matchGroup);
@@ -683,7 +683,7 @@ public class BattleData
 		if (this.rewardData != null)
 		{
 			SaveManager.Write(true);
-			this.rewardData.Save5792();
+			this.rewardData.SaveToStream();
 		}
 		else
 		{
@@ -696,7 +696,7 @@ public class BattleData
 			SaveManager.Write((ushort)this.members.Count);
 			for (int count = 0; count < this.members.Count; ++count)
 			{
-				this.members[count].Save5792();
+				this.members[count].SaveToStream();
 			}
 		}
 		else
@@ -715,7 +715,7 @@ public class BattleData
 				if (this.points[i]!=null)
 				{
 					SaveManager.Write(true);
-					this.points[i].Save5792();
+					this.points[i].SaveToStream();
 				}
 				else
 				{
@@ -729,7 +729,7 @@ public class BattleData
 		}
 	}
 
-	public static BattleData Load5792()
+	public static BattleData LoadFromStream()
 	{
 		return new BattleData();
 	}

@@ -189,7 +189,7 @@ public class BattleMember
 		{
 			for (int i = 0; i < comboListCount; i++)
 			{
-				this.comboList.Add(SkillData.Load5792());
+				this.comboList.Add(SkillData.LoadFromStream());
 			}
 		}
 		this.cacheSkills = null;
@@ -2106,7 +2106,7 @@ public class BattleMember
 	}
 
 	// #### セーブ･ロード
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(this.battleId);
 		SaveManager.Write(this.who);
@@ -2131,12 +2131,12 @@ public class BattleMember
 		{
 			SaveManager.Write((byte)this.comboList.Count);
 			for (int i = 0; i < this.comboList.Count; i++)
-				this.comboList[i].Save5792();
+				this.comboList[i].SaveToStream();
 		}
 		else
 			SaveManager.Write((byte)0);
 	}
-	public static BattleMember Load5792()
+	public static BattleMember LoadFromStream()
 	{
 		return new BattleMember();
 	}

@@ -22,7 +22,7 @@ public class BeastData : AnimalData {
 
 	/// <summary>
 	/// Load path: the base reads its fields from the save first, then the home area is read,
-	/// matching the write order in Save5792.
+	/// matching the write order in SaveToStream.
 	/// </summary>
 	protected BeastData() : base(AnimalData.TribeCode.SacredBeast) {
 		this.homeArea = SaveManager.ReadUShort();
@@ -161,17 +161,17 @@ public class BeastData : AnimalData {
 		this.IsHide = false;
 	}
 
-	public override bool Save5792() {
+	public override bool SaveToStream() {
 		// The home area is written only when the base save succeeded; a failed base save writes
 		// nothing more.
-		if(base.Save5792() == true){
+		if(base.SaveToStream() == true){
 			SaveManager.Write(this.homeArea);
 			return true;
 		}
 		return false;
 	}
 
-	public static BeastData LoadBeast5792() {
+	public static BeastData LoadBeastFromStream() {
 		return new BeastData();
 	}
 }

@@ -840,24 +840,24 @@ public class CompanyData
 	/// <summary>
 	/// The write order here must match the read order in the loading constructor.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
-		Leaders.Save5792();
-		Knights.Save5792();
-		Gunners.Save5792();
-		Strikers.Save5792();
-		Temples.Save5792();
-		Farmers.Save5792();
-		Traveler.Save5792();
-		School.Save5792();
+		Leaders.SaveToStream();
+		Knights.SaveToStream();
+		Gunners.SaveToStream();
+		Strikers.SaveToStream();
+		Temples.SaveToStream();
+		Farmers.SaveToStream();
+		Traveler.SaveToStream();
+		School.SaveToStream();
 		DDCup.Save();
 		FishCompe.Save();
-		Matches.Save5792();
-		Rivals.Save5792();
+		Matches.SaveToStream();
+		Rivals.SaveToStream();
 	}
 
 	/// <summary>マニュアルデシリアライズ</summary>
-	public static CompanyData Load5792()
+	public static CompanyData LoadFromStream()
 	{
 		return new CompanyData(true);
 	}
@@ -903,30 +903,30 @@ public class CompanyData
 	/// </summary>
 	protected CompanyData(bool load)
 	{
-		Leaders = CompanyLeaders.Load5792();
+		Leaders = CompanyLeaders.LoadFromStream();
 
-		Knights = CompanyKnight.Load5792();
+		Knights = CompanyKnight.LoadFromStream();
 
-		Gunners = CompanyGunner.Load5792();
+		Gunners = CompanyGunner.LoadFromStream();
 
-		Strikers = CompanyStriker.Load5792();
+		Strikers = CompanyStriker.LoadFromStream();
 
-		Temples = CompanyTemple.Load5792();
+		Temples = CompanyTemple.LoadFromStream();
 		
-		Farmers = CompanyFarmer.Load5792();
+		Farmers = CompanyFarmer.LoadFromStream();
 
-		Traveler = CompanyTraveler.Load5792();
+		Traveler = CompanyTraveler.LoadFromStream();
 
-		School = CompanySchool.Load5792();
+		School = CompanySchool.LoadFromStream();
 
 		DDCup = DragonDropCup.Load();
 
 		FishCompe = FishingCompetition.Load();
 
-		// Matches are read before Rivals, matching the order Save5792 writes them.
-		Matches = MatchData.Load5792();
+		// Matches are read before Rivals, matching the order SaveToStream writes them.
+		Matches = MatchData.LoadFromStream();
 
-		Rivals = RivalData.Load5792();
+		Rivals = RivalData.LoadFromStream();
 
 		changed = false;
 	}

@@ -227,16 +227,16 @@ public class CompanyFarmer
 
 	#region IO
 	/// <summary>セーブデータ作成処理</summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
-		rankData.Save5792();
+		rankData.SaveToStream();
 		// The shop keeper is written after the rankings, and the load constructor reads them in
 		// the same order.
 		SaveManager.Write(shopMan);
 	}
 
 	/// <summary>セーブデータ読み込み処理</summary>
-	public static CompanyFarmer Load5792()
+	public static CompanyFarmer LoadFromStream()
 	{
 		return new CompanyFarmer(true);
 	}
@@ -253,7 +253,7 @@ public class CompanyFarmer
 	{
 		changed = false;
 		// ランキング
-		rankData = RankManager.Load5792();
+		rankData = RankManager.LoadFromStream();
 		shopMan = SaveManager.ReadManID();
 	}
 	#endregion

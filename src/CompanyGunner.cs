@@ -24,7 +24,7 @@ public class CompanyGunner
     }
 
     /// <summary>
-    /// Load constructor. The reads must stay in the same order as Save5792 writes them: presence
+    /// Load constructor. The reads must stay in the same order as SaveToStream writes them: presence
     /// flag, rank data, candidate list, vote list, next chief.
     /// </summary>
     protected CompanyGunner(bool load)
@@ -32,7 +32,7 @@ public class CompanyGunner
         // The flag is false when rankData was null at save time, so rankData then stays null after
         // loading.
         if (SaveManager.ReadBool()) {
-            rankData = RankManager.Load5792();
+            rankData = RankManager.LoadFromStream();
         }
         rankCandidate = SaveManager.ReadListManID();
 
@@ -532,11 +532,11 @@ public class CompanyGunner
     #endregion
 
     #region SaveData
-    public void Save5792()
+    public void SaveToStream()
     {
         if (rankData != null) {
             SaveManager.Write(true);
-            rankData.Save5792();
+            rankData.SaveToStream();
         } else {
             SaveManager.Write(false);
         }
@@ -545,7 +545,7 @@ public class CompanyGunner
         SaveManager.Write(nextChief);
     }
 
-    public static CompanyGunner Load5792()
+    public static CompanyGunner LoadFromStream()
     {
         return new CompanyGunner(true);
     }

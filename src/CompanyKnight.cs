@@ -12,7 +12,7 @@ public class CompanyKnight
 
 	protected CompanyKnight(bool load)
 	{
-		// The field order here must match Save5792: tournament count byte, each tournament,
+		// The field order here must match SaveToStream: tournament count byte, each tournament,
 		// members, then next-list cache.
 		int num = SaveManager.ReadByte(false);
 		if (num > 0)
@@ -20,7 +20,7 @@ public class CompanyKnight
 			this.tournamentDatas = new TournamentData[num];
 			for (int i = 0; i < num; i++)
 			{
-				this.tournamentDatas[i] = TournamentData.Load5792();
+				this.tournamentDatas[i] = TournamentData.LoadFromStream();
 			}
 		}
 		this.listKnightsId = SaveManager.ReadListManID();
@@ -1716,7 +1716,7 @@ public class CompanyKnight
 		}
 	}
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if (this.tournamentDatas != null && this.tournamentDatas.Length > 0)
 		{
@@ -1724,7 +1724,7 @@ public class CompanyKnight
 			SaveManager.Write((byte)this.tournamentDatas.Length);
 			for (int i = 0; i < this.tournamentDatas.Length; i++)
 			{
-				this.tournamentDatas[i].Save5792();
+				this.tournamentDatas[i].SaveToStream();
 			}
 		}
 		else
@@ -1735,7 +1735,7 @@ public class CompanyKnight
 		SaveManager.Write(this.cacheNextList);
 	}
 
-	public static CompanyKnight Load5792()
+	public static CompanyKnight LoadFromStream()
 	{
 		return new CompanyKnight(true);
 	}

@@ -307,19 +307,19 @@ public class CompanyLeaders {
 		}
 	}
 
-	public void Save5792() {
-		// Only the ManID is written here; the member count and each slot follow, so Load5792 must
+	public void SaveToStream() {
+		// Only the ManID is written here; the member count and each slot follow, so LoadFromStream must
 		// read in this same order.
 		SaveManager.Write(leader);
 		if (members != null && members.Length > 0) {
 			SaveManager.Write((byte)members.Length);
 			for (int i = 0; i < members.Length; ++i) {
-				// An empty slot is written as an int zero, so ManID.Load5792 is expected to read
+				// An empty slot is written as an int zero, so ManID.LoadFromStream is expected to read
 				// that back as an empty slot and keep later fields aligned.
 				if (members[i] == null) {
 					SaveManager.Write((int)0);
 				} else {
-					members[i].Save5792();
+					members[i].SaveToStream();
 				}
 			}
 		} else {
@@ -327,7 +327,7 @@ public class CompanyLeaders {
 		}
 	}
 
-	public static CompanyLeaders Load5792() {
+	public static CompanyLeaders LoadFromStream() {
 		var result = new CompanyLeaders();
 		result.leader = SaveManager.ReadManID();
 		// A count of zero leaves members null, which every reader of members treats as "no board
@@ -336,7 +336,7 @@ public class CompanyLeaders {
 		if (num > 0) {
 			result.members = new ManID[(int)num];
 			for (int i = 0; i < (int)num; ++i) {
-				ManID member = ManID.Load5792();
+				ManID member = ManID.LoadFromStream();
 				result.members[i] = (member.Who != 0) ? member : null;
 			}
 		}

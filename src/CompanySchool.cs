@@ -94,7 +94,7 @@ public class CompanySchool {
             teachers = new Dictionary<JobTitle.Index, teacherData>();
             for (int i=0; i<two; i++) {
                 JobTitle.Index who = (JobTitle.Index)SaveManager.ReadByte();
-                teacherData obj = teacherData.Load5792();
+                teacherData obj = teacherData.LoadFromStream();
                 teachers[who] = obj;
             }
         }
@@ -999,7 +999,7 @@ public class CompanySchool {
     /// <summary>
     ///  保存する
     /// </summary>
-    public void Save5792() {
+    public void SaveToStream() {
         SaveManager.Write(firstGrader);
         SaveManager.Write(secondGrader);
         SaveManager.Write(thirdGrader);
@@ -1013,7 +1013,7 @@ public class CompanySchool {
                 // Each role is written as its enum value in one byte, followed by the teacher
                 // record, and the loader reads them back in the same order.
                 SaveManager.Write((byte)v.Key);
-                v.Value.Save5792();
+                v.Value.SaveToStream();
             }
         } else {
             SaveManager.Write((byte)0); // count
@@ -1022,7 +1022,7 @@ public class CompanySchool {
     /// <summary>
     ///  保存したデータからロードする
     /// </summary>
-    public static CompanySchool Load5792() {
+    public static CompanySchool LoadFromStream() {
         return new CompanySchool(true);
     }
     #endregion Saver/Loader
@@ -1106,7 +1106,7 @@ public class CompanySchool {
         /// </summary>
         /// <param name="load">true</param>
         protected teacherData(bool load) {
-            // The fields are read in the same order that Save5792 writes them: the ManID first,
+            // The fields are read in the same order that SaveToStream writes them: the ManID first,
             // then the course string.
             manDat   = SaveManager.ReadManID();
             strCourse = SaveManager.ReadString();
@@ -1161,14 +1161,14 @@ public class CompanySchool {
         /// <summary>
         ///  保存する
         /// </summary>
-        public void Save5792() {
+        public void SaveToStream() {
             SaveManager.Write(manDat);
             SaveManager.Write(strCourse);
         }
         /// <summary>
         ///  保存したデータからロードする
         /// </summary>
-        public static teacherData Load5792() {
+        public static teacherData LoadFromStream() {
             return new teacherData(true);
         }
         #endregion SaverLoader

@@ -920,37 +920,37 @@ public class CompanyStriker
 		return 0;
 	}
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if (listStrikerId != null && listStrikerId.Count > 0)
 		{
 			// The count is written as one byte, so more than 255 rows would not round-trip;
-			// Load5792 reads the same byte back.
+			// LoadFromStream reads the same byte back.
 			SaveManager.Write((Byte)listStrikerId.Count);
 			for (int i = 0; i < listStrikerId.Count; i++)
 			{
-				listStrikerId[i].Save5792();
+				listStrikerId[i].SaveToStream();
 			}
 		}
 		else
 			SaveManager.Write((Byte)0);
-		leagueData.Save5792();
+		leagueData.SaveToStream();
 	}
 
-	public static CompanyStriker Load5792()
+	public static CompanyStriker LoadFromStream()
 	{
 		CompanyStriker companyStriker = new CompanyStriker();
-		// Reads must stay in the same order as Save5792: count, rows, then league data.
+		// Reads must stay in the same order as SaveToStream: count, rows, then league data.
 		int count = SaveManager.ReadByte(false);
 		if (count > 0)
 		{
 			companyStriker.listStrikerId = new List<strikerFamily>();
 			for (int i = 0; i < count; i++)
 			{
-				companyStriker.listStrikerId.Add(strikerFamily.Load5792());
+				companyStriker.listStrikerId.Add(strikerFamily.LoadFromStream());
 			}
 		}
-		companyStriker.leagueData = LeagueData.Load5792();
+		companyStriker.leagueData = LeagueData.LoadFromStream();
 		return companyStriker;
 	}
 
@@ -974,7 +974,7 @@ public class CompanyStriker
 		}
 		protected strikerFamily(bool load)
 		{
-			// The loading constructor reads leader then successor, the same order Save5792 writes
+			// The loading constructor reads leader then successor, the same order SaveToStream writes
 			// them.
 			this.leader = SaveManager.ReadUInt();
 			this.successor = SaveManager.ReadUInt();
@@ -1062,13 +1062,13 @@ public class CompanyStriker
 			return false;
 		}
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(this.leader);
 			SaveManager.Write(this.successor);
 		}
 
-		public static strikerFamily Load5792()
+		public static strikerFamily LoadFromStream()
 		{
 			return new strikerFamily(true);
 		}

@@ -679,14 +679,14 @@ public class CompanyTemple
         return false;
     }
     //
-    public void Save5792()
+    public void SaveToStream()
     {
         List<ManID> members = new List<ManID>();
         // Empty posts are written as null so every saved entry stays at the index of its post.
         for (int i = 0; i < dicMembers.Length; i++) members.Add(dicMembers[i]);
         SaveManager.Write(members);
     }
-    public static CompanyTemple Load5792()
+    public static CompanyTemple LoadFromStream()
     {
         return new CompanyTemple(true);
     }

@@ -45,20 +45,20 @@ public class CompanyTraveler
     #endregion
 
     //--------------------------------------------------------
-    #region SERIALIZE 5792
+    #region SERIALIZE STREAM
     //--------------------------------------------------------
     protected CompanyTraveler(bool load)
     {
         changed = false;
         leftTravel = new List<PackTravel>();
 
-        // Reads the count written by Save5792, then that many entries in the same order.
+        // Reads the count written by SaveToStream, then that many entries in the same order.
         int cntTravel = SaveManager.ReadByte();
         if (cntTravel > 0)
         {
             for (int idx = 0; idx < cntTravel; ++idx)
             {
-                leftTravel.Add(PackTravel.Load5792());
+                leftTravel.Add(PackTravel.LoadFromStream());
             }
         }
     }
@@ -726,9 +726,9 @@ public class CompanyTraveler
     #endregion
 
     //--------------------------------------------------------
-    #region SERIALIZE 5792
+    #region SERIALIZE STREAM
     //--------------------------------------------------------
-    public void Save5792()
+    public void SaveToStream()
     {
         // A null or empty list is saved as a count of 0, which loads as an empty list.
         if (leftTravel != null && leftTravel.Count > 0)
@@ -738,7 +738,7 @@ public class CompanyTraveler
             SaveManager.Write((byte)leftTravel.Count);
             for (int idx = 0; idx < leftTravel.Count; ++idx)
             {
-                leftTravel[idx].Save5792();
+                leftTravel[idx].SaveToStream();
             }
         }
         else
@@ -746,7 +746,7 @@ public class CompanyTraveler
             SaveManager.Write((byte)0);
         }
     }
-    public static CompanyTraveler Load5792()
+    public static CompanyTraveler LoadFromStream()
     {
         return new CompanyTraveler(true);
     }
@@ -810,15 +810,15 @@ public class CompanyTraveler
         }
 
         //--------------------------------------------------------
-        #region SERIALIZE 5792
+        #region SERIALIZE STREAM
         //--------------------------------------------------------
-        public void Save5792()
+        public void SaveToStream()
         {
-            // Field order must match Load5792: the ManID first, then the days left.
+            // Field order must match LoadFromStream: the ManID first, then the days left.
             SaveManager.Write(who);
             SaveManager.Write(left);
         }
-        public static PackTravel Load5792()
+        public static PackTravel LoadFromStream()
         {
             ManID man = SaveManager.ReadManID();
             int init = SaveManager.ReadInt();

@@ -957,7 +957,7 @@ public class CostumeData
 	/// <summary>
 	/// 情報をセーブデータ用に書き出し
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(current);
 	}
@@ -965,7 +965,7 @@ public class CostumeData
 	/// <summary>
 	/// 情報をセーブデータから復帰させる
 	/// </summary>
-	public static CostumeData Load5792()
+	public static CostumeData LoadFromStream()
 	{
 		// An ID of 0 restores a character with no costume equipped.
 		uint equip = SaveManager.ReadUInt();

@@ -15,7 +15,7 @@ public class DragonData : AnimalData {
 	}
 
 	/// <summary>
-	/// Load path: the base reads first, then the saved name, matching the order in Save5792.
+	/// Load path: the base reads first, then the saved name, matching the order in SaveToStream.
 	/// </summary>
 	protected DragonData() : base(AnimalData.TribeCode.Dragon) {
 		this.name = SaveManager.ReadString();
@@ -277,15 +277,15 @@ public class DragonData : AnimalData {
 		return false;
 	}
 
-	public override bool Save5792() {
-		if(base.Save5792() == true){
+	public override bool SaveToStream() {
+		if(base.SaveToStream() == true){
 			SaveManager.Write(this.name);
 			return true;
 		}
 		return false;
 	}
 
-	public static DragonData LoadDragon5792() {
+	public static DragonData LoadDragonFromStream() {
 		return new DragonData();
 	}
 }

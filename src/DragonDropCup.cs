@@ -49,7 +49,7 @@ public class DragonDropCup
 
         if (SaveManager.ReadBool())
         {
-            gambleData = GambleData.Load5792();
+            gambleData = GambleData.LoadFromStream();
         }
         else
         {
@@ -883,7 +883,7 @@ public class DragonDropCup
         if (gambleData != null)
         {
             SaveManager.Write(true);
-            gambleData.Save5792();
+            gambleData.SaveToStream();
         }
         else
         {

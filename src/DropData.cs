@@ -29,7 +29,7 @@ public class DropData
 	public class DropInfo
 	{
 		/// <summary>
-		/// An itemId of 0 marks an empty entry: Save5792 then writes only that 0, and Load5792
+		/// An itemId of 0 marks an empty entry: SaveToStream then writes only that 0, and LoadFromStream
 		/// returns null for it.
 		/// </summary>
 		private	uint	itemId = 0;		// 対象アイテム
@@ -246,7 +246,7 @@ public class DropData
 		}
 
 		//--------------------------------------------------------
-		public void Save5792()
+		public void SaveToStream()
 		{
 			if (itemId != 0) {
 				SaveManager.Write(itemId);				// ドロップしているアイテムＩＤ
@@ -254,7 +254,7 @@ public class DropData
 				SaveManager.Write(owner);				// ドロップした人のＩＤ
 				if (point != null) {
 					SaveManager.Write(true);
-					point.Save5792();						// 座標
+					point.SaveToStream();						// 座標
 				} else {
 					SaveManager.Write(false);
 				}
@@ -264,7 +264,7 @@ public class DropData
 			}
 		}
 
-		public static DropInfo Load5792()
+		public static DropInfo LoadFromStream()
 		{
 			uint what = SaveManager.ReadUInt();
 			if (what != 0) {
@@ -273,7 +273,7 @@ public class DropData
 				uint who = SaveManager.ReadUInt();
 				GamePoint where;
 				if (SaveManager.ReadBool()) {
-					where = GamePoint.Load5792();
+					where = GamePoint.LoadFromStream();
 				} else {
 					where = null;
 				}
@@ -366,7 +366,7 @@ public class DropData
 			changed = false;
 			bool rv = false;
 			if (SaveManager.CreateOpen(fileNameDrop)) {
-				Save5792();
+				SaveToStream();
 				WorldData.IncubatorDataSave();
 				SaveManager.CloseSave();
 				rv = true;
@@ -383,11 +383,11 @@ public class DropData
 	/// Returns the number of drops loaded, or -1 when the file could not be opened. The false
 	/// branch reads the older compressed serialized list instead.
 	/// </summary>
-	public int Load(bool new5792)
+	public int Load(bool streamFormat)
 	{
-		if (new5792) {
+		if (streamFormat) {
 			if (SaveManager.LoadOpen(fileNameDrop, true)) {
-				load5792();
+				loadFromStream();
 				WorldData.IncubatorDataLoad();
 				SaveManager.Dispose();
 				changed = false;
@@ -1450,25 +1450,25 @@ public class DropData
 
 
 	//--------------------------------------------------------
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if (listDrops != null && listDrops.Count > 0) {
 			SaveManager.Write(listDrops.Count);
 			for (int i = 0; i < listDrops.Count; i++) {
-				listDrops[i].Save5792();
+				listDrops[i].SaveToStream();
 			}
 		} else {
 			SaveManager.Write(0);
 		}
 	}
 
-	private void load5792()
+	private void loadFromStream()
 	{
 		// The list is rebuilt from scratch, so any drops that were in memory are discarded.
 		listDrops = new List<DropData.DropInfo>();
 		int size = SaveManager.ReadInt();
 		for (int i = 0; i < size; i++) {
-			listDrops.Add(DropInfo.Load5792());
+			listDrops.Add(DropInfo.LoadFromStream());
 		}
 	}
 }

@@ -517,7 +517,7 @@ public class DungeonData
 	}
 
 	/// <summary>
-	/// The read order mirrors Save5792. With a stored count of 0, boostItems stays null.
+	/// The read order mirrors SaveToStream. With a stored count of 0, boostItems stays null.
 	/// eventCounts takes whatever array length was saved.
 	/// </summary>
 	protected DungeonData(bool load)
@@ -842,7 +842,7 @@ public class DungeonData
 	/// The field order must match the loading constructor exactly. Boost items are written as a
 	/// ushort count followed by each item, with 0 written when there are none.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(this.areaName);
 		SaveManager.Write(this.currentStageId);
@@ -866,7 +866,7 @@ public class DungeonData
 		}
 	}
 
-	public static DungeonData Load5792()
+	public static DungeonData LoadFromStream()
 	{
 		return new DungeonData(true);
 	}

@@ -52,16 +52,16 @@ public class EarnedPoints
 	/// <summary>
 	/// Save and load pair: adding or reordering a field must be changed in both methods together.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
-		// Field order here is the binary layout; Load5792 must read the same three ints in the
+		// Field order here is the binary layout; LoadFromStream must read the same three ints in the
 		// same order.
 		SaveManager.Write(totalYear);
 		SaveManager.Write(localPoint);
 		SaveManager.Write(totalPoint);
 	}
 
-	public static EarnedPoints Load5792()
+	public static EarnedPoints LoadFromStream()
 	{
 		EarnedPoints ep = new EarnedPoints();
 		ep.totalYear = SaveManager.ReadInt();

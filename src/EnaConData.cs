@@ -314,21 +314,21 @@ public class EnaConData
 	/// <summary>
 	/// 保存
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if(listMale != null && listMale.Count > 0)
 		{
 			// Counts are written as a single byte; makeMember caps each list at four entries, so
 			// this stays within range.
 			SaveManager.Write((byte)listMale.Count);
-			for(int i=0; i<listMale.Count; i++) { listMale[i].Save5792(); }
+			for(int i=0; i<listMale.Count; i++) { listMale[i].SaveToStream(); }
 		}
 		else { SaveManager.Write((byte)0); }
 
 		if(listFemale != null && listFemale.Count > 0)
 		{
 			SaveManager.Write((byte)listFemale.Count);
-			for(int i=0; i<listFemale.Count; i++) { listFemale[i].Save5792(); }
+			for(int i=0; i<listFemale.Count; i++) { listFemale[i].SaveToStream(); }
 		}
 		else { SaveManager.Write((byte)0); }
 	}
@@ -336,7 +336,7 @@ public class EnaConData
 	/// <summary>
 	/// 読込
 	/// </summary>
-	public static EnaConData Load5792()
+	public static EnaConData LoadFromStream()
 	{
 		EnaConData ed = new EnaConData();
 		int cnt;
@@ -347,14 +347,14 @@ public class EnaConData
 		if(cnt > 0)
 		{
 			ed.listMale = new List<EnaInfo>();
-			for(int i=0; i<cnt; i++) { ed.listMale.Add(EnaInfo.Load5792()); }
+			for(int i=0; i<cnt; i++) { ed.listMale.Add(EnaInfo.LoadFromStream()); }
 		}
 
 		cnt = SaveManager.ReadByte(false);
 		if(cnt > 0)
 		{
 			ed.listFemale = new List<EnaInfo>();
-			for(int i=0; i<cnt; i++) { ed.listFemale.Add(EnaInfo.Load5792()); }
+			for(int i=0; i<cnt; i++) { ed.listFemale.Add(EnaInfo.LoadFromStream()); }
 		}
 
 		return ed;
@@ -399,7 +399,7 @@ public class EnaConData
 
 		/// <summary>
 		/// The flag parameter is there only to separate this from the public constructor; it reads
-		/// a ManID and then an int, in the same order Save5792 writes them.
+		/// a ManID and then an int, in the same order SaveToStream writes them.
 		/// </summary>
 		protected EnaInfo(bool load)
 		{
@@ -425,7 +425,7 @@ public class EnaConData
 		/// <summary>
 		/// 保存
 		/// </summary>
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(man);
 			SaveManager.Write(point);
@@ -434,7 +434,7 @@ public class EnaConData
 		/// <summary>
 		/// ロード
 		/// </summary>
-		public static EnaInfo Load5792()
+		public static EnaInfo LoadFromStream()
 		{
 			return new EnaInfo(true);
 		}

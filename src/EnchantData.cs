@@ -338,9 +338,9 @@ public class EnchantData
 	/// <summary>
 	/// 保存
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
-		// The limit is written as a byte and then the dictionary; Load5792 reads them back in this
+		// The limit is written as a byte and then the dictionary; LoadFromStream reads them back in this
 		// same order.
 		SaveManager.Write(limitEquip);
 		SaveManager.Write(equips);
@@ -349,7 +349,7 @@ public class EnchantData
 	/// <summary>
 	/// 読込
 	/// </summary>
-	public static EnchantData Load5792()
+	public static EnchantData LoadFromStream()
 	{
 		int limitEquip = SaveManager.ReadByte(false);
 		EnchantData ed = new EnchantData(limitEquip);

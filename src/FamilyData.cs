@@ -118,7 +118,7 @@ public class FamilyData
             changeFlag = false;
         }
 
-        // A record stored as zero is only the four-byte placeholder that Save5792 writes. Writing
+        // A record stored as zero is only the four-byte placeholder that SaveToStream writes. Writing
         // a zero here keeps the same layout.
         if (this.familyId == 0 || dicPersons == null)
         {
@@ -496,7 +496,7 @@ public class FamilyData
         return ret;
     }
 
-    public void Save5792()
+    public void SaveToStream()
     {
         if (this.familyId != 0 && dicPersons != null)
         {
@@ -531,7 +531,7 @@ public class FamilyData
             SaveManager.Write((uint)0);
         }
     }
-    public static FamilyData Load5792()
+    public static FamilyData LoadFromStream()
     {
         return new FamilyData();
     }

@@ -256,7 +256,7 @@ public class FarmData
             return true;
         }
 
-        public void Save5792()
+        public void SaveToStream()
         {
             SaveManager.Write(farmId);
             SaveManager.Write(farmOwner);
@@ -273,7 +273,7 @@ public class FarmData
                     SaveManager.Write((byte)p.Value.Count);
                     for (int i = 0; i < p.Value.Count; i++)
                     {
-                        p.Value[i].Save5792();
+                        p.Value[i].SaveToStream();
                     }
                 }
             }
@@ -283,7 +283,7 @@ public class FarmData
             }
         }
         /// <summary>
-        /// This reads fields in exactly the order used by Save5792. Any change to either method
+        /// This reads fields in exactly the order used by SaveToStream. Any change to either method
         /// must be made to both.
         /// </summary>
         protected FarmInfo()
@@ -305,14 +305,14 @@ public class FarmData
                     {
                         for (int j = 0; j < dataLen; j++)
                         {
-                            list.Add(GardenData.Load5792());
+                            list.Add(GardenData.LoadFromStream());
                         }
                     }
                     farmBlocks[gType] = list;
                 }
             }
         }
-        public static FarmInfo Load5792()
+        public static FarmInfo LoadFromStream()
         {
             return new FarmInfo();
         }
@@ -1029,14 +1029,14 @@ public class FarmData
         }
         return null;
     }
-    public void Save5792()
+    public void SaveToStream()
     {
         if (allFarms != null && allFarms.Count > 0)
         {
             SaveManager.Write((ushort)allFarms.Count);
             for (int i = 0; i < allFarms.Count; i++)
             {
-                allFarms [i].Save5792();
+                allFarms [i].SaveToStream();
             }
         }
         else
@@ -1044,12 +1044,12 @@ public class FarmData
             SaveManager.Write((ushort)0);
         }
     }
-    public static FarmData Load5792()
+    public static FarmData LoadFromStream()
     {
         return new FarmData(true);
     }
     /// <summary>
-    /// An empty save (count 0, as Save5792 writes it) gives an empty list, as a new FarmData has.
+    /// An empty save (count 0, as SaveToStream writes it) gives an empty list, as a new FarmData has.
     /// </summary>
     protected FarmData(bool load)
     {
@@ -1059,7 +1059,7 @@ public class FarmData
         {
             for (int i = 0; i < len; i++)
             {
-                allFarms.Add(FarmInfo.Load5792());
+                allFarms.Add(FarmInfo.LoadFromStream());
             }
         }
         IsChanged = false;

@@ -805,7 +805,7 @@ public struct FriendInfo
 
 
     // セーブ ロード
-    public void Save5792()
+    public void SaveToStream()
     {
         SaveManager.Write(who);
         // Empty slots write only the id, matching the conditional read on load.
@@ -822,7 +822,7 @@ public struct FriendInfo
             SaveManager.Write(glass);
         }
     }
-    public static FriendInfo Load5792()
+    public static FriendInfo LoadFromStream()
     {
         return new FriendInfo(true);
     }

@@ -54,13 +54,13 @@ public class GambleData
 			return count;
 		}
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(fighter);							// ManIDの記録
 			SaveManager.Write(count);
 		}
 
-		public static GambleInfo Load5792()
+		public static GambleInfo LoadFromStream()
 		{
 			return new GambleInfo(true);
 		}
@@ -310,14 +310,14 @@ public class GambleData
 	//--------------------------------------
 
 	//...後半のセーブデータ
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if(listInfo!=null && listInfo.Count>0) {
 			// The count is saved as one byte, so 256 or more fighters would wrap on load.
 			SaveManager.Write((byte)listInfo.Count);
 			for(int i=0; i<listInfo.Count; i++) {
 				// Null slots are not guarded here, and every entry is written with its own ManID.
-				listInfo[i].Save5792();
+				listInfo[i].SaveToStream();
 			}
 		} else {
 			SaveManager.Write((byte)0);
@@ -326,14 +326,14 @@ public class GambleData
 	}
 
 
-	public static GambleData Load5792()
+	public static GambleData LoadFromStream()
 	{
 		GambleData data = new GambleData();
 		int num = SaveManager.ReadByte();
 		if(num>0) {
 			data.listInfo = new List<GambleInfo>();
 			for(int i=0; i<num; i++) {
-				GambleInfo info = GambleInfo.Load5792();
+				GambleInfo info = GambleInfo.LoadFromStream();
 				data.listInfo.Add(info);
 			}
 		}

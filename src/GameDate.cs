@@ -904,12 +904,12 @@ public class GameDate {
         }
     }
 
-    public void Save5792() {
-        // The order must match Load5792: dateValue first, then runSec.
+    public void SaveToStream() {
+        // The order must match LoadFromStream: dateValue first, then runSec.
         SaveManager.Write(this.dateValue);
         SaveManager.Write(this.runSec);
     }
-    public static GameDate Load5792() {
+    public static GameDate LoadFromStream() {
         // new GamePoint(0) only makes a blank object; its value is replaced by Set.
         GameDate data = new GameDate(0);
         int dateValue = SaveManager.ReadInt();

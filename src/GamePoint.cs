@@ -105,7 +105,7 @@ public class GamePoint {
         this.markRandom = true;
     }
 
-    public void Save5792() {
+    public void SaveToStream() {
         SaveManager.Write(this.area);
         SaveManager.Write(this.posX);
         SaveManager.Write(this.posY);
@@ -118,7 +118,7 @@ public class GamePoint {
     /// <summary>
     /// 5792バージョンでのセーブデータ読み込み処理
     /// </summary>
-    public static GamePoint Load5792() {
+    public static GamePoint LoadFromStream() {
         GamePoint data = new GamePoint();
         return data;
     }

@@ -42,7 +42,7 @@ public class GardenData
     /// <summary>セーブデータから読みこみ</summary>
     protected GardenData(bool load)
     {
-        // Read order must match the write order in Save5792 exactly, field by field and type by
+        // Read order must match the write order in SaveToStream exactly, field by field and type by
         // type.
         type = SaveManager.ReadByte();
         blockNo = SaveManager.ReadShort();
@@ -397,7 +397,7 @@ public class GardenData
 
 
     // セーブ ロード関連
-    public void Save5792()
+    public void SaveToStream()
     {
         // Write order must match the load constructor.
         SaveManager.Write(type);
@@ -409,7 +409,7 @@ public class GardenData
         SaveManager.Write(carePoint);
         SaveManager.Write(careDate);
     }
-    public static GardenData Load5792()
+    public static GardenData LoadFromStream()
     {
         return new GardenData(true);
     }

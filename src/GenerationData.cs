@@ -201,14 +201,14 @@ public class GenerationData
 	}
 
 	//...後半のセーブデータ
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(currentGeneration);
 		SaveManager.Write(listHistorys);
 	}
 
 
-	public static GenerationData Load5792()
+	public static GenerationData LoadFromStream()
     {
 		return new GenerationData();
 	}
@@ -694,13 +694,13 @@ public class KingData
 
  	//---------------------
 	//...後半のセーブデータ
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(coronation);
 
 		if(kingData!=null) {
 			SaveManager.Write(true);
-			kingData.Save5792();
+			kingData.SaveToStream();
 		} else {
 			SaveManager.Write(false);
 		}
@@ -708,14 +708,14 @@ public class KingData
 
 
 	//---------------------
-	public static KingData Load5792()
+	public static KingData LoadFromStream()
 	{
 		KingData data = new KingData();
 		data.coronation = SaveManager.ReadBool();
-		// The flag written by Save5792 tells whether the generation data follows; if it is false,
+		// The flag written by SaveToStream tells whether the generation data follows; if it is false,
 		// the default created by the constructor is kept.
 		if(SaveManager.ReadBool()) {
-			data.kingData = GenerationData.Load5792();
+			data.kingData = GenerationData.LoadFromStream();
 		}
 		return data;
 	}

@@ -46,7 +46,7 @@ public class HistoryData {
         }
 
         /// <summary>
-        /// Must read fields in the order Save5792 writes them: the date int, then the string list.
+        /// Must read fields in the order SaveToStream writes them: the date int, then the string list.
         /// </summary>
         protected HistoryInfo( bool load ) {
             when = SaveManager.ReadInt();
@@ -110,12 +110,12 @@ public class HistoryData {
             return true;
         }
 
-        public void Save5792() {
+        public void SaveToStream() {
             SaveManager.Write( when );
             SaveManager.Write( msg );
         }
 
-        public static HistoryInfo Load5792() {
+        public static HistoryInfo LoadFromStream() {
             return new HistoryInfo( true );
         }
     }
@@ -138,7 +138,7 @@ public class HistoryData {
         int count = SaveManager.ReadUShort();
         if( count > 0 ) {
             for( int i = 0; i < count; i++ ) {
-                listHistory.Add( HistoryInfo.Load5792() );
+                listHistory.Add( HistoryInfo.LoadFromStream() );
             }
         }
     }
@@ -368,12 +368,12 @@ public class HistoryData {
 
     //------------------------------------------------------------------------------
 
-    public void Save5792() {
+    public void SaveToStream() {
         // An empty list writes a count of 0, which the loader reads as no entries.
         if( listHistory != null && listHistory.Count > 0 ) {
             SaveManager.Write( (ushort)listHistory.Count );
             for( int i = 0; i < listHistory.Count; i++ ) {
-                listHistory[i].Save5792();
+                listHistory[i].SaveToStream();
             }
         }
         else {
@@ -383,7 +383,7 @@ public class HistoryData {
 
     //------------------------------------------------------------------------------
 
-    public static HistoryData Load5792() {
+    public static HistoryData LoadFromStream() {
         return new HistoryData( true );
     }
 

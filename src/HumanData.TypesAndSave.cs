@@ -25,7 +25,7 @@ public partial class HumanData : AnimalData
 
 		protected CoupleDate()
 		{
-			// The save stream is read in the same order Save5792 writes it: the id first, then
+			// The save stream is read in the same order SaveToStream writes it: the id first, then
 			// hour and rendezvous only when the id is non-zero.
 			you = SaveManager.ReadUInt();
 			if (you != 0u)
@@ -44,7 +44,7 @@ public partial class HumanData : AnimalData
 		public GameDate.Hour		When        { get { return (GameDate.Hour)hour; } }
 		public AreaName				Rendezvous  { get { return (AreaName)rendezvous; } }
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			// An id of zero marks an empty date, and for it only the id is written. This keeps the
 			// record the same length the loader expects.
@@ -56,7 +56,7 @@ public partial class HumanData : AnimalData
 			}
 		}
 
-		public static HumanData.CoupleDate Load5792()
+		public static HumanData.CoupleDate LoadFromStream()
 		{
 			return new HumanData.CoupleDate();
 		}
@@ -853,11 +853,11 @@ public partial class HumanData : AnimalData
 		}
 	}
 	
-	public override bool Save5792()
+	public override bool SaveToStream()
 	{
-		// The write order here must match the read order in the constructor used by LoadHuman5792.
+		// The write order here must match the read order in the constructor used by LoadHumanFromStream.
 		// Each optional block is preceded by a bool presence flag.
-		if (base.Save5792())
+		if (base.SaveToStream())
 		{
 			SaveManager.Write(sum);
 			SaveManager.Write(phFlags);
@@ -884,7 +884,7 @@ public partial class HumanData : AnimalData
 			if (tomorrowDate != null)
 			{
 				SaveManager.Write(true);
-				tomorrowDate.Save5792();
+				tomorrowDate.SaveToStream();
 			}
 			else
 			{
@@ -894,7 +894,7 @@ public partial class HumanData : AnimalData
 			if (todayDate != null)
 			{
 				SaveManager.Write(true);
-				todayDate.Save5792();
+				todayDate.SaveToStream();
 			}
 			else
 			{
@@ -904,7 +904,7 @@ public partial class HumanData : AnimalData
 			if (questData != null)
 			{
 				SaveManager.Write(true);
-				questData.Save5792();
+				questData.SaveToStream();
 			}
 			else
 			{
@@ -916,7 +916,7 @@ public partial class HumanData : AnimalData
 			if (jobPoint != null)
 			{
 				SaveManager.Write(true);
-				jobPoint.Save5792();
+				jobPoint.SaveToStream();
 			}
 			else
 			{
@@ -926,7 +926,7 @@ public partial class HumanData : AnimalData
 			if (explorePoint != null)
 			{
 				SaveManager.Write(true);
-				explorePoint.Save5792();
+				explorePoint.SaveToStream();
 			}
 			else
 			{
@@ -936,7 +936,7 @@ public partial class HumanData : AnimalData
 			if (schoolPoint != null)
 			{
 				SaveManager.Write(true);
-				schoolPoint.Save5792();
+				schoolPoint.SaveToStream();
 			}
 			else
 			{
@@ -946,7 +946,7 @@ public partial class HumanData : AnimalData
 			if (matchPointLocal != null)
 			{
 				SaveManager.Write(true);
-				matchPointLocal.Save5792();
+				matchPointLocal.SaveToStream();
 			}
 			else
 			{
@@ -956,7 +956,7 @@ public partial class HumanData : AnimalData
 			if (matchPointTotal != null)
 			{
 				SaveManager.Write(true);
-				matchPointTotal.Save5792();
+				matchPointTotal.SaveToStream();
 			}
 			else
 			{
@@ -977,7 +977,7 @@ public partial class HumanData : AnimalData
 		return false;
 	}
 
-	public static HumanData LoadHuman5792()
+	public static HumanData LoadHumanFromStream()
 	{
 		return new HumanData();
 	}

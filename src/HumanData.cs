@@ -1054,30 +1054,30 @@ public partial class HumanData : AnimalData
 		// Each optional object is preceded by a presence flag; when the flag is false, the field
 		// stays null.
 		if (SaveManager.ReadBool()) {	// Load.
-			tomorrowDate = CoupleDate.Load5792();
+			tomorrowDate = CoupleDate.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			todayDate = CoupleDate.Load5792();
+			todayDate = CoupleDate.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			questData = QuestData.Load5792();
+			questData = QuestData.LoadFromStream();
 		}
 		deadPlayer		= SaveManager.ReadManID();
 
 		if (SaveManager.ReadBool()) {	// Load.
-			jobPoint = EarnedPoints.Load5792();
+			jobPoint = EarnedPoints.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			explorePoint = EarnedPoints.Load5792();
+			explorePoint = EarnedPoints.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			schoolPoint = EarnedPoints.Load5792();
+			schoolPoint = EarnedPoints.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			matchPointLocal = WinLossRecord.Load5792();
+			matchPointLocal = WinLossRecord.LoadFromStream();
 		}
 		if (SaveManager.ReadBool()) {	// Load.
-			matchPointTotal = WinLossRecord.Load5792();
+			matchPointTotal = WinLossRecord.LoadFromStream();
 		}
 		talentsData		= SaveManager.ReadNativeAbility();
 		personality		= SaveManager.ReadPersonalityData();

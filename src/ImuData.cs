@@ -49,7 +49,7 @@ public class ImuData : AnimalData
 	/// </summary>
 	protected ImuData() : base(TribeCode.Imu)
 	{
-		// The read order must match the write order in Save5792: bodyColor, homeArea, name,
+		// The read order must match the write order in SaveToStream: bodyColor, homeArea, name,
 		// countFood, costume, accessory. Changing one side without the other shifts every later
 		// field.
 		bodyColor = SaveManager.ReadByte(false);
@@ -554,11 +554,11 @@ public class ImuData : AnimalData
 	/// <summary>
 	/// セーブ
 	/// </summary>
-	public override bool Save5792()
+	public override bool SaveToStream()
 	{
 		// Fields are written only after the base data succeeds. The order must match the load
 		// constructor.
-		if(base.Save5792()) {
+		if(base.SaveToStream()) {
 			SaveManager.Write(bodyColor);
 			SaveManager.Write(homeArea);
 			SaveManager.Write(name);
@@ -574,5 +574,5 @@ public class ImuData : AnimalData
 	/// <summary>
 	/// ロード専用コンストラクタ
 	/// </summary>
-	public static ImuData LoadImu5792() { return new ImuData(); }
+	public static ImuData LoadImuFromStream() { return new ImuData(); }
 }

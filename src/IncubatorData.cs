@@ -52,7 +52,7 @@ public class IncubatorData {
         }
 
         /// <summary>
-        /// Reads ItemId, StartDate and EndDate in the order Save5792 writes them. The model list is
+        /// Reads ItemId, StartDate and EndDate in the order SaveToStream writes them. The model list is
         /// rebuilt from master data rather than saved. A seed with no valid crop data empties the
         /// slot.
         /// </summary>
@@ -184,13 +184,13 @@ public class IncubatorData {
             return ItemData.None;
         }
 
-        public void Save5792() {
+        public void SaveToStream() {
             SaveManager.Write( ItemId.Value );
             SaveManager.Write( StartDate.Value );
             SaveManager.Write( EndDate.Value );
         }
 
-        public static IncubatorInfo Load5792() {
+        public static IncubatorInfo LoadFromStream() {
             return new IncubatorInfo( true );
         }
     }
@@ -238,7 +238,7 @@ public class IncubatorData {
         incubator = new System.Collections.Generic.List<IncubatorInfo>();
         for( int i = 0; i < (int)total; i++ ) {
             if( i < max ) {
-                incubator.Add( IncubatorInfo.Load5792() );
+                incubator.Add( IncubatorInfo.LoadFromStream() );
             }
             else {
                 incubator.Add( new IncubatorInfo() );
@@ -388,7 +388,7 @@ public class IncubatorData {
 
     //------------------------------------------------------------------------------
 
-    public void Save5792() {
+    public void SaveToStream() {
         IsChange = false;
         // Writes the slot total, then the slot count, matching the load constructor. An unusable
         // list writes 4 and 0, which loads as four empty slots.
@@ -396,7 +396,7 @@ public class IncubatorData {
             SaveManager.Write( (byte)incubatorCount.Value );
             SaveManager.Write( (byte)incubator.Count );
             for( int i = 0; i < incubator.Count; i++ ) {
-                incubator[i].Save5792();
+                incubator[i].SaveToStream();
             }
         }
         else {
@@ -407,7 +407,7 @@ public class IncubatorData {
 
     //------------------------------------------------------------------------------
 
-    public static IncubatorData Load5792() {
+    public static IncubatorData LoadFromStream() {
         return new IncubatorData( true );
     }
 }

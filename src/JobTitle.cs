@@ -510,7 +510,7 @@ public class JobTitle
 	/// Layout is one byte for the title, one byte for the history count, then one byte per entry.
 	/// Enum values and the count must stay below 256.
 	/// </summary>
-	public void		Save5792()
+	public void		SaveToStream()
 	{
 		SaveManager.Write(jv);
 		if(listOld != null && listOld.Count > 0)
@@ -524,7 +524,7 @@ public class JobTitle
 			SaveManager.Write((byte)0);
 	}
 
-	public static JobTitle	Load5792()
+	public static JobTitle	LoadFromStream()
 	{
 		var item = new JobTitle();
 		item.jv = SaveManager.ReadByte(false);

@@ -338,9 +338,9 @@ public class LadaData : AnimalData
 	/// <summary>
 	/// セーブ
 	/// </summary>
-	public override bool Save5792()
+	public override bool SaveToStream()
 	{
-		if(base.Save5792()) {
+		if(base.SaveToStream()) {
 			SaveManager.Write(homeArea);
 			SaveManager.Write(name);
 			return true;
@@ -351,5 +351,5 @@ public class LadaData : AnimalData
 	/// <summary>
 	/// ロード専用コンストラクタ
 	/// </summary>
-	public static LadaData LoadLada5792() { return new LadaData(); }
+	public static LadaData LoadLadaFromStream() { return new LadaData(); }
 }

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// One league's state: up to six entrants in entry order plus a fixed 15-match schedule. Save5792
-/// and Load5792 must read and write the same fields in the same order.
+/// One league's state: up to six entrants in entry order plus a fixed 15-match schedule. SaveToStream
+/// and LoadFromStream must read and write the same fields in the same order.
 /// </summary>
 [Serializable]
 public class LeagueData
@@ -64,7 +64,7 @@ public class LeagueData
 		}
 		protected leagueSchedule()
 		{
-			// Reads fields in exactly the order Save5792 writes them (day, left, right, winner),
+			// Reads fields in exactly the order SaveToStream writes them (day, left, right, winner),
 			// one byte each. Changing either side breaks existing saves.
 			day = SaveManager.ReadByte(false);
 			left = (leagueIndex)SaveManager.ReadByte(false);
@@ -78,7 +78,7 @@ public class LeagueData
 
 		public leagueIndex Winner { get { return winner; } set { winner = value; } }
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			// Day is stored as one byte, so schedule days must stay within 0..255. The current
 			// days run from 4 to 22.
@@ -87,7 +87,7 @@ public class LeagueData
 			SaveManager.Write((Byte)right);
 			SaveManager.Write((Byte)winner);
 		}
-		public static leagueSchedule Load5792()
+		public static leagueSchedule LoadFromStream()
 		{
 			return new leagueSchedule();
 		}
@@ -344,7 +344,7 @@ public class LeagueData
 		if (count > 0)
 		{
 			for (int i = 0; i < count; i++)
-				listSchedules.Add(leagueSchedule.Load5792());
+				listSchedules.Add(leagueSchedule.LoadFromStream());
 		}
 	}
 
@@ -477,7 +477,7 @@ public class LeagueData
 		return false;
 	}
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(listMembersId);
 
@@ -488,7 +488,7 @@ public class LeagueData
 			SaveManager.Write((Byte)listSchedules.Count);
 			for (int i = 0; i < listSchedules.Count; i++)
 			{
-				listSchedules[i].Save5792();
+				listSchedules[i].SaveToStream();
 			}
 		}
 		else
@@ -497,7 +497,7 @@ public class LeagueData
 		}
 	}
 
-	public static LeagueData Load5792()
+	public static LeagueData LoadFromStream()
 	{
 		return new LeagueData(true);
 	}

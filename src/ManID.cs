@@ -50,12 +50,12 @@ public class ManID
 	}
 
 	//-----------------------------------
-	public void Save5792()
+	public void SaveToStream()
 	{	SaveManager.Write(who);
 	}
 
 	//-----------------------------------
-	public static ManID Load5792()
+	public static ManID LoadFromStream()
 	{	uint who = SaveManager.ReadUInt();
 		ManID ret = new ManID(who);
 		return ret;

@@ -90,7 +90,7 @@ public class MatchData
 		/// Field order here must match the load constructor exactly: finished, vsDragon, left,
 		/// right.
 		/// </summary>
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(this.finished);
 			SaveManager.Write(this.vsDragon);
@@ -98,7 +98,7 @@ public class MatchData
 			SaveManager.Write(this.right);
 		}
 
-		public static MatchData.MatchInfo Load5792()
+		public static MatchData.MatchInfo LoadFromStream()
 		{
 			return new MatchInfo(true);
 		}
@@ -603,7 +603,7 @@ public class MatchData
 	#endregion
 
 	#region SaveAndLoad
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if (data != null && data.Count > 0)
 		{
@@ -613,7 +613,7 @@ public class MatchData
 			foreach (KeyValuePair<Group, MatchInfo> kvp in data)
 			{
 				SaveManager.Write((byte)kvp.Key);
-				kvp.Value.Save5792();
+				kvp.Value.SaveToStream();
 			}
 		}
 		else
@@ -622,7 +622,7 @@ public class MatchData
 		}
 	}
 
-	public static MatchData Load5792()
+	public static MatchData LoadFromStream()
 	{
 		return new MatchData(true);
 	}
@@ -639,7 +639,7 @@ public class MatchData
 			{
 				// The group byte is cast back without a range check.
 				Group g = (Group)SaveManager.ReadByte();
-				MatchInfo info = MatchInfo.Load5792();
+				MatchInfo info = MatchInfo.LoadFromStream();
 				data[g] = info;
 			}
 		}

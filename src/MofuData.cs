@@ -53,7 +53,7 @@ public class MofuData : AnimalData
 	{
 		homeArea = SaveManager.ReadUShort();
 		name = SaveManager.ReadString();
-		// This must follow the write order in Save5792: homeArea, name, flgM.
+		// This must follow the write order in SaveToStream: homeArea, name, flgM.
 		flgM = SaveManager.ReadByte(false);
 	}
 
@@ -328,9 +328,9 @@ public class MofuData : AnimalData
 	/// <summary>
 	/// セーブ
 	/// </summary>
-	public override bool Save5792()
+	public override bool SaveToStream()
 	{
-		if(base.Save5792())
+		if(base.SaveToStream())
 		{
 			SaveManager.Write(homeArea);
 			SaveManager.Write(name);
@@ -344,7 +344,7 @@ public class MofuData : AnimalData
 	/// <summary>
 	/// ロード専用コンストラクタ
 	/// </summary>
-	public static MofuData LoadMofu5792() { return new MofuData(); }
+	public static MofuData LoadMofuFromStream() { return new MofuData(); }
 
 	/// <summary>
 	/// モーフの状態フラグ

@@ -177,10 +177,10 @@ public class MonsterData : AnimalData
 	/// <summary>
 	/// セーブ
 	/// </summary>
-	public override bool Save5792()
+	public override bool SaveToStream()
 	{
 		// enemyId is written after the base data, matching the load constructor.
-		if(base.Save5792()) {
+		if(base.SaveToStream()) {
 			SaveManager.Write(enemyId);
 			return true;
 		}
@@ -191,5 +191,5 @@ public class MonsterData : AnimalData
 	/// <summary>
 	/// ロード専用コンストラクタ
 	/// </summary>
-	public static MonsterData LoadMonster5792() { return new MonsterData(); }
+	public static MonsterData LoadMonsterFromStream() { return new MonsterData(); }
 }

@@ -151,16 +151,16 @@ public class NativeAbility
 		}
 	}
 	
-	public void		Save5792()
+	public void		SaveToStream()
 	{
 		SaveManager.Write(mama);
 		SaveManager.Write(papa);
 	}
 
 	/// <summary>
-	/// Reads in the same order Save5792 writes: mother, then father.
+	/// Reads in the same order SaveToStream writes: mother, then father.
 	/// </summary>
-	public static NativeAbility		Load5792()
+	public static NativeAbility		LoadFromStream()
 	{
 		var mama = (Talent)SaveManager.ReadByte(false);
 		var papa = (Talent)SaveManager.ReadByte(false);

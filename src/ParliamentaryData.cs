@@ -739,14 +739,14 @@ public class ParliamentaryData
 	/// Counts are written as single bytes, so discussionData and targetCount must each stay at 255
 	/// entries or fewer, and Policy values must fit in a byte.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write (dragonDropPrize);
 		if (discussionData != null && discussionData.Count > 0) {
 			SaveManager.Write ((byte)discussionData.Count);
 			foreach (var one in discussionData) {
 				SaveManager.Write (one.Key); // 日にち
-				one.Value.Save5792 ();
+				one.Value.SaveToStream ();
 			}
 		} else {
 			SaveManager.Write ((byte)0);
@@ -754,7 +754,7 @@ public class ParliamentaryData
 		SaveManager.Write ((byte)targetPolicy);
 		if (targetDiscussion != null) {
 			SaveManager.Write (true);
-			targetDiscussion.Save5792 ();
+			targetDiscussion.SaveToStream ();
 		} else {
 			SaveManager.Write (false);
 		}
@@ -770,10 +770,10 @@ public class ParliamentaryData
 	}
 
 	/// <summary>
-	/// Reads fields in exactly the order Save5792 writes them; any change to one must be mirrored
+	/// Reads fields in exactly the order SaveToStream writes them; any change to one must be mirrored
 	/// in the other or every later field is misread.
 	/// </summary>
-	public static ParliamentaryData Load5792()
+	public static ParliamentaryData LoadFromStream()
 	{
 		// Clears the static text cache so it is reloaded for the current language; the constructor
 		// then builds fresh discussions, which are immediately replaced by the saved ones.
@@ -785,12 +785,12 @@ public class ParliamentaryData
 		if (count > 0) {
 			for (int i = 0; i < count; ++i) {
 				int day = SaveManager.ReadInt ();
-				result.discussionData [day] = Discussion.Load5792 ();
+				result.discussionData [day] = Discussion.LoadFromStream ();
 			}
 		}
 		result.targetPolicy = (Policy)SaveManager.ReadByte ();
 		if (SaveManager.ReadBool ()) {
-			result.targetDiscussion = Discussion.Load5792 ();
+			result.targetDiscussion = Discussion.LoadFromStream ();
 		}
 		result.targetCount = new Dictionary<uint, uint> ();
 		count = SaveManager.ReadByte ();
@@ -849,7 +849,7 @@ public class ParliamentaryData
 		}
 
 		/// <summary>
-		/// Reads a discussion in the order Save5792 writes it. Member ids are kept as raw ids and
+		/// Reads a discussion in the order SaveToStream writes it. Member ids are kept as raw ids and
 		/// resolved only on first access, since members may not be loaded yet.
 		/// </summary>
 		protected Discussion()
@@ -948,7 +948,7 @@ public class ParliamentaryData
 		/// <summary>
 		/// Save this instance.
 		/// </summary>
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write (day);
 			SaveManager.Write ((byte)curPolicy);
@@ -965,7 +965,7 @@ public class ParliamentaryData
 			SaveManager.Write (cacheListMembers);
 		}
 
-		public static Discussion Load5792()
+		public static Discussion LoadFromStream()
 		{
 			return new Discussion ();
 		}

@@ -357,7 +357,7 @@ public class PartyManager
 		}
 	}
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		// The wait list is written before the party count and parties. The load constructor reads
 		// them in the same order.
@@ -365,7 +365,7 @@ public class PartyManager
 		if (listPartys != null && listPartys.Count > 0)
 		{
 			SaveManager.Write((ushort)listPartys.Count);
-			for (int i = 0; i < listPartys.Count; i++) listPartys[i].Save5792();
+			for (int i = 0; i < listPartys.Count; i++) listPartys[i].SaveToStream();
 		}
 		else
 		{
@@ -382,13 +382,13 @@ public class PartyManager
 		int length = SaveManager.ReadUShort();
 		if (length > 0)
 		{
-			for (int i = 0; i < length; i++) listPartys.Add(PartyData.Load5792());
+			for (int i = 0; i < length; i++) listPartys.Add(PartyData.LoadFromStream());
 		}
 
 		_changeFlag = false;
 	}
 
-	public static PartyManager Load5792()
+	public static PartyManager LoadFromStream()
 	{
 		return new PartyManager(true);
 	}
@@ -1257,15 +1257,15 @@ public class PartyManager
 			return false;
 		}
 		#endregion
-		public void Save5792()
+		public void SaveToStream()
 		{
-			if (dungeonData != null) { SaveManager.Write(true); dungeonData.Save5792(); }
+			if (dungeonData != null) { SaveManager.Write(true); dungeonData.SaveToStream(); }
 			else { SaveManager.Write(false); }
 
 			if (listMembers != null && listMembers.Count > 0)
 			{
 				SaveManager.Write((ushort)listMembers.Count);
-				for (int i = 0; i < listMembers.Count; i++) listMembers[i].Save5792();
+				for (int i = 0; i < listMembers.Count; i++) listMembers[i].SaveToStream();
 			}
 			else
 			{
@@ -1276,18 +1276,18 @@ public class PartyManager
 
 		protected PartyData(bool load)
 		{
-			if (SaveManager.ReadBool() == true) dungeonData = DungeonData.Load5792();
+			if (SaveManager.ReadBool() == true) dungeonData = DungeonData.LoadFromStream();
 
 			int length = SaveManager.ReadUShort();
 			if (length > 0)
 			{
 				listMembers = new List<PartyMember>();
-				for (int i = 0; i < length; i++) listMembers.Add(PartyMember.Load5792());
+				for (int i = 0; i < length; i++) listMembers.Add(PartyMember.LoadFromStream());
 			}
 			partyResult = (Result)SaveManager.ReadByte();
 		}
 
-		public static PartyData Load5792()
+		public static PartyData LoadFromStream()
 		{
 			return new PartyData(true);
 		}
@@ -2016,7 +2016,7 @@ public class PartyManager
 			}
 
 
-			public void Save5792()
+			public void SaveToStream()
 			{
 				// The field order here is the load order in the protected constructor. Change both
 				// together.
@@ -2027,7 +2027,7 @@ public class PartyManager
 				if (rewards != null && rewards.Count > 0)
 				{
 					SaveManager.Write((ushort)rewards.Count);
-					for (int i = 0; i < rewards.Count; i++) rewards[i].Save5792();
+					for (int i = 0; i < rewards.Count; i++) rewards[i].SaveToStream();
 				}
 				else
 				{
@@ -2038,7 +2038,7 @@ public class PartyManager
 				SaveManager.Write(prevSP);
 				SaveManager.Write(nowSP);
 			}
-			public static PartyMember Load5792() { return new PartyMember(true); }
+			public static PartyMember LoadFromStream() { return new PartyMember(true); }
 			protected PartyMember(bool load)
 			{
 				condition = (Condition)SaveManager.ReadByte();
@@ -2049,7 +2049,7 @@ public class PartyManager
 				if (length > 0)
 				{
 					rewards = new List<RewardData>();
-					for (int i = 0; i < length; i++) rewards.Add(RewardData.Load5792());
+					for (int i = 0; i < length; i++) rewards.Add(RewardData.LoadFromStream());
 				}
 				prevHP = SaveManager.ReadInt();
 				nowHP = SaveManager.ReadInt();

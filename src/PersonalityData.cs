@@ -100,7 +100,7 @@ public class PersonalityData
 	}
 
 	/// <summary>
-	/// Reads four bytes in the same order that Save5792 writes them. Reset is not called, so the
+	/// Reads four bytes in the same order that SaveToStream writes them. Reset is not called, so the
 	/// saved flags are restored as they were.
 	/// </summary>
 	protected PersonalityData()
@@ -517,7 +517,7 @@ public class PersonalityData
 	/// <summary>
 	/// Writes the flags as well as the ranks, so a load restores the same flags without a new roll.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(vp);
 		SaveManager.Write(vd);
@@ -525,7 +525,7 @@ public class PersonalityData
 		SaveManager.Write(vf);
 	}
 
-	public static PersonalityData Load5792()
+	public static PersonalityData LoadFromStream()
 	{
 		var ret = new PersonalityData();
 		return (ret);

@@ -147,17 +147,17 @@ public class PlayersLogData {
     /// セーブ処理.
     /// 世代ごとの履歴.
     /// </summary>
-    public void Save5792() {
+    public void SaveToStream() {
         if (listLog != null && listLog.Count > 0) {
-            // The entry count is written as an ushort, so the matching read in Load5792 must also
+            // The entry count is written as an ushort, so the matching read in LoadFromStream must also
             // read an ushort; more than 65535 entries would wrap the count and break the rest of
             // the load.
             SaveManager.Write((ushort)listLog.Count);
             for(int i  = 0; i < listLog.Count; i++) {
-                listLog[i].Save5792();
+                listLog[i].SaveToStream();
             }
         }
-        // An empty or null list still writes a zero count, so Load5792 always finds a count to
+        // An empty or null list still writes a zero count, so LoadFromStream always finds a count to
         // read and returns an empty list.
         if(listLog == null || listLog.Count == 0) {
             SaveManager.Write((ushort)0);
@@ -168,13 +168,13 @@ public class PlayersLogData {
     /// ロード処理.
     /// 世代ごとの履歴.
     /// </summary>
-    public static PlayersLogData Load5792() {
+    public static PlayersLogData LoadFromStream() {
         PlayersLogData data = new PlayersLogData();
 
         int n = SaveManager.ReadUShort();
         if (n > 0) {
             for (int i = 0; i < n; i++) {
-                data.listLog.Add(LogInfo.Load5792());
+                data.listLog.Add(LogInfo.LoadFromStream());
             }
         }
 
@@ -259,7 +259,7 @@ public class PlayersLogData {
         /// </summary>
         /// <param name="load"></param>
         protected LogInfo(bool load) {
-            // Fields must be read in exactly the order Save5792 writes them: generation,
+            // Fields must be read in exactly the order SaveToStream writes them: generation,
             // profileId, nextProf, costumeId, accessory pairs, company, top job, job pairs, then
             // date pairs. Any change to one side must be made to the other.
             generation = SaveManager.ReadInt();
@@ -1008,7 +1008,7 @@ public class PlayersLogData {
         /// <summary>
         /// セーブ処理.
         /// </summary>
-        public void Save5792() {
+        public void SaveToStream() {
             SaveManager.Write(generation);
             SaveManager.Write(profileId);
             SaveManager.Write(nextProf);
@@ -1057,7 +1057,7 @@ public class PlayersLogData {
         /// <summary>
         /// ロード処理.
         /// </summary>
-        public static LogInfo Load5792() {
+        public static LogInfo LoadFromStream() {
             return new LogInfo(true);
         }
     }

@@ -115,9 +115,9 @@ public class ProfileData
 	protected ProfileData( uint _id )	// 隠れ蓑
 	{
 		currentFamilyId = _id;
-		// Read order must match Save5792 field for field: flags, id, name, birth, death,
+		// Read order must match SaveToStream field for field: flags, id, name, birth, death,
 		// appearance marker, old family, sex, age. The leading family id has already been read by
-		// Load5792 and is passed in as _id.
+		// LoadFromStream and is passed in as _id.
 		flgP = SaveManager.ReadByte();
 		profileId = SaveManager.ReadUInt();
 		name = SaveManager.ReadString();
@@ -126,7 +126,7 @@ public class ProfileData
 		// When the marker is false, appearanceData stays null, and the appearance getters such as
 		// Eyes or SkinColor would then dereference null.
 		if(SaveManager.ReadBool()){
-			appearanceData = AppearanceData.Load5792();
+			appearanceData = AppearanceData.LoadFromStream();
 		}
 		oldFamilyId = SaveManager.ReadUInt();
 		sex = SaveManager.ReadByte();
@@ -685,9 +685,9 @@ public class ProfileData
 /////////////////////////////////////////////////////////////////////////////////
 // セーブ／ロード
 /////////////////////////////////////////////////////////////////////////////////
-	public void Save5792() {
+	public void SaveToStream() {
 		// The family id is written first and doubles as a presence marker. When it is 0 nothing
-		// else is written, and Load5792 returns null without reading further.
+		// else is written, and LoadFromStream returns null without reading further.
 		SaveManager.Write( currentFamilyId );	// 隠れ蓑
 		if(currentFamilyId!=0){		// とりあえず余白
 			SaveManager.Write( flgP );
@@ -699,14 +699,14 @@ public class ProfileData
 			// null rather than misaligning the stream.
 			if(appearanceData!=null){
 				SaveManager.Write( true );
-				appearanceData.Save5792();
+				appearanceData.SaveToStream();
 			}else SaveManager.Write( false );
 			SaveManager.Write( oldFamilyId );
 			SaveManager.Write( sex );
 			SaveManager.Write( age );
 		}
 	}
-	public static ProfileData Load5792() {
+	public static ProfileData LoadFromStream() {
 		uint rentalId = SaveManager.ReadUInt();
 		if(rentalId!=0) return new ProfileData(rentalId);
 		return null;

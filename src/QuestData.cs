@@ -1075,15 +1075,15 @@ public class QuestData
 	}
 
 	/// <summary>
-	/// Layout: completed count then entries, then current count then entries. Load5792 reads in the
+	/// Layout: completed count then entries, then current count then entries. LoadFromStream reads in the
 	/// same order; the count is 0 when a list is null or empty.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		if(listCompleted != null && listCompleted.Count > 0){
 			SaveManager.Write(listCompleted.Count);
 			for(int i = 0; i < listCompleted.Count; i++){
-				listCompleted[i].Save5792();
+				listCompleted[i].SaveToStream();
 			}
 		}else{
 			SaveManager.Write(0);
@@ -1091,21 +1091,21 @@ public class QuestData
 		if(listCurrent != null && listCurrent.Count > 0){
 			SaveManager.Write(listCurrent.Count);
 			for(int i = 0; i < listCurrent.Count; i++){
-				listCurrent[i].Save5792();
+				listCurrent[i].SaveToStream();
 			}
 		}else{
 			SaveManager.Write(0);
 		}
 	}
 
-	public static QuestData Load5792()
+	public static QuestData LoadFromStream()
 	{
 		QuestData qd = new QuestData();
 		int count = SaveManager.ReadInt();
 		if(count > 0){
 			qd.listCompleted = new List<QuestData.Finished>();
 			for(int i = 0; i < count; i++){
-				qd.listCompleted.Add(QuestData.Finished.Load5792());
+				qd.listCompleted.Add(QuestData.Finished.LoadFromStream());
 			}
 		}
 		count = SaveManager.ReadInt();
@@ -1113,7 +1113,7 @@ public class QuestData
 		qd.listCurrent = new List<QuestData.Current>();
 		if(count > 0){
 			for(int i = 0; i < count; i++){
-				qd.listCurrent.Add(QuestData.Current.Load5792());
+				qd.listCurrent.Add(QuestData.Current.LoadFromStream());
 			}
 		}
 		return qd;
@@ -1237,7 +1237,7 @@ public class QuestData
 		}
 
 		/// <summary>
-		/// Reads the fields in the order Save5792 writes them. A zero id means nothing else was
+		/// Reads the fields in the order SaveToStream writes them. A zero id means nothing else was
 		/// written, so the stream must not be read further.
 		/// </summary>
 		protected Current()
@@ -1428,7 +1428,7 @@ public class QuestData
 			}
 		}
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(qID);
 			if(qID != 0){
@@ -1440,7 +1440,7 @@ public class QuestData
 			}
 		}
 
-		public static QuestData.Current Load5792()
+		public static QuestData.Current LoadFromStream()
 		{
 			return new QuestData.Current();
 		}
@@ -1475,7 +1475,7 @@ public class QuestData
 		}
 
 		/// <summary>
-		/// Must mirror Finished.Save5792 field order and widths exactly.
+		/// Must mirror Finished.SaveToStream field order and widths exactly.
 		/// </summary>
 		protected Finished()
 		{
@@ -1536,7 +1536,7 @@ public class QuestData
 			}
 		}
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write(qID);
 			if(qID != 0){
@@ -1546,7 +1546,7 @@ public class QuestData
 			}
 		}
 
-		public static QuestData.Finished Load5792()
+		public static QuestData.Finished LoadFromStream()
 		{
 			return new QuestData.Finished();
 		}

@@ -1069,10 +1069,10 @@ public class RankManager
 	}
 
 	/// <summary>
-	/// Writes the current ranking and then the next ranking in that order, and Load5792 reads them
+	/// Writes the current ranking and then the next ranking in that order, and LoadFromStream reads them
 	/// back in the same order, so the two must change together.
 	/// </summary>
-	public	void	Save5792()
+	public	void	SaveToStream()
 	{
 		saveDic( dicData );
 		saveDic( nextData );
@@ -1088,7 +1088,7 @@ public class RankManager
 			foreach (KeyValuePair<int, ManID> pair in dic)
 			{
 				SaveManager.Write( pair.Key );
-				pair.Value.Save5792();
+				pair.Value.SaveToStream();
 			}
 		}
 		else
@@ -1097,7 +1097,7 @@ public class RankManager
 		}
 	}
 
-	public	static	RankManager	Load5792()
+	public	static	RankManager	LoadFromStream()
 	{
 		RankManager ranker = new RankManager();
 		// A current ranking saved empty keeps the empty dictionary of the default constructor.
@@ -1117,7 +1117,7 @@ public class RankManager
 			for (int i = 0 ; i < count ; i ++)
 			{
 				int rank = SaveManager.ReadInt();
-				ManID id = ManID.Load5792();
+				ManID id = ManID.LoadFromStream();
 				dic[rank] = id;
 			}
 			return dic;

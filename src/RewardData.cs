@@ -92,9 +92,9 @@ public class RewardData {
 	// data保存用ファンクション
 	//--------------------------------------------------
 
-	public void Save5792()
+	public void SaveToStream()
 	{
-		// Field order and widths here must match Load5792 exactly: type as one byte, then id, num
+		// Field order and widths here must match LoadFromStream exactly: type as one byte, then id, num
 		// and treasureType; changing either side alone misreads every later value in the save.
 		SaveManager.Write( (byte)type );
 		SaveManager.Write( id );
@@ -102,7 +102,7 @@ public class RewardData {
 		SaveManager.Write( treasureType );
 	}
 
-	public static RewardData Load5792()
+	public static RewardData LoadFromStream()
 	{
 		// The type is narrowed to a byte on save, so ArticleType values above 255 would not
 		// round-trip.

@@ -537,14 +537,14 @@ public class RivalData
     }
 
 	//==================================================
-	public void Save5792()
+	public void SaveToStream()
 	{
-		// The write order, fight list then work list, must match the read order in Load5792.
+		// The write order, fight list then work list, must match the read order in LoadFromStream.
 		SaveManager.Write( this.listFightRivals );
 		SaveManager.Write( this.listWorkRivals );
 	}
 
-	public static RivalData Load5792()
+	public static RivalData LoadFromStream()
 	{
 		RivalData result = new RivalData();
 

@@ -2147,9 +2147,9 @@ public class SaveInfo
     #region Save&Load
 
     /// <summary>Day5792階層セープア</summary>
-    public void Save5792()
+    public void SaveToStream()
     {
-        // The write order here is the file layout that Load5792 reads back field by field, so both
+        // The write order here is the file layout that LoadFromStream reads back field by field, so both
         // methods must change together.
         SaveManager.Write(Today);
         SaveManager.Write(playerId);
@@ -2161,7 +2161,7 @@ public class SaveInfo
         if (kingData != null)
         {
             SaveManager.Write(true);
-            kingData.Save5792();
+            kingData.SaveToStream();
         }
         else
         {
@@ -2175,7 +2175,7 @@ public class SaveInfo
         if (parliamentaryData != null) //議事会
         {
             SaveManager.Write(true);
-            parliamentaryData.Save5792();
+            parliamentaryData.SaveToStream();
         }
         else
         {
@@ -2192,7 +2192,7 @@ public class SaveInfo
         if (saveSlotPC != null && saveSlotPC.Count > 0)
         {
             // The slot count is written as a single byte, so it only round-trips up to 255
-            // entries; Load5792 reads it back with ReadByte.
+            // entries; LoadFromStream reads it back with ReadByte.
             SaveManager.Write((byte)saveSlotPC.Count);
             for (int p = 0; p < saveSlotPC.Count; p++)
             {
@@ -2201,7 +2201,7 @@ public class SaveInfo
                 if (saveSlotPC[p] != null)
                 {
                     SaveManager.Write(true);
-                    saveSlotPC[p].Save5792();
+                    saveSlotPC[p].SaveToStream();
                 }
                 else
                 {
@@ -2213,7 +2213,7 @@ public class SaveInfo
         {
             SaveManager.Write((byte)0);
         }
-        enaconDat.Save5792();
+        enaconDat.SaveToStream();
 
         //def masterexp
         SaveManager.Write(countryLevelOld);
@@ -2221,7 +2221,7 @@ public class SaveInfo
         SaveManager.Write(countryExp);
 
         SaveManager.Write(dragonId);
-        PlayersLog.Save5792();
+        PlayersLog.SaveToStream();
 
         if (listEvents != null && listEvents.Count > 0)
         {
@@ -2230,7 +2230,7 @@ public class SaveInfo
             SaveManager.Write((byte)listEvents.Count);
             for (int p = 0; p < listEvents.Count; p++)
             {
-                listEvents[p].Save5792();
+                listEvents[p].SaveToStream();
             }
         }
         else
@@ -2258,7 +2258,7 @@ public class SaveInfo
             SaveManager.Write((ushort)freeMonsterId.Count);
             for (int p = 0; p < freeMonsterId.Count; p++)
             {
-                freeMonsterId[p].Save5792();
+                freeMonsterId[p].SaveToStream();
             }
         }
         else
@@ -2274,9 +2274,9 @@ public class SaveInfo
     }
 
     /// <summary>Day5792階層ロード</summary>
-    public static SaveInfo Load5792()
+    public static SaveInfo LoadFromStream()
     {
-        // Reads must follow exactly the order and widths written by Save5792; adding, removing or
+        // Reads must follow exactly the order and widths written by SaveToStream; adding, removing or
         // moving any field on one side shifts every later read.
         SaveInfo saveInfo = new SaveInfo();
         saveInfo.Today = SaveManager.ReadGameDate();
@@ -2288,7 +2288,7 @@ public class SaveInfo
         saveInfo.todayBaby = SaveManager.ReadUInt();
         if (SaveManager.ReadBool())
         {
-            saveInfo.kingData = KingData.Load5792();
+            saveInfo.kingData = KingData.LoadFromStream();
         }
         saveInfo.tomorrowDead = SaveManager.ReadManID();
         saveInfo.todayDead = SaveManager.ReadManID();
@@ -2297,7 +2297,7 @@ public class SaveInfo
         saveInfo.todayAdultPC = SaveManager.ReadManID();
         if (SaveManager.ReadBool())
         {
-            saveInfo.parliamentaryData = ParliamentaryData.Load5792();
+            saveInfo.parliamentaryData = ParliamentaryData.LoadFromStream();
         }
         saveInfo.pcCharmBoostValue = SaveManager.ReadInt();
         saveInfo.pcCharmBoostTime = SaveManager.ReadInt();
@@ -2318,7 +2318,7 @@ public class SaveInfo
                 bool bLoad = SaveManager.ReadBool();
                 if (bLoad)
                 {
-                    saveInfo.saveSlotPC.Add(SlotPC.Load5792());
+                    saveInfo.saveSlotPC.Add(SlotPC.LoadFromStream());
                 }
                 else
                 {
@@ -2326,7 +2326,7 @@ public class SaveInfo
                 }
             }
         }
-        saveInfo.enaconDat = EnaConData.Load5792();
+        saveInfo.enaconDat = EnaConData.LoadFromStream();
 
         //def masterexp
         saveInfo.countryLevelOld = SaveManager.ReadInt();
@@ -2334,7 +2334,7 @@ public class SaveInfo
         saveInfo.countryExp = SaveManager.ReadInt();
 
         saveInfo.dragonId = SaveManager.ReadUInt();
-        saveInfo.PlayersLog = PlayersLogData.Load5792();
+        saveInfo.PlayersLog = PlayersLogData.LoadFromStream();
 
         int eventCount = SaveManager.ReadByte();
         if (eventCount > 0)
@@ -2342,7 +2342,7 @@ public class SaveInfo
             saveInfo.listEvents = new List<SaveEvent>();
             for (int p = 0; p < eventCount; p++)
             {
-                saveInfo.listEvents.Add(SaveEvent.Load5792());
+                saveInfo.listEvents.Add(SaveEvent.LoadFromStream());
             }
         }
         int ate = SaveManager.ReadUShort();
@@ -2368,7 +2368,7 @@ public class SaveInfo
                 AnimalData.TribeCode tribe = (AnimalData.TribeCode)SaveManager.ReadByte();
                 if (tribe == AnimalData.TribeCode.Monster)
                 {
-                    saveInfo.freeMonsterId.Add(MonsterData.LoadMonster5792());
+                    saveInfo.freeMonsterId.Add(MonsterData.LoadMonsterFromStream());
                 }
             }
         }
@@ -2419,8 +2419,8 @@ public class SaveInfo
             }
             this.costumeData = new CostumeData(costumeID);
             this.accessoryData = new AccessoryData(accessory);
-            // param gets the same length as the source, but Save5792 always writes exactly 3
-            // entries and Load5792 always creates 3.
+            // param gets the same length as the source, but SaveToStream always writes exactly 3
+            // entries and LoadFromStream always creates 3.
             param = new AnimalData.Param[p3s.Length];
             for (int p = 0; p < p3s.Length; p++)
             {
@@ -2872,14 +2872,14 @@ public class SaveInfo
         }
 
         /// <summary>スロットのセーブ</summary>
-        public void Save5792()
+        public void SaveToStream()
         {
             SaveManager.Write(generation);
             SaveManager.Write(jobTitle);
             if (profData != null)
             {
                 SaveManager.Write(true);
-                profData.Save5792();
+                profData.SaveToStream();
             }
             else
             {
@@ -2909,14 +2909,14 @@ public class SaveInfo
         }
 
         /// <summary>スロットのロード</summary>
-        public static SlotPC Load5792()
+        public static SlotPC LoadFromStream()
         {
             SlotPC slot = new SlotPC();
             slot.generation = SaveManager.ReadInt();
             slot.jobTitle = SaveManager.ReadJobTitle();
             if (SaveManager.ReadBool())
             {
-                slot.profData = ProfileData.Load5792();
+                slot.profData = ProfileData.LoadFromStream();
             }
             else
             {
@@ -2983,7 +2983,7 @@ public class SaveInfo
         /// <summary>undefinedはIDなしになる</summary>
         public string Name { get { return evtName; } }
 
-        public void Save5792()
+        public void SaveToStream()
         {
             SaveManager.Write(evtName);
             if (own1 != null)
@@ -3004,7 +3004,7 @@ public class SaveInfo
                 SaveManager.Write(0u);
             }
         }
-        public static SaveEvent Load5792()
+        public static SaveEvent LoadFromStream()
         {
             string evt = SaveManager.ReadString();
             uint id1 = SaveManager.ReadUInt();

@@ -421,13 +421,13 @@ public class SaveManager {
 	}
 	/// <summary>
 	/// The GameDate record writes its own fields after the presence flag. ReadGameDate must call
-	/// the matching Load5792.
+	/// the matching LoadFromStream.
 	/// </summary>
 	public static bool Write(GameDate data) {
 		bool rv = false;
 		if (data != null) {
 			if (Write(true) == true) {
-				data.Save5792();
+				data.SaveToStream();
 				rv = true;
 			}
 		} else {
@@ -437,7 +437,7 @@ public class SaveManager {
 	}
 	public static GameDate ReadGameDate() {
 		if (ReadBool() == true) {
-			return GameDate.Load5792();
+			return GameDate.LoadFromStream();
 		}
 		return null;
 	}
@@ -754,90 +754,90 @@ public class SaveManager {
 		return null;
 	}
 	/// <summary>
-	/// Each record type writes a presence flag followed by its own Save5792 body. The matching Read
-	/// must call that type's Load5792.
+	/// Each record type writes a presence flag followed by its own SaveToStream body. The matching Read
+	/// must call that type's LoadFromStream.
 	/// </summary>
 	public static void Write(JobTitle job) {
 		if (job != null) {
 			Write(true);
-			job.Save5792();
+			job.SaveToStream();
 		} else {
 			Write( false);
 		}
 	}
 	public static JobTitle ReadJobTitle() {
 		if (ReadBool() == true) {
-			return JobTitle.Load5792();
+			return JobTitle.LoadFromStream();
 		}
 		return null;
 	}
 	public static void Write(CostumeData cd) {
 		if (cd != null) {
 			Write(true);
-			cd.Save5792();
+			cd.SaveToStream();
 		} else {
 			Write(false);
 		}
 	}
 	public static CostumeData ReadCostumeData() {
 		if (ReadBool() == true) {
-			return CostumeData.Load5792();
+			return CostumeData.LoadFromStream();
 		}
 		return null;
 	}
 	public static void Write(AccessoryData ad) {
 		if (ad != null) {
 			Write(true);
-			ad.Save5792();
+			ad.SaveToStream();
 		} else {
 			Write(false);
 		}
 	}
 	public static AccessoryData ReadAccessoryData() {
 		if (ReadBool() == true) {
-			return AccessoryData.Load5792();
+			return AccessoryData.LoadFromStream();
 		}
 		return null;
 	}
 	public static void Write(PersonalityData pd) {
 		if (pd != null) {
 			Write(true);
-			pd.Save5792();
+			pd.SaveToStream();
 		} else {
 			Write(false);
 		}
 	}
 	public static PersonalityData ReadPersonalityData() {
 		if (ReadBool() == true) {
-			return PersonalityData.Load5792();
+			return PersonalityData.LoadFromStream();
 		}
 		return null;
 	}
 	public static void Write(NativeAbility na) {
 		if (na != null) {
 			Write(true);
-			na.Save5792();
+			na.SaveToStream();
 		} else {
 			Write(false);
 		}
 	}
 	public static NativeAbility ReadNativeAbility() {
 		if (ReadBool() == true) {
-			return NativeAbility.Load5792();
+			return NativeAbility.LoadFromStream();
 		}
 		return null;
 	}
 	public static void Write(EnchantData ed) {
 		if (ed != null) {
 			Write(true);
-			ed.Save5792();
+			ed.SaveToStream();
 		} else {
 			Write(false);
 		}
 	}
 	public static EnchantData ReadEnchantData() {
 		if (ReadBool() == true) {
-			return EnchantData.Load5792();
+			return EnchantData.LoadFromStream();
 		}
 		return null;
 	}

@@ -51,7 +51,7 @@ public class SaveVersion
         return UnityUtility.ParseInt(val);
     }
 
-    public bool IsNewSave5792
+    public bool IsStreamFormat
     {
         get { return (VersionNumber >= 201703170); }
     }

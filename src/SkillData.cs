@@ -22,7 +22,7 @@ public struct SkillData : ISerializable
 	bool changed;
 
 	/// <summary>
-	/// Zero marks an empty slot. IsExist, the master lookup and Save5792 all branch on it.
+	/// Zero marks an empty slot. IsExist, the master lookup and SaveToStream all branch on it.
 	/// </summary>
 	uint skillId; //0なら空き
 	byte slot;
@@ -837,9 +837,9 @@ public struct SkillData : ISerializable
 
 	#region Save/Load
 	/// <summary>
-	/// An empty skill writes only its id. Load5792 must read the values back in exactly this order.
+	/// An empty skill writes only its id. LoadFromStream must read the values back in exactly this order.
 	/// </summary>
-	public void Save5792()
+	public void SaveToStream()
 	{
 		SaveManager.Write(skillId);
 
@@ -850,13 +850,13 @@ public struct SkillData : ISerializable
 		}
 	}
 
-	public static SkillData Load5792()
+	public static SkillData LoadFromStream()
 	{
 		uint skillId = SaveManager.ReadUInt();
 		SkillSlot slot;
 		int exp;
 
-		// Slot and exp are read only for a nonzero id, matching the Save5792 layout.
+		// Slot and exp are read only for a nonzero id, matching the SaveToStream layout.
 		if (skillId != 0)
 		{
 			slot = (SkillSlot)SaveManager.ReadByte(false);

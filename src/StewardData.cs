@@ -63,7 +63,7 @@ public class StewardData : AnimalData
     }
 
     /// <summary>
-    /// Reads fields in exactly the order Save5792 writes them: home area, appearance flag plus
+    /// Reads fields in exactly the order SaveToStream writes them: home area, appearance flag plus
     /// optional appearance, costume, accessories. Changing either side alone corrupts the following
     /// reads.
     /// </summary>
@@ -72,11 +72,11 @@ public class StewardData : AnimalData
     {
         {
             homeArea = SaveManager.ReadUShort();
-            // The flag mirrors the null check in Save5792, so a steward saved without appearance
+            // The flag mirrors the null check in SaveToStream, so a steward saved without appearance
             // loads with a null appearanceData.
             if (SaveManager.ReadBool())
             {
-                appearanceData = AppearanceData.Load5792();
+                appearanceData = AppearanceData.LoadFromStream();
             }
             costumeData = SaveManager.ReadCostumeData();
             accessoryData = SaveManager.ReadAccessoryData();
@@ -414,17 +414,17 @@ public class StewardData : AnimalData
         return base.UpdateActionNPC(hide);
     }
 
-    public override bool Save5792()
+    public override bool SaveToStream()
     {
         // Own fields are written only after the base data saved successfully; on failure nothing
         // extra is written and false is returned.
-        if (base.Save5792())
+        if (base.SaveToStream())
         {
             SaveManager.Write(homeArea);
             if (appearanceData != null)
             {
                 SaveManager.Write(true);
-                appearanceData.Save5792();
+                appearanceData.SaveToStream();
             }
             else
             {
@@ -436,7 +436,7 @@ public class StewardData : AnimalData
         }
         return false;
     }
-    public static StewardData LoadSteward5792()
+    public static StewardData LoadStewardFromStream()
     {
         return new StewardData();
     }

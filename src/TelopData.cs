@@ -152,16 +152,16 @@ public class TelopData
 	//
 
 	// 出力
-	public void		Save5792()
+	public void		SaveToStream()
 	{
-		// Writes the list as it is, including null when disabled. Load5792 reads it back through
+		// Writes the list as it is, including null when disabled. LoadFromStream reads it back through
 		// the loading constructor.
 		SaveManager.Write(listTelopMsgs);
 	}
 
 
 	// 復帰
-	static public TelopData		Load5792()
+	static public TelopData		LoadFromStream()
 	{
 		// セーブデータから読み込む
 		return	new TelopData(true);

@@ -37,7 +37,7 @@ public class TournamentData
 
 		protected tournamentSchedule()
 		{
-			// Field order here must match Save5792 exactly: game, next game, side, then left,
+			// Field order here must match SaveToStream exactly: game, next game, side, then left,
 			// right and winner.
 			curGame = (Index)SaveManager.ReadByte(false);
 			nextGame = (Index)SaveManager.ReadByte(false);
@@ -47,7 +47,7 @@ public class TournamentData
 			win = SaveManager.ReadManID();
 		}
 
-		public void Save5792()
+		public void SaveToStream()
 		{
 			SaveManager.Write((byte)this.curGame);
 			SaveManager.Write((byte)this.nextGame);
@@ -56,7 +56,7 @@ public class TournamentData
 			SaveManager.Write(this.right);
 			SaveManager.Write(this.win);
 		}
-		public static tournamentSchedule Load5792()
+		public static tournamentSchedule LoadFromStream()
 		{
 			return new tournamentSchedule();
 		}
@@ -200,14 +200,14 @@ public class TournamentData
 	{
 		this.schedules = new List<tournamentSchedule>();
 
-		// The count is a single byte, as written by Save5792. The standard bracket has 15 matches,
+		// The count is a single byte, as written by SaveToStream. The standard bracket has 15 matches,
 		// well within that range.
 		int count = SaveManager.ReadByte(false);
 		if (count > 0)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				this.schedules.Add(tournamentSchedule.Load5792());
+				this.schedules.Add(tournamentSchedule.LoadFromStream());
 			}
 		}
 	}
@@ -795,7 +795,7 @@ public class TournamentData
 
 	#region Save
 
-	public void Save5792()
+	public void SaveToStream()
 	{
 		// An empty or missing list is written as a zero count, and loading reads it back as an
 		// empty list.
@@ -804,7 +804,7 @@ public class TournamentData
 			SaveManager.Write((byte)this.schedules.Count);
 			for (int i = 0; i < this.schedules.Count; i++)
 			{
-				this.schedules[i].Save5792();
+				this.schedules[i].SaveToStream();
 			}
 		}
 		else
@@ -812,7 +812,7 @@ public class TournamentData
 			SaveManager.Write((byte)0);
 		}
 	}
-	public static TournamentData Load5792()
+	public static TournamentData LoadFromStream()
 	{
 		return new TournamentData(true);
 	}

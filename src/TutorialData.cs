@@ -14,7 +14,7 @@ public class TutorialData
 	public enum ID
 	{
 		/// <summary>
-		/// Values are written to the save file as ushort by Save5792 and read back by the load
+		/// Values are written to the save file as ushort by SaveToStream and read back by the load
 		/// constructor. Reordering or inserting members shifts the stored numbers, so new IDs
 		/// belong at the end.
 		/// </summary>
@@ -603,7 +603,7 @@ public class TutorialData
 
 		// チュートリアル達成リスト
 		listFinished = new List<ID>();
-		// The count and each ID are ushorts, matching the layout written by Save5792.
+		// The count and each ID are ushorts, matching the layout written by SaveToStream.
 		int num = SaveManager.ReadUShort();
 		if (num > 0)
 		{
@@ -861,7 +861,7 @@ public class TutorialData
 	/// <summary>
 	/// セーブ
 	/// </summary>
-	public void				Save5792()
+	public void				SaveToStream()
 	{
 		// チュートリアル達成リスト
 		if (listFinished != null && listFinished.Count > 0)
@@ -885,7 +885,7 @@ public class TutorialData
 	/// <summary>
 	/// ロード
 	/// </summary>
-	public static TutorialData	Load5792()
+	public static TutorialData	LoadFromStream()
 	{
 		return new TutorialData(true);
 	}

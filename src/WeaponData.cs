@@ -727,16 +727,16 @@ public struct WeaponData : ISerializable
     #region Save & Load
 
     /// <summary>
-    /// The write order must match the read order in Load5792: ID, experience, then equip flag.
+    /// The write order must match the read order in LoadFromStream: ID, experience, then equip flag.
     /// </summary>
-    public void Save5792()
+    public void SaveToStream()
     {
         SaveManager.Write(this.weaponId);
         SaveManager.Write(this.exp);
         SaveManager.Write(this.equipFlag);
     }
 
-    static public WeaponData Load5792()
+    static public WeaponData LoadFromStream()
     {
         uint weaponId = SaveManager.ReadUInt();
         int exp = SaveManager.ReadInt();

@@ -68,7 +68,7 @@ public class WeatherData
     /// </summary>
     protected WeatherData(bool load)
     {
-        // Must read the same single byte that Save5792 writes. The zone is reset to Unknown, so
+        // Must read the same single byte that SaveToStream writes. The zone is reset to Unknown, so
         // CurrentWeather looks it up again from the player's area.
         curWeather = (WeatherData.WeatherType)SaveManager.ReadByte(false);
 
@@ -201,7 +201,7 @@ public class WeatherData
     /// <summary>
     /// セーブ用exporter
     /// </summary>
-    public void Save5792()
+    public void SaveToStream()
     {
         SaveManager.Write((byte)this.curWeather);
     }
@@ -209,7 +209,7 @@ public class WeatherData
     /// <summary>
     /// ロード用importer
     /// </summary>
-    static public WeatherData Load5792()
+    static public WeatherData LoadFromStream()
     {
         return new WeatherData(true);
     }

@@ -22,7 +22,7 @@ public class WeddingData
         }
         
         /// <summary>
-        /// Load path reads day before year, matching the write order in Save5792; swapping either
+        /// Load path reads day before year, matching the write order in SaveToStream; swapping either
         /// side corrupts every later field. No revise() here, so the stored day is kept as saved.
         /// </summary>
         protected MarryDay(bool load)
@@ -99,14 +99,14 @@ public class WeddingData
         }
 
         // データセーブ
-        public void Save5792()
+        public void SaveToStream()
         {
             SaveManager.Write(day);
             SaveManager.Write(year);
         }
 
         // データロード
-        public static MarryDay Load5792()
+        public static MarryDay LoadFromStream()
         {
             return new MarryDay(true);
         }
@@ -138,7 +138,7 @@ public class WeddingData
         {
             if(SaveManager.ReadBool())
             {
-                marryDay = MarryDay.Load5792();
+                marryDay = MarryDay.LoadFromStream();
                 male = SaveManager.ReadManID();
                 female = SaveManager.ReadManID();
             }
@@ -200,13 +200,13 @@ public class WeddingData
         }
 
         // データセーブ
-        public void Save5792()
+        public void SaveToStream()
         {
             // The flag must match the read in the loading constructor.
             if(marryDay != null)
             {
                 SaveManager.Write(true);
-                marryDay.Save5792();
+                marryDay.SaveToStream();
                 SaveManager.Write(male);
                 SaveManager.Write(female);
             }
@@ -217,7 +217,7 @@ public class WeddingData
         }
         
         // データロード
-        public static Info Load5792()
+        public static Info LoadFromStream()
         {
             return new Info(true);
         }
@@ -250,7 +250,7 @@ public class WeddingData
         {
             for(int i = 0; i < num; ++i)
             {
-                weddingList.Add(Info.Load5792());
+                weddingList.Add(Info.LoadFromStream());
             }
         }
     }
@@ -601,7 +601,7 @@ public class WeddingData
     }
     
     // データセーブ
-    public void Save5792()
+    public void SaveToStream()
     {
         if(weddingList != null && weddingList.Count > 0)
         {
@@ -610,7 +610,7 @@ public class WeddingData
             
             for(int i = 0; i < weddingList.Count; ++i)
             {
-                weddingList[i].Save5792();
+                weddingList[i].SaveToStream();
             }
         }
         else
@@ -620,7 +620,7 @@ public class WeddingData
     }
     
     // データロード
-    public static WeddingData Load5792()
+    public static WeddingData LoadFromStream()
     {
         return new WeddingData(true);
     }

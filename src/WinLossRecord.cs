@@ -147,7 +147,7 @@ public class WinLossRecord
     }
     
     // データセーブ
-    public void Save5792()
+    public void SaveToStream()
     {
         SaveManager.Write(result);
         SaveManager.Write(all);
@@ -156,11 +156,11 @@ public class WinLossRecord
     }
     
     // データロード
-    public static WinLossRecord Load5792()
+    public static WinLossRecord LoadFromStream()
     {
         WinLossRecord obj = new WinLossRecord();
         
-        // Fields are read in the same order Save5792 writes them: result byte, then all, win and
+        // Fields are read in the same order SaveToStream writes them: result byte, then all, win and
         // loss.
         obj.result = SaveManager.ReadByte(false);
         obj.all = SaveManager.ReadUShort();

@@ -324,16 +324,16 @@ public static partial class WorldData {
 	}
 
 	/// <summary>
-	/// new5792 selects the SaveManager reader. Otherwise the compressed-object reader is used. With
+	/// streamFormat selects the SaveManager reader. Otherwise the compressed-object reader is used. With
 	/// the SaveManager reader, true is returned once the file opens, even if the list inside is
 	/// empty.
 	/// </summary>
-	private static bool loadListActiveAnimals(bool new5792) {
+	private static bool loadListActiveAnimals(bool streamFormat) {
 		listActiveAnimals = new List<AnimalData>();
 		isChangeActiveList = false;
 		bool ret = false;
 		List<uint> lwk = null;
-		if(new5792) {
+		if(streamFormat) {
 			if(SaveManager.LoadOpen(fileNameActives, true)) {
 				lwk = SaveManager.ReadListUInt();
 				SaveManager.Dispose();
@@ -1020,14 +1020,14 @@ public static partial class WorldData {
 	}
 
 	public static void IncubatorDataLoad() {
-		incubatorDatas = IncubatorData.Load5792();
+		incubatorDatas = IncubatorData.LoadFromStream();
 	}
 
 	/// <summary>
 	/// incubatorDatas must have been set by InitializeIncubator or IncubatorDataLoad before saving.
 	/// </summary>
 	public static void		IncubatorDataSave() {
-		incubatorDatas.Save5792();
+		incubatorDatas.SaveToStream();
 	}
 
 	#endregion

@@ -197,7 +197,7 @@ public static partial class WorldData
 	/// followed by that tribe's own record. Returns null when the file cannot be opened or an entry
 	/// is unreadable; a count of 0 (an empty group, which the save writes) gives an empty list.
 	/// </summary>
-	private static List<AnimalData> loadAnimals5792(string fname)
+	private static List<AnimalData> loadAnimalsFromStream(string fname)
 	{
 		List<AnimalData> list = null;
 		if (SaveManager.LoadOpen(fname, true))
@@ -212,28 +212,28 @@ public static partial class WorldData
 					switch ((AnimalData.TribeCode)SaveManager.ReadByte(false))
 					{
 					case AnimalData.TribeCode.Human:
-						animalData = HumanData.LoadHuman5792();
+						animalData = HumanData.LoadHumanFromStream();
 						break;
 					case AnimalData.TribeCode.Dragon:
-						animalData = DragonData.LoadDragon5792();
+						animalData = DragonData.LoadDragonFromStream();
 						break;
 					case AnimalData.TribeCode.Imu:
-						animalData = ImuData.LoadImu5792();
+						animalData = ImuData.LoadImuFromStream();
 						break;
 					case AnimalData.TribeCode.SacredBeast:
-						animalData = BeastData.LoadBeast5792();
+						animalData = BeastData.LoadBeastFromStream();
 						break;
 					case AnimalData.TribeCode.Mofu:
-						animalData = MofuData.LoadMofu5792();
+						animalData = MofuData.LoadMofuFromStream();
 						break;
 					case AnimalData.TribeCode.Lada:
-						animalData = LadaData.LoadLada5792();
+						animalData = LadaData.LoadLadaFromStream();
 						break;
 					case AnimalData.TribeCode.Monster:
-						animalData = MonsterData.LoadMonster5792();
+						animalData = MonsterData.LoadMonsterFromStream();
 						break;
 					case AnimalData.TribeCode.Steward:
-						animalData = StewardData.LoadSteward5792();
+						animalData = StewardData.LoadStewardFromStream();
 						break;
 					// An unknown tribe byte means the stream position can no longer be trusted, so
 					// reading stops.
@@ -265,12 +265,12 @@ public static partial class WorldData
 	/// Merges one animal file into DictAnimals. Returns false when the file is missing or
 	/// unreadable, which aborts the whole animal load in loadObjAnimals.
 	/// </summary>
-	private static bool appendObjAnimals(string fname, bool stock, bool new5792)
+	private static bool appendObjAnimals(string fname, bool stock, bool streamFormat)
 	{
 		List<AnimalData> list = null;
-		if (new5792)
+		if (streamFormat)
 		{
-			list = WorldData.loadAnimals5792(fname);
+			list = WorldData.loadAnimalsFromStream(fname);
 		}
 		else
 		{
@@ -296,7 +296,7 @@ public static partial class WorldData
 				else
 				{
 					// RescueOldSave6018 runs only for records from the older serialized format.
-					if (!new5792)
+					if (!streamFormat)
 					{
 						if (animalData.IsHuman)
 						{
@@ -340,11 +340,11 @@ public static partial class WorldData
 	/// fails, and any failure makes the whole load fail. Order matters because duplicate ids are
 	/// resolved against records loaded from earlier files.
 	/// </summary>
-	private static bool loadObjAnimals(bool initialFlag, bool new5792)
+	private static bool loadObjAnimals(bool initialFlag, bool streamFormat)
 	{
 		WorldData.CleanInchikiList();
 		WorldData.DictAnimals = new Dictionary<uint, AnimalData>();
-		bool conditions = WorldData.appendObjAnimals(WorldData.fileNameAnimal0, true, new5792) && WorldData.appendObjAnimals(WorldData.fileNameAnimal1, false, new5792) && WorldData.appendObjAnimals(WorldData.fileNameAnimal2, false, new5792) && WorldData.appendObjAnimals(WorldData.fileNameAnimal3, false, new5792) && WorldData.appendObjAnimals(WorldData.fileNameAnimal4, false, new5792) && WorldData.appendObjAnimals(WorldData.fileNameAnimal5, false, new5792);
+		bool conditions = WorldData.appendObjAnimals(WorldData.fileNameAnimal0, true, streamFormat) && WorldData.appendObjAnimals(WorldData.fileNameAnimal1, false, streamFormat) && WorldData.appendObjAnimals(WorldData.fileNameAnimal2, false, streamFormat) && WorldData.appendObjAnimals(WorldData.fileNameAnimal3, false, streamFormat) && WorldData.appendObjAnimals(WorldData.fileNameAnimal4, false, streamFormat) && WorldData.appendObjAnimals(WorldData.fileNameAnimal5, false, streamFormat);
 		if (conditions)
 		{
 			// With initialFlag the player and human caches are dropped instead of loading the
@@ -357,13 +357,13 @@ public static partial class WorldData
 			}
 			else
 			{
-				WorldData.loadPC(new5792);
+				WorldData.loadPC(streamFormat);
 			}
 			// A load with zero animals, or one failing testLoadSumList, counts as failed even if
 			// every file was read.
 			if (WorldData.AnimalsCount > 0 && WorldData.testLoadSumList(WorldData.DictAnimals))
 			{
-				WorldData.loadListActiveAnimals(new5792);
+				WorldData.loadListActiveAnimals(streamFormat);
 				return true;
 			}
 		}
@@ -375,7 +375,7 @@ public static partial class WorldData
 	/// the deleted-family file and most later files are optional and leave the current values when
 	/// absent.
 	/// </summary>
-	private static bool loadOld5792(bool initialFlag)
+	private static bool loadSerializedFormat(bool initialFlag)
 	{
 		bool result = false;
 		object obj = GameSystem.Instance.FileManager.ReadCompressObj(WorldData.fileNameSave, false);
@@ -503,16 +503,16 @@ public static partial class WorldData
 
 	/// <summary>
 	/// Loads a save in the newer stream format. Each file is opened, read and disposed in turn; the
-	/// same required/optional split applies as in loadOld5792, except that result is set true only
+	/// same required/optional split applies as in loadSerializedFormat, except that result is set true only
 	/// after the garden and weather step also succeeds, so a missing or unreadable garden file
 	/// makes this load fail.
 	/// </summary>
-	private static bool loadNew5792(bool initialFlag)
+	private static bool loadStreamFormat(bool initialFlag)
 	{
 		bool result = false;
 		if (SaveManager.LoadOpen(WorldData.fileNameSave, true))
 		{
-			WorldData.SaveData = SaveInfo.Load5792();
+			WorldData.SaveData = SaveInfo.LoadFromStream();
 			SaveManager.Dispose();
 			if (WorldData.SaveData != null)
 			{
@@ -527,7 +527,7 @@ public static partial class WorldData
 						for (int i = 0; i < num; i++)
 						{
 							uint key = SaveManager.ReadUInt();
-							ProfileData value = ProfileData.Load5792();
+							ProfileData value = ProfileData.LoadFromStream();
 							// Indexer assignment, so a repeated profile id keeps the last record
 							// instead of throwing.
 							WorldData.DicProfiles[key] = value;
@@ -540,7 +540,7 @@ public static partial class WorldData
 						int num2 = SaveManager.ReadInt();
 						for (int j = 0; j < num2; j++)
 						{
-							WorldData.ListFamilys.Add(FamilyData.Load5792());
+							WorldData.ListFamilys.Add(FamilyData.LoadFromStream());
 						}
 						SaveManager.Dispose();
 						if (SaveManager.LoadOpen(WorldData.fileNameDelFamily, true))
@@ -549,7 +549,7 @@ public static partial class WorldData
 							int num3 = SaveManager.ReadInt();
 							for (int k = 0; k < num3; k++)
 							{
-								WorldData.ListDelFamilys.Add(FamilyData.Load5792());
+								WorldData.ListDelFamilys.Add(FamilyData.LoadFromStream());
 							}
 							SaveManager.Dispose();
 						}
@@ -562,7 +562,7 @@ public static partial class WorldData
 							GameSystem.Instance.ScheduleManager.ResetSchedule();
 							if (SaveManager.LoadOpen(WorldData.fileNameCompany, true))
 							{
-								WorldData.Companys = CompanyData.Load5792();
+								WorldData.Companys = CompanyData.LoadFromStream();
 								if (WorldData.Companys != null)
 								{
 									WorldData.Companys.ChangeCancel();
@@ -591,22 +591,22 @@ public static partial class WorldData
 							WorldData.DropData.Load(true);
 							if (SaveManager.LoadOpen(WorldData.fileNameParty, true))
 							{
-								WorldData.DungeonPartys = PartyManager.Load5792();
+								WorldData.DungeonPartys = PartyManager.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (SaveManager.LoadOpen(WorldData.fileNameWedding, true))
 							{
-								WorldData.WeddingSchedules = WeddingData.Load5792();
+								WorldData.WeddingSchedules = WeddingData.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (SaveManager.LoadOpen(WorldData.fileNameTutorial, true))
 							{
-								WorldData.TutorialInfo = TutorialData.Load5792();
+								WorldData.TutorialInfo = TutorialData.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (SaveManager.LoadOpen(WorldData.fileNameTelop, true))
 							{
-								WorldData.TelopMessages = TelopData.Load5792();
+								WorldData.TelopMessages = TelopData.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (WorldData.TelopMessages == null)
@@ -625,7 +625,7 @@ public static partial class WorldData
 									// than the stored count.
 									if (SaveManager.ReadBool())
 									{
-										WorldData.ListBattles.Add(BattleData.Load5792());
+										WorldData.ListBattles.Add(BattleData.LoadFromStream());
 									}
 								}
 								SaveManager.Dispose();
@@ -633,17 +633,17 @@ public static partial class WorldData
 							BattleData.IsChanged = false;
 							if (SaveManager.LoadOpen(WorldData.fileNameAchievement, true))
 							{
-								WorldData.Achievement = AchievementData.Load5792();
+								WorldData.Achievement = AchievementData.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (SaveManager.LoadOpen(WorldData.fileNameHistory, true))
 							{
-								WorldData.History = HistoryData.Load5792();
+								WorldData.History = HistoryData.LoadFromStream();
 								SaveManager.Dispose();
 							}
 							if (SaveManager.LoadOpen(WorldData.fileNameGarden, true))
 							{
-								WorldData.FarmDatas = FarmData.Load5792();
+								WorldData.FarmDatas = FarmData.LoadFromStream();
 								SaveManager.Dispose();
 								if (WorldData.FarmDatas != null)
 								{
@@ -667,7 +667,7 @@ public static partial class WorldData
 											for (int n = 0; n < num7; n++)
 											{
 												AreaData.WeatherZone key2 = (AreaData.WeatherZone)SaveManager.ReadByte(false);
-												WeatherData value2 = WeatherData.Load5792();
+												WeatherData value2 = WeatherData.LoadFromStream();
 												WorldData.Weathers[key2] = value2;
 											}
 										}
@@ -692,7 +692,7 @@ public static partial class WorldData
 
 	/// <summary>
 	/// Entry point for loading the world. Only a version file that reports the current version is
-	/// loaded; the newer or older format is chosen by IsNewSave5792. On any failure the world is
+	/// loaded; the newer or older format is chosen by IsStreamFormat. On any failure the world is
 	/// reset to a fresh state and false is returned.
 	/// </summary>
 	public static bool Load(bool initialFlag = false)
@@ -708,13 +708,13 @@ public static partial class WorldData
 			WorldData.saveVersionId = (SaveVersion)obj;
 			if (WorldData.saveVersionId.IsCurrentVersion)
 			{
-				if (WorldData.saveVersionId.IsNewSave5792)
+				if (WorldData.saveVersionId.IsStreamFormat)
 				{
-					flag = WorldData.loadNew5792(initialFlag);
+					flag = WorldData.loadStreamFormat(initialFlag);
 				}
 				else
 				{
-					flag = WorldData.loadOld5792(initialFlag);
+					flag = WorldData.loadSerializedFormat(initialFlag);
 					if (flag)
 					{
 						WorldData.SetDisableSimleSavePC();

@@ -59,7 +59,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameSave))
 			{
-				SaveData.Save5792();
+				SaveData.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -86,7 +86,7 @@ public static partial class WorldData
 				foreach (KeyValuePair<uint, ProfileData> current in WorldData.DicProfiles)
 				{
 					SaveManager.Write(current.Key);
-					current.Value.Save5792();
+					current.Value.SaveToStream();
 				}
 				SaveManager.CloseSave();
 				flag = true;
@@ -113,7 +113,7 @@ public static partial class WorldData
 				SaveManager.Write(WorldData.ListFamilys.Count);
 				for (int i = 0; i < WorldData.ListFamilys.Count; i++)
 				{
-					WorldData.ListFamilys[i].Save5792();
+					WorldData.ListFamilys[i].SaveToStream();
 				}
 				SaveManager.CloseSave();
 				// A failure to open the deleted-family file is not treated as an error, and the
@@ -127,7 +127,7 @@ public static partial class WorldData
 						SaveManager.Write(WorldData.ListDelFamilys.Count);
 						for (int j = 0; j < WorldData.ListDelFamilys.Count; j++)
 						{
-							WorldData.ListDelFamilys[j].Save5792();
+							WorldData.ListDelFamilys[j].SaveToStream();
 						}
 					}
 					else
@@ -192,7 +192,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameCompany))
 			{
-				Companys.Save5792();
+				Companys.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -254,12 +254,12 @@ public static partial class WorldData
 			WorldData.updateSumSave(list3);
 			WorldData.updateSumSave(list4);
 			WorldData.updateSumSave(list5);
-			bool saved0 = WorldData.saveAnimals5792(WorldData.fileNameAnimal0, saveMonsterList);
-			bool saved1 = WorldData.saveAnimals5792(WorldData.fileNameAnimal1, list);
-			bool saved2 = WorldData.saveAnimals5792(WorldData.fileNameAnimal2, list2);
-			bool saved3 = WorldData.saveAnimals5792(WorldData.fileNameAnimal3, list3);
-			bool saved4 = WorldData.saveAnimals5792(WorldData.fileNameAnimal4, list4);
-			bool saved5 = WorldData.saveAnimals5792(WorldData.fileNameAnimal5, list5);
+			bool saved0 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal0, saveMonsterList);
+			bool saved1 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal1, list);
+			bool saved2 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal2, list2);
+			bool saved3 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal3, list3);
+			bool saved4 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal4, list4);
+			bool saved5 = WorldData.saveAnimalsToStream(WorldData.fileNameAnimal5, list5);
 			// Every file is attempted even after one fails. Change flags are cleared and the local
 			// PC save is deleted only when all six files succeeded.
 			if (saved0 && saved1 && saved2 && saved3 && saved4 && saved5)
@@ -275,7 +275,7 @@ public static partial class WorldData
 		return true;
 	}
 
-	private static bool saveAnimals5792(string fname, List<AnimalData> list)
+	private static bool saveAnimalsToStream(string fname, List<AnimalData> list)
 	{
 		bool flag = false;
 		// The result stays false if the file cannot be opened or the count cannot be written. An
@@ -288,7 +288,7 @@ public static partial class WorldData
 				flag = true;
 				for (int i = 0; i < list.Count; i++)
 				{
-					flag = list[i].Save5792();
+					flag = list[i].SaveToStream();
 					if (!flag)
 					{
 						break;
@@ -331,7 +331,7 @@ public static partial class WorldData
 				list.Add(current2);
 			}
 		}
-		if (WorldData.saveAnimals5792("pc_autosave_d", list))
+		if (WorldData.saveAnimalsToStream("pc_autosave_d", list))
 		{
 			WorldData.alreadySavedVersion = true;
 		}
@@ -368,7 +368,7 @@ public static partial class WorldData
 		if (AnimalData.IsChanged || !WorldData.alreadySavedVersion)
 		{
 			List<AnimalData> saveMonsterList = WorldData.getSaveMonsterList();
-			if (!WorldData.saveAnimals5792(WorldData.fileNameAnimal0, saveMonsterList))
+			if (!WorldData.saveAnimalsToStream(WorldData.fileNameAnimal0, saveMonsterList))
 			{
 				return false;
 			}
@@ -389,7 +389,7 @@ public static partial class WorldData
 				}
 			}
 			WorldData.updateSumSave(list);
-			if (!WorldData.saveAnimals5792(WorldData.fileNameAnimal1, list))
+			if (!WorldData.saveAnimalsToStream(WorldData.fileNameAnimal1, list))
 			{
 				return false;
 			}
@@ -410,7 +410,7 @@ public static partial class WorldData
 				}
 			}
 			WorldData.updateSumSave(list);
-			if (!WorldData.saveAnimals5792(WorldData.fileNameAnimal2, list))
+			if (!WorldData.saveAnimalsToStream(WorldData.fileNameAnimal2, list))
 			{
 				return false;
 			}
@@ -431,7 +431,7 @@ public static partial class WorldData
 				}
 			}
 			WorldData.updateSumSave(list);
-			if (!WorldData.saveAnimals5792(WorldData.fileNameAnimal3, list))
+			if (!WorldData.saveAnimalsToStream(WorldData.fileNameAnimal3, list))
 			{
 				return false;
 			}
@@ -452,7 +452,7 @@ public static partial class WorldData
 				}
 			}
 			WorldData.updateSumSave(list);
-			if (!WorldData.saveAnimals5792(WorldData.fileNameAnimal4, list))
+			if (!WorldData.saveAnimalsToStream(WorldData.fileNameAnimal4, list))
 			{
 				return false;
 			}
@@ -473,7 +473,7 @@ public static partial class WorldData
 				}
 			}
 			WorldData.updateSumSave(list);
-			if (WorldData.saveAnimals5792(WorldData.fileNameAnimal5, list))
+			if (WorldData.saveAnimalsToStream(WorldData.fileNameAnimal5, list))
 			{
 				// Only the last split step clears the animal change flags, so steps 0 to 4 still
 				// see IsChanged when run in sequence.
@@ -527,7 +527,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameGarden))
 			{
-				FarmDatas.Save5792();
+				FarmDatas.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -564,7 +564,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameParty))
 			{
-				DungeonPartys.Save5792();
+				DungeonPartys.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -587,7 +587,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameWedding))
 			{
-				WeddingSchedules.Save5792();
+				WeddingSchedules.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -619,7 +619,7 @@ public static partial class WorldData
 					// The weather zone is stored as a byte, so the format assumes zone values fit
 					// in 0 to 255.
 					SaveManager.Write((byte)current.Key);
-					current.Value.Save5792();
+					current.Value.SaveToStream();
 				}
 				SaveManager.CloseSave();
 				flag = true;
@@ -640,7 +640,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameTutorial))
 			{
-				TutorialInfo.Save5792();
+				TutorialInfo.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -663,7 +663,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameTelop))
 			{
-				TelopMessages.Save5792();
+				TelopMessages.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -694,7 +694,7 @@ public static partial class WorldData
 					if (WorldData.ListBattles[i] != null)
 					{
 						SaveManager.Write(true);
-						WorldData.ListBattles[i].Save5792();
+						WorldData.ListBattles[i].SaveToStream();
 					}
 					else
 					{
@@ -723,7 +723,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameAchievement))
 			{
-				Achievement.Save5792();
+				Achievement.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -746,7 +746,7 @@ public static partial class WorldData
 			bool flag = false;
 			if (SaveManager.CreateOpen(WorldData.fileNameHistory))
 			{
-				History.Save5792();
+				History.SaveToStream();
 				SaveManager.CloseSave();
 				flag = true;
 			}
@@ -775,12 +775,12 @@ public static partial class WorldData
 		}
 	}
 
-	private static bool loadPC(bool new5792)
+	private static bool loadPC(bool streamFormat)
 	{
 		List<AnimalData> list;
-		if (new5792)
+		if (streamFormat)
 		{
-			list = WorldData.loadAnimals5792(WorldData.localPcSaveFileName);
+			list = WorldData.loadAnimalsFromStream(WorldData.localPcSaveFileName);
 		}
 		else
 		{

@@ -98,11 +98,11 @@ public class ProgressTests
 		// the finished steps go into the save and come back
 		string name = "tutorial_test";
 		Assert.True(SaveManager.CreateOpen(name));
-		tutorial.Save5792();
+		tutorial.SaveToStream();
 		Assert.True(SaveManager.CloseSave());
 		GameFixture.System.FileManager.FinalyzeSaveTemp(false);
 		Assert.True(SaveManager.LoadOpen(name, true));
-		TutorialData loaded = TutorialData.Load5792();
+		TutorialData loaded = TutorialData.LoadFromStream();
 		SaveManager.Dispose();
 		Assert.True(loaded.IsFinished(TutorialData.ID.GameStart));
 		Assert.True(loaded.IsFinished(TutorialData.ID.StepsView));
