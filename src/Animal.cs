@@ -322,7 +322,7 @@ public class Animal : MonoBehaviour
 							if (lmeve == null || !lmeve.IsDungeon) {
 								// Leaving an area clears the dungeon id unless a limited event
 								// marks it as a dungeon event.
-								WorldData.CleanDungeonId5591(false);
+								WorldData.ClearSavedDungeonId(false);
 							}
 						}
 					}

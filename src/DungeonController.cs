@@ -642,7 +642,7 @@ public class DungeonController : AbstractController
             if (isWait == false && DungeonData != null) {
                 //save5591
                 if (prevState == States.MakeParty){
-                    WorldData.CleanDungeonId5591(false);
+                    WorldData.ClearSavedDungeonId(false);
                     uint daid = 0;
                     DungeonData dd = this.DungeonData;
                     if (dd != null && dd.IsEventDungeon && dd.LimitedEvent != null && dd.LimitedEvent.IsHoldingPeriod)
@@ -658,7 +658,7 @@ public class DungeonController : AbstractController
                     //eventdungeon
                     if (this.IsEventDungeon)
                     {
-                        uint eventId5488 = WorldData.EventDungeonId5488;
+                        uint savedEventId = WorldData.SavedEventDungeonId;
                         uint eventId = 0;
                         if (DungeonData.LimitedEvent != null)
                         {
@@ -666,7 +666,7 @@ public class DungeonController : AbstractController
                         }
                         // An event dungeon run whose stored event id is 0 or differs from this
                         // dungeon's event is ended and sent back to the entrance.
-                        if (eventId5488 == 0 || eventId5488 != eventId)
+                        if (savedEventId == 0 || savedEventId != eventId)
                         {
                             this.DeadEnd();
                         }

@@ -496,7 +496,7 @@ public class DungeonData
 				{
 					try
 					{
-						uint eventDungeonId = WorldData.EventDungeonId5488;
+						uint eventDungeonId = WorldData.SavedEventDungeonId;
 						if (eventDungeonId != 0u && eventDungeonId != this.LimitedEvent.EventId)
 						{
 							return false;

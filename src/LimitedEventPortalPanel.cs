@@ -64,7 +64,7 @@ public class LimitedEventPortalPanel : AbstractListPanel
 		{
 			if (limitedEvent.IsActiveDate)
 			{
-				uint eventId = WorldData.EventDungeonId5488;
+				uint eventId = WorldData.SavedEventDungeonId;
 				// Staying is allowed only during an active event when there is no event dungeon or
 				// it matches this event.
 				if (eventId == 0 || eventId == limitedEvent.EventId)
@@ -73,7 +73,7 @@ public class LimitedEventPortalPanel : AbstractListPanel
 				}
 			}
 
-			if (WorldData.EventDungeonId5488 != 0)
+			if (WorldData.SavedEventDungeonId != 0)
 			{
 				Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.ExitEventDungeonByPvP),
 					new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.OK), this.gameObject, "eventDungenExitPvP", true));
@@ -84,7 +84,7 @@ public class LimitedEventPortalPanel : AbstractListPanel
 
 			if (limitedEvent.IsPvp)
 			{
-				WorldData.CleanDungeonId5591(false);
+				WorldData.ClearSavedDungeonId(false);
 			}
 		}
 

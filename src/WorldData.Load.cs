@@ -912,7 +912,7 @@ public static partial class WorldData
 				if (WorldData.PlayerData != null)
 				{
 					WorldData.RecoverRoyal4134();
-					WorldData.rescue5488(WorldData.PlayerData);
+					WorldData.leaveEndedEventDungeon(WorldData.PlayerData);
 					WorldData.rescue6609(WorldData.PlayerData);
 					WorldData.rescue6585();
 					HumanData playerData = WorldData.PlayerData;
@@ -996,7 +996,7 @@ public static partial class WorldData
 	/// Reads the saved event dungeon id from PlayerPrefs; an empty value gives 0. uint.Parse throws
 	/// on a stored value that is not a number.
 	/// </summary>
-	public static uint EventDungeonId5488
+	public static uint SavedEventDungeonId
 	{
 		get
 		{
@@ -1010,9 +1010,9 @@ public static partial class WorldData
 	}
 
 	/// <summary>
-	/// Writes "0" rather than deleting the key, which EventDungeonId5488 also reads back as 0.
+	/// Writes "0" rather than deleting the key, which SavedEventDungeonId also reads back as 0.
 	/// </summary>
-	public static void CleanDungeonId5591(bool flush)
+	public static void ClearSavedDungeonId(bool flush)
 	{
 		PlayerPrefs.SetString(WorldData.KeySaveDungeonId, "0");
 		if (flush)
@@ -1025,11 +1025,11 @@ public static partial class WorldData
 	/// Sends the player out of an event dungeon when a non-zero stored id no longer matches an
 	/// active job or dungeon limited event with that id.
 	/// </summary>
-	private static void rescue5488(HumanData pc)
+	private static void leaveEndedEventDungeon(HumanData pc)
 	{
 		if (pc != null && pc.IsDungeon && AreaData.IsEventDungeon(pc.NowArea))
 		{
-			uint eventDungeonId = WorldData.EventDungeonId5488;
+			uint eventDungeonId = WorldData.SavedEventDungeonId;
 			if (eventDungeonId != 0u)
 			{
 				MasterLimitedEvent masterLimitedEvent = Master.GetLimitedEventRecord();

@@ -42,7 +42,7 @@ public class ZoneExit : Zone
 			if( da == null || da.IsActiveDate == false ) {
 				killme = true;
 			} else {
-				WorldData.CleanDungeonId5591( false );
+				WorldData.ClearSavedDungeonId( false );
 			}
 		} else if( AreaData.IsPvpArea( area ) ) {
 			var le = Master.GetLimitedEventRecord();
