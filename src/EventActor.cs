@@ -1279,7 +1279,7 @@ public class EventActor : MonoBehaviour
                     }
                     if (priest == null && mater != null)
                     {
-                        priest = EventCheck.FindTemple5143(true, mater.AnimalId);
+                        priest = EventCheck.FindTempleSubstitute(true, mater.AnimalId);
                     }
                 }
 
@@ -1352,7 +1352,7 @@ public class EventActor : MonoBehaviour
                     }
                     if (miko == null && mater != null)
                     {
-                        miko = EventCheck.FindTemple5143(false, mater.AnimalId);
+                        miko = EventCheck.FindTempleSubstitute(false, mater.AnimalId);
                     }
                 }
                 if (miko != null)

@@ -518,7 +518,7 @@ public class EventCheck
         return false;
     }
 
-    public static HumanData FindTemple5143(bool isMale, uint mosyuId)
+    public static HumanData FindTempleSubstitute(bool isMale, uint mosyuId)
     {
         HumanData man = WorldData.SaveData.KingData.Data;
         if (man != null)
@@ -798,10 +798,10 @@ public class EventCheck
                                 HumanData priest = getPriest(mosyu.ManId);
                                 // When the mourner is a temple member, the officiants must be
                                 // other people. If getPriest or getMiko gives no usable result,
-                                // FindTemple5143 supplies a substitute of the matching sex.
+                                // FindTempleSubstitute supplies a substitute of the matching sex.
                                 if (priest == null || !priest.IsLiving || priest.IsCriticalCondition || priest.IsHaveBaby || mosyu.ManId == priest.ManId)
                                 {
-                                    priest = FindTemple5143(isMale: true, mosyuId: mosyu.ManId);
+                                    priest = FindTempleSubstitute(isMale: true, mosyuId: mosyu.ManId);
                                 }
                                 if (priest != null)
                                 {
@@ -810,7 +810,7 @@ public class EventCheck
                                 priest = getMiko(mosyu.ManId);
                                 if (priest == null || !priest.IsLiving || priest.IsCriticalCondition || priest.IsHaveBaby || mosyu.ManId == priest.ManId)
                                 {
-                                    priest = FindTemple5143(isMale: false, mosyuId: mosyu.ManId);
+                                    priest = FindTempleSubstitute(isMale: false, mosyuId: mosyu.ManId);
                                 }
                                 if (priest != null)
                                 {
