@@ -746,7 +746,7 @@ public class Animal : MonoBehaviour
 
 	public void CancelDestination()
 	{
-		if (agent != null && agent.enabled && !isEscapeNavMesh5771()) {
+		if (agent != null && agent.enabled && !isNavMeshSkipped()) {
 			oldDistance = 0.0f;
 			agent.SetDestination(transform.position);
 		}
@@ -771,7 +771,7 @@ public class Animal : MonoBehaviour
 			return true;
 		}
 
-		if (agent != null && agent.enabled && !isEscapeNavMesh5771()) {
+		if (agent != null && agent.enabled && !isNavMeshSkipped()) {
 			agent.autoRepath = true;
 			// Date couples always walk without avoidance. Otherwise the current non-off setting is
 			// saved, or a saved one is restored after addMoveLoopCheck turned it off, and medium
@@ -896,7 +896,7 @@ public class Animal : MonoBehaviour
 	/// In entrance areas the agent is not driven at all: destinations are not set or cancelled, and
 	/// the random point is cleared to zero.
 	/// </summary>
-	private bool isEscapeNavMesh5771()
+	private bool isNavMeshSkipped()
 	{
 		if (data != null && AreaData.IsEntranceArea(data.NowArea)) {
 			return true;
@@ -907,7 +907,7 @@ public class Animal : MonoBehaviour
 
 	private void setRandomPoint()
 	{
-		if (isEscapeNavMesh5771()) {
+		if (isNavMeshSkipped()) {
 			data.SetNowPoint(Vector3.zero);
 			return;
 		}
@@ -1104,7 +1104,7 @@ public class Animal : MonoBehaviour
 	public void StopWalk()
 	{
 		if (currentState == State.Area) {
-			if (agent != null && agent.enabled && !isEscapeNavMesh5771()) {
+			if (agent != null && agent.enabled && !isNavMeshSkipped()) {
 				agent.isStopped = true;
 			}
 			CancelDestination();
