@@ -122,7 +122,7 @@ public class RankingData {
 	}
 
 	/// 失敗時のリトライ回数(5回)
-	static void initRetryCount4918rollback() {retry4918rollback = 5;}
+	static void initRetryCountRollback() {retryLeftRollback = 5;}
 	/// 回帰機能を有効化するか
 	static bool isEnableRollback {get {return true;}}
 	/// 回帰を要求する
@@ -131,7 +131,7 @@ public class RankingData {
 			// エラー画面表示で消去できるのでstaticで配列を用意する
 			if(listRollbacks == null) {
 				listRollbacks = new List<RankingData>();
-				initRetryCount4918rollback();
+				initRetryCountRollback();
 			}
 			begRollbackReq();
 		}
@@ -146,7 +146,7 @@ public class RankingData {
 	static void okRollbackCB() {
 		if(listRollbacks != null)
 			listRollbacks.RemoveAll((ok) => { return ok.isFinished && !ok.IsError; });
-		initRetryCount4918rollback();
+		initRetryCountRollback();
 	}
 	/// 回帰失敗(完了したエントリを消却し、リトライカウントが残っていれば再リクエストする)
 	static void ngRollbackCB() {
@@ -154,24 +154,24 @@ public class RankingData {
 			listRollbacks.RemoveAll((ok) => { return ok.isFinished; });
 		// Five retries after the first attempt give at most six sends; every success resets the
 		// count to 5.
-		if(retry4918rollback > 0) {
-			--retry4918rollback;
+		if(retryLeftRollback > 0) {
+			--retryLeftRollback;
 			begRollbackReq();
 		}
 	}
 	// エラー画面表示で消去できるのでstaticで配列を用意する
 	static List<RankingData> listRollbacks = null;
-	static int retry4918rollback = 0;
+	static int retryLeftRollback = 0;
 
 	/// 失敗時のリトライ回数(5回)
-	static void initRetryCount4918fixedPoint() {retry4918fixedPoint = 5;}
+	static void initRetryCountFixedPoint() {retryLeftFixedPoint = 5;}
 	/// 確定Point獲得を要求する
 	static public void FixedPointRequest() {
 		if(isEnableRollback) {
 			// リトライ用配列と回数を更新する
 			if(listFixedPoints == null) {
 				listFixedPoints = new System.Collections.Generic.List<RankingData>();
-				initRetryCount4918fixedPoint();
+				initRetryCountFixedPoint();
 			}
 			listFixedPoints.Add(new RankingData(
 				RankingData.rankMode.fixedPoint,
@@ -185,14 +185,14 @@ public class RankingData {
 	static void okFixedPointCB() {
 		if(listFixedPoints != null)
 			listFixedPoints.RemoveAll((ok) => { return ok.isFinished && !ok.IsError; });
-		initRetryCount4918fixedPoint();
+		initRetryCountFixedPoint();
 	}
 	/// 確定Point獲得失敗(完了したエントリを消却し、リトライカウントが残っていれば再リクエストする)
 	static void ngFixedPointCB() {
 		if(listFixedPoints != null)
 			listFixedPoints.RemoveAll((ok) => { return ok.isFinished; });
-		if(retry4918fixedPoint > 0) {
-			--retry4918fixedPoint;
+		if(retryLeftFixedPoint > 0) {
+			--retryLeftFixedPoint;
 			// This goes back through FixedPointRequest, which adds a new entry to the same list
 			// under the same retry counter.
 			FixedPointRequest();
@@ -200,7 +200,7 @@ public class RankingData {
 	}
 	// リトライ用配列とリトライ用カウンタ
 	static List<RankingData> listFixedPoints = null;
-	static int retry4918fixedPoint = 0;
+	static int retryLeftFixedPoint = 0;
 
 	/// <summary>
 	/// 現在開催中のイベントIDを取得
