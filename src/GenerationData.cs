@@ -602,10 +602,10 @@ public class KingData
 	//-------------------------
 	//-------------------------
 
-	void recoverKing3644(HumanData now, HumanData next)
+	void replaceKing(HumanData now, HumanData next)
 	{
 		if(now!=null) {
-			now.RecoverKing3644();
+			now.DemoteFromKing();
 		}
 
 		// next must not be null; both callers pass a living human.
@@ -631,7 +631,7 @@ public class KingData
 						if(p != null) {
 							HumanData brolife = p.LifeData;
 							if(brolife != null && brolife.IsLiving) {
-								recoverKing3644(now, brolife);
+								replaceKing(now, brolife);
 								return true;
 							}
 							
@@ -642,7 +642,7 @@ public class KingData
 									if(kp != null) {
 										HumanData kidlife = kp.LifeData;
 										if(kidlife != null && kidlife.IsLiving) {
-											recoverKing3644(now, kidlife);
+											replaceKing(now, kidlife);
 											return true;
 										}
 									}
@@ -657,7 +657,7 @@ public class KingData
 		return false;
 	}
 
-	public void RecoverKing3644()
+	public void ReplaceOrphanKing()
 	{
 		HumanData king = Data;
 		if(king!=null) {
@@ -681,7 +681,7 @@ public class KingData
 					HumanData human = animal.GetHuman;
 					if(human != null) {
 						if(human.IsHandTitle(JobTitle.Index.KingSuccessor)) {
-							recoverKing3644(king, human);
+							replaceKing(king, human);
 							return;
 						}
 					}

@@ -1250,7 +1250,7 @@ public partial class HumanData : AnimalData
 	//-----------------------------------
 	// 王様がいない時間を元に戻す
 	//-----------------------------------
-	public void RecoverKing3644() {
+	public void DemoteFromKing() {
 		changeFlag = true;
 		jobTitle = new JobTitle(global::JobTitle.Index.People);
 		Company = Group.People;
