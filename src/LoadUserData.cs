@@ -116,7 +116,7 @@ public class LoadUserData
 			WorldData.TelopMessages.EnableTelop();
 			WorldData.LoadCurrentAreaScene();
 			LinkAreaData.Setup();
-			WorldData.Rescue6653 (0);
+			WorldData.RecoverWeaponLvMaxAchievement (0);
 		}
 	}
 

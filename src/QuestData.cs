@@ -612,7 +612,7 @@ public class QuestData
 	}
 
 	/// <summary>
-	/// The achievement counters and the Rescue6653 call run for every player attempt, even when the
+	/// The achievement counters and the RecoverWeaponLvMaxAchievement call run for every player attempt, even when the
 	/// quest is then refused.
 	/// </summary>
 	private bool _Begin(HumanData man, uint qID, bool testOnly, AnimalData owner = null, MasterQuest.OwnerType shopMission = MasterQuest.OwnerType.Unknown)
@@ -625,7 +625,7 @@ public class QuestData
 			WorldData.Achievement.UpdateCount(AchievementData.Condition.Stamina, 1);
 			WorldData.Achievement.UpdateCount(AchievementData.Condition.Spirit, 1);
 			WorldData.Achievement.UpdateCount(AchievementData.Condition.All3S, 1);
-			WorldData.Rescue6653(qID);
+			WorldData.RecoverWeaponLvMaxAchievement(qID);
 		}
 		if(IsCompleted(qID, true)){
 			return false;

@@ -935,7 +935,7 @@ public static partial class WorldData
 	/// Marks the WeaponLv_Max achievement when the player holds quest 40002 (the default when qid
 	/// is 0) and any weapon is at max level. Other quest ids do nothing.
 	/// </summary>
-	public static void Rescue6653(uint qid)
+	public static void RecoverWeaponLvMaxAchievement(uint qid)
 	{
 		HumanData playerData = WorldData.PlayerData;
 		if (playerData != null)
