@@ -10,7 +10,7 @@ public partial class HumanData : AnimalData
 
 		// Abandoning comes first so a broken team is left before any attempt to join or create a
 		// party below.
-		if (IsRescue5556())
+		if (IsDungeonTeamBroken())
 		{
 			ResetAction();
 
@@ -120,7 +120,7 @@ public partial class HumanData : AnimalData
 	/// left the wanted dungeon area, a follower whose leader's TogetherDungeon differs from the
 	/// current area, or either case where the live party has drifted from the recorded team.
 	/// </summary>
-	public bool IsRescue5556()
+	public bool IsDungeonTeamBroken()
 	{
 		if (dungeonMember != null && dungeonMember.Count > 0)
 		{
@@ -168,7 +168,7 @@ public partial class HumanData : AnimalData
 
 		if (WorldData.SaveData.Today.IsMidNight ||
 			ActionData.TestPreference(this, false) ||
-			IsRescue5556() ||
+			IsDungeonTeamBroken() ||
 			days >= 3
 			)
 		{

@@ -103,7 +103,7 @@ public class PartyManager
 				{
 					// A human already in a party moves only when the inviter is the player or the
 					// rescue check passes. Otherwise the add fails.
-					if (leader.IsPlayer == true || add.GetHuman.IsRescue5556() == true)
+					if (leader.IsPlayer == true || add.GetHuman.IsDungeonTeamBroken() == true)
 					{
 						pd.Exit(add.AnimalId); pd = null;
 					}
