@@ -962,7 +962,7 @@ public class UserArenaData
 				costumeId = pc.CurrentCostumeItemId;
 				if( costumeId == 0 ) {
 					// 商品5054専用の、戦闘用衣装情報を得るために必要
-					costumeId = wrapCostume5054(pc.CostumeData.DefaultCostumeId((AnimalData)pc));
+					costumeId = findCostumeItemId(pc.CostumeData.DefaultCostumeId((AnimalData)pc));
 				}
 				age = pc.Age;
 				sex = pc.Sex;
@@ -993,7 +993,7 @@ public class UserArenaData
 				costumeId = slot.CostumeItemId;
 				if( costumeId == 0 ) {
 					// 商品5054専用の、戦闘用衣装情報を得るために必要
-					costumeId = wrapCostume5054(slot.Costume.DefaultCostumeId(slot));
+					costumeId = findCostumeItemId(slot.Costume.DefaultCostumeId(slot));
 				}
 				age = slot.Prof.Age;
 				sex = slot.Prof.Sex;
@@ -1226,7 +1226,7 @@ public class UserArenaData
 		/// <summary>
 		/// 実際に使用する衣装IDに変換する
 		/// </summary>
-		private uint wrapCostume5054(uint cosId)
+		private uint findCostumeItemId(uint cosId)
 		{
 			if (cosId != 0) {
 				int idx = Master.Item.FindIndex(delegate(MasterItem cur) {
