@@ -299,7 +299,7 @@ public class CompanyData
 	/// The flag keeps weapons and skills but withholds items and money; zero ids and non-positive
 	/// amounts are skipped. The result is always false.
 	/// </summary>
-	public bool Distribution(HumanData man, MasterDistribution.CategoryIDs cid, bool rescue7652 = false)
+	public bool Distribution(HumanData man, MasterDistribution.CategoryIDs cid, bool withoutItemsAndMoney = false)
 	{
 		if (null != man) {
 			List<MasterDistribution> list = Master.GetDistributionRecords((uint)cid);
@@ -322,12 +322,12 @@ public class CompanyData
 						case ArticleType.Item:
 							// Items and money are paid at once, while weapons and skills are
 							// batched and added after the loop.
-							if (!rescue7652 && dist.ArticleId != 0 && dist.Num > 0) {
+							if (!withoutItemsAndMoney && dist.ArticleId != 0 && dist.Num > 0) {
 								man.AddItem(dist.ArticleId, (int)dist.Num, false);
 							} 
 							break;
 						case ArticleType.Money:
-							if (!rescue7652 && dist.Num > 0) {
+							if (!withoutItemsAndMoney && dist.Num > 0) {
 								man.AddMoney(dist.Num);
 							} 
 							break;
