@@ -93,7 +93,7 @@ public class TournamentPanel : AbstractPanel {
 	/// When the current slot is empty but the match has a winner who is not the opponent, the
 	/// winner is shown in that slot.
 	/// </summary>
-	private HumanData rescue4031( HumanData cur, HumanData you, HumanData win ){
+	private HumanData fillEmptySlotWithWinner( HumanData cur, HumanData you, HumanData win ){
 		if( cur == null && win != null && you != null && you.ManId != win.ManId ){
 			return win;
 		}else{
@@ -108,7 +108,7 @@ public class TournamentPanel : AbstractPanel {
 			TournamentCell tc = cell.GetComponent<TournamentCell>();
 			
 			if( tc != null ){
-				data = rescue4031( data, you, win );
+				data = fillEmptySlotWithWinner( data, you, win );
 				tc.Initialize( this, data );
 			}
 		}
@@ -117,7 +117,7 @@ public class TournamentPanel : AbstractPanel {
 	private void initLine( string name, MatchInfo info ){
 		Transform line = lines.transform.Find( name );
 		if( line != null && info.Win != null ){
-			HumanData ra_l = rescue4031( info.Left, info.Right, info.Win );
+			HumanData ra_l = fillEmptySlotWithWinner( info.Left, info.Right, info.Win );
 			// A reference compare decides which side won, after filling an empty left slot as
 			// above.
 			bool isLeft = object.ReferenceEquals( info.Win, ra_l );
