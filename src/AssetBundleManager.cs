@@ -68,8 +68,8 @@ public partial class AssetBundleManager : MonoBehaviour {
   private bool downloadingManifest = false;
   private List<downloadingData> downloadingList = new List<downloadingData>();
   private bool isQuit = false;
-  private const string key6049 = "unity5.6.1p1";
-  private const string clr6049 = "clear";
+  private const string cacheCleanedKey = "unity5.6.1p1";
+  private const string cacheCleanedValue = "clear";
   #endregion
   // 変数
   //===============================================================
@@ -390,14 +390,14 @@ public partial class AssetBundleManager : MonoBehaviour {
   private void cleanCacheUnity55to56() {
     // An empty value means the one-time wipe has not run on this device yet. It runs at the start
     // of each download until the key is stored.
-    string checker = PlayerPrefs.GetString(key6049);
+    string checker = PlayerPrefs.GetString(cacheCleanedKey);
     if(string.IsNullOrEmpty(checker)) {
       // Unityのバージョンを上げたら1回クリアするようにしておく
       assetCaches = null;
 
       Caching.CleanCache();
       // Saved at once so that a crash does not make the next launch wipe the cache a second time.
-      PlayerPrefs.SetString(key6049, clr6049);
+      PlayerPrefs.SetString(cacheCleanedKey, cacheCleanedValue);
       PlayerPrefs.Save();
       
       if(manifestBundle != null) {
