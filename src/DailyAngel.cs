@@ -1817,7 +1817,7 @@ public class DailyAngel : MonoBehaviour {
             WorldData.SaveData.ResetBoost(false, true);
         }
 
-        WorldData.RecoverRoyal4134();
+        WorldData.RecoverRoyalAchievement();
         // 古いローカルマッチを削除
         WorldData.ClearLocalMatchOld();
     }

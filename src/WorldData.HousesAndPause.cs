@@ -466,7 +466,7 @@ public static partial class WorldData
 	public static bool IsPauseShop{get{return ((pauseMode & PauseMode.Shop) != 0);}}
 	public static bool IsMenu{get{return ((pauseMode & PauseMode.Menu) != 0);}}
 	public static bool IsBattlePause{get{return ((pauseMode & PauseMode.WaitBattle) != 0);}}
-	public static bool IsBattle5765{get{return ((pauseMode & (PauseMode.Battle | PauseMode.WaitBattle)) != 0);}}
+	public static bool IsPausedForBattle{get{return ((pauseMode & (PauseMode.Battle | PauseMode.WaitBattle)) != 0);}}
 	public static bool IsEventPause{get{return ((pauseMode & PauseMode.Event) != 0);}}
 	public static bool IsAlert{get{return ((pauseMode & PauseMode.Alert) != 0);}}
 	public static bool IsBackground{get{return ((pauseMode & PauseMode.Background) != 0);}}

@@ -129,7 +129,7 @@ public static partial class WorldData
 	/// Decides which record wins when two loaded records share an AnimalId: true keeps the one
 	/// already in DictAnimals (old), false replaces it with the incoming one (add).
 	/// </summary>
-	private static bool checkConflictAnimals3789(AnimalData old, AnimalData add)
+	private static bool keepOldAnimal(AnimalData old, AnimalData add)
 	{
 		// When tribes differ, a Human always wins over a non-Human on either side; two different
 		// non-Human tribes fall through and keep the old record.
@@ -311,10 +311,10 @@ public static partial class WorldData
 					AnimalData animalData2 = WorldData.FindAnimal(animalId);
 					if (animalData2 != null)
 					{
-						// Duplicate ids across files are resolved by checkConflictAnimals3789;
+						// Duplicate ids across files are resolved by keepOldAnimal;
 						// when it keeps the old record the incoming one is dropped and, because of
 						// continue, not counted in num.
-						if (WorldData.checkConflictAnimals3789(animalData2, animalData))
+						if (WorldData.keepOldAnimal(animalData2, animalData))
 						{
 							continue;
 						}
@@ -838,7 +838,7 @@ public static partial class WorldData
 									}
 									if (getHuman.IsPlayer)
 									{
-										WorldData.recoverPeopleAchievement3828(getHuman);
+										WorldData.recoverTravelerToPeople(getHuman);
 									}
 									getHuman.RecoverMarriage3658();
 									getHuman.RecoverOldStriker3742();
@@ -854,8 +854,8 @@ public static partial class WorldData
 										}
 									}
 									WorldData.recoverRoyalOutside(getHuman);
-									WorldData.recoverFiance4055(getHuman);
-									WorldData.recoverStriker4135(getHuman);
+									WorldData.recoverEngagement(getHuman);
+									WorldData.recoverStrikerLeaderJob(getHuman);
 								}
 							}
 							else if (animalData2.IsImu)
@@ -911,10 +911,10 @@ public static partial class WorldData
 				WorldData.DungeonPartys.Rescue5584();
 				if (WorldData.PlayerData != null)
 				{
-					WorldData.RecoverRoyal4134();
+					WorldData.RecoverRoyalAchievement();
 					WorldData.leaveEndedEventDungeon(WorldData.PlayerData);
-					WorldData.rescue6609(WorldData.PlayerData);
-					WorldData.rescue6585();
+					WorldData.recoverBuyMansionAchievement(WorldData.PlayerData);
+					WorldData.update3SAchievementCounts();
 					HumanData playerData = WorldData.PlayerData;
 					if (playerData != null)
 					{
@@ -973,7 +973,7 @@ public static partial class WorldData
 		}
 	}
 
-	private static void rescue6585()
+	private static void update3SAchievementCounts()
 	{
 		WorldData.Achievement.UpdateCount(AchievementData.Condition.Speed, 1);
 		WorldData.Achievement.UpdateCount(AchievementData.Condition.Stamina, 1);
@@ -981,7 +981,7 @@ public static partial class WorldData
 		WorldData.Achievement.UpdateCount(AchievementData.Condition.All3S, 1);
 	}
 
-	private static void rescue6609(HumanData pc)
+	private static void recoverBuyMansionAchievement(HumanData pc)
 	{
 		if (pc != null && AreaNameExt.IsEnable(pc.HomeArea) && AreaData.GetHomeKeyword(pc.HomeArea) == AreaData.HomeCategory.Residence)
 		{
@@ -1048,7 +1048,7 @@ public static partial class WorldData
 		}
 	}
 
-	public static void RecoverRoyal4134()
+	public static void RecoverRoyalAchievement()
 	{
 		HumanData playerData = WorldData.PlayerData;
 		if (playerData != null)
@@ -1064,12 +1064,12 @@ public static partial class WorldData
 		}
 	}
 
-	private static void recoverFarm4145(HumanData hd)
+	private static void recoverOwnFarm(HumanData hd)
 	{
 		WorldData.FarmDatas.HaveOwn(hd, hd.IsSingle);
 	}
 
-	private static void recoverStriker4135(HumanData hd)
+	private static void recoverStrikerLeaderJob(HumanData hd)
 	{
 		if (hd.IsAdult)
 		{
@@ -1092,7 +1092,7 @@ public static partial class WorldData
 	/// human's fiance is cleared. If both point at each other, the wedding is cancelled unless a
 	/// matching entry is still in the future.
 	/// </summary>
-	private static void recoverFiance4055(HumanData hd)
+	private static void recoverEngagement(HumanData hd)
 	{
 		if (hd.IsAdult)
 		{
@@ -1176,7 +1176,7 @@ public static partial class WorldData
 		}
 	}
 
-	private static void recoverPeopleAchievement3828(HumanData hd)
+	private static void recoverTravelerToPeople(HumanData hd)
 	{
 		if (WorldData.Achievement.IsCompleted(AchievementData.Kind.People))
 		{
