@@ -400,8 +400,8 @@ public partial class HumanData : AnimalData
                         }
                     }
 
-                    bool g55 = isGrandsonRoyal5590(prince);
-                    if (g55 || (husband != null && husband.isGrandsonRoyal5590(prince)))
+                    bool g55 = isChildOfPrinceElderBrother(prince);
+                    if (g55 || (husband != null && husband.isChildOfPrinceElderBrother(prince)))
                     {
                         CurrentJob = JobTitle.Index.People;
                         return (true);
@@ -415,7 +415,7 @@ public partial class HumanData : AnimalData
     /// <summary>
     /// 初代王族の子孫かどうか.
     /// </summary>
-    protected bool isGrandsonRoyal5590(HumanData prince)
+    protected bool isChildOfPrinceElderBrother(HumanData prince)
     {
         if (prince != null)
         {
@@ -699,7 +699,7 @@ public partial class HumanData : AnimalData
 	/// <summary>
 	/// 妊娠生存期間を回復させる.
 	/// </summary>
-	public void RecoverPregnant3619()
+	public void RecoverPregnantFlag()
 	{
 		if( IsMarriaged != false ) {
 			uint lastChild = Familys.GetLastChildID;	// 最後の子供のID.

@@ -228,7 +228,7 @@ public partial class HumanData : AnimalData
 	/// Rebuilds the check copy from the plain value, so a save where the two disagree stops
 	/// tripping the mismatch test in Money.
 	/// </summary>
-	public void RescueOldSave6018()
+	public void RebuildXorMoney()
 	{
 		this.xorMoney = this.money ^ keyMoney;
 	}
@@ -442,7 +442,7 @@ public partial class HumanData : AnimalData
 						if (mid != 0 && prince.ManId == mid)
 							return true;
 					}
-					if (isGrandsonRoyal5590(prince))
+					if (isChildOfPrinceElderBrother(prince))
 						return true;
 				}
 				if (husband != null)

@@ -1201,7 +1201,7 @@ public partial class HumanData : AnimalData {
                                         // Someone still a commoner may regain royal status or lose
                                         // a stale successor title.
                                         if(this.Company == HumanData.Group.People) {
-                                            this.RecoverRoyal4595();
+                                            this.RecoverCommonerRoyalStatus();
                                         }
                                         WorldData.Companys.DistributionByNewJob(this, false, false, true);
                                         WorldData.CleanInchikiList();
@@ -1212,7 +1212,7 @@ public partial class HumanData : AnimalData {
 	/// <summary>
 	/// KingData is read without a null check when the successor title must be compared.
 	/// </summary>
-	public void RecoverRoyal4595() {
+	public void RecoverCommonerRoyalStatus() {
                                         if(this.Company == HumanData.Group.People) {
                                             if(this.recoverRoyal() == true) {
                                                 this.Company = HumanData.Group.Royal;

@@ -234,7 +234,7 @@ public partial class HumanData : AnimalData {
     // 装飾品 - 装備可能か否か
     public bool IsCanEquipAccessory(uint itemId, bool checkHave = true) { return IsUseItem(itemId, checkHave); }
     public CostumeData CostumeData { get { return costumeData; } }
-    public void RescueCostumeLimit4474() {
+    public void RecoverMissingCostumeLimit() {
         // A costume that is worn with no end date at all gets a default end date. TestOutLicence
         // and the recovery step then decide whether it may stay on.
         if (null == endLicenceCostume && null != costumeData && 0 != costumeData.Current) {

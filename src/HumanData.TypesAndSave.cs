@@ -356,7 +356,7 @@ public partial class HumanData : AnimalData
 																								ScheduleSystem.EventLabel.StrikersLeague1,
 																								ScheduleSystem.EventLabel.Festival1 };
 
-	public void RecoverMarriage3658()
+	public void RecoverSpouseFriendRank()
 	{
 		if (IsAdult)
 		{
@@ -485,7 +485,7 @@ public partial class HumanData : AnimalData
 		}
 	}
 
-	public void RecoverOldStriker3742()
+	public void RecoverWarriorTitle()
 	{
 		// The Warrior title is granted only to a living adult non-traveler who lacks it. Each
 		// branch returns or ends after one grant, so the title is never set twice.
@@ -824,7 +824,7 @@ public partial class HumanData : AnimalData
 		return setActionData(ActionData.ActionCode.Interior, this, AreaName.unknown);
 	}
 
-	public void EquipMarkPC5697()
+	public void MarkEquippedAsGiven()
 	{
 		if (IsEquipCostume)		IsGaveCostume	= true;
 		if (IsEquipGlass)		IsGaveGlass		= true;

@@ -295,7 +295,7 @@ public static partial class WorldData
 				}
 				else
 				{
-					// RescueOldSave6018 runs only for records from the older serialized format.
+					// RebuildXorMoney runs only for records from the older serialized format.
 					if (!streamFormat)
 					{
 						if (animalData.IsHuman)
@@ -303,7 +303,7 @@ public static partial class WorldData
 							HumanData getHuman = animalData.GetHuman;
 							if (getHuman != null)
 							{
-								getHuman.RescueOldSave6018();
+								getHuman.RebuildXorMoney();
 							}
 						}
 					}
@@ -739,7 +739,7 @@ public static partial class WorldData
 				List<HumanData> allStudents = WorldData.Companys.School.AllStudents;
 				WorldData.SaveData.KingData.RecoverPrince();
 				// Read once before the loop; only saves older than that version get
-				// EquipMarkPC5697 for non-player humans.
+				// MarkEquippedAsGiven for non-player humans.
 				bool versionBefore201610070 = WorldData.saveVersionId.IsVersionBefore201610070;
 				using (Dictionary<uint, AnimalData>.ValueCollection.Enumerator enumerator2 = WorldData.DictAnimals.Values.GetEnumerator())
 				{
@@ -755,11 +755,11 @@ public static partial class WorldData
 								{
 									if (versionBefore201610070 && !getHuman.IsPlayer && !getHuman.IsMigrantFlag)
 									{
-										getHuman.EquipMarkPC5697();
+										getHuman.MarkEquippedAsGiven();
 									}
 									if (!getHuman.IsPlayer)
 									{
-										getHuman.RescueCostumeLimit4474();
+										getHuman.RecoverMissingCostumeLimit();
 									}
 									if (getHuman.IsLiving)
 									{
@@ -828,7 +828,7 @@ public static partial class WorldData
 											}
 											if (getHuman.Company == HumanData.Group.People)
 											{
-												getHuman.RecoverRoyal4595();
+												getHuman.RecoverCommonerRoyalStatus();
 											}
 										}
 									}
@@ -840,8 +840,8 @@ public static partial class WorldData
 									{
 										WorldData.recoverTravelerToPeople(getHuman);
 									}
-									getHuman.RecoverMarriage3658();
-									getHuman.RecoverOldStriker3742();
+									getHuman.RecoverSpouseFriendRank();
+									getHuman.RecoverWarriorTitle();
 									if (getHuman.IsFemale)
 									{
 										if (getHuman.IsPregnancy)
@@ -850,7 +850,7 @@ public static partial class WorldData
 										}
 										else if (getHuman.IsAdult)
 										{
-											getHuman.RecoverPregnant3619();
+											getHuman.RecoverPregnantFlag();
 										}
 									}
 									WorldData.recoverRoyalOutside(getHuman);
