@@ -165,7 +165,7 @@ public class FamilyData
         get { return (AreaName)homeArea; }
     }
     // 指定した子供を削除し、後ろの子供を繰り上げる
-    public bool RecoverBaby4150(uint del)
+    public bool RemoveChildAndShift(uint del)
     {
         bool ret = false;
         if (dicPersons != null)
@@ -457,7 +457,7 @@ public class FamilyData
     }
     
     // 子供削除
-    public bool RecoverData3599()
+    public bool RemoveMissingBabies()
     {
         bool ret = false;
         if (dicPersons != null)

@@ -797,7 +797,7 @@ public static partial class WorldData
 																	// is rebuilt into this parent's family.
 																	if (profileData.LifeData == null)
 																	{
-																		getHuman.Familys.RecoverBaby4150(num);
+																		getHuman.Familys.RemoveChildAndShift(num);
 																	}
 																}
 															}
@@ -846,7 +846,7 @@ public static partial class WorldData
 									{
 										if (getHuman.IsPregnancy)
 										{
-											getHuman.Familys.RecoverData3599();
+											getHuman.Familys.RemoveMissingBabies();
 										}
 										else if (getHuman.IsAdult)
 										{
