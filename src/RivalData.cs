@@ -318,7 +318,7 @@ public class RivalData
 
 			foreach ( ManID mid in this.listWorkRivals ) {
 				// Only rivals whose IsView is false are boosted. Entries whose person no longer
-				// resolves are skipped here, and Rescue5067 removes them.
+				// resolves are skipped here, and RemoveMissingRivals removes them.
 				if ( mid.Data != null && mid.Data.IsView == false ) {
 					int hp = this.getHoseiJobPoint(mid.Data.JobPointLocal, pc.JobPointLocal);
 					if ( hp > 0 ) {						
@@ -365,7 +365,7 @@ public class RivalData
 	}
 
 	//==================================================
-	public void Rescue5067()
+	public void RemoveMissingRivals()
 	{
 		if ( this.listFightRivals != null && this.listFightRivals.Count > 0 ) {
 			this.listFightRivals.RemoveAll( f => f.Data == null );

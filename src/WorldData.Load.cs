@@ -902,7 +902,7 @@ public static partial class WorldData
 				{
 					WorldData.Companys.School.Recover4202(list);
 				}
-				WorldData.Companys.Rivals.Rescue5067();
+				WorldData.Companys.Rivals.RemoveMissingRivals();
 				// Caches are dropped after the repairs so later lookups see the repaired records.
 				WorldData.cachePlayer = null;
 				WorldData.cacheHuman = null;
