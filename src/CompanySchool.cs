@@ -988,7 +988,7 @@ public class CompanySchool {
     /// <summary>
     /// データを再生成して、高校生が０のとき
     /// </summary>
-    public void Recover4202(List<HumanData> recov) {
+    public void RecoverMissingStudents(List<HumanData> recov) {
         // Setting thirdGrader to null forces RecoverStudents to rebuild. The recov argument is not
         // read.
         thirdGrader = null;

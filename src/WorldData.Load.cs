@@ -771,7 +771,7 @@ public static partial class WorldData
 										{
 											// Living students missing from the school roster are
 											// collected and re-enrolled after the loop by
-											// Recover4202.
+											// RecoverMissingStudents.
 											if (allStudents.FindIndex((HumanData s) => s.ManId == getHuman.ManId) < 0)
 											{
 												list.Add(getHuman);
@@ -900,7 +900,7 @@ public static partial class WorldData
 				HouseLeader.Cleanup();
 				if (list.Count > 0)
 				{
-					WorldData.Companys.School.Recover4202(list);
+					WorldData.Companys.School.RecoverMissingStudents(list);
 				}
 				WorldData.Companys.Rivals.RemoveMissingRivals();
 				// Caches are dropped after the repairs so later lookups see the repaired records.
