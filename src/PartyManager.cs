@@ -37,7 +37,7 @@ public class PartyManager
 		return listPartys.FindAll(pd => pd.PartyResult == PartyData.Result.Ready && (pd.Data.AreaName).IsEqual(area));
 	}
 
-	public void Rescue5584()
+	public void ExitStrayReadyMembers()
 	{
 		// Characters in a ready party whose current area no longer matches the party's dungeon are
 		// made to exit.

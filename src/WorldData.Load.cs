@@ -908,7 +908,7 @@ public static partial class WorldData
 				WorldData.cacheHuman = null;
 				WorldData.Companys.CleanupListHuman();
 				WorldData.dietFamilyList();
-				WorldData.DungeonPartys.Rescue5584();
+				WorldData.DungeonPartys.ExitStrayReadyMembers();
 				if (WorldData.PlayerData != null)
 				{
 					WorldData.RecoverRoyalAchievement();
