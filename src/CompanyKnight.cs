@@ -1038,7 +1038,7 @@ public class CompanyKnight
 		return result;
 	}
 
-	private List<ManID> guardStriker2513()
+	private List<ManID> pickNextKnights()
 	{
 		List<ManID> list = new List<ManID>();
 		List<ManID> nextList = new List<ManID>(this.GetNextList());
@@ -1069,7 +1069,7 @@ public class CompanyKnight
 		// The old list is kept so that leavers, newcomers and the previous leader can be found
 		// after the swap.
 		List<ManID> list = this.listKnightsId;
-		this.listKnightsId = this.guardStriker2513();
+		this.listKnightsId = this.pickNextKnights();
 		HumanData leader = this.Leader;
 		AreaName knightLeaderHomes = AreaData.KnightLeaderHomes;
 		if (leader != null)
@@ -1667,7 +1667,7 @@ public class CompanyKnight
 		return result;
 	}
 
-	public void RecoverRedmine4013()
+	public void RemoveDuplicateKnights()
 	{
 		if (this.listKnightsId != null && this.listKnightsId.Count > 0)
 		{

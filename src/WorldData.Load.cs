@@ -891,7 +891,7 @@ public static partial class WorldData
 				// These repairs run after every human is fixed, since they depend on the corrected
 				// royal, knight and student data.
 				WorldData.SaveData.KingData.ReplaceOrphanKing();
-				WorldData.Companys.Knights.RecoverRedmine4013();
+				WorldData.Companys.Knights.RemoveDuplicateKnights();
 				DragonData dragonData = WorldData.SaveData.DragonData;
 				if (dragonData != null && dragonData.IsEnemyPvP)
 				{
