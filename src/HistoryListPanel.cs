@@ -6,8 +6,8 @@ public class HistoryListPanel : AbstractListPanel
 	protected virtual string titleText => SystemTextExt.GetText(SystemText.TitleHistoryList);
 
 	/// <summary>
-	/// Reverse works in place, so the list from WorldData.History is itself reordered, newest
-	/// first, and a second call flips it back.
+	/// WorldData.History builds a new list on each read, so Reverse gives newest first and leaves
+	/// the history itself in its own order.
 	/// </summary>
 	protected virtual List<HistoryData.HistoryInfo> getHistoryList()
 	{
