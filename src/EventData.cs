@@ -1413,6 +1413,19 @@ public partial class EventData : MonoBehaviour
     }
 
     /// <summary>
+    /// The camera the script's Camera index names: the index plus the area's offset, found on
+    /// first use.
+    /// </summary>
+    int cameraNo(Dictionary<Keys, string> json)
+    {
+        if (cameraType < 0)
+        {
+            cameraType = AreaData.GetEventCameraType(CurrentArea);
+        }
+        return int.Parse(json[Keys.Camera]) + cameraType;
+    }
+
+    /// <summary>
     /// Picks a camera: the script's index plus an area offset found on first use. Example: Camera
     /// "1" with offset 2 turns on Cameras[3]. An index out of range changes nothing and returns
     /// false.
@@ -1421,12 +1434,7 @@ public partial class EventData : MonoBehaviour
     {
         if (json.ContainsKey(Keys.Camera))
         {
-            int no = int.Parse(json[Keys.Camera]);
-            if (cameraType < 0)
-            {
-                cameraType = AreaData.GetEventCameraType(CurrentArea);
-            }
-            no += cameraType;
+            int no = cameraNo(json);
             if (no >= 0 && no < Cameras.Length)
             {
                 for (int i = 0; i < Cameras.Length; i++)
@@ -3307,12 +3315,7 @@ public partial class EventData : MonoBehaviour
                     Vector3 MoveValue = getGoalPosition(json);
                     // CameraMove needs a Camera key and throws without one. A Time of 0 snaps the
                     // move and reads the next block in the same frame.
-                    int EndCameraNo = int.Parse (json[Keys.Camera]);
-                    if (cameraType < 0)
-                    {
-                        cameraType = AreaData.GetEventCameraType(CurrentArea);
-                    }
-                    EndCameraNo += cameraType;
+                    int EndCameraNo = cameraNo(json);
 
                     ExEvent.SetEndCameraPosiiton(EndCameraNo, MoveValue);
                     ExEvent.SetCameraMoveTime(getTimeVal(json));
