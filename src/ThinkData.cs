@@ -1625,6 +1625,7 @@ public class ThinkData
 					switch(i)
 					{
 					case keyAll:
+						CurrentHuman = man.Me;
 						return true;
 					case keyDD:
 						{
