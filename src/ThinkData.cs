@@ -2091,7 +2091,7 @@ public class ThinkData
 
 			if(AreaNameExt.IsEnable(val))
 			{
-				if(areaKey.Equals(val.ToString()))
+				if(AreaNameExt.IsEqual(mobKey.NowArea, val))
 				{
 					return ! notFlag;
 				}
