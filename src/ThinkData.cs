@@ -2590,12 +2590,12 @@ public class ThinkData
 		
 		public bool isHaveBaby(HumanData man)
 		{
-			return man.IsCriticalCondition;
+			return man.IsHaveBaby;
 		}
 		
 		public bool isKitoku(HumanData man)
 		{
-			return man.IsHaveBaby;
+			return man.IsCriticalCondition;
 		}
 
 		public keyConditionH(string val, bool notFlag = false) : base(val, notFlag)
