@@ -642,9 +642,8 @@ public class QuestData
 		}
 		MasterQuest mq = findQuest(qID);
 		if(mq != null && begin(man, mq, testOnly, owner, shopMission)){
-			// listCurrent is non-null here because begin creates it, except when testOnly is set,
-			// when Find reads a possibly null list.
-			QuestData.Current cur = listCurrent.Find((QuestData.Current c) => {
+			// listCurrent is still null when testOnly is set on a set that has never held a quest.
+			QuestData.Current cur = (listCurrent == null)?null:listCurrent.Find((QuestData.Current c) => {
 				return c.QuestID == qID;
 			});
 			if(cur != null){

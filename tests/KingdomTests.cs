@@ -38,6 +38,9 @@ public class KingdomTests
 	{
 		HumanData pc = startedWorld();
 		pc.Money = 50;
+		Assert.Null(pc.ListCurrentQuest);
+		Assert.True(pc.QuestData.Begin(pc, Mission, true));	// only asked whether it can be taken: it can, and is not taken
+		Assert.Null(pc.ListCurrentQuest);
 		Assert.True(pc.BeginQuest(Mission, null));
 		Assert.False(pc.BeginQuest(Mission, null));	// taken once
 		QuestData.Current quest = pc.ListCurrentQuest.Find(q => q.QuestID == Mission);
