@@ -196,8 +196,8 @@ public class QuestData
 	}
 
 	/// <summary>
-	/// master must not be null despite the check above, since its current list is cleared last. The
-	/// completed list is copied into a new list, and current quests start empty.
+	/// The completed list is copied into a new list, and current quests start empty; master is
+	/// left as it is and may be null.
 	/// </summary>
 	public void Dup(QuestData master)
 	{
@@ -206,7 +206,6 @@ public class QuestData
 		if(master != null && master.listCompleted != null){
 			listCompleted = new List<QuestData.Finished>(master.listCompleted);
 		}
-		master.listCurrent = null;
 	}
 
 	/// <summary>

@@ -43,6 +43,9 @@ public class KingdomTests
 		Assert.Null(pc.ListCurrentQuest);
 		Assert.True(pc.BeginQuest(Mission, null));
 		Assert.False(pc.BeginQuest(Mission, null));	// taken once
+		new QuestData().Dup(pc.QuestData);	// a copy of his missions leaves his own as they are
+		Assert.Contains(pc.ListCurrentQuest, q => q.QuestID == Mission);
+		new QuestData().Dup(null);
 		QuestData.Current quest = pc.ListCurrentQuest.Find(q => q.QuestID == Mission);
 		var info = new MissionUtility.MissionUtilityInfo(quest, quest.GetMaster, pc);
 
