@@ -423,7 +423,7 @@ public class QuestData
 
 	/// <summary>
 	/// Needs are checked without talk. Rewards are given, needs consumed and completion recorded
-	/// before the quest is removed from current.
+	/// before the quest is removed from current; when that fails the quest stays current.
 	/// </summary>
 	public string Complete(HumanData man, uint qID)
 	{
@@ -445,6 +445,9 @@ public class QuestData
 						QuestData.QuestArg arg = new QuestData.QuestArg(needs, null);
 						if(testQuestArg(arg, man, false)){
 							string msg = finished(man, qID, mq);
+							if(msg == null){
+								return null;
+							}
 							listCurrent.RemoveAll((QuestData.Current r) => {
 								return r.QuestID == qID;
 							});
@@ -568,9 +571,9 @@ public class QuestData
 	private string finished(HumanData man, uint qID, MasterQuest qData)
 	{
 		if(qData != null){
-			List<MasterQuest.QuestPacket> rewards = qData.ListRewards;
+			List<MasterQuest.QuestPacket> rewards = (qData.ListRewards == null)?new List<MasterQuest.QuestPacket>():qData.ListRewards;
 			if(rewards != null){
-				QuestData.QuestArg arg = new QuestData.QuestArg(qData.ListRewards, qData.Message);
+				QuestData.QuestArg arg = new QuestData.QuestArg(rewards, qData.Message);
 				// Rewards and consumption must succeed before the completion is recorded. The
 				// earlier Finished entry for the same id is replaced, so only the latest
 				// completion time is kept.

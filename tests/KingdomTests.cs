@@ -74,6 +74,24 @@ public class KingdomTests
 		Assert.Contains(pc.FullName + " funded the well.", today.Messages);
 	}
 
+	// The citizenship mission (205, the People achievement its reward) reported while villagers fill every house: the
+	// reward cannot be given, so nothing is paid and the mission stays taken for a later report.
+	[Fact]
+	public void CitizenshipReportedWithNoFreeHouseStaysTaken()
+	{
+		HumanData pc = startedWorld();
+		int villagers = 0;
+		while (WorldData.CreateAdult("V" + villagers, "Cole", ProfileData.SexCode.Male) != null)
+			villagers++;
+		Assert.True(pc.BeginQuest(205, null));
+		pc.Money = 500;
+		Assert.Null(pc.ExecCompleteQuest(205));
+		Assert.True(pc.IsTraveler);
+		Assert.Equal(500, pc.Money);
+		Assert.False(pc.IsCompletedQuest(205));
+		Assert.Contains(pc.ListCurrentQuest, q => q.QuestID == 205);
+	}
+
 	// ---- J14 compete ---------------------------------------------------------------------------------------------
 
 	// The council (ParliamentaryPanel: PolicySelectPanel's proposal, the vote panel's For/Against; the Assembly event
