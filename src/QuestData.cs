@@ -196,8 +196,8 @@ public class QuestData
 	}
 
 	/// <summary>
-	/// master must not be null despite the check above, since its current list is cleared last. The
-	/// completed list is copied into a new list, and current quests start empty.
+	/// The completed list is copied into a new list, and current quests start empty; master is
+	/// left as it is and may be null.
 	/// </summary>
 	public void Dup(QuestData master)
 	{
@@ -206,7 +206,6 @@ public class QuestData
 		if(master != null && master.listCompleted != null){
 			listCompleted = new List<QuestData.Finished>(master.listCompleted);
 		}
-		master.listCurrent = null;
 	}
 
 	/// <summary>
@@ -424,7 +423,7 @@ public class QuestData
 
 	/// <summary>
 	/// Needs are checked without talk. Rewards are given, needs consumed and completion recorded
-	/// before the quest is removed from current.
+	/// before the quest is removed from current; when that fails the quest stays current.
 	/// </summary>
 	public string Complete(HumanData man, uint qID)
 	{
@@ -446,6 +445,9 @@ public class QuestData
 						QuestData.QuestArg arg = new QuestData.QuestArg(needs, null);
 						if(testQuestArg(arg, man, false)){
 							string msg = finished(man, qID, mq);
+							if(msg == null){
+								return null;
+							}
 							listCurrent.RemoveAll((QuestData.Current r) => {
 								return r.QuestID == qID;
 							});
@@ -569,9 +571,9 @@ public class QuestData
 	private string finished(HumanData man, uint qID, MasterQuest qData)
 	{
 		if(qData != null){
-			List<MasterQuest.QuestPacket> rewards = qData.ListRewards;
+			List<MasterQuest.QuestPacket> rewards = (qData.ListRewards == null)?new List<MasterQuest.QuestPacket>():qData.ListRewards;
 			if(rewards != null){
-				QuestData.QuestArg arg = new QuestData.QuestArg(qData.ListRewards, qData.Message);
+				QuestData.QuestArg arg = new QuestData.QuestArg(rewards, qData.Message);
 				// Rewards and consumption must succeed before the completion is recorded. The
 				// earlier Finished entry for the same id is replaced, so only the latest
 				// completion time is kept.
@@ -642,9 +644,8 @@ public class QuestData
 		}
 		MasterQuest mq = findQuest(qID);
 		if(mq != null && begin(man, mq, testOnly, owner, shopMission)){
-			// listCurrent is non-null here because begin creates it, except when testOnly is set,
-			// when Find reads a possibly null list.
-			QuestData.Current cur = listCurrent.Find((QuestData.Current c) => {
+			// listCurrent is still null when testOnly is set on a set that has never held a quest.
+			QuestData.Current cur = (listCurrent == null)?null:listCurrent.Find((QuestData.Current c) => {
 				return c.QuestID == qID;
 			});
 			if(cur != null){

@@ -38,8 +38,14 @@ public class KingdomTests
 	{
 		HumanData pc = startedWorld();
 		pc.Money = 50;
+		Assert.Null(pc.ListCurrentQuest);
+		Assert.True(pc.QuestData.Begin(pc, Mission, true));	// only asked whether it can be taken: it can, and is not taken
+		Assert.Null(pc.ListCurrentQuest);
 		Assert.True(pc.BeginQuest(Mission, null));
 		Assert.False(pc.BeginQuest(Mission, null));	// taken once
+		new QuestData().Dup(pc.QuestData);	// a copy of his missions leaves his own as they are
+		Assert.Contains(pc.ListCurrentQuest, q => q.QuestID == Mission);
+		new QuestData().Dup(null);
 		QuestData.Current quest = pc.ListCurrentQuest.Find(q => q.QuestID == Mission);
 		var info = new MissionUtility.MissionUtilityInfo(quest, quest.GetMaster, pc);
 
@@ -66,6 +72,24 @@ public class KingdomTests
 		HistoryData.HistoryInfo today = WorldData.History.ListAll.Find(h => h.WhenValue == WorldData.SaveData.Today.Value);
 		Assert.NotNull(today);
 		Assert.Contains(pc.FullName + " funded the well.", today.Messages);
+	}
+
+	// The citizenship mission (205, the People achievement its reward) reported while villagers fill every house: the
+	// reward cannot be given, so nothing is paid and the mission stays taken for a later report.
+	[Fact]
+	public void CitizenshipReportedWithNoFreeHouseStaysTaken()
+	{
+		HumanData pc = startedWorld();
+		int villagers = 0;
+		while (WorldData.CreateAdult("V" + villagers, "Cole", ProfileData.SexCode.Male) != null)
+			villagers++;
+		Assert.True(pc.BeginQuest(205, null));
+		pc.Money = 500;
+		Assert.Null(pc.ExecCompleteQuest(205));
+		Assert.True(pc.IsTraveler);
+		Assert.Equal(500, pc.Money);
+		Assert.False(pc.IsCompletedQuest(205));
+		Assert.Contains(pc.ListCurrentQuest, q => q.QuestID == 205);
 	}
 
 	// ---- J14 compete ---------------------------------------------------------------------------------------------
