@@ -679,7 +679,9 @@ public class ParliamentaryData
 			IsChanged = true;
 
 			// 法案採用
-			targetDiscussion.ChangeCurrentPolicy (targetPolicy);
+			if (targetDiscussion != null) {
+				targetDiscussion.ChangeCurrentPolicy (targetPolicy);
+			}
 			break;
 		}
 		if (targetDiscussion != null) {

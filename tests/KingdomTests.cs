@@ -116,6 +116,10 @@ public class KingdomTests
 		save.Today = new GameDate(192, 5, GameDate.Hour.Morning);
 		save.InitDiscussion();
 		Assert.Equal(Policy.Unknown, save.SelectPolicy(pc, Policy.EducationMind));
+		save.FinalizeDiscussion();	// no votes (a tie for the king) and no meeting: nothing is adopted
+		save.Today = new GameDate(192, 10, GameDate.Hour.Morning);
+		save.InitDiscussion();
+		Assert.Equal(before, save.CurrentPolicy);
 	}
 
 	// The gunners' election (ScheduleSystem's GunnerElection event): the next ranking's first four (after the year's
