@@ -437,9 +437,14 @@ public class LeagueData
 					right.IncLose();
 				}
 			}
-			// On the final's day, the title and prizes are handed out before this match's IncWin
-			// calls run. LeagueWinner and LeagueSecond are therefore read without the final's win
-			// counted. Moving the IncWin calls above this block changes that.
+			// The win is counted before the final-day awards, so LeagueWinner and LeagueSecond
+			// include the final's result.
+			if (left != null)
+				if (left.ManId == winner.ManId)
+					left.IncWin();
+			if (right != null)
+				if (right.ManId == winner.ManId)
+					right.IncWin();
 			if (WorldData.SaveData.Today.ValueDay == getMatchDay(Matches.Match15))
 			{
 				HumanData winner1st = WorldData.Companys.Strikers.LeagueWinner;
@@ -454,13 +459,6 @@ public class LeagueData
 					WorldData.Companys.Distribution(winner2nd, MasterDistribution.CategoryIDs.StrikersLeagueSecond, false);
 				}
 			}
-			// Wins are counted only after the final-day awards. Losses are counted earlier.
-			if (left != null)
-				if (left.ManId == winner.ManId)
-					left.IncWin();
-			if (right != null)
-				if (right.ManId == winner.ManId)
-					right.IncWin();
 			return true;
 		}
 		return false;

@@ -198,6 +198,10 @@ public class ScheduleTests
 			var gains = fighters.Select((h, i) => (h.Money - before[i].Item1, h.CountItem(3201) - before[i].Item2)).ToList();
 			Assert.Equal(new[] { (1000, 3), (500, 1) }, gains.Where(g => g != (0, 0)).OrderByDescending(g => g.Item1));
 			Assert.True(fighters[gains.IndexOf((1000, 3))].TestTitles(HumanData.Titles.MasterAxe));
+			// only the final was fought this season: its win decides the standings, so its winner is the champion
+			HumanData finalWinner = WorldData.Companys.Strikers.TodayWinner;
+			Assert.Equal((1000, 3), gains[System.Array.IndexOf(fighters, finalWinner)]);
+			Assert.True(finalWinner.TestTitles(HumanData.Titles.MasterAxe));
 		}
 		finally
 		{
