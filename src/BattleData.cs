@@ -98,11 +98,9 @@ public class BattleData
 
 		// 参加者
 		int count = SaveManager.ReadUShort();
-		// With a stored count of zero, members stays null; properties that iterate members will
-		// then throw.
+		this.members = new List<BattleMember>();
 		if (0 < count)
 		{
-			this.members = new List<BattleMember>();
 			for (int i = 0; i < count; ++i)
 			{
 				this.members.Add(BattleMember.LoadFromStream());

@@ -110,6 +110,37 @@ public class BattleTests
 		Assert.Equal(AreaController.State.Walking, ac.CurrentState);
 	}
 
+	// A battle the world store holds before its members join is saved with none; loaded back into the store (as the
+	// world's load does) it takes members as a new one does.
+	[Fact]
+	public void BattleSavedWithoutMembersTakesMembersWhenLoaded()
+	{
+		area();
+		HumanData pc = WorldData.PlayerData;
+		BattleData battle = WorldData.CreateBattle(MatchData.Group.Monster, AreaName.area_port1, new GamePoint[12]);
+		string name = "battle_test";
+		Assert.True(SaveManager.CreateOpen(name));
+		battle.SaveToStream();
+		Assert.True(SaveManager.CloseSave());
+		GameFixture.System.FileManager.FinalyzeSaveTemp(false);
+		Assert.True(SaveManager.LoadOpen(name, true));
+		BattleData loaded = BattleData.LoadFromStream();
+		SaveManager.Dispose();
+		WorldData.ListBattles.Remove(battle);
+		WorldData.ListBattles.Add(loaded);
+		try
+		{
+			Assert.False(loaded.IsPlayerBattle);
+			Assert.NotNull(loaded.AddMember(pc.AnimalId, 10, 10, 0, 0, 1, 1, 1, BattleData.Location.AllyCenter));
+			Assert.True(loaded.IsPlayerBattle);
+			Assert.False(loaded.IsLose);
+		}
+		finally
+		{
+			WorldData.RemoveBattle(loaded.BattleId);
+		}
+	}
+
 	[Fact]
 	public void ArenaInitTellsTheEntryStatus()
 	{
