@@ -1289,6 +1289,7 @@ public partial class HumanData : AnimalData
 				if (item.PointType == ItemPointType.Cost) {
 					pay += item.Point;
 				}
+				AddItem(item.Id, -item.Count);
 			}
 			// Money is deducted without a balance check; pay is zero when no item has a cost point
 			// type.

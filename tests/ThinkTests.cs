@@ -38,4 +38,22 @@ public class ThinkTests
 		// the summoned beast follows its tribe's row
 		Assert.Equal(14, WorldData.ThinkData.ChoiceAndExecute(WorldData.CreateBeast()));
 	}
+
+	// The smith rule (ThinkData's actionSmith, ActionData's Smith) spends the villager's whetstone on his weapon's exp: the stone
+	// leaves the bag, so a second visit with no stone gives nothing more
+	[Fact]
+	public void VillagersSmithingSpendsHisWhetstoneOnHisWeapon()
+	{
+		SocietyTests.FreshWorld();
+		GameFixture.Masters();
+		HumanData bob = SocietyTests.Villager("Bob", ProfileData.SexCode.Male);
+		const uint Club = 2, Whetstone = 3300;
+		bob.AddWeapon(Club);
+		bob.AddItem(Whetstone, 1 - bob.CountItem(Whetstone));
+		Assert.True(bob.PowerupWeaponNPC());
+		Assert.Equal(10, bob.Weapon.Exp);	// the shipped whetstone's 10
+		Assert.Equal(0, bob.CountItem(Whetstone));
+		bob.PowerupWeaponNPC();
+		Assert.Equal(10, bob.Weapon.Exp);
+	}
 }
