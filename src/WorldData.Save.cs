@@ -764,7 +764,7 @@ public static partial class WorldData
 
 	public static bool IsNeedSave()
 	{
-		return FamilyData.IsChanged || AnimalData.IsChanged || GardenData.IsChanged || ProfileData.IsChanged || WorldData.changedWeather || WeddingSchedules.IsChanged || DungeonPartys.IsChanged || TutorialInfo.IsChanged || TelopMessages.IsChanged || BattleData.IsChanged || Achievement.IsChanged || History.IsChanged || WorldData.isChangeActiveList || DropData.IsChanged || SaveData.IsChanged;
+		return FamilyData.IsChanged || Companys.IsChanged || AnimalData.IsChanged || GardenData.IsChanged || ProfileData.IsChanged || WorldData.changedWeather || WeddingSchedules.IsChanged || DungeonPartys.IsChanged || TutorialInfo.IsChanged || TelopMessages.IsChanged || BattleData.IsChanged || Achievement.IsChanged || History.IsChanged || WorldData.isChangeActiveList || DropData.IsChanged || SaveData.IsChanged;
 	}
 
 	public static string localPcSaveFileName

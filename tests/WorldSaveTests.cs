@@ -40,4 +40,18 @@ public class WorldSaveTests
 		Assert.Equal("Fenn", WorldData.PlayerData.FamilyName);
 		Assert.Equal(money, WorldData.PlayerData.Money);
 	}
+
+	// A change to the companies alone (the rivals dealt again) is written by the PC save, which takes the full save for it
+	[Fact]
+	public void CompanyChangeAloneIsWrittenByThePcSave()
+	{
+		LifeTests.NewLife("Dora", "Fenn");
+		Assert.True(GameFixture.Until(DailyTests.reportOpen));
+		Assert.True(DailyTests.readMorningReport());
+		Assert.True(GameFixture.Until(() => !GameSystem.Instance.IsNowSaving));
+		Assert.True(WorldData.Save());
+		WorldData.Companys.InitialyzeRivals();
+		Assert.True(WorldData.SavePC(true));
+		Assert.False(WorldData.Companys.IsChanged);
+	}
 }
