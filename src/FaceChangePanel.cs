@@ -452,15 +452,18 @@ public class FaceChangePanel : AbstractPanel
             playSE("se_ok");
 
             //=====================================
-            // ホームではプレイヤーの見た目を直接変更.
+            // ホームではプレイヤーの見た目を直接変更、スロットではスロットの見た目を変更.
             //=====================================
-            if (skinColorChangeList.IsChange()) { target.ChangeSkinColor(appearance.SkinColor); }
-            if (eyebrowChangeList.IsChange())   { target.ChangeEyebrow(appearance.EyeBrow); }
-            if (eyesChangeList.IsChange())      { target.ChangeEyes(appearance.Eyes); }
-            if (mouthChangeList.IsChange())     { target.ChangeMouth(appearance.Mouth); }
+            ProfileData profile = isSlot ? WorldData.SaveData.GetSlotPC(slotNo).Prof : target.Profile;
+            if (skinColorChangeList.IsChange()) { profile.ChangeSkinColor(appearance.SkinColor); }
+            if (eyebrowChangeList.IsChange())   { profile.ChangeEyebrow(appearance.EyeBrow); }
+            if (eyesChangeList.IsChange())      { profile.ChangeEyes(appearance.Eyes); }
+            if (mouthChangeList.IsChange())     { profile.ChangeMouth(appearance.Mouth); }
+            // スロットはセーブデータと一緒に保存される.
+            if (isSlot) { WorldData.SaveData.IsChanged = true; }
 
-            // Only a character that is on screen needs its model rebuilt for the new look to show.
-            if (target.IsView)
+            // Only a home character that is on screen needs its model rebuilt for the new look to show.
+            if (!isSlot && target.IsView)
             {
                 target.HumanObject.ReloadModel();
                 target.HumanObject.UpdateHandItem();

@@ -100,4 +100,25 @@ public class LooksTests : IDisposable
 		Assert.Equal(slots + 1, WorldData.SaveData.LimitSlot);
 		Assert.Equal(cards - 1, pc.CountItem(4020));
 	}
+
+	// The face panel opened for a saved slot: the eyebrows chosen go to that slot's saved look, not to the playing character.
+	[Fact]
+	public void FaceChangeForASlotGoesToTheSlot()
+	{
+		pc.AppendSlotPC();
+		WorldData.SaveData.SetPlayerCharacterSlot(1);	// the slot list's overwrite of an empty slot
+		pc.AddItem(ItemLabel.FaceChange, 1);
+		Assert.True(GameFixture.Until(() => !GameSystem.Instance.IsNowSaving) && WorldData.Save());
+		int home = pc.Appearance.EyeBrow, slot = WorldData.SaveData.GetSlotAppearance(1).EyeBrow;
+		var panel = root.AddFaceChangePanel(pc, pc, 1).GetComponent<FaceChangePanel>();
+		Engine.Step(0.1f);
+		panel.eyebrowChangeList.Selected(1);	// the next eyebrows
+		panel.DecisionButtonClick();
+		Assert.NotEqual(slot, WorldData.SaveData.GetSlotAppearance(1).EyeBrow);
+		Assert.Equal(home, pc.Appearance.EyeBrow);
+		int chosen = WorldData.SaveData.GetSlotAppearance(1).EyeBrow;
+		Assert.True(GameFixture.Until(() => !GameSystem.Instance.IsNowSaving));
+		Assert.True(WorldData.Load());	// the next start reads the slot back
+		Assert.Equal(chosen, WorldData.SaveData.GetSlotAppearance(1).EyeBrow);
+	}
 }
