@@ -89,11 +89,11 @@ public class MailInputPanel : AbstractPanel
 		if (to == null)
 		{
 			string toSupport = "サポート";
-			// The support entry is added to the popup even when toList does not contain it.
-			// SendButtonClick still rejects any name that is not in toList.
+			// The support entry is put first in toList when the alliance list has replaced it,
+			// so the popup offers it and SendButtonClick accepts it.
 			if (this.toList.FindIndex((string f) => f == toSupport) < 0)
 			{
-				this.PopupListTo.items.Add(toSupport);
+				this.toList.Insert(0, toSupport);
 			}
 			for (int i = 0; i < this.toList.Count; i++)
 			{

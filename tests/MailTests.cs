@@ -91,6 +91,12 @@ public class MailTests : IDisposable
 		input.PopupListAttach.value = gift.Name;
 		input.transform.Find("SubjectInputField").GetComponent<UIInput>().value = "Hello";
 		input.transform.Find("BodyInputField").GetComponent<UIInput>().value = "A gift.";
+		input.PopupListTo.value = "サポート";	// the support entry the list still offers is a recipient
+		input.SendButtonClick();
+		AlertPanel sure = root.FindPanels<AlertPanel>().Last();
+		Assert.DoesNotContain(SystemText.CannotSendError.GetText(), sure.MessageLabel.text.Replace("\n", " "));
+		sure.Button1Click();	// No
+		input.PopupListTo.value = allyName;
 		Engine.Step(0.1f);	// frames on: the pick stays
 		input.SendButtonClick();
 		root.FindPanels<AlertPanel>().Last().Button2Click();	// Yes
